@@ -1,0 +1,9 @@
+namespace NinjaTrader.Data
+{
+	/// <summary>
+	/// DailyBar
+	/// </summary>
+    public class DailyBar
+    {
+    }
+}

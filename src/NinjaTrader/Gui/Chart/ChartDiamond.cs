@@ -1,0 +1,54 @@
+namespace NinjaTrader.Gui.Chart
+{
+    using NinjaTrader.Cbi;
+    using NinjaTrader.Gui;
+    using NinjaTrader.Gui.Design;
+    using System;
+    using System.Drawing;
+    using System.Xml.Serialization;
+
+    /// <summary>
+    /// A marker whose shape is set to Diamond in every constructor.
+    /// </summary>
+    public class ChartDiamond : ChartMarker, ICloneable
+    {
+        public ChartDiamond()
+        {
+            base.markerShape = ChartMarker.MarkerShape.Diamond;
+        }
+
+        public ChartDiamond(int panel, Color color, DateTime time, double value) : base(panel, color, time, value)
+        {
+            base.markerShape = ChartMarker.MarkerShape.Diamond;
+        }
+
+        public ChartDiamond(int panel, Color color, int bar, double value) : base(panel, color, bar, value)
+        {
+            base.markerShape = ChartMarker.MarkerShape.Diamond;
+        }
+
+        public override object Clone()
+        {
+            // The clone keeps the bar index, color and value but not the time anchor.
+            return new ChartDiamond(base.Panel, this.Color, base.Bar, this.Value);
+        }
+
+        protected internal override bool IsOutlineVisible(ChartControl chartControl, int x, int y)
+        {
+            return base.IsOutlineVisible(chartControl, x, y);
+        }
+
+        protected internal override void Plot(ChartControl chartControl, Graphics graphics, bool outline)
+        {
+            base.Plot(chartControl, graphics, outline);
+        }
+
+        internal override string Name
+        {
+            get
+            {
+                return "Diamond";
+            }
+        }
+    }
+}

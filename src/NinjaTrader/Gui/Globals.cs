@@ -1,0 +1,16 @@
+using System.Drawing;
+
+namespace NinjaTrader.Gui
+{
+	/// <summary>
+	/// Class that holds global variables
+	/// </summary>
+	public class Globals
+	{
+		/// <summary>
+		/// Application icon
+		/// </summary>
+		public static Icon Icon;
+
+	}
+}

@@ -1,0 +1,1267 @@
+using System;
+using System.Drawing;
+
+namespace NinjaTrader.Indicator
+{
+	public partial class MTPImpl
+	{
+
+                private void ProcessDpTrigger(int idx, double yVal, bool agenda_flag, int dp_dir )
+                {
+
+                  	//Alert
+	                bool alerted = false;
+			// Set from the caller for this one call and cleared again at the end, so a suppressed
+			// call neither plays the no-match sound nor toggles the click mode.
+			suppressDrawing = agenda_flag;
+			
+			// Slots 1 to 4 are emptied first because the caller reads levels[1] afterwards:
+			// non-null means a stored pivot matched this click.
+			levels[1] = null; // clear
+			levels[2] = null; // clear
+			levels[3] = null; // clear
+			levels[4] = null; // clear
+			
+			// send debug prints to our log file
+                    WriteLog(1, "wpt");
+
+                  	// A stored pivot at the clicked bar takes priority. When one is found, the
+                  	// label searches below are skipped and no alert sound is played on that path.
+                  	MTPImpl.DPCObject dp = FindDpcByBar(idx);
+			if (dp != null)
+	                {
+                    			// Draws the zone from this pivot's major bar, given as an offset
+                    			// from currentBar. The minor bar offset is kept in pivotCountA,
+                    			// which the caller reads back.
+                    			ShiftLevels(dp.mjrA.bar - currentBar, 0);
+                		pivotCountA = dp.minorLast.bar - currentBar;
+                    
+                    			// Marks the match for onLButtonDown. Slot 4 stays empty here, so
+                    			// the caller falls back to its fixed target distance unless a
+                    			// drawing routine fills it.
+                    			levels[1] = new PriceBand();
+                    			levels[4] = null;
+                    
+                                        // The sign of the minor pivot status is flipped. The
+                                        // caller treats 1 as the upper-side case and any other
+                                        // value as the lower side.
+                                        pivotCountB = (dp.mnrPivotStatus * (-1));
+                                        
+                    			// Keeps every later label search from running for this click.
+                    			alerted = true;
+    
+					// The two report prices sit one buffer beyond the previous and last minor
+					// pivots, in opposite directions. For example, with prev 100.00, last 101.00,
+					// direction 1, entryBuffer 0.25 and pivotMultiplier 2, the prices are 100.50
+					// and 100.50 before tick rounding.
+					AddTradeReport(idx, "DP(c)", pivotCountB,
+						RoundToTick( dp.minorPrev.price + (pivotCountB * entryBuffer * pivotMultiplier) ),
+						RoundToTick( dp.minorLast.price - (pivotCountB * entryBuffer * pivotMultiplier) ),
+						Double.NaN, Double.NaN, Double.NaN, Double.NaN
+					);
+
+                		}	
+			else
+			{
+				// force (for fractals)
+				pivotCountB = dp_dir;
+
+				// The forced direction chooses which pivot lists are searched: -1 searches the
+				// high-side lists, 1 the low-side lists, and any other value matches nothing when
+				// labels are shown.
+				WriteLog(2, "wpt: " + dp_dir.ToString());
+
+				// The two major-pivot searches run only when one of these features is on. The
+				// intermediate searches further down depend on isEnabled instead.
+				if(SupportSolraRia || SupportDpComSys)
+				{
+
+
+					// Always true on this path, because alerted is set only in the stored-pivot
+					// branch. The check keeps each stage stopping once an earlier one has handled
+					// the click.
+					if(!alerted)
+					{
+						if( showLabels )
+						{
+							// With labels shown, a click counts as a hit anywhere inside a window
+							// around the pivot, not only on its exact bar.
+							if (dp_dir == -1)
+							{
+								// The last entry of the list is never examined by this loop.
+								for(int i=0; i < barSeries.Count-1; i++)
+								{
+									// The window is open at both ends. A pivot at absolute bar 500
+									// with labelSize 3 and labelOffset 2 matches absolute bars 498
+									// to 501.
+									if(currentBar + idx > barSeries[i] - labelSize && currentBar + idx < barSeries[i] + labelOffset)
+									{
+										// The matched pivot is processed before its label is read,
+										// whichever setup the label turns out to be.
+										ProcessHighBar(i);
+										// The clicked offset is kept so the drawing can use both
+										// the click and the pivot.
+										int orgidx = idx;
+										// Moves idx onto the pivot bar itself, which equals
+										// barSeries[i] - currentBar. For example, with currentBar
+										// 500, idx 3 and a pivot at 501, idx becomes 1.
+										idx = idx - (currentBar + idx - barSeries[i]);
+										
+										// Labels are tested for "1", then "2", "3" and "4", then
+										// an exact "DP". A label containing several digits goes to
+										// the first test that matches.
+										if(SupportSolraRia && labelSeries[i].ToString().IndexOf("1") != -1)
+										{
+										       // A false result from the draw routine plays the
+										       // alert sound. Either way the click counts as
+										       // handled.
+										       if(!DrawFibonacciLevels("Mjr",-1, i ,idx, orgidx ))
+										       {
+												host.Alert_playSound (alertSoundFile);
+										       }
+											alerted = true;
+											break;
+										} 
+										else if(SupportSolraRia && labelSeries[i].ToString().IndexOf("2") != -1)
+										{
+										       if(!DrawHarmonicPattern("Mjr",-1, i ,idx, orgidx ))
+										       {
+												host.Alert_playSound (alertSoundFile);
+										       }
+											alerted = true;
+											break;
+										}
+                                                                                else if(SupportSolraRia && labelSeries[i].ToString().IndexOf("3") != -1)
+                                                                                {
+                                                                                       if(!DrawFibonacciPattern("Mjr",-1, i ,idx, orgidx ))
+                                                                                       {
+                                                                                               host.Alert_playSound (alertSoundFile);
+                                                                                       }
+                                                                                        alerted = true;
+                                                                                        break;
+                                                                                }
+                                                                                else if(SupportSolraRia && useSetup4 && labelSeries[i].ToString().IndexOf("4") != -1)
+                                                                                {
+                                                                                       if(!DrawSwingLevels("Mjr",-1, i ,idx, orgidx ))
+                                                                                       {
+                                                                                               host.Alert_playSound (alertSoundFile);
+                                                                                       }
+                                                                                        alerted = true;
+                                                                                        break;
+                                                                                }
+                                                                        
+											else if(SupportDpComSys && labelSeries[i] == "DP")
+											{
+											       if(!TryBuildSignal("Mjr",-1,i,idx, orgidx))
+											       {
+													host.Alert_playSound (alertSoundFile);
+											       }
+												alerted = true;
+												break;
+											}
+										// The search stops at the first pivot whose window
+										// contains the click, even when its label fits no setup.
+										// That leaves alerted false, so later stages still run.
+										break;
+	
+									}
+								}
+							}
+						}
+						else // simple bar match
+						{
+							// Without labels, only an exact bar match counts, and idx is passed on
+							// unchanged with 0 as the original offset.
+							for(int i=0; i < barSeries.Count-1; i++)
+							{
+
+								// Comparison is by absolute bar number, currentBar plus the
+								// relative click offset.
+								if(currentBar + idx == barSeries[i])
+								{
+									ProcessHighBar(i);
+									if(SupportSolraRia && labelSeries[i].ToString().IndexOf("1") != -1)
+									{
+									       if(!DrawFibonacciLevels("Mjr",-1, i ,idx,  0))
+									       {
+											host.Alert_playSound (alertSoundFile);
+									       }
+										alerted = true;
+										break;
+									} 
+									else if(SupportSolraRia && labelSeries[i].ToString().IndexOf("2") != -1)
+									{
+									       if(!DrawHarmonicPattern("Mjr",-1, i ,idx,  0))
+									       {
+											host.Alert_playSound (alertSoundFile);
+									       }
+										alerted = true;
+										break;
+									}
+                                                                        else if(SupportSolraRia && labelSeries[i].ToString().IndexOf("3") != -1)
+                                                                        {
+                                                                               if(!DrawFibonacciPattern("Mjr",-1, i ,idx,  0))
+                                                                               {
+                                                                                       host.Alert_playSound (alertSoundFile);
+                                                                               }
+                                                                                alerted = true;
+                                                                                break;
+                                                                        }
+                                                                        else if(SupportSolraRia && useSetup4 && labelSeries[i].ToString().IndexOf("4") != -1)
+                                                                        {
+                                                                               if(!DrawSwingLevels("Mjr",-1, i ,idx,  0))
+                                                                               {
+                                                                                       host.Alert_playSound (alertSoundFile);
+                                                                               }
+                                                                                alerted = true;
+                                                                                break;
+                                                                        }
+
+									else if(SupportDpComSys && labelSeries[i] == "DP")
+									{
+									       if(!TryBuildSignal("Mjr",-1,i,idx,  0))
+									       {
+											host.Alert_playSound (alertSoundFile);
+									       }
+										alerted = true;
+										break;
+									}
+									// Stops at the first exact match, whether or not its label was
+									// handled.
+									break;
+								}
+							}
+						}
+					}
+					
+
+					// The low-side major search runs only if the high-side search did not handle
+					// the click.
+					if(!alerted)
+					{
+
+						if( showLabels )
+						{
+							// Low pivots are searched only for direction 1.
+							if (dp_dir == 1)
+							{
+								for(int i=0; i < lowBars.Count-1; i++)
+								{
+									if(currentBar + idx > lowBars[i] - labelSize && currentBar + idx < lowBars[i] + labelOffset)
+									{
+										ProcessLowBar(i);
+										int orgidx = idx;
+										// Same adjustment as on the high side: idx becomes
+										// lowBars[i] - currentBar.
+										idx = idx - (currentBar + idx - lowBars[i]);
+										
+										// The low-side tests use pivotLabelSeries and do not
+										// require SupportSolraRia.
+										if(pivotLabelSeries[i].ToString().IndexOf("1") != -1)
+										{
+										       if(!DrawFibonacciLevels("Mjr",1,i,idx, orgidx ))
+										       {
+												host.Alert_playSound (alertSoundFile);
+										       }
+											alerted = true;
+											break;
+										} 
+										else if(pivotLabelSeries[i].ToString().IndexOf("2") != -1)
+										{
+										       if(!DrawHarmonicPattern("Mjr",1,i,idx, orgidx ))
+										       {
+												host.Alert_playSound (alertSoundFile);
+										       }
+											alerted = true;
+											break;
+										}
+                                                                                                                                                else if(pivotLabelSeries[i].ToString().IndexOf("3") != -1)
+                                                                                                                                                {
+                                                                                                                                                       if(!DrawFibonacciPattern("Mjr",1,i,idx, orgidx ))
+                                                                                                                                                       {
+                                                                                                                                                               host.Alert_playSound (alertSoundFile);
+                                                                                                                                                       }
+                                                                                                                                                        alerted = true;
+                                                                                                                                                        break;
+                                                                                                                                                }
+
+                                                                                                                else if(useSetup4 && pivotLabelSeries[i].ToString().IndexOf("4") != -1)
+                                                                                                                {
+                                                                                                                       if(!DrawSwingLevels("Mjr",1,i,idx, orgidx ))
+                                                                                                                       {
+                                                                                                                               host.Alert_playSound (alertSoundFile);
+                                                                                                                       }
+                                                                                                                        alerted = true;
+                                                                                                                        break;
+                                                                                                                }
+										else if(pivotLabelSeries[i] == "DP")
+										{
+										       if(!TryBuildSignal("Mjr",1,i,idx, orgidx))
+										       {
+												host.Alert_playSound (alertSoundFile);
+										       }
+											alerted = true;
+											break;
+										}
+										// Stops at the first pivot whose window contains the
+										// click.
+										break;
+									}
+								}
+							}
+						}
+						else // simple bar match
+						{
+							// Exact-match search, used when labels are hidden.
+							for(int i=0; i < lowBars.Count-1; i++)
+							{
+								if(currentBar + idx == lowBars[i])
+								{
+									ProcessLowBar(i);
+									if(pivotLabelSeries[i].ToString().IndexOf("1") != -1)
+									{
+									       if(!DrawFibonacciLevels("Mjr",1,i,idx,  0))
+									       {
+											host.Alert_playSound (alertSoundFile);
+									       }	
+										alerted = true;
+										break;
+									} 
+									else if(pivotLabelSeries[i].ToString().IndexOf("2") != -1)
+									{
+									       if(!DrawHarmonicPattern("Mjr",1,i,idx,  0))
+									       {
+											host.Alert_playSound (alertSoundFile);
+									       }	
+										alerted = true;
+										break;
+									}
+                                                                        else if(pivotLabelSeries[i].ToString().IndexOf("3") != -1)
+                                                                        {
+                                                                               if(!DrawFibonacciPattern("Mjr",1,i,idx,  0))
+                                                                               {
+                                                                                       host.Alert_playSound (alertSoundFile);
+                                                                               }       
+                                                                                alerted = true;
+                                                                                break;
+                                                                        }
+                                                                        else if(useSetup4 && pivotLabelSeries[i].ToString().IndexOf("4") != -1)
+                                                                        {
+                                                                               if(!DrawSwingLevels("Mjr",1,i,idx,  0))
+                                                                               {
+                                                                                       host.Alert_playSound (alertSoundFile);
+                                                                               }       
+                                                                                alerted = true;
+                                                                                break;
+                                                                        }
+
+									else if(pivotLabelSeries[i] == "DP")
+									{
+									       if(!TryBuildSignal("Mjr",1,i,idx,  0))
+									       {
+											host.Alert_playSound (alertSoundFile);
+									       }
+										alerted = true;
+										break;
+									}
+									break;
+								}
+							}
+						}
+					}	
+				}//if(SupportSolraRia)
+	
+				// The intermediate pivots are searched only after both major searches have failed
+				// to handle the click.
+				if(isEnabled)
+				{
+					// INTERMEDAIATE
+					if(!alerted)
+					{
+						if( showLabels )
+						{
+                            WriteLog(3, "wpt: ");
+
+							// Intermediate highs are searched only for direction -1.
+							if (dp_dir == -1)
+							{
+                                WriteLog(4, "wpt: ");
+								// This loop includes the last intermediate high.
+								for(int i=0; i < altHighBars.Count; i++)
+								{
+									// Uses the same open window, labelSize before the pivot and
+									// labelOffset after it.
+									if(currentBar + idx > altHighBars[i] - labelSize && currentBar + idx < altHighBars[i] + labelOffset)
+									{
+									
+										// Clears the markers at this index before its setup is
+										// drawn.
+										ClearBuyMarkersAt(i);
+										int orgidx = idx;
+										// Moves idx to altHighBars[i] - currentBar. The repeated
+										// assignment has no further effect.
+										idx = idx = idx - (currentBar + idx - altHighBars[i]);
+										// Labels here are read as strings directly.
+										if(alertLabels[i].IndexOf("1") != -1)
+										{
+										       if(!DrawFibonacciLevels("Int",-1,i,idx,  orgidx ))
+										       {
+												host.Alert_playSound (alertSoundFile);
+										       }
+											alerted = true;
+											break;
+										} 
+										else if(alertLabels[i].IndexOf("2") != -1)
+										{
+										       if(!DrawHarmonicPattern("Int",-1,i,idx,  orgidx ))
+										       {
+												host.Alert_playSound (alertSoundFile);
+										       }
+											alerted = true;
+											break;
+										}
+                                                                                                                                                else if(alertLabels[i].IndexOf("3") != -1)
+                                                                                                                                                {
+                                                                                                                                                       // The log entries before and after bracket the draw
+                                                                                                                                                       // call, so a gap between them in the log shows the
+                                                                                                                                                       // call did not return.
+                                                                                                                                                       WriteLog(6, "wpt: " + i.ToString());
+                                                                                                                                                       if(!DrawFibonacciPattern("Int",-1,i,idx,  orgidx ))
+                                                                                                                                                       {
+                                                                                                                                                               host.Alert_playSound (alertSoundFile);
+                                                                                                                                                       }
+                                                                                                                                                        WriteLog(7, "wpt: " + i.ToString());
+                                                                                                                                                        
+                                                                                                                                                        alerted = true;
+                                                                                                                                                        break;
+                                                                                                                                                }
+                                                                                                                else if(useSetup4 && alertLabels[i].IndexOf("4") != -1)
+                                                                                                                {
+                                                                                                                       if(!DrawSwingLevels("Int",-1,i,idx,  orgidx ))
+                                                                                                                       {
+                                                                                                                               host.Alert_playSound (alertSoundFile);
+                                                                                                                       }
+                                                                                                                        alerted = true;
+                                                                                                                        break;
+                                                                                                                }
+
+                                                                                                                else if(alertLabels[i] == "DP")
+										{
+										       if(!TryBuildSignal("Int",-1,i,idx,  orgidx))
+										       {
+												host.Alert_playSound (alertSoundFile);
+										       }
+											alerted = true;
+											break;
+                                        }
+										// Stops at the first intermediate high whose window
+										// contains the click.
+										break;
+									}
+								}
+							}
+						}
+						else // simple bar match
+						{
+							// Exact-match search for intermediate highs, used when labels are
+							// hidden.
+							for(int i=0; i < altHighBars.Count-1; i++)
+							{
+								if(currentBar + idx == altHighBars[i])
+								{
+									ClearBuyMarkersAt(i);
+									if(alertLabels[i].IndexOf("1") != -1)
+									{
+									       if(!DrawFibonacciLevels("Int",-1,i,idx,  0))
+									       {
+											host.Alert_playSound (alertSoundFile);
+									       }
+										alerted = true;
+										break;
+									} 
+									else if(alertLabels[i].IndexOf("2") != -1)
+									{
+									       if(!DrawHarmonicPattern("Int",-1,i,idx,  0))
+									       {
+											host.Alert_playSound (alertSoundFile);
+									       }
+										alerted = true;
+										break;
+									}
+                                                                        else if(alertLabels[i].IndexOf("3") != -1)
+                                                                        {
+                                                                               if(!DrawFibonacciPattern("Int",-1,i,idx,  0))
+                                                                               {
+                                                                                       host.Alert_playSound (alertSoundFile);
+                                                                               }
+                                                                                alerted = true;
+                                                                                break;
+                                                                        }
+                                                                        else if(useSetup4 && alertLabels[i].IndexOf("4") != -1)
+                                                                        {
+                                                                               if(!DrawSwingLevels("Int",-1,i,idx,  0))
+                                                                               {
+                                                                                       host.Alert_playSound (alertSoundFile);
+                                                                               }
+                                                                                alerted = true;
+                                                                                break;
+                                                                        }
+
+                                                                        else if(alertLabels[i] == "DP")
+									{
+									       if(!TryBuildSignal("Int",-1,i,idx,  0))
+									       {
+											host.Alert_playSound (alertSoundFile);
+									       }
+										alerted = true;
+										break;
+                                    }
+									// Stops at the first exact match.
+									break;
+								}
+							}
+						}
+					}
+					
+
+					// Intermediate lows are the last stage and run only if every earlier stage
+					// failed to handle the click.
+					if(!alerted)
+					{
+						if( showLabels )
+						{
+							if (dp_dir == 1)
+							{
+								for(int i=0; i < altLowBars.Count-1; i++)
+								{
+									if(currentBar + idx > altLowBars[i] - labelSize && currentBar + idx < altLowBars[i] + labelOffset)
+									{
+									
+										// Clears the sell markers at this index before drawing.
+										ClearSellMarkersAt(i);
+										int orgidx = idx;
+										// idx becomes altLowBars[i] - currentBar.
+										idx = idx - (currentBar + idx - altLowBars[i]);
+										if(sellAlertLabels[i].ToString().IndexOf("1") != -1)
+										{
+										       if(!DrawFibonacciLevels("Int",1,i,idx,  orgidx ))
+										       {
+												host.Alert_playSound (alertSoundFile);
+										       }												
+											alerted = true;
+											break;
+										} 
+										else if(sellAlertLabels[i].ToString().IndexOf("2") != -1)
+										{
+										       if(!DrawHarmonicPattern("Int",1,i,idx,  orgidx ))
+										       {
+												host.Alert_playSound (alertSoundFile);
+										       }												
+											alerted = true;
+											break;
+										}
+                                                                                                                                                else if(sellAlertLabels[i].ToString().IndexOf("3") != -1)
+                                                                                                                                                {
+                                                                                                                                                       if(!DrawFibonacciPattern("Int",1,i,idx,  orgidx ))
+                                                                                                                                                       {
+                                                                                                                                                               host.Alert_playSound (alertSoundFile);
+                                                                                                                                                       }                                                                                                                    
+                                                                                                                                                        alerted = true;
+                                                                                                                                                        break;
+                                                                                                                                                }
+
+                                                                                                                else if(useSetup4 && sellAlertLabels[i].ToString().IndexOf("4") != -1)
+                                                                                                                {
+                                                                                                                       if(!DrawSwingLevels("Int",1,i,idx,  orgidx ))
+                                                                                                                       {
+                                                                                                                               host.Alert_playSound (alertSoundFile);
+                                                                                                                       }                                                                                            
+                                                                                                                        alerted = true;
+                                                                                                                        break;
+                                                                                                                }
+
+                                                                                                                else if(sellAlertLabels[i] == "DP")
+										{
+										       if(!TryBuildSignal("Int",1,i,idx, orgidx ))
+										       {
+												host.Alert_playSound (alertSoundFile);
+										       }
+											alerted = true;
+											break;
+                                        }
+										// Stops at the first window match.
+										break;
+									}
+								}
+							}
+						}
+						else // simple bar match
+						{
+							// Exact-match search for intermediate lows, used when labels are
+							// hidden.
+							for(int i=0; i < altLowBars.Count-1; i++)
+							{
+								if(currentBar + idx == altLowBars[i])
+								{
+									ClearSellMarkersAt(i);
+									if(sellAlertLabels[i].ToString().IndexOf("1") != -1)
+									{
+									       if(!DrawFibonacciLevels("Int",1,i,idx,  0))
+									       {
+											host.Alert_playSound (alertSoundFile);
+									       }											
+										alerted = true;
+										break;
+									} 
+									else if(sellAlertLabels[i].ToString().IndexOf("2") != -1)
+									{
+									       if(!DrawHarmonicPattern("Int",1,i,idx,  0))
+									       {
+											host.Alert_playSound (alertSoundFile);
+									       }											
+										alerted = true;
+										break;
+									}
+                                                                        else if(sellAlertLabels[i].ToString().IndexOf("3") != -1)
+                                                                        {
+                                                                               if(!DrawFibonacciPattern("Int",1,i,idx,  0))
+                                                                               {
+                                                                                       host.Alert_playSound (alertSoundFile);
+                                                                               }                                                                               
+                                                                                alerted = true;
+                                                                                break;
+                                                                        }
+
+                                                                        else if(useSetup4 && sellAlertLabels[i].ToString().IndexOf("4") != -1)
+                                                                        {
+                                                                               if(!DrawSwingLevels("Int",1,i,idx,  0))
+                                                                               {
+                                                                                       host.Alert_playSound (alertSoundFile);
+                                                                               }                                                                    
+                                                                                alerted = true;
+                                                                                break;
+                                                                        }
+
+                                                                        else if(sellAlertLabels[i] == "DP")
+									{
+									       if(!TryBuildSignal("Int",1,i,idx, 0))
+									       {
+											host.Alert_playSound (alertSoundFile);
+									       }
+										alerted = true;
+										break;
+                                    }
+									break;
+								}
+							}
+						}
+					}	
+				}
+
+			}
+
+			// A suppressed call leaves the sound and the click mode untouched.
+			if(!suppressDrawing)
+			{
+				// The trend sound plays only when no stage handled the click.
+				if(!alerted)
+				{
+					host.Alert_playSound (trendLabel);
+				}
+                        
+                                        // Toggles the trigger click mode, which normally turns it
+                                        // off after a single use.
+                                        ToggleWptMode(); 
+			}
+                        
+                        // Always resets, so the suppression never carries into the next call.
+                        suppressDrawing = false;
+        }
+  
+
+
+
+                /// <summary>
+                /// setting the offsets for animation boxes
+                /// </summary>
+                private void ShiftLevels(int idx, int visflag)
+                {
+                        // Tries four searches in order: major highs, major lows, intermediate
+                        // highs and intermediate lows. The first bar that matches draws one zone
+                        // and the rest are skipped.
+                        bool done = false;
+
+                        if(!done)
+                        {
+                             // idx is an offset from currentBar. The last entry of each list is
+                             // never examined.
+                             for(int i=0; i < barSeries.Count-1; i++)
+                             {
+                                 if(currentBar + idx == barSeries[i])
+                                 {
+                                        int k = 0;
+                                         // k pairs the pivot either with the opposite pivot at the
+                                         // same index or with the one before it, depending on the
+                                         // last pivot direction.
+                                         if(previousPivotDirection == 1) k = 1;
+
+                                        // With k equal to 1, the first entry has no earlier
+                                        // partner, and nothing is drawn for it.
+                                        if((i-k) >= 0)
+                                        {
+											// Offsets count bars back from currentBar and are
+											// passed negated. For example, currentBar 500 and a
+											// pivot at 490 give xofftmp 10, which is passed as
+											// -10.
+											int xofftmp  =   currentBar - barSeries[i];
+                                            int mxofftmp =   currentBar - lowBars[i-k];
+
+                                            double mpricetmp = lowPrices[i-k];
+                                            double pricetmp  = highPrices[i];
+                                            
+                                            // Direction -1 is passed for a zone anchored on a
+                                            // high.
+                                            DrawProfitZone(-1, -mxofftmp, mpricetmp, -xofftmp, pricetmp, visflag );
+
+                                            done = true;
+                                    }
+                                }
+                            }
+                        }
+
+                        // Reached only when no major high matched.
+                        if(!done)
+                        {
+                             for(int i=0; i < lowBars.Count-1; i++)
+                             {
+                                 if(currentBar + idx == lowBars[i])
+                                 {
+                                    
+                                        int k = 0;
+                                         // The low side pairs with an earlier high when the
+                                         // previous direction was -1.
+                                         if(previousPivotDirection == -1) k = 1;
+
+                                        if((i-k) >= 0)
+                                        {
+
+                                            int xofftmp  =   currentBar - lowBars[i];
+                                            int mxofftmp =   currentBar - barSeries[i-k];
+                                            
+                                            double mpricetmp = lowPrices[i];
+                                            double pricetmp  = highPrices[i-k];
+                                            
+                                            // Direction 1 is passed for a zone anchored on a low,
+                                            // with the high price first.
+                                            DrawProfitZone(1, -mxofftmp, pricetmp, -xofftmp, mpricetmp, visflag );
+
+                                            done = true;
+                                      }
+                                      
+                                  }
+                              }
+                              
+                        }
+
+
+                        if(!done)
+                        {
+                             // The intermediate lists start at index 1, so their first entry is
+                             // never matched here.
+                             for(int i=1; i < altHighBars.Count-1; i++)
+                             {
+                                 if(currentBar + idx == altHighBars[i])
+                                 {
+                                        int k = 0;
+                                         // altDirection chooses the pairing offset for the
+                                         // intermediate lists.
+                                         if(altDirection == 1) k = 1;
+
+                                        if((i-k) >= 0)
+                                        {
+
+                                            int xofftmp  =   currentBar - altHighBars[i];
+                                            int mxofftmp =   currentBar - altLowBars[i-k];
+                                            
+                                            double mpricetmp = altHighPrices[i];
+                                            double pricetmp  = altLowPrices[i-k];
+                                            
+                                            // Prices are passed low first and high second, the
+                                            // same order as the major high case.
+                                            DrawProfitZone(-1, -mxofftmp, pricetmp, -xofftmp, mpricetmp, visflag );
+                                            done = true;
+                                    }
+                                    
+                                }
+                            }
+                        }
+
+                        if(!done)
+                        {
+                            for(int i=1; i < altLowBars.Count-1; i++)
+                            {
+                                if(currentBar + idx == altLowBars[i])
+                                {
+                                    int k = 0;
+                                    // The intermediate lows pair with an earlier high when
+                                    // altDirection is -1.
+                                    if(altDirection == -1) k = 1;
+
+                                    if((i-k) >= 0)
+                                    {
+                                        int xofftmp =    currentBar - altLowBars[i];
+                                        int mxofftmp =   currentBar - altHighBars[i-k];
+                                        
+                                        double mpricetmp = altHighPrices[i-k];
+                                        double pricetmp =  altLowPrices[i];
+                                        
+                                        DrawProfitZone(1, -mxofftmp, mpricetmp, -xofftmp, pricetmp, visflag );
+
+                                        done = true;
+                                    }
+                                }
+                            }
+                        }
+                }
+                
+                        /// <summary>
+                        /// NinjaTrader Chart Window mouse event
+                        /// </summary>
+                        /// <param name="barIndex"></param>
+                        /// <param name="yValue"></param>
+                        public void onLButtonDown(int barIndex, double yValue)
+                        {
+
+                                // sessionEnd selects the click mode: 1 places entry, stop and
+                                // target; 2 triggers on a pivot; 3 draws a zone. Any other value
+                                // ignores clicks.
+                                WriteLog(0,"onLButtonDown: " + barIndex.ToString() + " " + yValue.ToString() );
+
+                                // The step only advances on button release, so the first press in
+                                // a mode does nothing and the next presses do the work.
+                                if (sessionEnd == 1)
+                                {
+                                        // The first working click sets the entry band one scaled
+                                        // buffer outside the bar's high and low. For example, with
+                                        // high 101.00, entryBuffer 0.25 and multiplier 2, the
+                                        // upper band is 101.50 before rounding.
+                                        if(targetClickStep == 2)
+                                        {
+                                                upperBand = RoundToTick(host.GetHigh(barIndex)+((entryBuffer)*pivotMultiplier));
+                                                lowerBand = RoundToTick(host.GetLow(barIndex)-((entryBuffer)*pivotMultiplier));
+                                                // zoneWidth stores the clicked bar index, not a
+                                                // width.
+                                                zoneWidth = barIndex;
+                                        }
+                                        else
+                                        if(targetClickStep == 3)
+                                        {
+                                                // The second working click sets the stop anchor the
+                                                // same way.
+                                                anchorHigh = RoundToTick(host.GetHigh(barIndex) + ((entryBuffer) * pivotMultiplier));
+                                                anchorLow = RoundToTick(host.GetLow(barIndex) - ((entryBuffer) * pivotMultiplier));
+                                                anchorBar = barIndex;
+                                        }
+                                        else
+                                        if(targetClickStep == 4)
+                                        {
+                                                // The third working click takes the target from the
+                                                // clicked price rather than from the bar.
+                                                targetHigh = host.GetHigh(barIndex);
+                                                targetLow = host.GetLow(barIndex);
+                                                targetBar = barIndex;
+                                                targetPrice = RoundToTick(yValue);
+
+                                                // Lines are drawn only while runCounter is below 1.
+                                                if(runCounter < 1)
+                                                {
+                                                        DrawEntryLines();
+
+                                                        DrawStopLines();
+
+                                                        DrawTargetLines();
+                                                }
+
+                                                // Leaves the placement mode, which resets its step
+                                                // to 0.
+                                                ToggleMainMode();
+                                        }
+                                }
+                                else
+                                if (sessionEnd == 2)
+                                {
+                                        // Defaults to the upper-side case.
+                                        bool shdTrig = true;
+                                        if (wptClickStep == 2)
+                                        {
+
+                                                // The candle signal supplies the direction that is
+                                                // used when no stored pivot matches.
+                                                ProcessDpTrigger(barIndex, yValue, false, GetCandleSignal(barIndex));
+
+                                                // Only a stored pivot match fills slot 1, so clicks
+                                                // that hit label searches draw no lines here.
+                                                if (levels[1] != null)
+                                                {
+                                                        int aXBarIdx = barIndex;
+                                                        // pivotCountA holds a bar offset set by
+                                                        // ProcessDpTrigger.
+                                                        int aYBarIdx = pivotCountA;
+
+                                                        upperBand = RoundToTick(host.GetHigh(aXBarIdx) + ((entryBuffer) * pivotMultiplier));
+                                                        lowerBand = RoundToTick(host.GetLow(aXBarIdx) - ((entryBuffer) * pivotMultiplier));
+                                                        zoneWidth = aXBarIdx;
+
+                                                        anchorHigh = RoundToTick(host.GetHigh(aYBarIdx) + ((entryBuffer) * pivotMultiplier));
+                                                        anchorLow = RoundToTick(host.GetLow(aYBarIdx) - ((entryBuffer) * pivotMultiplier));
+                                                        // The anchor and target both keep the clicked bar as
+                                                        // their bar.
+                                                        anchorBar = aXBarIdx;
+
+                                                        targetHigh = host.GetHigh(barIndex);
+                                                        targetLow = host.GetLow(barIndex);
+                                                        targetBar = aXBarIdx;
+
+                                                        // Direction 1 from the stored pivot means the upper
+                                                        // side.
+                                                        if (pivotCountB == 1)
+                                                        {
+                                                                shdTrig = true;
+                                                        }
+                                                        else
+                                                        {
+                                                                shdTrig = false;
+                                                        }
+
+                                                        // A filled slot 4 supplies the target: its lower
+                                                        // edge on the upper side, its upper edge otherwise.
+                                                        if (levels[4] != null)
+                                                        {
+                                                                double rlp_trigger;
+                                                                if (shdTrig)
+                                                                {
+                                                                        rlp_trigger = levels[4].lower;
+                                                                }
+                                                                else
+                                                                {
+                                                                        rlp_trigger = levels[4].upper;
+                                                                }
+                                                                targetPrice = RoundToTick(rlp_trigger);
+
+                                                        }
+                                                        else
+                                                        {
+                                                                // Without slot 4, the target sits 10 buffers beyond
+                                                                // the outer band. For example, upperBand 100.25,
+                                                                // anchorHigh 100.50 and entryBuffer 0.25 give
+                                                                // 103.00. No tick rounding is applied here.
+                                                                if (shdTrig)
+                                                                {
+                                                                        targetPrice = Math.Max(upperBand, anchorHigh) + (10 * entryBuffer);
+                                                                }
+                                                                else
+                                                                {
+                                                                        targetPrice = Math.Min(lowerBand, anchorLow) - (10 * entryBuffer);
+                                                                }
+
+                                                        }
+
+                                                        DrawEntryLines();
+
+                                                        DrawStopLines();
+
+                                                        // Target lines are drawn only when slot 4 gave a
+                                                        // real level.
+                                                        if (levels[4] != null)
+                                                        {
+                                                                DrawTargetLines();
+                                                        }
+
+                                                }
+
+                                        }
+
+                                }
+                                else if (sessionEnd == 3)
+                                {
+                                        if (dpClickStep == 2)
+                                        {
+                                                // Drawing must be enabled before the zone is placed,
+                                                // in case a suppressed trigger left it off.
+                                                suppressDrawing = false;
+                                                ShiftLevels(barIndex, 0);
+
+                                                // One zone per activation; the mode is turned off
+                                                // afterwards.
+                                                ToggleDpMode();
+                                        }
+                                }
+                        } 
+        /// <summary>
+        /// NinjaTrader Chart Window mouse event
+        /// </summary>
+        /// <param name="barIndex"></param>
+        /// <param name="yValue"></param>
+        public void onLButtonUp(int barIndex, double yValue)
+        {
+
+                // Releases only move each mode from its armed step to the next. Steps 2, 3 and 4
+                // stay in place until a press or a toggle changes them.
+                if (sessionEnd == 1)
+                {
+                        if(targetClickStep == 1)
+                        {
+                                // Placement needs three presses in total, one each for the band,
+                                // the anchor and the target.
+                                targetClickStep = 2;
+                        } else
+                        if(targetClickStep == 2)
+                        {
+                                targetClickStep = 3;
+                        } else
+                        if(targetClickStep == 3)
+                        {
+                                targetClickStep = 4;
+                        }
+                }
+                else
+                if (sessionEnd == 2)
+                {
+                        // The trigger mode has one working step. It stays at 2 until a handled
+                        // click toggles it off.
+                        if(wptClickStep == 1)
+                        {
+                                wptClickStep = 2;
+                        }
+                }
+                else
+                if (sessionEnd == 3)
+                {
+                        if(dpClickStep == 1)
+                        {
+                                dpClickStep = 2;
+                        }
+                }
+        }
+
+
+                   
+                // BUTTONS (EYES UI SWITCH)
+                // ====================================================================
+                // ====================================================================
+ 
+        /// <summary>
+        /// Ny animation switch
+        /// </summary>
+        /// <param name="nButtonPressed"></param>
+        public void BN_RRsw( int nButtonPressed )
+        {
+            // Only the code 100 counts as a press. Other codes are ignored.
+            if(nButtonPressed == 100)
+            {
+                ToggleMainMode();
+            }
+        }
+        
+        // ///////////////////////////////////////////////
+        private void ToggleMainMode()
+        {
+            // Each toggle alternates between armed and off. sessionEnd is shared, so arming one
+            // mode replaces the others without resetting their steps.
+            if(targetClickStep <= 0)
+            {
+                    targetClickStep = 1;
+                    sessionEnd = 1;
+            }
+            else
+            {
+                    targetClickStep = 0;
+                    sessionEnd = 0;
+            }
+        }
+        // ///////////////////////////////////////////////
+
+        /// <summary>
+        /// Ny animation clear
+        /// </summary>
+        /// <param name="nButtonPressed"></param>
+        public void BN_RRclr( int nButtonPressed )
+        {
+            if(nButtonPressed == 100)
+            {
+                        // clear all
+                        sessionEnd = 0;
+                        // Clears the mode but keeps targetClickStep, so the next toggle turns the
+                        // mode off rather than on if it was armed.
+                        RemoveLines();
+            }
+        }
+ 
+        /// <summary>
+        /// Chevron animation switch
+        /// </summary>
+        /// <param name="nButtonPressed"></param>
+        public void BN_WPTsw( int nButtonPressed )
+        {
+
+            WriteLog(0,"BN_WPTsw");
+            
+            if(nButtonPressed == 100)
+            {
+                ToggleWptMode();
+            }
+        }
+        // ///////////////////////////////////////////////
+        private void ToggleWptMode()
+        {
+
+            WriteLog(0,"BN_WPTtogsw");
+
+            // Arming sets step 1 and mode 2. A second call clears both.
+            if(wptClickStep <= 0)
+            {
+                    wptClickStep = 1;
+                    sessionEnd = 2;
+            }
+            else
+            {
+                    wptClickStep = 0;
+                    sessionEnd = 0;
+            }
+        }
+        // ///////////////////////////////////////////////
+ 
+        /// <summary>
+        /// Chevron animation clear
+        /// </summary>
+        /// <param name="nButtonPressed"></param>
+        public void BN_WPTclr( int nButtonPressed )
+        {
+            if(nButtonPressed == 100)
+            {
+                        // clear all
+                        sessionEnd = 0;
+                        // Like the other clear buttons, this leaves wptClickStep unchanged.
+                        ResetIndicators();
+            }
+        }
+
+
+ 
+        /// <summary>
+        /// General animatino switch
+        /// </summary>
+        /// <param name="nButtonPressed"></param>
+        public void BN_DPsw( int nButtonPressed )
+        {
+            if(nButtonPressed == 100)
+            {
+                ToggleDpMode();
+            }
+        }
+        // ///////////////////////////////////////////////
+        private void ToggleDpMode()
+        {
+            // Arming sets step 1 and mode 3.
+            if(dpClickStep <= 0)
+            {
+                    dpClickStep = 1;
+                    sessionEnd = 3;
+            }
+            else
+            {
+                    dpClickStep = 0;
+                    sessionEnd = 0;
+            }
+        }
+        // ///////////////////////////////////////////////
+ 
+        /// <summary>
+        /// General animation clear
+        /// </summary>
+        /// <param name="nButtonPressed"></param>
+        public void BN_DPclr( int nButtonPressed )
+        {
+            if(nButtonPressed == 100)
+            {
+                        // clear all
+                        sessionEnd = 0;
+                        // Unlike the other clear buttons, this one also resets its step, so the
+                        // next toggle arms the mode again.
+                        RemoveRectangles();
+                        dpClickStep = 0;
+                        sessionEnd = 0;
+            }
+        }
+
+
+		/// <summary>
+		/// Prices are snapped by delegating to RoundToTick.
+		/// </summary>
+		private double NormalizeToTick(double pd)
+		{
+			// snap to increments
+			return RoundToTick(pd);
+		}
+
+        // ///////////////////////////////////////////////
+        private System.Drawing.Color GetSignalColor()
+        {
+	       	// rocker
+            	maxPivotBars *= -1;
+
+            	// Each call flips the sign of maxPivotBars before testing it, so a value of 1 or
+            	// -1 alternates between the two colours on successive calls. Starting at 1, the
+            	// first call gives -1 and returns downColor. Any other value always returns
+            	// downColor.
+            	if( maxPivotBars == 1)
+                	return upColor;
+                else
+                	return downColor;
+        }
+
+        // ///////////////////////////////////////////////
+        private string GetTradingDisclaimer()
+        {
+            // Each piece ends with a space so the joined sentences stay separated.
+            string tmp  =  "Trade at your own risk. The information provided here is of the nature of a general comment only and neither ";
+                    tmp += "purports nor intends to be, specific trading advice. It has been prepared without regard to any particular person's ";
+                    tmp += "investment objectives, financial situation and particular needs. Information should not be considered as an offer or ";
+                    tmp += "enticement to buy, sell or trade. You should seek appropriate advice from your broker, or licensed investment advisor, ";
+                    tmp += "before taking any action. Past performance does not guarantee future results. Simulated performance results contain ";
+                    tmp += "inherent limitations.";
+                    
+                    return tmp;
+        }
+        
+        // ///////////////////////////////////////////////
+        private string GetPerformanceDisclaimer()
+        {
+            // Meant to follow the trading text. It ends with a trailing space.
+            string tmp  = "Unlike actual performance records the results may under or over compensate for such factors such ";
+                    tmp += "as lack of liquidity. No representation is being made that any account will or is likely to achieve profits or losses ";
+                    tmp += "to those shown. By purchasing the brararen program, you acknowledge and accept that all trading decisions are your own ";
+                    tmp += "sole responsibility, and brararen Ltd, brararen.com or anybody associated with brararen Ltd including ";
+                    tmp += "J. R. Doe and M. K. Roe cannot be held responsible for any losses that are incurred as a result. ";
+                    
+                    return tmp;
+        }
+
+        // ///////////////////////////////////////////////
+        private string GetRegulatoryDisclaimer()
+        {
+            // A fixed regulatory text, built piece by piece with a separating space at the end of
+            // each.
+            string tmp  = "U.S. Government Required Disclaimer - Commodity Futures Trading Commission Futures and Options trading has large potential "; 
+                    tmp += "rewards, but also large potential risk. You must be aware of the risks and be willing to accept them in order to invest in ";
+                    tmp += "the futures and options markets. Don't trade with money you can't afford to lose. This is neither a solicitation nor an offer ";
+                    tmp += "to Buy/Sell futures, stocks or options on the same. No representation is being made that any account will or is likely to ";
+                    tmp += "achieve profits or losses similar to those discussed on this web site. The past performance of any trading system or methodology ";
+                    tmp += "is not necessarily indicative of future results.";
+                    
+                    return tmp;
+        }
+        // ///////////////////////////////////////////////
+	}
+
+}
