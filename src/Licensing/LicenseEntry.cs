@@ -1,6 +1,6 @@
 using NinjaTrader.Cbi;
 using System.Collections.Generic;
-using yPeRh2a8;
+using Licensing.Forms;
 
 namespace Licensing
 {
@@ -53,17 +53,17 @@ namespace Licensing
 
         internal void ShowWindow()
         {
-            l window = new l();
-            window.dc = Core.InstallDir + "\\";
-            window.dd = productName;
-            window.de = editionName;
-            window.df = activationKey;
-            window.dg = versionName;
-            window.dh = contactName;
-            window.di = machineId;
-            window.dw();
+            LicenseDialog window = new LicenseDialog();
+            window.helpText = Core.InstallDir + "\\";
+            window.windowTitle = productName;
+            window.productName = editionName;
+            window.productCode = activationKey;
+            window.supportEmail = versionName;
+            window.subjectLine = contactName;
+            window.requestMessage = machineId;
+            window.RefreshLicenseText();
             // The result is stored before the window is shown.
-            licensed = window.dk || l.du();
+            licensed = window.isLicensed || LicenseDialog.IsTrialAllowed();
             window.Show();
         }
 
@@ -75,7 +75,7 @@ namespace Licensing
             if (!checkDone)
             {
                 checkDone = true;
-                if (l.dv() || l.du())
+                if (LicenseDialog.IsLicenseSuccessful() || LicenseDialog.IsTrialAllowed())
                     licensed = true;
                 else
                     ShowWindow();

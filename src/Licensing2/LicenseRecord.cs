@@ -24,6 +24,13 @@ namespace Licensing2 {
       internal bool IsOnline;
       internal bool IsValid;
       internal EventHandler ActivationCallback;
+      internal string ProductType;
+      internal string Message;
+      internal string SaleComments;
+      internal DateTime ExpiryDate;
+      internal double Version;
+      internal bool IsCached;
+      internal bool IsProcessed;
 
       public LicenseRecord ()   {
       }

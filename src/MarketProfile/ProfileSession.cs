@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using NinjaTrader.Indicator;
-using TpoPeriods;
+using k9v5PlKtr;
 using TpoProfile;
 using Trading.Volume;
 
@@ -290,7 +290,7 @@ namespace MarketProfile
             {
                 VolumeAccumulator level = this[price];
                 TotalVolume += level.TotalVolume;
-                int count = 0;
+                int count = level.Entries.Count;
                 // Offset caches the level's entry count. The mode branches, GetCountAt and the
                 // count totals below read it, so this loop must run first.
                 level.Offset = level.Entries.Count;
@@ -489,8 +489,8 @@ namespace MarketProfile
             // Each period adds +1 or -1 for a higher or lower high, and again for its low, against
             // the previous period. With n periods the result lies in -2(n-1)..2(n-1).
             PeriodTrend = 0;
-            TpoPeriod previous = null;
-            foreach (TpoPeriod period in Periods)
+            PriceBar previous = null;
+            foreach (PriceBar period in Periods)
             {
                 if (previous != null)
                 {
@@ -522,7 +522,7 @@ namespace MarketProfile
             {
                 if (Periods.Count > index)
                 {
-                    TpoPeriod period = (TpoPeriod)Periods[index];
+                    PriceBar period = (PriceBar)Periods[index];
                     balanceLow = Math.Min(balanceLow, period.Low);
                     balanceHigh = Math.Max(balanceHigh, period.High);
                 }
@@ -539,12 +539,35 @@ namespace MarketProfile
             Calculate();
         }
 
-        internal int GetPeriodCharIndex(TpoPeriod period)
+        /// <summary>
+        /// Brings the point of control and value area up to date and logs them. The calculator
+        /// calls it when a session is closed and when the chart is to be updated.
+        /// </summary>
+        internal void VpLog()
+        {
+            Calculate();
+            LogMessage("Profile {0}: POC {1} VA {2} - {3} Volume {4}", label, PointOfControl, ValueAreaLow, ValueAreaHigh, TotalVolume);
+        }
+
+        /// <summary>
+        /// Left edge of the session on the chart, in pixels.
+        /// </summary>
+        internal int Left;
+
+        /// <summary>
+        /// Moves DataIndex to the chart bar on which this session's window starts.
+        /// </summary>
+        internal void UpdateBarsForChart()
+        {
+            DataIndex = Settings.indicator.Bars.GetBar(WindowStart);
+        }
+
+        internal int GetPeriodCharIndex(PriceBar period)
         {
             return period.Tag;
         }
 
-        internal string GetPeriodLetter(TpoPeriod period)
+        internal string GetPeriodLetter(PriceBar period)
         {
             int index = GetPeriodCharIndex(period);
             // Letters cycle through sessionSpec: with 52 letters, tag 53 gives the second one. An
@@ -586,7 +609,7 @@ namespace MarketProfile
             return 0L;
         }
 
-        internal int GetPeriodIndex(TpoPeriod period)
+        internal int GetPeriodIndex(PriceBar period)
         {
             return period.Index;
         }
@@ -594,7 +617,7 @@ namespace MarketProfile
         internal int GetLastPeriodCount()
         {
             // Throws when there are no periods.
-            return GetPeriodIndex((TpoPeriod)Periods[Periods.Count - 1]) + 1;
+            return GetPeriodIndex((PriceBar)Periods[Periods.Count - 1]) + 1;
         }
 
         /// <summary>
@@ -626,8 +649,8 @@ namespace MarketProfile
                 double high = CeilingToStep(highPrice);
                 double price = low;
                 int ticks = Settings.PriceToTicks(high - low);
-                // With ticks = 2 and volume 100, each of the 3 levels gets 33. A level equal to
-                // highPrice gets 100 - 66 = 34 instead, so no volume is lost to integer division.
+                // With ticks = 2 and volume 100, each of the 3 levels gets 33. The top level (high)
+                // gets 100 - 66 = 34 instead, so no volume is lost to integer division.
                 long levelVolume = volume / (ticks + 1);
                 if (MaxPrice < high)
                 {
@@ -645,10 +668,10 @@ namespace MarketProfile
                 }
                 LastTradePrice = close;
                 IsCalculated = false;
-                TpoPeriod period = null;
+                PriceBar period = null;
                 if (Periods.Count > 0)
                 {
-                    period = (TpoPeriod)Periods[Periods.Count - 1];
+                    period = (PriceBar)Periods[Periods.Count - 1];
                 }
                 // A new period starts when none exists or when the last one ended before this
                 // tick.
@@ -657,8 +680,8 @@ namespace MarketProfile
                     TimeSpan duration;
                     int periodNumber;
                     DateTime periodStart = Settings.GetSessionStart(time, out duration, out periodNumber);
-                    Periods.Add(new TpoPeriod(Periods.Count, barIndex, periodStart, duration, periodNumber));
-                    period = (TpoPeriod)Periods[Periods.Count - 1];
+                    Periods.Add(new PriceBar(Periods.Count, barIndex, periodStart, duration, periodNumber));
+                    period = (PriceBar)Periods[Periods.Count - 1];
                     IsCalculated = false;
                 }
                 // Only ticks within startOffset minutes after PeriodStart, excluding the start
@@ -672,7 +695,7 @@ namespace MarketProfile
                 {
                     for (; price <= high; price = NextPrice(price))
                     {
-                        if (price == highPrice)
+                        if (price == high)
                         {
                             levelVolume = volume - levelVolume * ticks;
                         }
@@ -781,7 +804,7 @@ namespace MarketProfile
         /// inserted right after this one. Levels and periods already accumulated stay here. Nothing
         /// happens for a null period or one starting at WindowStart.
         /// </summary>
-        internal void SplitSession(TpoPeriod period)
+        internal void SplitSession(PriceBar period)
         {
             if (period != null && WindowStart != period.Time)
             {

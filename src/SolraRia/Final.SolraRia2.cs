@@ -94,9 +94,9 @@ public class IndDLL
     //----------------------------------------------------------------------
     public static int TSCreateIndicator(long pELObj, string indName)
     {
-        // Every indicator created this way gets IInit's result as its id: CreateEntry's Init value
-        // on first use, then 0 on later calls.
-        int id = IInit("TradeStation");
+        // The entry is initialised for TradeStation on first use; the id is the new indicator's.
+        IInit("TradeStation");
+        int id = ICreateIndicator(indName);
         indicatorIds.Add(pELObj, id);
         return id;
     }

@@ -2,7 +2,6 @@ using System;
 using NinjaTrader.Indicator;
 using NinjaTrader.Data;
 using NinjaTrader.Cbi;
-using NinjaTrader.Gui.Tools;
 using NinjaTrader.Gui.Chart;
 using System.Drawing;
 using System.Collections;
@@ -16,7 +15,7 @@ using System.Runtime.InteropServices;
 using System.Reflection;
 using VIXLib;
 using System.Windows.Forms;
-using Abstractions;
+using IndicatorHosting;
 
 namespace SolraRia {
     
@@ -57,7 +56,6 @@ namespace SolraRia {
                     msgId = parts[1];
                     platform = parts[0];
                 }
-                KnownColors.Clear();
                 string keyName = string.Format(@"SOFTWARE\{0}\{1}", msgId, platform);
                 if (platform == "eSignal") {
                     string binPath = GetRegistry(keyName, "InstallDir");
@@ -275,15 +273,15 @@ namespace SolraRia {
                 if (ind is IIndicatorHost) {
                     PlotObjects po = ((IIndicatorHost)ind).PlotObject;
                     if (po != null) {
-                        if (po.userMap != null) {
-                            if (po.userMap.ContainsKey(key)) {
-                                po.userMap[key] = value;                                
+                        if (po.BarIdMap != null) {
+                            if (po.BarIdMap.ContainsKey(key)) {
+                                po.BarIdMap[key] = value;                                
                             } else {
-                                po.userMap.Add(key, value);
+                                po.BarIdMap.Add(key, value);
                             }
                             return 0;
                         } else {
-                            Indicator.msglog("SOLRARIA", "MapAdd po.userMap == null");
+                            Indicator.msglog("SOLRARIA", "MapAdd po.BarIdMap == null");
                         } 
                     }
                 }
@@ -295,8 +293,8 @@ namespace SolraRia {
             Indicator ind = IndicatorList[id];
             if (ind is IIndicatorHost) {
                 PlotObjects po = ((IIndicatorHost)ind).PlotObject;
-                if (po != null && po.userMap.ContainsKey(key)) {
-                    return po.userMap[key];
+                if (po != null && po.BarIdMap.ContainsKey(key)) {
+                    return po.BarIdMap[key];
                 }
             }
             return -1;
@@ -376,6 +374,17 @@ namespace SolraRia {
             return -1;
         }
 
+        public int MarketData(int id, int marketDataType, double price, int volume) {
+            try {
+                Indicator ind = IndicatorList[id];
+                ind.UpdateMarketData(new MarketDataEventArgs(DateTime.Now, (MarketDataType)marketDataType, price, volume));
+                return 0;
+            } catch (Exception ex) {
+                LogException("MarketData", ex, id);
+                return -1;
+            }
+        }
+
         public int GetBarColor(int id, ref int color) {
             try {
                 color = 0;
@@ -405,31 +414,31 @@ namespace SolraRia {
                         PlotObjects ip = ((IIndicatorHost)ind).PlotObject;
                         dbg = 6;
                         if (ip != null) {
-                            if (ip.toRemove != null) {
+                            if (ip.ChangedObjects != null) {
                                 dbg = 7;
-                                if (ip.iRemoveList >= 0 && ip.iRemoveList < ip.toRemove.Count) {
+                                if (ip.BarCursor >= 0 && ip.BarCursor < ip.ChangedObjects.Count) {
                                     dbg = 8;
-                                    PlotObjects.PlotObject o = ip.toRemove[ip.iRemoveList];
+                                    PlotObjects.PlotObject o = ip.ChangedObjects[ip.BarCursor];
                                     dbg = 9;
                                     var objectTag = o.Tag;
                                     dbg = 10;
-                                    ip.iRemoveList++;
+                                    ip.BarCursor++;
                                     dbg = 11;
                                     long retVal = o.GetHashCode();
                                     dbg = 12;
                                     return retVal;
                                 } else {
                                     dbg = 13;
-                                    foreach (PlotObjects.PlotObject o in ip.toRemove){
+                                    foreach (PlotObjects.PlotObject o in ip.ChangedObjects){
                                         dbg = 14;
-                                        ip.systemMap.Remove(o.GetHashCode());
+                                        ip.ObjectsById.Remove(o.GetHashCode());
                                     }
                                     dbg = 16;
-                                    ip.toRemove.Clear();
+                                    ip.ChangedObjects.Clear();
                                 }
                             }
                             dbg = 15;
-                            ip.iRemoveList = 0;
+                            ip.BarCursor = 0;
                             dbg = 17;
                         }
                     }
@@ -453,35 +462,35 @@ namespace SolraRia {
                         dbg = 23;
                         PlotObjects iPlot = ((IIndicatorHost)ind).PlotObject;
                         dbg = 24;
-                        if (iPlot != null && iPlot.mo != null) {
+                        if (iPlot != null && iPlot.ObjectsByTag != null) {
                             dbg = 25;
-                            if (iPlot.iter == null) {
+                            if (iPlot.KeyEnumerator == null) {
                                 dbg = 26;
-                                iPlot.iter = iPlot.mo.Keys.GetEnumerator();                                
+                                iPlot.KeyEnumerator = iPlot.ObjectsByTag.Keys.GetEnumerator();                                
                             }
                             dbg = 27;
                             int currentBar = iPlot.CurrentBar;
                             dbg = 28;
-                            while (iPlot.iter.MoveNext()) {
+                            while (iPlot.KeyEnumerator.MoveNext()) {
                                 dbg = 29;
-                                PlotObjects.PlotObject o = iPlot.mo[iPlot.iter.Current];
+                                PlotObjects.PlotObject o = iPlot.ObjectsByTag[iPlot.KeyEnumerator.Current];
                                 dbg = 30;
-                                if (o.publish  || (o.publishBar == currentBar && !(o is PlotObjects.BazeAlert) && !(o is PlotObjects.BazePlaySound)) ) {
+                                if (o.IsCommitted  || (o.PublishBar == currentBar && !(o is PlotObjects.AlertObject) && !(o is PlotObjects.PlayObject)) ) {
                                     dbg = 31;
-                                    if (!ind.Historical || Indicator.licenseProductPrefix != "*TradeStation" || (o.barNo <= currentBar && (!(o is PlotObjects.BazeVLine) || ((PlotObjects.BazeVLine)o).barNo2 <= currentBar))){
+                                    if (!ind.Historical || Indicator.licenseProductPrefix != "*TradeStation" || (o.StartBar <= currentBar && (!(o is PlotObjects.SegmentObject) || ((PlotObjects.SegmentObject)o).EndBar <= currentBar))){
                                         dbg = 32;
-                                        o.publish = false;
-                                        o.publishBar = currentBar;
-                                        iPlot.systemMap[o.GetHashCode()] = o;
+                                        o.IsCommitted = false;
+                                        o.PublishBar = currentBar;
+                                        iPlot.ObjectsById[o.GetHashCode()] = o;
                                         dbg = 33;
                                         return o.GetHashCode();
                                     } else {
                                         dbg = 34;
-                                        if (!(o is PlotObjects.BazeVLine)) {
-                                            Indicator.msglog("IndicatorsEntry", "Shape Object point to the future, delay publish {0} {1} {2}", o.barNo, currentBar, ind.Historical);
+                                        if (!(o is PlotObjects.SegmentObject)) {
+                                            Indicator.msglog("IndicatorsEntry", "Shape Object point to the future, delay publish {0} {1} {2}", o.StartBar, currentBar, ind.Historical);
                                         } else {
                                             Indicator.msglog("IndicatorsEntry", "Object point to the future, delay publish {0} {1} {2} {3}", 
-                                                o.barNo, ((PlotObjects.BazeVLine)o).barNo2, currentBar, ind.Historical);
+                                                o.StartBar, ((PlotObjects.SegmentObject)o).EndBar, currentBar, ind.Historical);
                                         }
                                     }
                                 }
@@ -506,8 +515,8 @@ namespace SolraRia {
                 Indicator ind = IndicatorList[indicatorId];
                 if (ind is IIndicatorHost) {
                     PlotObjects ip = ((IIndicatorHost)ind).PlotObject;
-                    if (ip != null && ip.systemMap.ContainsKey(tag))  {
-                        return ip.systemMap[tag];
+                    if (ip != null && ip.ObjectsById.ContainsKey(tag))  {
+                        return ip.ObjectsById[tag];
                     }
                 }
                 return null;
@@ -521,28 +530,22 @@ namespace SolraRia {
             PlotObjects.PlotObject o = GetPlotObject(id, tag);
             if (o != null) {
                 string motype = o.GetType().Name;
-                if (o is PlotObjects.BazeLine) {
+                if (o is PlotObjects.LineObject) {
                     return 1;
                 }
-                if (o is PlotObjects.BazeHLine) {
-                    return 7;
-                }
-                if (o is PlotObjects.BazeText) {
+                if (o is PlotObjects.TextObject) {
                     return 2;
                 }
-                if (o is PlotObjects.BazeMarker) {
+                if (o is PlotObjects.MarkerObject) {
                     return 3;
                 }
-                if (o is PlotObjects.BazeHRectangle) {
+                if (o is PlotObjects.RectangleObject) {
                     return 4;
                 }
-                if (o is PlotObjects.BazeTSArrow) {
-                    return 7;
-                }
-                if (o is PlotObjects.BazePlaySound) {
+                if (o is PlotObjects.PlayObject) {
                     return 5;
                 }
-                if (o is PlotObjects.BazeAlert) {
+                if (o is PlotObjects.AlertObject) {
                     return 6;
                 }
                 Indicator.msglog("IndicatorsEntry", "ERROR Unknown object type {0} type:{1}", tag, motype);
@@ -575,16 +578,16 @@ namespace SolraRia {
             ref int fontName, ref double fontSize, ref int hAlign, ref int vAlign) {
             try {
                 PlotObjects.PlotObject o = GetPlotObject(id, tag);
-                if (o != null && o is PlotObjects.BazeText) {
-                    PlotObjects.BazeText bt = (PlotObjects.BazeText)o;
-                    text = TakeStringId(id, bt.text);
-                    barNo = TransformBarNo(id, bt.barNo);
-                    price = bt.price;
-                    color = takeColor(bt.DrawTextColor);
-                    fontName = TakeStringId(id, bt.DrawTextFont.Name);
-                    fontSize = bt.DrawTextFont.Size;
-                    hAlign = takeDrawHorizontalTextAlignment(bt.textAlignH.Alignment);
-                    vAlign = takeDrawHorizontalTextAlignment(bt.textAlignV);
+                if (o != null && o is PlotObjects.TextObject) {
+                    PlotObjects.TextObject bt = (PlotObjects.TextObject)o;
+                    text = TakeStringId(id, bt.Text);
+                    barNo = TransformBarNo(id, bt.StartBar);
+                    price = bt.StartPrice;
+                    color = takeColor(bt.TextColor);
+                    fontName = TakeStringId(id, bt.TextFont.Name);
+                    fontSize = bt.TextFont.Size;
+                    hAlign = takeDrawHorizontalTextAlignment(bt.TextFormat.Alignment);
+                    vAlign = takeDrawHorizontalTextAlignment(bt.LabelVerticalAlign);
                 }
             } catch (Exception ex) {
                 LogException("GetDraw_Text", ex, id);
@@ -598,21 +601,21 @@ namespace SolraRia {
             ref int fontName, ref double fontSize, ref int frame, ref int markerColor, ref int direction, ref int width, ref int markerPlotMode) {
             try {
                 PlotObjects.PlotObject o = GetPlotObject(id, tag);
-                if (o != null && o is PlotObjects.BazeMarker) {
-                    PlotObjects.BazeMarker bt = (PlotObjects.BazeMarker)o;
-                    text = TakeStringId(id, bt.txt);
-                    barNo = TransformBarNo(id, bt.barNo);
-                    price = bt.price;
-                    textColor = takeColor(bt.txtBrush.Color);
-                    fontName = TakeStringId(id, bt.DrawTextFont.Name);
-                    fontSize = bt.DrawTextFont.Size;
-                    width = bt.width;
-                    frame = bt.frameText ? 1 : 0;
-                    markerColor = takeColor(bt.c);
-                    direction = bt.markerDirectionUp ? 1 : -1;
+                if (o != null && o is PlotObjects.MarkerObject) {
+                    PlotObjects.MarkerObject bt = (PlotObjects.MarkerObject)o;
+                    text = TakeStringId(id, bt.Label);
+                    barNo = TransformBarNo(id, bt.StartBar);
+                    price = bt.StartPrice;
+                    textColor = takeColor(bt.LabelBrush.Color);
+                    fontName = TakeStringId(id, bt.LabelFont.Name);
+                    fontSize = bt.LabelFont.Size;
+                    width = bt.MarkerSize;
+                    frame = bt.HasOutline ? 1 : 0;
+                    markerColor = takeColor(bt.PlotColor);
+                    direction = bt.IsAbove ? 1 : -1;
                     markerPlotMode = 0;
-                    if (o is PlotObjects.BazePlotShape) {
-                        markerPlotMode =((PlotObjects.BazePlotShape)bt).markerPlotMode;
+                    if (o is PlotObjects.ArrowMarkerObject) {
+                        markerPlotMode =((PlotObjects.ArrowMarkerObject)bt).ShapeType;
                     }
                     
                 }
@@ -637,7 +640,7 @@ namespace SolraRia {
                                 IBar bar = ninjaBars.Get(barNoAbs);
                                 DateTime dt = bar.Time;
                                 int year = dt.Date.Year;
-                                barNoReal = ((year - 2000) * 10000 + (bar.Time.Date.Month * 100 + bar.Time.Date.Day)) * 10000
+                                barNoReal = (int)(dt.Date - new DateTime(2000, 1, 1)).TotalDays * 10000
                                 + (bar.Time.Hour * 100 + bar.Time.Minute);
                             }
                         }
@@ -650,15 +653,15 @@ namespace SolraRia {
         public int GetDraw_Line(int id, long tag, ref int barNo1, ref double price1, ref int barNo2, ref double price2, ref int width, ref int color, ref int style) {
             try {
                 PlotObjects.PlotObject o = GetPlotObject(id, tag);
-                if (o != null && o is PlotObjects.BazeLine) {
-                    PlotObjects.BazeLine bt = (PlotObjects.BazeLine)o;
-                    barNo1 = TransformBarNo(id, bt.barNo);
-                    price1 = bt.price;
-                    barNo2 = TransformBarNo(id, bt.barNo2);
-                    price2 = bt.price2;
-                    width = (int)bt.width;
-                    style = (int)bt.style;
-                    color = takeColor(bt.c);
+                if (o != null && o is PlotObjects.LineObject) {
+                    PlotObjects.LineObject bt = (PlotObjects.LineObject)o;
+                    barNo1 = TransformBarNo(id, bt.StartBar);
+                    price1 = bt.StartPrice;
+                    barNo2 = TransformBarNo(id, bt.EndBar);
+                    price2 = bt.EndPrice;
+                    width = (int)bt.PenWidth;
+                    style = (int)bt.LineDashStyle;
+                    color = takeColor(bt.PlotColor);
                 }
                 return 0;
             }catch (Exception ex) {
@@ -671,14 +674,14 @@ namespace SolraRia {
 
         public int GetDraw_Rectangle(int id, long tag, ref int barNo1, ref double price1, ref int barNo2, ref double price2, ref int width, ref int color) {
             PlotObjects.PlotObject o = GetPlotObject(id, tag);
-            if (o != null && o is PlotObjects.BazeHRectangle) {
-                PlotObjects.BazeHRectangle bt = (PlotObjects.BazeHRectangle)o;
-                barNo1 = TransformBarNo(id, bt.barNo);
-                price1 = bt.price;
-                barNo2 = TransformBarNo(id, bt.barNo2);
-                price2 = bt.price2;
-                width = (int)bt.width;
-                color = takeColor(bt.c);
+            if (o != null && o is PlotObjects.RectangleObject) {
+                PlotObjects.RectangleObject bt = (PlotObjects.RectangleObject)o;
+                barNo1 = TransformBarNo(id, bt.StartBar);
+                price1 = bt.StartPrice;
+                barNo2 = TransformBarNo(id, bt.EndBar);
+                price2 = bt.EndPrice;
+                width = (int)bt.PenWidth;
+                color = takeColor(bt.PlotColor);
             }
             return 0;
         }
@@ -686,9 +689,9 @@ namespace SolraRia {
         public int GetObject_PlaySound(int id, long tag, ref int fileName) {
             try {
                 PlotObjects.PlotObject o = GetPlotObject(id, tag);
-                if (o != null && o is PlotObjects.BazePlaySound) {
-                    PlotObjects.BazePlaySound bt = (PlotObjects.BazePlaySound)o;
-                    fileName = TakeStringId(id, bt.alarmSound);
+                if (o != null && o is PlotObjects.PlayObject) {
+                    PlotObjects.PlayObject bt = (PlotObjects.PlayObject)o;
+                    fileName = TakeStringId(id, bt.PlayFile);
                 }
             } catch (Exception ex) {
                 LogException("GetObject_PlaySound", ex, id);
@@ -699,12 +702,12 @@ namespace SolraRia {
         public int GetObject_Alert(int id, long tag, ref int msg, ref int foreColor, ref int backColor, ref int emailSubject) {
             try {
                 PlotObjects.PlotObject o = GetPlotObject(id, tag);
-                if (o != null && o is PlotObjects.BazeAlert) {
-                    PlotObjects.BazeAlert bt = (PlotObjects.BazeAlert)o;
-                    msg = TakeStringId(id, bt.message);
-                    foreColor = takeColor(bt.txtColor);
-                    backColor = takeColor(bt.bkColor);
-                    emailSubject = TakeStringId(id, bt.email);
+                if (o != null && o is PlotObjects.AlertObject) {
+                    PlotObjects.AlertObject bt = (PlotObjects.AlertObject)o;
+                    msg = TakeStringId(id, bt.AlertId);
+                    foreColor = takeColor(bt.AlertForeground);
+                    backColor = takeColor(bt.AlertBackground);
+                    emailSubject = TakeStringId(id, bt.SoundFile);
                 }
             } catch (Exception ex) {
                 LogException("GetObject_Alert", ex, id);
@@ -716,8 +719,10 @@ namespace SolraRia {
             Indicator ind = IndicatorList[id];
             if (ind is IIndicatorHost) {
                 IIndicatorHost indIm = (IIndicatorHost)ind;
-                int barNo = indIm.PlotObject.CurrentBar;
-                indIm.SetMouseClick(barNo - barsAgo, price);
+                PlotObjects po = indIm.PlotObject;
+                if (po != null) {
+                    indIm.SetMouseClick(po.CurrentBar - barsAgo, price);
+                }
             }
             return 0;
         }
@@ -866,14 +871,14 @@ namespace SolraRia {
                     if (q == "Width") {
                         p.Width = value;
                     } else {
-                        p.Color = Color.FromArgb(value);
+                        p.Color = Color.FromArgb(255, Color.FromArgb(value));
                     }
                     Indicator.msglog("SOLRARIA", "SetPropertyInt {0} {1} Pen :{2} {3} {4}", properyName, q, value, p.Color, p.Width);
                     pro.SetValue(ind, p, null);
                     return 0;
                 } else if (pro.PropertyType.Name == "Color") {
-                    Indicator.msglog("SOLRARIA", "SetPropertyInt COLOR {0} {1} Color :{2} {3}", properyName, q, value, Color.FromArgb(value));
-                    pro.SetValue(ind, Color.FromArgb(value), null);
+                    Indicator.msglog("SOLRARIA", "SetPropertyInt COLOR {0} {1} Color :{2} {3}", properyName, q, value, Color.FromArgb(255, Color.FromArgb(value)));
+                    pro.SetValue(ind, Color.FromArgb(255, Color.FromArgb(value)), null);
                     return 0;
                 } else if (pro.PropertyType.Name == "TimeSpan") {
                     TimeSpan ts = new TimeSpan(value/100, value % 100, 0);
@@ -1169,9 +1174,9 @@ namespace SolraRia {
             MessageRegister ms = userMsgs[scopeId];
             int value = ms.FindId(s);
             if (value < 0) {
-                value = ms.AddText(s) + 1000;                
+                value = ms.AddText(s);                
             }
-            return value;
+            return value + 1000;
         }
 
 
@@ -1184,7 +1189,7 @@ namespace SolraRia {
                 dbg = 50.1;
                 MessageRegister ms = userMsgs[id];
                 dbg = 50.2;
-                string value = ms.GetText(strId);
+                string value = ms.GetText(strId - 1000);
                 return value;
             } catch (Exception ex) {
                 LogException("GetString", ex, id);

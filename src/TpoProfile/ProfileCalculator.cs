@@ -1,6 +1,6 @@
 namespace TpoProfile
 {
-    using kbp6rjO1T;
+    using MarketProfile;
     using NinjaTrader.Data;
     using NinjaTrader.Indicator;
     using System;
@@ -53,6 +53,7 @@ namespace TpoProfile
             this.instanceId = drawFromToday;
             this.startOffset = ApiVol;
             this.indicator = indicator;
+            this.sourceBars = indicator.Bars;
             this.priceStep = tickSize;
             this.useCalendarDay = useCalendarDay;
             this.sessionStart = sessionBeginTime;
@@ -205,7 +206,7 @@ namespace TpoProfile
                 DateTime profileTime = this.GetSessionAnchor(Time);
                 // A bar later than the current session's close starts a new session. The previous
                 // session is logged first.
-                if (_currentProfile == null || _currentProfile.barCloseTime < Time)
+                if (_currentProfile == null || _currentProfile.WindowEnd < Time)
                 {
                     if (_currentProfile != null)
                     {
@@ -229,7 +230,7 @@ namespace TpoProfile
                 bool flag2 = false;
                 // Membership uses (start, close], so a bar stamped exactly at a session start
                 // belongs to the previous session.
-                if (_currentProfile != null && Time > _currentProfile.barStartTime && Time <= _currentProfile.barCloseTime)
+                if (_currentProfile != null && Time > _currentProfile.WindowStart && Time <= _currentProfile.WindowEnd)
                 {
                     flag2 = true;
                 }
@@ -237,13 +238,13 @@ namespace TpoProfile
                 {
                     foreach (ProfileSession current in this.sessions)
                     {
-                        if (Time > current.barStartTime && Time <= current.barCloseTime)
+                        if (Time > current.WindowStart && Time <= current.WindowEnd)
                         {
                             this.LogMessage("Start fill session: {0} {1} {2} {3}", new object[]
                             {
-                                current.instanceId,
-                                current.barStartTime,
-                                current.barCloseTime,
+                                current.DataIndex,
+                                current.WindowStart,
+                                current.WindowEnd,
                                 current
                             });
                             _currentProfile = current;
@@ -281,7 +282,7 @@ namespace TpoProfile
                     }
                     DateTime profileTime2 = this.GetSessionKey(Time, dateTime2, dateTime3);
                     DateTime barCloseTime;
-                    if (_currentProfile == null || _currentProfile.profileTime != profileTime2)
+                    if (_currentProfile == null || _currentProfile.SessionDate != profileTime2)
                     {
                         if (_currentProfile != null)
                         {
@@ -295,7 +296,7 @@ namespace TpoProfile
                             barCloseTime = dateTime2;
                             DateTime barStartTime = dateTime2;
                             DateTime sessionEndTime = dateTime3;
-                            ProfileSession.AlignProfileTimes(this, Time, ref barCloseTime, ref barStartTime, ref sessionEndTime);
+                            ProfileSession.ComputeSessionIndex(this, Time, ref barCloseTime, ref barStartTime, ref sessionEndTime);
                             Session = new TradingSession(barCloseTime, sessionEndTime, this.indicator, this.bracketPeriods);
                             this.sessionSlots.Add(Session);
                             this.LogMessage("Add session: {0}", new object[]
@@ -309,7 +310,7 @@ namespace TpoProfile
                     }
                 }
             }
-            _currentProfile.Update(RefBar, barIndex, Time, Open, Low, High, Close, Volume, isClosed);
+            _currentProfile.ApplyTick(RefBar, barIndex, Time, Open, Low, High, Close, Volume, isClosed);
             if (updateGUI)
             {
                 _currentProfile.VpLog();

@@ -163,14 +163,14 @@ namespace TradeExecution
 			/// <summary>
 			/// Cancel an existing working order
 			/// </summary>
-			internal void CancelIfOpen()
+			internal void CancelIfOpen(bool refresh = true)
 			{
 				// Settled orders are skipped, so a final order is never cancelled twice.
 				if (!IsSettled)
 				{
 					if (OrderId != null)
 					{
-						owner.CancelOrder(OrderId);
+						owner.CancelOrder(OrderId, refresh);
 					}
 				}
 			}
@@ -681,7 +681,7 @@ namespace TradeExecution
 			// in some cases entry order was never add
 			if ( !entryOrderInfo.IsSettled && totalCovered != 0)
 			{
-				entryOrderInfo.CancelIfOpen();
+				entryOrderInfo.CancelIfOpen(false);
 			}
 			NotifyOrderUpdate();
 			// Calling ProcessPendingChanges here resizes stops and targets to the new fill. For
@@ -1091,7 +1091,7 @@ namespace TradeExecution
 		/// cancel a working order
 		/// </summary>
 		/// <param name="ibOrderId"></param>
-		private int CancelOrder(string ibOrderId)
+		private int CancelOrder(string ibOrderId, bool refresh = true)
 		{
 			int cmdResult = -1;
 			if (ibOrderId != null)
@@ -1100,8 +1100,8 @@ namespace TradeExecution
 				log("Cancel order id {0} result {1}", ibOrderId, cmdResult);
 			}
 			// Each cancel triggers a full refresh, so cancelling several orders polls the broker
-			// once per order.
-			UpdatePositionStatus();
+			// once per order; a cancel sent from within the refresh leaves it to the next one.
+			if (refresh) UpdatePositionStatus();
 			return cmdResult;
 		}
 
@@ -1182,8 +1182,8 @@ namespace TradeExecution
 		private string getOrderSymbol(string line)
 		{
 			string[] tok = line.Split('_');
-			// The symbol is the second-to-last field because the id ends with the direction.
-			return tok[tok.Length-2];
+			// The symbol is the third-to-last field because the id ends with the common id and the direction.
+			return tok[tok.Length-3];
 		}
 		
 		private string getOrderRollSymbol(string line)

@@ -20,6 +20,8 @@ using System.Security.Cryptography.X509Certificates;
 
 using Final;
 using SessionStorage;
+using Licensing2;
+using ChartModes;
 
 namespace App.Licensing
 {
@@ -81,10 +83,10 @@ namespace App.Licensing
                     nameValues.MachineId = MachineId;
                     nameValues.ProductType = productType;
                     nameValues.ProductName = productName;
-                    nameValues.VendorName = vendorName;
-                    nameValues.VendorInfo = vendorInfo;
+                    nameValues.RecipientEmail = vendorName;
+                    nameValues.WebsiteUrl = vendorInfo;
                     nameValues.Version = version;
-                    nameValues.LicenseChecked += licenseChecked;
+                    nameValues.ActivationCallback += licenseChecked;
 
                     records.Add(key, nameValues);
                 }
@@ -144,9 +146,9 @@ namespace App.Licensing
                 SaveCachedLicense(nameValues);
             }
 
-            if (nameValues.Status != LicenseStatus.Success)
+            if (nameValues.Status != LicenseStatus.Valid)
             {
-                if (nameValues.Status == LicenseStatus.Trial)
+                if (nameValues.Status == LicenseStatus.InTrial)
                 {
                     if (nameValues.ExpiryDate >= System.DateTime.Now.AddDays(4))
                         return;
@@ -165,7 +167,7 @@ namespace App.Licensing
 
         private static bool IsLicensed(LicenseRecord nameValues)
         {
-            return (nameValues.IsCached == true || nameValues.Status == LicenseStatus.Success || nameValues.Status == LicenseStatus.Trial);
+            return (nameValues.IsCached == true || nameValues.Status == LicenseStatus.Valid || nameValues.Status == LicenseStatus.InTrial);
         }
                
 
@@ -385,7 +387,7 @@ namespace App.Licensing
                     {
                         LogMessage("ServerCheckLicense1 inner exception {0}", Resp.GetType().FullName);
                         LogMessage("ServerCheckLicense2 inner exception {0}", Resp.InnerException.Message);
-                        LogMessage("ServerCheckLicense3 exception {0}", Resp.InnerException.StackTrace.ToString());
+                        LogMessage("ServerCheckLicense3 exception {0}", Resp.InnerException.StackTrace);
                     }
 
                     string m = "";
@@ -427,7 +429,7 @@ namespace App.Licensing
         {
             authService.Url = serverUrl;
 
-            string confirmation = authService.ActivateMachine(nameValues.VendorCode, nameValues.ModuleName, nameValues.MachineId, nameValues.ActivationKey);
+            string confirmation = authService.ActivateMachine(nameValues.VendorCode, nameValues.ModuleName, nameValues.MachineId, nameValues.LicenseKey);
             StringReader reader = new StringReader(confirmation);
             XmlTextReader xmlReader = new XmlTextReader(reader);
             xmlReader.XmlResolver = null;
@@ -450,7 +452,7 @@ namespace App.Licensing
         internal void ShowLicenseDialog(LicenseRecord nameValues)
         {
  
-            LicenseDialog dialog = new LicenseDialog(this,  nameValues);
+            LicenseActivation.ActivationForm dialog = new LicenseActivation.ActivationForm(this,  nameValues);
             dialog.Show();
         }
 
@@ -466,7 +468,7 @@ namespace App.Licensing
 
         private void ValidateMachine(LicenseRecord nameValues)
         {
-            if (nameValues.Status == LicenseStatus.Success || nameValues.Status == LicenseStatus.Trial)
+            if (nameValues.Status == LicenseStatus.Valid || nameValues.Status == LicenseStatus.InTrial)
             {
                 if (nameValues.ExpiryDate < (DateTime.Now) ||  nameValues.MachineId != MachineId)
                 {

@@ -11,12 +11,23 @@ namespace NinjaTrader.Cbi
             get {return null; }
         }
         /// <summary>
-        /// Always returns null and creates no order.
+        /// Creates an order of this account; it goes out with Submit.
         /// </summary>
         public Order CreateOrder(Instrument instrument, OrderAction action, OrderType orderType, TimeInForce timeInForce, int quantity,
             double limitPrice, double stopPrice, string oco, string name)
         {
-            return null;
+            Order order = new Order();
+            order.Account = this;
+            order.Instrument = instrument;
+            order.OrderAction = action;
+            order.OrderType = orderType;
+            order.TimeInForce = timeInForce;
+            order.Quantity = quantity;
+            order.LimitPrice = limitPrice;
+            order.StopPrice = stopPrice;
+            order.Oco = oco;
+            order.Name = name;
+            return order;
         }
     }
 }

@@ -285,8 +285,7 @@ namespace NinjaTrader.Cbi
 		public double StopPrice
 		{
 			get{return stopPrice;}
-			set
-			{}
+			set{stopPrice = value;}
 		}
 		/// <summary>
 		/// NO API IMPLEMENTATION - TRADESTATION ATI FEATURE ONLY

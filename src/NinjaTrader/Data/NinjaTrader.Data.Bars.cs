@@ -80,7 +80,7 @@ namespace NinjaTrader.Data
             {
                 throw new ArgumentOutOfRangeException("index", index, "Cbi.Item: Index out of range from 0 to " + this.Count);
             }
-            return new BarAccessor(this, index);
+            return new BarViews.BarAccessor(this, index);
         }
 
         /// <summary>

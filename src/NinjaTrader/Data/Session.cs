@@ -34,13 +34,17 @@ namespace NinjaTrader.Data
 		}
 
 		/// <summary>
-		/// Always hands back the fixed start and end given to the constructor, whatever time is
-		/// passed.
+		/// Hands back the session (begin, end] that holds time, at the times of day given to the
+		/// constructor; equal times make a 24-hour session.
 		/// </summary>
 		public bool GetNextBeginEnd(DateTime time, out DateTime begin, out DateTime end)
 		{
-			begin = this.dto;
-			end = this.dtp;
+			begin = time.Date.Add(this.dto.TimeOfDay);
+			if (begin >= time)
+				begin = begin.AddDays(-1);
+			end = begin.Date.Add(this.dtp.TimeOfDay);
+			while (end <= begin)
+				end = end.AddDays(1);
 
 			return true;
 		}

@@ -5,7 +5,7 @@ namespace NinjaTrader.Gui
 	/// <summary>
 	/// Class that holds global variables
 	/// </summary>
-	public class Globals
+	public class Globals : NinjaTrader.Cbi.Globals
 	{
 		/// <summary>
 		/// Application icon

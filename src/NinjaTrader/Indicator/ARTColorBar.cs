@@ -20,7 +20,7 @@ namespace NinjaTrader.Indicator
 	/// </summary>
 	[Description("ART® ColorBars")]
 	[Gui.Design.DisplayName(" ART® ColorBars")]
-	public class ARTColorBar : Indicator, IndicatorHosting.IChartOverlay
+	public class ARTColorBar : Indicator, IndicatorHosting.IIndicatorHost
 	{
 		#region Variables
 
@@ -93,7 +93,7 @@ namespace NinjaTrader.Indicator
 			Overlay				= true;
 
 			// Set license data to product, we used the indicator name.
-			if (License.MachineId != _devMachineId)
+			if (NinjaTrader.Cbi.License.MachineId != _devMachineId)
 			{
 				VendorLicense("SelsaTro", "ART", "http://www.selsatro.example/", "support@selsatro.example");
 			}
@@ -111,7 +111,14 @@ namespace NinjaTrader.Indicator
 		protected override void OnBarUpdate()
 		{
 			if (!IsLicensed()) return;
+			OnLicensedBarUpdate();
+		}
 
+		/// <summary>
+		/// The colour rule, run once the licence check has passed.
+		/// </summary>
+		internal void OnLicensedBarUpdate()
+		{
 			double average = (High[0] + Low[0])/2;
 
 

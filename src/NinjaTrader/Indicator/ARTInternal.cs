@@ -5,10 +5,9 @@ using System.Drawing;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Windows;
-using System.Windows.Input;
 using System.Windows.Forms;
 using NinjaTrader.Data;
+using NinjaTrader.Gui.Chart;
 
 #endregion Using declarations
 
@@ -86,8 +85,8 @@ namespace NinjaTrader.Indicator
 		{
 			get
 			{
-				log("Query license status {0}", ARTColorBar.licenseValid2);
-				if (!ARTColorBar.licenseValid2) return "invalid";
+				log("Query license status {0}", NinjaTrader.Indicator.ARTColorBar.licenseValid2);
+				if (!NinjaTrader.Indicator.ARTColorBar.licenseValid2) return "invalid";
 				return "valid";
 			}
 		}
@@ -96,7 +95,7 @@ namespace NinjaTrader.Indicator
 		{
 			
 			// Nothing is hooked, created or updated until the license check passes.
-			if (!ARTColorBar.IsLicensed()) return;
+			if (!NinjaTrader.Indicator.ARTColorBar.IsLicensed()) return;
 			CurrentBarIndex=CurrentBar;
 			try
 			{	

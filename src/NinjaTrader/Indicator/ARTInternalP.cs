@@ -16,7 +16,7 @@ namespace NinjaTrader.Indicator
 	/// PlotObjects, converting the engine's bar offsets on the way.
 	/// </summary>
 	[Description("Internal")]
-    public class ARTInternalP : Indicator, IChartOverlay
+    public class ARTInternalP : Indicator, IndicatorHosting.IIndicatorHost
     {
         private const bool finalOutput = true;
         private const bool finalSupport = false;
@@ -75,10 +75,10 @@ namespace NinjaTrader.Indicator
             {
                 string str3 = "Check license status {0}";
                 object[] oArr3 = new object[1];
-                oArr3[0] = ARTColorBar.LicensePass;
+                oArr3[0] = NinjaTrader.Indicator.ARTColorBar.licenseValid2;
                 log(str3, oArr3);
 
-                if (!ARTColorBar.LicensePass)
+                if (!NinjaTrader.Indicator.ARTColorBar.licenseValid2)
                     return "invalid";
 
                 return "valid";
@@ -115,8 +115,16 @@ namespace NinjaTrader.Indicator
             {
                 // Every update stops here while the licence check fails. Nothing is created or
                 // drawn in that case.
-                if (!ARTColorBar.IsLicenseValid())
+                if (!NinjaTrader.Indicator.ARTColorBar.IsLicensed())
                     return;
+                OnLicensedBarUpdate();
+            }
+
+            /// <summary>
+            /// The rest of OnBarUpdate, run once the licence check has passed.
+            /// </summary>
+            internal void OnLicensedBarUpdate()
+            {
 
                 // ChartControl must be null, so the indicator only runs hosted by other code and
                 // never on a chart a user can see.
@@ -141,11 +149,11 @@ namespace NinjaTrader.Indicator
                         impl = new ARTPyramidsRTImpl(this);
 
                         plotObject = new PlotObjects(this, ChartControl);
-                        plotObject.useIndicatorAlerts = useIndicatorAlerts;
-                        plotObject.Initialise();
+                        plotObject.IsTracking = useIndicatorAlerts;
+                        plotObject.ClearObjects();
                     }
 
-                    plotObject.InitRow(CurrentBar);
+                    plotObject.SetBar(CurrentBar);
 
                     debugTag = 3;
 
@@ -193,7 +201,7 @@ namespace NinjaTrader.Indicator
             {
                 if (useIndicatorAlerts)
                 {
-                    plotObject.AddNotification(new PlotObjects.SoundAlert(strFileName));
+                    plotObject.RegisterObject(new PlotObjects.PlayObject(strFileName));
                 }
                 // Updated even when indicator alerts are off, so the once-per-bar limit applies
                 // whichever alert route is used.
@@ -213,7 +221,7 @@ namespace NinjaTrader.Indicator
             // The platform alert id is the type name followed by the instrument name.
             if (this.useIndicatorAlerts)
             {
-                this.plotObject.AddNotification(new PlotObjects.AlertMessage(msg, fontColor, backColor, ""));
+                this.plotObject.RegisterObject(new PlotObjects.AlertObject(msg, fontColor, backColor, ""));
             }
             else
             {
@@ -276,7 +284,7 @@ namespace NinjaTrader.Indicator
 
         public void drawLineRelative(int barIndex1, double eprice, int barIndex2, double dprice, int iPS_SOLID, int width, Color clr, string Ctag)
         {
-            this.plotObject.drawLine("LINE:" + Ctag, plotAgo(barIndex1), eprice, plotAgo(barIndex2), dprice, clr, DashStyle.Solid, width);
+            this.plotObject.AddStyledLine("LINE:" + Ctag, plotAgo(barIndex1), eprice, plotAgo(barIndex2), dprice, clr, DashStyle.Solid, width);
         }
 
         /// <summary>
@@ -285,7 +293,7 @@ namespace NinjaTrader.Indicator
         /// </summary>
         public void removeLine(string str)
         {
-            plotObject.removeObject("LINE:" + str);
+            plotObject.RemoveByTag("LINE:" + str);
 
             int value;
             if (barsByTag.TryGetValue(str, out value))
@@ -303,10 +311,10 @@ namespace NinjaTrader.Indicator
             // The shape flags are bit masks. Square takes priority over both triangle directions.
             if ((eShape1 & (int)ARTtoInd.SV_Square) > 0)
             {
-                PlotObjects.ShapeObject shp = this.plotObject.drawSquare("SQUARE:" + iLast.ToString(), plotAgo(iVal1), iVal2, strColor);
-                shp.Large = false;
-                shp.bScreenSizeBar = false;
-                shp.iLineWidth = 5;
+                PlotObjects.MarkerObject shp = this.plotObject.AddSquare("SQUARE:" + iLast.ToString(), plotAgo(iVal1), iVal2, strColor);
+                shp.IsHollow = false;
+                shp.HasOutline = false;
+                shp.MarkerSize = 5;
             }
             else
             {
@@ -320,10 +328,10 @@ namespace NinjaTrader.Indicator
                     shapeUpRow = true;
 
                 
-                PlotObjects.ShapeObject shp = this.plotObject.AddShape("TRIANGLE:" + iLast.ToString(), plotAgo(iVal1), iVal2, strColor, null, shapeUpRow);
-                shp.Large = false;
-                shp.bScreenSizeBar = false;
-                shp.iLineWidth = 4;
+                PlotObjects.MarkerObject shp = this.plotObject.AddTriangle("TRIANGLE:" + iLast.ToString(), plotAgo(iVal1), iVal2, strColor, null, shapeUpRow);
+                shp.IsHollow = false;
+                shp.HasOutline = false;
+                shp.MarkerSize = 4;
             }
         }
 
@@ -350,20 +358,20 @@ namespace NinjaTrader.Indicator
             else
                 clr1 = bullColor;
 
-            PlotObjects.TextObject tr = this.plotObject.drawStaticTextRelative(Btag, strB, plotAgo(barIndex), dprice, clr1, fnt, sa, Color.Empty, Color.Empty, 1);
-            tr.saV = StringAlignment.Near;
+            PlotObjects.TextObject tr = this.plotObject.AddText(Btag, strB, plotAgo(barIndex), dprice, clr1, fnt, sa, Color.Empty, Color.Empty, 1);
+            tr.LabelVerticalAlign = StringAlignment.Near;
 
             // SD_Top is checked before BackArrow, so when both flags are set the text is anchored
             // near the top with the bear background.
             if ((iButtonVal & (int)ARTtoInd.SD_Top) > 0)
             {
-                tr.saV = StringAlignment.Near;
-                tr.BackColor = bearColor;
+                tr.LabelVerticalAlign = StringAlignment.Near;
+                tr.FillColor = bearColor;
             }
             else if ((iButtonVal & (int)ARTtoInd.SV_BackArrow) > 0)
             {
-                tr.saV = StringAlignment.Far;
-                tr.BackColor = bullColor;
+                tr.LabelVerticalAlign = StringAlignment.Far;
+                tr.FillColor = bullColor;
             }
         }
         #region IndicatorMethods

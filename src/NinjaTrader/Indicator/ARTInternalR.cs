@@ -18,7 +18,7 @@ namespace NinjaTrader.Indicator
     /// ARTInternalR runs the reversal logic without a chart and records its signals
     /// </summary>
     [Description("Internal")]
-    public class ARTInternalR : Indicator, IChartOverlay
+    public class ARTInternalR : Indicator, IndicatorHosting.IIndicatorHost
     {
         /// <summary>
         /// Minimum of 1 is enforced by the GraphicOffsetLength setter.
@@ -117,8 +117,8 @@ namespace NinjaTrader.Indicator
             get 
             {
                 // Maps the shared licence flag to the strings "valid" and "invalid".
-                log("Query license status {0}", ARTColorBar.licenseValid2);
-                if (!ARTColorBar.licenseValid2) 
+                log("Query license status {0}", NinjaTrader.Indicator.ARTColorBar.licenseValid2);
+                if (!NinjaTrader.Indicator.ARTColorBar.licenseValid2) 
                 {
                     return "invalid";
                 }
@@ -137,8 +137,16 @@ namespace NinjaTrader.Indicator
         protected override void OnBarUpdate()
         {
             // Until the licence check passes, nothing is created, processed or recorded.
-            if ((!ARTColorBar.IsLicensed()))
+            if ((!NinjaTrader.Indicator.ARTColorBar.IsLicensed()))
                 return;
+            OnLicensedBarUpdate();
+        }
+
+        /// <summary>
+        /// The rest of OnBarUpdate, run once the licence check has passed.
+        /// </summary>
+        internal void OnLicensedBarUpdate()
+        {
 
             // The helper only runs without a chart, so the ChartControl passed to PlotObjects
             // below is always null.

@@ -443,7 +443,7 @@ public class ARTPyramidsRTImpl
         /// </summary>
         private void PlaySignalSound(bool primary, VSound sounds, VVoice vo, string toneFile, string maleFile, string femaleFile)
         {
-            if (vo == VVoice.None)
+            if (vo == VVoice.Off)
             {
                 if (sounds == VSound.All || (primary && sounds == VSound.POnly) || sounds == VSound.MPOnly)
                 {
@@ -496,7 +496,7 @@ public class ARTPyramidsRTImpl
             }
             // Labels are only "P" or "MP". "MP" selects the minus signal type, and every other
             // value selects the plain pattern type.
-            m_PyramidsPRO.SetPattern(bar - lastBar, (label == "MP" ? ArtSignalType.BearMinusPattern : ArtSignalType.BearPattern), Convert.ToString(bar) + "LSBR", basePrice);
+            m_PyramidsPRO.SetPattern(bar - lastBar, (label == "MP" ? ArtSignalType.BearMP : ArtSignalType.BearP), Convert.ToString(bar) + "LSBR", basePrice);
         }
 
         private void DrawBullMarks(int bar, double price, double basePrice, string label, double theTicks, int textFontSize)
@@ -509,7 +509,7 @@ public class ARTPyramidsRTImpl
             {
                 m_PyramidsPRO.drawTextRelative(bar - lastBar, basePrice - theTicks, label, textColor, warnColor, 133, null, textFontSize, Convert.ToString(bar) + "HSBT");
             }
-            m_PyramidsPRO.SetPattern(bar - lastBar, (label == "MP" ? ArtSignalType.BullMinusPattern : ArtSignalType.BullPattern), Convert.ToString(bar) + "HSBR", basePrice);
+            m_PyramidsPRO.SetPattern(bar - lastBar, (label == "MP" ? ArtSignalType.BullMP : ArtSignalType.BullP), Convert.ToString(bar) + "HSBR", basePrice);
         }
 
         internal void ProcessBars(int currentBar, int rangeBars, bool _signalOnTop, bool _showCaution, int minPivotCount,
@@ -721,7 +721,7 @@ public class ARTPyramidsRTImpl
 	            	StorePattern(pivotLowBar, pivotLow, lastBar - 3, pivotHigh, -1, bearCount, anchorBar);
 	            	pendingHigh = pivotHigh;
 	            	pendingLow = pivotLow;
-	            	m_PyramidsPRO.SetPattern(pivotLowBar - lastBar, (pivotLow > pivotHigh ? ArtSignalType.BullSetup : ArtSignalType.BearSetup), Convert.ToString(pivotLowBar) + "LSBR", pivotHigh);
+	            	m_PyramidsPRO.SetPattern(pivotLowBar - lastBar, (pivotLow > pivotHigh ? ArtSignalType.BullUnconfirmed : ArtSignalType.BearUnconfirmed), Convert.ToString(pivotLowBar) + "LSBR", pivotHigh);
 	            }
 
 					m_PyramidsPRO.debugTag = 18.00;
@@ -740,7 +740,7 @@ public class ARTPyramidsRTImpl
 	            	StorePattern(pivotHighBar, pivotHigh, lastBar - 3, pivotLow, 1, bullCount, anchorBar);
 	            	pendingHigh = pivotHigh;
 	            	pendingLow = pivotLow;
-	            	m_PyramidsPRO.SetPattern(pivotHighBar - lastBar, (pivotLow < pivotHigh ? ArtSignalType.BullSetup : ArtSignalType.BearSetup), Convert.ToString(pivotHighBar) + "HSBR", pivotLow);
+	            	m_PyramidsPRO.SetPattern(pivotHighBar - lastBar, (pivotLow < pivotHigh ? ArtSignalType.BullUnconfirmed : ArtSignalType.BearUnconfirmed), Convert.ToString(pivotHighBar) + "HSBR", pivotLow);
 	            }
 
 					m_PyramidsPRO.debugTag = 21.00;

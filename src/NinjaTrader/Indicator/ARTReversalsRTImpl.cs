@@ -126,7 +126,7 @@ namespace NinjaTrader.Indicator
 		/// Handles one call for the current bar. It checks pending signals for confirmation, void
 		/// or exit, looks for new 1B and 2B reversal bars, and then stores this bar's setup for the
 		/// next call. State carries over between calls, so calls must follow the bars in order. Run
-		/// modes other than All and Long only run the final setup step.
+		/// modes other than Quick and Long only run the final setup step.
 		/// </summary>
 		internal void ProcessBar(int CurrentBar,
 			System.DateTime Now,
@@ -174,7 +174,7 @@ namespace NinjaTrader.Indicator
 
 			if (!ind.IsIntraday())
 			{
-				if (methodRunMode == VRunMode.All) {
+				if (methodRunMode == VRunMode.Quick) {
 					// The per-call flags start false and turn true only for patterns found in this
 					// call.
 					Last_msg_dayCount = CurrentBar;
@@ -202,7 +202,7 @@ namespace NinjaTrader.Indicator
 							confirmedDirection = 1;
 							// With no voice chosen, the generic sound plays only when sound is
 							// true; the Male and Female voices play whatever sound is.
-							if (soundVoice == VVoice.None) {
+							if (soundVoice == VVoice.Off) {
 								if (sound) {
 									ind.Alert_playSound("confirm.wav");
 								}
@@ -223,7 +223,7 @@ namespace NinjaTrader.Indicator
 							Rev_Active = false;
 							last_exitMSG_dayCount = CBRTotalBars;
 							confirmedDirection = -1;
-							if (soundVoice == VVoice.None) {
+							if (soundVoice == VVoice.Off) {
 								if (sound) {
 									ind.Alert_playSound("confirm.wav");
 								}
@@ -293,7 +293,7 @@ namespace NinjaTrader.Indicator
 						if (!Rev_Active) {
 							if (confirmedDirection > 0 && ind.low() < exitPrice) {
 								Rev_Active = true;
-								if (soundVoice == VVoice.None) {
+								if (soundVoice == VVoice.Off) {
 									if (sound) {
 										ind.Alert_playSound("r.void.wav");
 									}
@@ -306,7 +306,7 @@ namespace NinjaTrader.Indicator
 							}
 							if (confirmedDirection < 0 && ind.high() > exitPrice) {
 								Rev_Active = true;
-								if (soundVoice == VVoice.None) {
+								if (soundVoice == VVoice.Off) {
 									if (sound) {
 										ind.Alert_playSound("r.void.wav");
 									}
@@ -415,7 +415,7 @@ namespace NinjaTrader.Indicator
 								&& ind.low(-1) <= ind.low()
 								&& bullishBarSetup // Bullish Reversal Bar
 								&& revLo51 > ind.low(-1)
-								&& barType == VBarType.Regular
+								&& barType == VBarType.Conservative
 								&& fourBarDownTrend) {
 								ind.drawShapeRelative(0, ind.low() - (2.0 * offset), 1, "http://www.chart-guide.example/esignal/2BullRevC.html", bullArrowColor, 2, (CBRTotalBars + "BullR2C"));
 								if (flagCheckBoxDrawNumbers) {
@@ -471,7 +471,7 @@ namespace NinjaTrader.Indicator
 								&& ind.high(-1) >= ind.high()
 								&& bearishBarSetup
 								&& revHi51 < ind.high(-1)
-								&& barType == VBarType.Regular
+								&& barType == VBarType.Conservative
 								&& fourBarUpTrend) // Bearish Reversal Bar
 							{
 								CBRShortRevDn2 = true;
@@ -534,7 +534,7 @@ namespace NinjaTrader.Indicator
 								&& ind.low(-1) <= ind.low()
 								&& bullishBarSetup // Bullish Reversal Bar
 								&& revLo51 > ind.low(-1)
-								&& barType == VBarType.Regular
+								&& barType == VBarType.Conservative
 								&& fourBarDownTrend) {
 								ind.drawShapeRelative(0, ind.low() - (2.0 * offset), 1, "http://www.chart-guide.example/esignal/2BullRevC.html", bullArrowColor, 2, (CBRTotalBars + "BullR2C"));
 								if (flagCheckBoxDrawNumbers) {
@@ -575,7 +575,7 @@ namespace NinjaTrader.Indicator
 								&& ind.high(-1) >= ind.high()
 								&& bearishBarSetup
 								&& revHi51 < ind.high(-1)
-								&& barType == VBarType.Regular
+								&& barType == VBarType.Conservative
 								&& fourBarUpTrend) {
 								CBRShortRevDn2 = true;
 								ind.drawShapeRelative(
@@ -722,7 +722,7 @@ namespace NinjaTrader.Indicator
 					}
 				}
 
-				// Runs the same sequence of steps as the All block above. Only one of the two runs
+				// Runs the same sequence of steps as the Quick block above. Only one of the two runs
 				// because methodRunMode holds a single value.
 				if (methodRunMode == VRunMode.Long) {
 					Last_msg_dayCount = CurrentBar;
@@ -745,7 +745,7 @@ namespace NinjaTrader.Indicator
 							Rev_Active = false;
 							last_exitMSG_dayCount = CBRTotalBars;
 							confirmedDirection = 1;
-							if (soundVoice == VVoice.None) {
+							if (soundVoice == VVoice.Off) {
 								if (sound) {
 									ind.Alert_playSound("confirm.wav");
 								}
@@ -764,7 +764,7 @@ namespace NinjaTrader.Indicator
 							Rev_Active = false;
 							last_exitMSG_dayCount = CBRTotalBars;
 							confirmedDirection = -1;
-							if (soundVoice == VVoice.None) {
+							if (soundVoice == VVoice.Off) {
 								if (sound) {
 									ind.Alert_playSound("confirm.wav");
 								}
@@ -781,7 +781,7 @@ namespace NinjaTrader.Indicator
 							if (bullRevSeq == 1) {
 								ind.drawShapeRelative(revBarOffset, ind.low(revBarOffset) - (2.0 * offset), 4, "http://www.chart-guide.example/esignal/1BullRevC.html", bullBarColor, 2, (CBRTotalBars + revBarOffset) + "BullRC");
 								if (flagCheckBoxDrawNumbers) {
-									ind.drawTextRelative(revBarOffset, ind.low(revBarOffset) - (3.0 * offset), "1B", bullArrowColor, bearBarColor, 421, null, fontSal, CBRLabel);
+									ind.drawTextRelative(revBarOffset, ind.low(revBarOffset) - (3.0 * offset), "1B", bullBarColor, bearBarColor, 421, null, fontSal, CBRLabel);
 								} else {
 									ind.clearText(CBRLabel);
 								}
@@ -789,7 +789,7 @@ namespace NinjaTrader.Indicator
 							if (bullRevSeq == 2) {
 								ind.drawShapeRelative(revBarOffset, ind.low(revBarOffset) - (2.0 * offset), 1, "http://www.chart-guide.example/esignal/2BullRevC.html", bullBarColor, 2, (CBRTotalBars + revBarOffset) + "BullR2C");
 								if (flagCheckBoxDrawNumbers) {
-									ind.drawTextRelative(revBarOffset, ind.low(revBarOffset) - (3.0 * offset), "2B", bullArrowColor, bearBarColor, 421, null, fontSal, CBRLabel);
+									ind.drawTextRelative(revBarOffset, ind.low(revBarOffset) - (3.0 * offset), "2B", bullBarColor, bearBarColor, 421, null, fontSal, CBRLabel);
 								} else {
 									ind.clearText(CBRLabel);
 								}
@@ -801,7 +801,7 @@ namespace NinjaTrader.Indicator
 							if (bearRevSeq == -1) {
 								ind.drawShapeRelative(revBarOffset, ind.high(revBarOffset) + (2.0 * offset), 4, "http://www.chart-guide.example/esignal/1BearRevC.html", bullBarColor, 2, (CBRTotalBars + revBarOffset) + "BearRC");
 								if (flagCheckBoxDrawNumbers) {
-									ind.drawTextRelative(revBarOffset, ind.high(revBarOffset) + (3.0 * offset), "1B", Color.Blue, bearBarColor, 229, null, fontSal, CBRLabel);
+									ind.drawTextRelative(revBarOffset, ind.high(revBarOffset) + (3.0 * offset), "1B", bullBarColor, bearBarColor, 229, null, fontSal, CBRLabel);
 								} else {
 									ind.clearText(CBRLabel);
 								}
@@ -809,7 +809,7 @@ namespace NinjaTrader.Indicator
 							if (bearRevSeq == -2) {
 								ind.drawShapeRelative(revBarOffset, ind.high(revBarOffset) + (2.0 * offset), 1, "http://www.chart-guide.example/esignal/2BearRevC.html", bullBarColor, 2, (CBRTotalBars + revBarOffset) + "BearR2C");
 								if (flagCheckBoxDrawNumbers) {
-									ind.drawTextRelative(revBarOffset, ind.high(revBarOffset) + (3.0 * offset), "2B", Color.Blue, bearBarColor, 229, null, fontSal, CBRLabel);
+									ind.drawTextRelative(revBarOffset, ind.high(revBarOffset) + (3.0 * offset), "2B", bullBarColor, bearBarColor, 229, null, fontSal, CBRLabel);
 								} else {
 									ind.clearText(CBRLabel);
 								}
@@ -818,7 +818,7 @@ namespace NinjaTrader.Indicator
 						if (!Rev_Active) {
 							if (confirmedDirection > 0 && ind.low() < exitPrice) {
 								Rev_Active = true;
-								if (soundVoice == VVoice.None) {
+								if (soundVoice == VVoice.Off) {
 									if (sound) {
 										ind.Alert_playSound("r.void.wav");
 									}
@@ -831,7 +831,7 @@ namespace NinjaTrader.Indicator
 							}
 							if (confirmedDirection < 0 && ind.high() > exitPrice) {
 								Rev_Active = true;
-								if (soundVoice == VVoice.None) {
+								if (soundVoice == VVoice.Off) {
 									if (sound) {
 										ind.Alert_playSound("r.void.wav");
 									}
@@ -914,7 +914,7 @@ namespace NinjaTrader.Indicator
 								&& ind.low(-1) <= ind.low()
 								&& bullishBarSetup // Bullish Reversal Bar
 								&& revLo51 > ind.low(-1)
-								&& barType == VBarType.Regular
+								&& barType == VBarType.Conservative
 								&& fourBarDownTrend) {
 								ind.drawShapeRelative(0, ind.low() - (2.0 * offset), 1, "http://www.chart-guide.example/esignal/2BullRevC.html", bullArrowColor, 2, (CBRTotalBars + "BullR2C"));
 								if (flagCheckBoxDrawNumbers) {
@@ -975,7 +975,7 @@ namespace NinjaTrader.Indicator
 								&& ind.high(-1) >= ind.high()
 								&& bearishBarSetup
 								&& revHi51 < ind.high(-1)
-								&& barType == VBarType.Regular
+								&& barType == VBarType.Conservative
 								&& fourBarUpTrend) // Bearish Reversal Bar
 							{
 								CBRShortRevDn2 = true;
@@ -1041,7 +1041,7 @@ namespace NinjaTrader.Indicator
 								&& ind.low(-1) <= ind.low()
 								&& bullishBarSetup // Bullish Reversal Bar
 								&& revLo51 > ind.low(-1)
-								&& barType == VBarType.Regular
+								&& barType == VBarType.Conservative
 								&& fourBarDownTrend) {
 								ind.drawShapeRelative(0, ind.low() - (2.0 * offset), 1, "http://www.chart-guide.example/esignal/2BullRevC.html", bullArrowColor, 2, (CBRTotalBars + "BullR2C"));
 								if (flagCheckBoxDrawNumbers) {
@@ -1097,7 +1097,7 @@ namespace NinjaTrader.Indicator
 								&& ind.high(-1) >= ind.high()
 								&& bearishBarSetup
 								&& revHi51 < ind.high(-1)
-								&& barType == VBarType.Regular
+								&& barType == VBarType.Conservative
 								&& fourBarUpTrend) {
 								CBRShortRevDn2 = true;
 								ind.drawShapeRelative(
@@ -1242,7 +1242,7 @@ namespace NinjaTrader.Indicator
 				// and it judges the bar that just closed (offset -1). Every index in this block is
 				// therefore one bar further back than in the daily branch. Later calls on the same
 				// bar skip to the live checks further down.
-				if (methodRunMode == VRunMode.All && Last_msg_dayCount != CurrentBar) {
+				if (methodRunMode == VRunMode.Quick && Last_msg_dayCount != CurrentBar) {
 					Last_msg_dayCount = CurrentBar;
 					CBRShortRevUp = false;
 					CBRShortRevDn = false;
@@ -1358,7 +1358,7 @@ namespace NinjaTrader.Indicator
 									&& ind.low(-2) <= ind.low(-1)
 									&& lastBullishBarSetup // Bullish Reversal Bar
 									&& revLo51 > ind.low(-2)
-									&& barType == VBarType.Regular
+									&& barType == VBarType.Conservative
 									&& fourBarDownTrend) {
 									ind.drawShapeRelative(-1, ind.low(-1) - (2.0 * offset), 1, "http://www.chart-guide.example/esignal/2BullRevC.html", bullArrowColor, 2, (Last_msg_dayCount + "BullR2C"));
 									if (flagCheckBoxDrawNumbers) {
@@ -1420,7 +1420,7 @@ namespace NinjaTrader.Indicator
 									&& ind.high(-2) >= ind.high(-1)
 									&& lastBearishBarSetup
 									&& revHi51 < ind.high(-2)
-									&& barType == VBarType.Regular
+									&& barType == VBarType.Conservative
 									&& fourBarUpTrend) // Bearish Reversal Bar
 								{
 									CBRShortRevDn2 = true;
@@ -1482,7 +1482,7 @@ namespace NinjaTrader.Indicator
 									&& ind.low(-2) <= ind.low(-1)
 									&& lastBullishBarSetup // Bullish Reversal Bar
 									&& revLo51 > ind.low(-2)
-									&& barType == VBarType.Regular
+									&& barType == VBarType.Conservative
 									&& fourBarDownTrend) {
 									ind.drawShapeRelative(-1, ind.low(-1) - (2.0 * offset), 1, "http://www.chart-guide.example/esignal/2BullRevC.html", bullArrowColor, 2, (Last_msg_dayCount + "BullR2C"));
 									if (flagCheckBoxDrawNumbers) {
@@ -1540,7 +1540,7 @@ namespace NinjaTrader.Indicator
 									&& ind.high(-2) >= ind.high(-1)
 									&& lastBearishBarSetup
 									&& revHi51 < ind.high(-2)
-									&& barType == VBarType.Regular
+									&& barType == VBarType.Conservative
 									&& fourBarUpTrend) {
 									CBRShortRevDn2 = true;
 									ind.drawShapeRelative(
@@ -1668,7 +1668,7 @@ namespace NinjaTrader.Indicator
 					}
 				}
 
-				// Runs the same sequence of steps as the intraday All block above, once per new
+				// Runs the same sequence of steps as the intraday Quick block above, once per new
 				// bar.
 				if (methodRunMode == VRunMode.Long && Last_msg_dayCount != CurrentBar) {
 					Last_msg_dayCount = CurrentBar;
@@ -1766,7 +1766,7 @@ namespace NinjaTrader.Indicator
 									&& ind.low(-2) <= ind.low(-1)
 									&& lastBullishBarSetup // Bullish Reversal Bar
 									&& revLo51 > ind.low(-2)
-									&& barType == VBarType.Regular
+									&& barType == VBarType.Conservative
 									&& fourBarDownTrend) {
 									ind.drawShapeRelative(-1, ind.low(-1) - (2.0 * offset), 1, "http://www.chart-guide.example/esignal/2BullRevC.html", bullArrowColor, 2, (Last_msg_dayCount + "BullR2C"));
 									if (flagCheckBoxDrawNumbers) {
@@ -1828,7 +1828,7 @@ namespace NinjaTrader.Indicator
 									&& ind.high(-2) >= ind.high(-1)
 									&& lastBearishBarSetup
 									&& revHi51 < ind.high(-2)
-									&& barType == VBarType.Regular
+									&& barType == VBarType.Conservative
 									&& fourBarUpTrend) // Bearish Reversal Bar
 								{
 									CBRShortRevDn2 = true;
@@ -1890,7 +1890,7 @@ namespace NinjaTrader.Indicator
 									&& ind.low(-2) <= ind.low(-1)
 									&& lastBullishBarSetup // Bullish Reversal Bar
 									&& revLo51 > ind.low(-2)
-									&& barType == VBarType.Regular
+									&& barType == VBarType.Conservative
 									&& fourBarDownTrend) {
 									ind.drawShapeRelative(-1, ind.low(-1) - (2.0 * offset), 1, "http://www.chart-guide.example/esignal/2BullRevC.html", bullArrowColor, 2, (Last_msg_dayCount + "BullR2C"));
 									if (flagCheckBoxDrawNumbers) {
@@ -1947,7 +1947,7 @@ namespace NinjaTrader.Indicator
 									&& ind.high(-2) >= ind.high(-1)
 									&& lastBearishBarSetup
 									&& revHi51 < ind.high(-2)
-									&& barType == VBarType.Regular
+									&& barType == VBarType.Conservative
 									&& fourBarUpTrend) {
 									CBRShortRevDn2 = true;
 									ind.drawShapeRelative(
@@ -2079,7 +2079,7 @@ namespace NinjaTrader.Indicator
 						// not judged as a new reversal bar.
 						last_exitMSG_dayCount = Last_msg_dayCount + 1;
 						confirmedDirection = 1;
-						if (soundVoice == VVoice.None) {
+						if (soundVoice == VVoice.Off) {
 							if (sound) {
 								ind.Alert_playSound("confirm.wav");
 							}
@@ -2098,7 +2098,7 @@ namespace NinjaTrader.Indicator
 						Rev_Active = false;
 						last_exitMSG_dayCount = Last_msg_dayCount + 1;
 						confirmedDirection = -1;
-						if (soundVoice == VVoice.None) {
+						if (soundVoice == VVoice.Off) {
 							if (sound) {
 								ind.Alert_playSound("confirm.wav");
 							}
@@ -2186,7 +2186,7 @@ namespace NinjaTrader.Indicator
 					if (!Rev_Active) {
 						if (confirmedDirection > 0 && ind.low() < exitPrice) {
 							Rev_Active = true;
-							if (soundVoice == VVoice.None) {
+							if (soundVoice == VVoice.Off) {
 								if (sound) {
 									ind.Alert_playSound("r.void.wav");
 								}
@@ -2199,7 +2199,7 @@ namespace NinjaTrader.Indicator
 						}
 						if (confirmedDirection < 0 && ind.high() > exitPrice) {
 							Rev_Active = true;
-							if (soundVoice == VVoice.None) {
+							if (soundVoice == VVoice.Off) {
 								if (sound) {
 									ind.Alert_playSound("r.void.wav");
 								}

@@ -14,7 +14,7 @@ using System.Collections.Generic;
 
 namespace NinjaTrader.Indicator {
 	[Description(" BB Expansion Long")]
-	public class BBExpansionLong : Indicator, Abstractions.IChartOverlay {
+	public class BBExpansionLong : Indicator, IndicatorHosting.IIndicatorHost {
 		private PlotObjects plotObjects;
 		private double tickSize;
 		private double stopPrice;
@@ -151,7 +151,7 @@ namespace NinjaTrader.Indicator {
 			// Updates run only on closed bars, so index 0 always refers to a completed bar.
 			CalculateOnBarClose = true;
 			Overlay = true;
-			if (License.MachineId != _devMachineId) {
+			if (NinjaTrader.Cbi.License.MachineId != _devMachineId) {
 				VendorLicense("Telnenix", "", "www.telnenix.example", "support@telnenix.example");
 			}
 		}
@@ -190,10 +190,10 @@ namespace NinjaTrader.Indicator {
 			}
 			if (plotObjects==null) {
 				plotObjects = new PlotObjects(this,ChartControl);
-				plotObjects.eye = chartAlertsEnabled;
-				plotObjects.ank();
+				plotObjects.IsTracking = chartAlertsEnabled;
+				plotObjects.ClearObjects();
 			}
-			plotObjects.anh(CurrentBar);
+			plotObjects.SetBar(CurrentBar);
 			// This skips the first ten bars so that later lookbacks such as Close[1] and the
 			// deviation window have history to read.
 			if (CurrentBar<10)
@@ -391,7 +391,7 @@ namespace NinjaTrader.Indicator {
 						MoveText(stopText,0,lastStopPrice);
 						// The asterisk marks an entry at or above the daily target.
 						if (priceSuffix.Length>0)
-							stopText.auz = stopText.auz + priceSuffix;
+							stopText.Text = stopText.Text + priceSuffix;
 					}
 					if (drawLines) {
 						string str1 = "Line" + CurrentBar;
@@ -443,7 +443,7 @@ namespace NinjaTrader.Indicator {
 							}
 							else if (stopText!=null) {
 								// existing object, simply update
-								stopText.auz = FormatPrice(stopPrice);
+								stopText.Text = FormatPrice(stopPrice);
 								MoveText(stopText,0, stopPrice);
 								SetTextColor(stopText,textColor);
 							}
@@ -493,9 +493,9 @@ namespace NinjaTrader.Indicator {
 			// When a run of signals ends without an entry, its lines and label are removed.
 			if (deleteNonEntries && lastSignal!=0 && signal==0 && !entered && lineIds.Count>0) {
 				if (stopText!=null)
-					plotObjects.anl(stopText.bnc);
+					plotObjects.RemoveByTag(stopText.Tag);
 				foreach (string id in lineIds)
-					plotObjects.anl(id);
+					plotObjects.RemoveByTag(id);
 				lineIds.Clear();
 			}
 			// These values must be saved last, because the next bar's entry test reads them as
@@ -508,8 +508,8 @@ namespace NinjaTrader.Indicator {
 		private void RaiseAlert(string message) {
 			string subject = string.Format("Alert {0} {1}", Time[0], Bars.Instrument.FullName, Bars.Period.ToString());
 			if (chartAlertsEnabled) {
-				plotObjects.aoi(new PlotObjects.AlertMessage(message, Color.White, Color.Blue, subject));
-				plotObjects.aoi(new PlotObjects.SoundAlert(soundAlertName));
+				plotObjects.RegisterObject(new PlotObjects.AlertObject(message, Color.White, Color.Blue, subject));
+				plotObjects.RegisterObject(new PlotObjects.PlayObject(soundAlertName));
 			}
 			else {
 				Alert("BBlong", Priority.Medium, message, soundAlertName, 10, Color.White, Color.Blue);
@@ -567,7 +567,7 @@ namespace NinjaTrader.Indicator {
 		#endregion
 		internal bool chartAlertsEnabled=true;
 		private PlotObjects.LineObject DrawLine(string id,int width,int barsago,double pr,Color color) {
-			PlotObjects.LineObject Line = plotObjects.anp(id,width,pr,barsago,pr,color,DashStyle.Solid,2.0);
+			PlotObjects.LineObject Line = plotObjects.AddStyledLine(id,width,pr,barsago,pr,color,DashStyle.Solid,2.0);
 			return Line;
 		}
 		public override void Plot(Graphics graphics, Rectangle bounds, double min, double max) {
@@ -578,30 +578,30 @@ namespace NinjaTrader.Indicator {
 		}
 		
 		private PlotObjects.TextObject DrawText(int barsAgo,double pr ,string str) {
-			PlotObjects.TextObject hline = plotObjects.anu((CurrentBar-barsAgo).ToString(),str,barsAgo,pr,Color.Black);
+			PlotObjects.TextObject hline = plotObjects.AddText((CurrentBar-barsAgo).ToString(),str,barsAgo,pr,Color.Black);
 			return hline;
 		}
 		
 		private void SetTextColor(PlotObjects.TextObject hline,Color color) {
-			hline.bnp();
-			hline.avb = color;
-			if(hline.avf!=null) {
-				hline.avf.Color = color;
+			hline.IsCreated = false;
+			hline.TextColor = color;
+			if(hline.TextBrush!=null) {
+				hline.TextBrush.Color = color;
 			}
-			plotObjects.aoh(hline);
+			plotObjects.CommitObject(hline);
 		}
 		private void SetTextAlignment(PlotObjects.TextObject hline,int horalign,int veralign) {
 			// Alignment codes are 0 for near, 2 for center, and any other value for far.
-			hline.avc = (horalign == 2 ? centerFormat : horalign == 0 ? nearFormat : farFormat);
+			hline.TextFormat = (horalign == 2 ? centerFormat : horalign == 0 ? nearFormat : farFormat);
 			StringFormat align = (veralign == 2 ? centerFormat : veralign == 0 ? nearFormat : farFormat);
-			hline.avg = align.Alignment;
-			plotObjects.aoh(hline);
+			hline.LabelVerticalAlign = align.Alignment;
+			plotObjects.CommitObject(hline);
 		}
 		private void MoveText(PlotObjects.TextObject hline,int n,double pr) {
-			hline.bnd=CurrentBar-n;
-			hline.auu=CurrentBar-n;
-			hline.bne=pr;
-			plotObjects.aoh(hline);
+			hline.StartBar=CurrentBar-n;
+			hline.EndBar=CurrentBar-n;
+			hline.StartPrice=pr;
+			plotObjects.CommitObject(hline);
 		}
 		public void SetSolraRia() {
 			chartAlertsEnabled=true;

@@ -17,7 +17,7 @@ namespace NinjaTrader.Indicator
     /// Validation2.
     /// </summary>
     [Description("BB Reversal")]
-    public class BBReversal : TelnenixStopTargetLines, IndicatorHosting.IChartOverlay
+    public class BBReversal : TelnenixStopTargetLines, IndicatorHosting.IIndicatorHost
     {
         #region Variables
         // Wizard generated variables
@@ -226,7 +226,7 @@ namespace NinjaTrader.Indicator
 
 
 
-            if (License.MachineId != _devMachineId)
+            if (NinjaTrader.Cbi.License.MachineId != _devMachineId)
             {
                 VendorLicense("Telnenix", "", "www.chart-vendor.example", "support@chart-vendor.example");
             }
@@ -241,13 +241,13 @@ namespace NinjaTrader.Indicator
             if (CurrentBar == 815)
                 debugTag = 67;
 
-            if (plotObjectHost == null)
+            if (po == null)
             {
-                plotObjectHost = new PlotObjects(this, ChartControl);
-                plotObjectHost.IsTracking = usePlotObjects;
-                plotObjectHost.ClearObjects();
+                po = new PlotObjects(this, ChartControl);
+                po.IsTracking = usePlotObjects;
+                po.ClearObjects();
             }
-            plotObjectHost.SetBar(CurrentBar);
+            po.SetBar(CurrentBar);
 
             bool validateDots = ValidationDots;
             minTick = TickSize;
@@ -564,8 +564,8 @@ namespace NinjaTrader.Indicator
             }
             else
             {
-                plotObjectHost.RegisterObject(new PlotObjects.AlertObject(text, Color.White, bullishSignal ? Color.Blue : Color.Red, emailSubject));
-                plotObjectHost.RegisterObject(new PlotObjects.PlayObject(SoundAlertName));
+                po.RegisterObject(new PlotObjects.AlertObject(text, Color.White, bullishSignal ? Color.Blue : Color.Red, emailSubject));
+                po.RegisterObject(new PlotObjects.PlayObject(SoundAlertName));
             }
             
             if (EmailAdress.Length > 0 && !Historical)
@@ -607,7 +607,7 @@ namespace NinjaTrader.Indicator
         [Browsable(false)]
         public PlotObjects PlotObject
         {
-            get { return plotObjectHost; }
+            get { return po; }
         }
         public void ClearMouseClicks()
         {
@@ -632,8 +632,8 @@ namespace NinjaTrader.Indicator
         {
             // The base plots are drawn first, so plot objects appear on top of them.
             base.Plot(graphics, bounds, min, max);
-            if (plotObjectHost != null)
-                plotObjectHost.Plot(graphics, bounds, min, max);
+            if (po != null)
+                po.Plot(graphics, bounds, min, max);
         }
         #endregion
 

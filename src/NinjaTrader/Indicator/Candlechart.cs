@@ -14,7 +14,7 @@ using NinjaTrader.Gui.Chart;
 namespace NinjaTrader.Indicator
 {
     [Description("Belvinix Candle Scanner")]
-    public class Candlechart : Indicator, d.IChartOverlay
+    public class Candlechart : Indicator, IndicatorHosting.IIndicatorHost
     {
         #region Variables
 
@@ -237,7 +237,7 @@ namespace NinjaTrader.Indicator
             // EnableAlerts setting apply only outside that mode.
             if (indicatorMode)
             {
-                objPlotObject.AddText(new PlotObjects.AlertMessage(text, Color.White, Color.Black, ""));
+                objPlotObject.RegisterObject(new PlotObjects.AlertObject(text, Color.White, Color.Black, ""));
             }
             else
             {
@@ -569,13 +569,13 @@ namespace NinjaTrader.Indicator
             // stored entry.
             if (text == null)
             {
-                objPlotObject.EraseObject("msg");
+                objPlotObject.RemoveByTag("msg");
                 return;
             }
 
             Font font = new Font("Arial", 10f);
             Debug("DrawTextAbsolute {0}", text);
-            objPlotObject.DrawText("msg", text, 2, 2.0, Color.White, font, StringAlignment.Near, StringAlignment.Near, StringAlignment.Far, Color.White, Color.Blue, 10);
+            objPlotObject.AddAlignedText("msg", text, 2, 2.0, Color.White, font, StringAlignment.Near, StringAlignment.Near, StringAlignment.Far, Color.White, Color.Blue, 10);
             if (ChartControl != null)
                 ChartControl.ChartPanel.Invalidate();
         }
@@ -801,7 +801,7 @@ namespace NinjaTrader.Indicator
             if (CurrentBar > 1) _adxSlope = ADX(_adxPeriod)[0] - ADX(_adxPeriod)[1];
             // In indicator mode a failed license check skips the whole bar, including creation of
             // the plot object.
-            if (indicatorMode && !CheckLicense("LannoBex", productId, "www.lannobex.com", "ncspermission@lannobex.com", 1.0))
+            if (indicatorMode && !CheckLicense("LannoBex", productId, "ncspermission@lannobex.com", "www.lannobex.com", 1.0))
                 return;
             // The plot object and the mouse hook are created lazily on the first licensed bar and
             // only once. OnTermination unhooks the handler only when the plot object exists, which
@@ -809,12 +809,12 @@ namespace NinjaTrader.Indicator
             if (objPlotObject == null)
             {
                 objPlotObject = new PlotObjects(this, ChartControl);
-                objPlotObject.debug = indicatorMode;
-                objPlotObject.Init();
+                objPlotObject.IsTracking = indicatorMode;
+                objPlotObject.ClearObjects();
                 if (ChartControl != null)
                     ChartControl.ChartPanel.MouseDown += this.ChartPanel_MouseDown;
             }
-            objPlotObject.SetIndex(CurrentBar);
+            objPlotObject.SetBar(CurrentBar);
             // Lookups below reach index [3] through the B2 trend flags and [2] through the bar-two
             // bodies, so scanning starts at bar 4 to keep every index in range.
             if (CurrentBar < 4)
@@ -1279,14 +1279,14 @@ namespace NinjaTrader.Indicator
                         // one key without the matching EraseObject call leaves stale labels
                         // behind.
                         if (indicatorMode)
-                            objPlotObject.AddText("Long" + CurrentBar, bearishSignal.Replace("\r\n", ","), plotBarNo, High[0] + picture2, colorShort).HorzTextAlignment = StringAlignment.Far;
+                            objPlotObject.AddText("Long" + CurrentBar, bearishSignal.Replace("\r\n", ","), plotBarNo, High[0] + picture2, colorShort).TextFormat.Alignment = StringAlignment.Far;
                         else
-                            objPlotObject.AddDotLabel("Long" + CurrentBar, bearishSignal, plotBarNo, Double.NaN, false, High[0], Low[0], colorLong, colorShort).LabelStyle = 5;
+                            objPlotObject.AddEntryMarkerColored("Long" + CurrentBar, bearishSignal, plotBarNo, Double.NaN, false, High[0], Low[0], colorLong, colorShort).ShapeType = 5;
                         matches = string.Format("[{0}] {1}", Bars.Period.ToString(), bearishSignal.Replace("\r\n", ", "));
                         DoAlert(matches);
                     }
                     else
-                        objPlotObject.EraseObject("Long" + CurrentBar);
+                        objPlotObject.RemoveByTag("Long" + CurrentBar);
 
 
                     if (bullishSignal.Length > 0)
@@ -1295,15 +1295,15 @@ namespace NinjaTrader.Indicator
                             barText += ", ";
                         barText += bullishAbbriviations;
                         if (indicatorMode)
-                            objPlotObject.AddText("Short" + CurrentBar, bullishSignal.Replace("\r\n", ","), plotBarNo, Low[0] - picture2, colorLong).HorzTextAlignment = StringAlignment.Near;
+                            objPlotObject.AddText("Short" + CurrentBar, bullishSignal.Replace("\r\n", ","), plotBarNo, Low[0] - picture2, colorLong).TextFormat.Alignment = StringAlignment.Near;
                         else
-                            objPlotObject.AddDotLabel("Short" + CurrentBar, bullishSignal, plotBarNo, Double.NaN, true, High[0], Low[0], colorLong, colorShort).LabelStyle = 5;
+                            objPlotObject.AddEntryMarkerColored("Short" + CurrentBar, bullishSignal, plotBarNo, Double.NaN, true, High[0], Low[0], colorLong, colorShort).ShapeType = 5;
 
                         matches = string.Format("[{0}] {1}", Bars.Period.ToString(), bullishSignal.Replace("\r\n", ", "));
                         DoAlert(matches);
                     }
                     else
-                        objPlotObject.EraseObject("Short" + CurrentBar);
+                        objPlotObject.RemoveByTag("Short" + CurrentBar);
 
 
                     if (neutralSignal.Length > 0)
@@ -1315,18 +1315,18 @@ namespace NinjaTrader.Indicator
                         // When a bearish label sits above the bar, the neutral label drops a
                         // further picture2 plus half of a 34-bar ATR below the low.
                         if (indicatorMode)
-                            objPlotObject.AddText("Neutral" + CurrentBar, neutralSignal.Replace("\r\n", ","), plotBarNo, bearishSignal.Length > 0 ? Low[0] - 2 * picture2 - AtrValue * 0.5 : Low[0] - picture2, Color.Gold).HorzTextAlignment = StringAlignment.Near;
+                            objPlotObject.AddText("Neutral" + CurrentBar, neutralSignal.Replace("\r\n", ","), plotBarNo, bearishSignal.Length > 0 ? Low[0] - 2 * picture2 - AtrValue * 0.5 : Low[0] - picture2, Color.Gold).TextFormat.Alignment = StringAlignment.Near;
                         else
                         {
-                            PlotObjects.DotLabel label = objPlotObject.AddDotLabel("Neutral" + CurrentBar, neutralSignal, plotBarNo, Double.NaN, true, High[0], Low[0]);
-                            label.DotColor = Color.Gold;
-                            label.TextType = 4;
+                            PlotObjects.ArrowMarkerObject label = objPlotObject.AddEntryMarkerWithTag("Neutral" + CurrentBar, neutralSignal, plotBarNo, Double.NaN, true, High[0], Low[0]);
+                            label.PlotColor = Color.Gold;
+                            label.ShapeType = 4;
                         }
                         matches = string.Format("[{0}] {1}", Bars.Period.ToString(), neutralSignal.Replace("\r\n", ", "));
                         DoAlert(matches);
                     }
                     else
-                        objPlotObject.EraseObject("Neutral" + CurrentBar);
+                        objPlotObject.RemoveByTag("Neutral" + CurrentBar);
                     // This is stored per bar so a later click on that bar can show the text. An
                     // empty string is stored when nothing matched.
                     ignoredBarMatches[CurrentBar] = barText;

@@ -18,7 +18,7 @@ namespace NinjaTrader.Indicator
 	/// </summary>
 	[Description("Decision Bar Pivots")]
 	[Gui.Design.DisplayName(" Decision Bar Pivots")]
-	public class DecisionBarPivots : Indicator, IChartOverlay
+	public class DecisionBarPivots : Indicator, IndicatorHosting.IIndicatorHost
 	{
 		#region Variables
 		// Wizard generated variables
@@ -749,6 +749,8 @@ else
 		}
 		private void DrawArrow(bool colorRed, Color colorDrawn, string textDrawn)
 		{
+			// Red (short) signals point down from above the high, the others point up from below the low.
+			plotObject.AddEntryMarkerColored(textDrawn + (colorRed ? "S" : "L") + CurrentBar, textDrawn, 0, Double.NaN, !colorRed, High[0], Low[0], colorDrawn, colorDrawn);
 		}
 
 		public override void GetMinMaxValues(NinjaTrader.Gui.Chart.ChartControl chartControl, ref double min, ref double max)

@@ -20,7 +20,7 @@ namespace NinjaTrader.Indicator
 	/// Marks short entry stops after a Bollinger Band squeeze starts to expand.
 	/// </summary>
 	[Description(" BB Expansion Short")]
-	public class BBExpansionShort : Indicator, IChartOverlay
+	public class BBExpansionShort : Indicator, IndicatorHosting.IIndicatorHost
 	{
 		#region Variables
 
@@ -51,7 +51,7 @@ namespace NinjaTrader.Indicator
 		private StringFormat sf_bottomRight = new StringFormat();
 		private List<string> removeShapes = new List<string>();
 
-		private double stopBearEnhancement = 0; // Default setting for StopBearEnhancement
+		private double stopBearEnhancement = 99999; // Default setting for StopBearEnhancement
 		private double entryPrice;
 		private double exitPrice;
 		private Color entryColor = Color.LightGray;
@@ -92,7 +92,7 @@ namespace NinjaTrader.Indicator
             //			  --- DO NOT modify below this line ---
             CalculateOnBarClose = true;
             Overlay = true;
-            if (License.MachineId != _devMachineId)
+            if (NinjaTrader.Cbi.License.MachineId != _devMachineId)
             {
                 VendorLicense("Telnenix", "", "www.telnenix.example", "support@telnenix.example");
             }
@@ -305,11 +305,11 @@ namespace NinjaTrader.Indicator
 			if(plotObject == null)
 			{
 				plotObject = new PlotObjects(this, ChartControl);
-				plotObject.enableVerboseOutput = solraRiaEnabled;
-				plotObject.CreateCommonControls();
+				plotObject.IsTracking = solraRiaEnabled;
+				plotObject.ClearObjects();
 			}
 			
-			plotObject.SetCurrentBar(CurrentBar);
+			plotObject.SetBar(CurrentBar);
 			// The first 10 bars are skipped only after plotObject has the current bar, so drawing
 			// state stays in step from bar 0.
 			if(CurrentBar < 10)
@@ -467,8 +467,8 @@ namespace NinjaTrader.Indicator
 			
 			if(enableEntrySetup)
 			{
-				// Tracks the lowest low since the last reset. The reset below sets 99999, so the
-				// first armed bar takes its own low. Before any reset the value is 0 and stays 0.
+				// Tracks the lowest low since the last reset. It starts at, and is reset to, 99999, so the
+				// first armed bar takes its own low.
 				if(stopBearEnhancement > Low[0])
 					stopBearEnhancement = Low[0];
 				
@@ -556,7 +556,7 @@ namespace NinjaTrader.Indicator
 							circleSetLeftRight( rectanglePlotLongEntry, 0, entryPrice );
 							
 							if(trendMark.Length > 0)
-								rectanglePlotLongEntry.text += trendMark;
+								rectanglePlotLongEntry.Text += trendMark;
 						}
 					}
 				
@@ -617,7 +617,7 @@ namespace NinjaTrader.Indicator
 								}
 							} else {
 								if( rectanglePlotLongEntry != null ) {
-									rectanglePlotLongEntry.text =	FormatPrice(stopEntryLong);
+									rectanglePlotLongEntry.Text =	FormatPrice(stopEntryLong);
 									circleSetLeftRight( rectanglePlotLongEntry, 0, stopEntryLong);
 									circleSetColor( rectanglePlotLongEntry, alertColor );
 								}
@@ -678,10 +678,10 @@ namespace NinjaTrader.Indicator
 			// ends with no entry. lastExitBar != 0 limits this to the bar right after the run.
 			if(deleteNonEntries && (lastExitBar != 0) && (tradeOpen == 0) && !enableTrade && removeShapes.Count > 0) {
 				if(rectanglePlotLongEntry != null)
-					plotObject.deletePO(rectanglePlotLongEntry.objectName);
+					plotObject.RemoveByTag(rectanglePlotLongEntry.Tag);
 
 				foreach(string name in removeShapes) {
-					plotObject.deletePO(name);
+					plotObject.RemoveByTag(name);
 				}
 				
 				removeShapes.Clear();
@@ -701,8 +701,8 @@ namespace NinjaTrader.Indicator
 			String idMarker = String.Format("Alert {0} {1}", Time[0], Bars.Instrument.FullName, Bars.Period.ToString());
 			if(solraRiaEnabled)
 			{	
-				plotObject.addRecurringEvent(new PlotObjects.AlertMessage(action, Color.White, Color.Red, idMarker));
-				plotObject.addRecurringEvent(new PlotObjects.SoundAlert(SoundAlertName));
+				plotObject.RegisterObject(new PlotObjects.AlertObject(action, Color.White, Color.Red, idMarker));
+				plotObject.RegisterObject(new PlotObjects.PlayObject(SoundAlertName));
 			} else {
 				Alert("BBshort", Priority.Medium, action, SoundAlertName, 10, Color.White, Color.Red);
 			}
@@ -723,7 +723,7 @@ namespace NinjaTrader.Indicator
         
         private PlotObjects.LineObject New_Line(string objectName, int left, int right, double price, Color color)
         {
-            PlotObjects.LineObject l = plotObject.New_Line(objectName, left, price, right, price, color, DashStyle.Solid, 2);
+            PlotObjects.LineObject l = plotObject.AddStyledLine(objectName, left, price, right, price, color, DashStyle.Solid, 2);
             return l;
         }
 
@@ -741,36 +741,36 @@ namespace NinjaTrader.Indicator
 		private PlotObjects.TextObject New_Circle( int left, double top, String label )
 		{
 			int bar = CurrentBar - left;
-			PlotObjects.TextObject circle = plotObject.New_TextPlot(bar.ToString(), label, left, top, Color.Black);
+			PlotObjects.TextObject circle = plotObject.AddText(bar.ToString(), label, left, top, Color.Black);
 			return circle;
 		}
 
         private void circleSetColor(PlotObjects.TextObject text, Color color)
         {
-            text.Invalidate();
-            text.color = color;
-            if (text.brush != null)
-                text.brush.Color = color;
-            plotObject.update(text);
+            text.IsCreated = false;
+            text.TextColor = color;
+            if (text.TextBrush != null)
+                text.TextBrush.Color = color;
+            plotObject.CommitObject(text);
         }
 
         private void circleSetHoriVert(PlotObjects.TextObject text, int hori, int vert)
         {
             // 0 selects near, 2 selects center, and any other value selects far alignment.
-            text.format = (hori == 0) ? sf_topLeft : (hori == 2) ? sf_bottomCenter : sf_bottomRight;
+            text.TextFormat = (hori == 0) ? sf_topLeft : (hori == 2) ? sf_bottomCenter : sf_bottomRight;
             StringFormat vertFormat = (vert == 0) ? sf_topLeft : (vert == 2) ? sf_bottomCenter : sf_bottomRight;
-            text.alignment = vertFormat.Alignment;
-            plotObject.update(text);
+            text.LabelVerticalAlign = vertFormat.Alignment;
+            plotObject.CommitObject(text);
         }
 
         private void circleSetLeftRight(PlotObjects.TextObject text, int left, double rendPrice)
         {
             // left counts bars back from the current bar and is turned into an absolute bar index
             // here.
-            text.left = CurrentBar - left;
-            text.right = CurrentBar - left;
-            text.rendPrice = rendPrice;
-            plotObject.update(text);
+            text.StartBar = CurrentBar - left;
+            text.EndBar = CurrentBar - left;
+            text.StartPrice = rendPrice;
+            plotObject.CommitObject(text);
         }
 		
 		#endregion

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using NinjaTrader.Cbi;
 using NinjaTrader.Data;
+using NinjaTrader.Gui.Chart;
 
 // This namespace holds all indicators and is required. Do not change it.
 namespace NinjaTrader.Indicator
@@ -15,7 +16,7 @@ namespace NinjaTrader.Indicator
     /// Computes position size, risk and reward from entry, stop and target prices picked on the chart.
     /// </summary>
     [Description("AldaVik")]
-    public class AldaVik : Indicator , IChartOverlay
+    public class AldaVik : Indicator , IndicatorHosting.IIndicatorHost
     {
         internal const bool ShowDebugLines = false;
 
@@ -53,9 +54,12 @@ namespace NinjaTrader.Indicator
                     atrInd.CalculateOnBarClose = CalculateOnBarClose;
 
                     plotObject = new PlotObjects(this, ChartControl);
-                    plotObject.eye = indicatorComActive;
-                    plotObject.clear ();
+                    plotObject.IsTracking = indicatorComActive;
+                    plotObject.ClearObjects ();
                     EnableTrace = debugMode || indicatorComActive;
+                    // The account that trades the setup is the one named in AccountName.
+                    account = new Account();
+                    account.Name = AccountName;
 
                     log("AldaVik Init (OnBarUpdate) - ersion 2");
                     if (ChartControl != null)
@@ -88,7 +92,7 @@ namespace NinjaTrader.Indicator
                     SymbolConfigure ();
 
                 }
-                plotObject.atNewBar (CurrentBar);
+                plotObject.SetBar (CurrentBar);
                 lastPrice = Close[0];
 
                 atrInd.Update();
@@ -293,7 +297,7 @@ namespace NinjaTrader.Indicator
             // mode -1 means mouse clicks are ignored until a new setup starts.
             mode = -1;
             CheckButtons ( );
-            plotObject.clear ();
+            plotObject.ClearObjects ();
             UpdateValues2 ();
             log("Clear state");
         }
@@ -409,8 +413,8 @@ namespace NinjaTrader.Indicator
         private void DrawMessage (string msg)
         {
             log("SetMessage {0}", msg);
-            if (msg == null) { plotObject.removeText ("msg"); return; }
-            plotObject.setText ("msg" , msg , 2 , 10 , Color.White , TextFont , StringAlignment.Near , StringAlignment.Near , StringAlignment.Far , Color.White , LineColor , 10 );
+            if (msg == null) { plotObject.RemoveByTag ("msg"); return; }
+            plotObject.AddAlignedText ("msg" , msg , 2 , 10 , Color.White , TextFont , StringAlignment.Near , StringAlignment.Near , StringAlignment.Far , Color.White , LineColor , 10 );
 
             if (ChartControl != null) ChartControl.ChartPanel.Invalidate();
 
@@ -575,11 +579,11 @@ namespace NinjaTrader.Indicator
         private void InSync (double price, string textID , string text,  int barLength  , int offset, Color color , Color color2 , Color colorLine , DashStyle dashStyle)
         {
             int start = 1;
-            PlotObjects.LineObject tag = plotObject.createOrGetTag( "TAG:"+ textID , -start , price  ,  -offset , price , Color.FromArgb (128, color ));
-            tag.lineWidth	= barLength;
-            tag.dashStyle	= dashStyle;
+            PlotObjects.LineObject tag = plotObject.AddLine( "TAG:"+ textID , -start , price  ,  -offset , price , Color.FromArgb (128, color ));
+            tag.PenWidth	= barLength;
+            tag.LineDashStyle	= dashStyle;
 
-            plotObject.setText  ("TEXT:"+ textID , " " +text + " " , -offset , price  , color , TextFont ,  StringAlignment.Far , Color.Empty , Color.Transparent , 0);
+            plotObject.AddText ("TEXT:"+ textID , " " +text + " " , -offset , price  , color , TextFont ,  StringAlignment.Far , Color.Empty , Color.Transparent , 0);
         }
         #endregion
         #region GetValueByY
@@ -633,13 +637,13 @@ namespace NinjaTrader.Indicator
             {
                 Font f = TextFont;
                 StringAlignment sa = StringAlignment.Far;
-                PlotObjects.TextObject textTag = plotObject.setText (
+                PlotObjects.TextObject textTag = plotObject.AddText (
                     "TEXT_LINE:"+ textID , str ,
                     plotObject.CurrentBar - start - lineSpace  , price , color , f ,  sa , Color.Empty , Color.Transparent , 0);
-                textTag.xEndPointInBar = start + lineSpace;
-                textTag.stringAlignment = StringAlignment.Far;
+                textTag.EndBar = start + lineSpace;
+                textTag.TextFormat.Alignment = StringAlignment.Far;
 
-                plotObject.placeLine ("LINE_TEXT:"+ textID , plotObject.CurrentBar - start , price  ,  plotObject.CurrentBar - start - lineSpace, price , color , dashStyle , penWidth);
+                plotObject.AddStyledLine ("LINE_TEXT:"+ textID , plotObject.CurrentBar - start , price  ,  plotObject.CurrentBar - start - lineSpace, price , color , dashStyle , penWidth);
             }
         }
 
@@ -648,13 +652,13 @@ namespace NinjaTrader.Indicator
         {
             Font f = TextFont;
             StringAlignment sa = StringAlignment.Far;
-            PlotObjects.TextObject textTag = plotObject.setText ("TEXT_LINE:"+ textID , str , plotObject.CurrentBar  - toBarNo - 3, 
+            PlotObjects.TextObject textTag = plotObject.AddText ("TEXT_LINE:"+ textID , str , plotObject.CurrentBar  - toBarNo - 3, 
                 price , color , f ,  sa , Color.Empty , Color.Transparent , 0);
-            textTag.xEndPointInBar = toBarNo;
-            textTag.stringAlignment = StringAlignment.Far;
+            textTag.EndBar = toBarNo;
+            textTag.TextFormat.Alignment = StringAlignment.Far;
 
 
-            plotObject.placeLine ("LINE_TEXT:"+ textID ,  plotObject.CurrentBar - fromBarNo, price  ,  plotObject.CurrentBar - toBarNo, price , color , DashStyle.Solid , 1);
+            plotObject.AddStyledLine ("LINE_TEXT:"+ textID ,  plotObject.CurrentBar - fromBarNo, price  ,  plotObject.CurrentBar - toBarNo, price , color , DashStyle.Solid , 1);
             log("Draw line text , textID {0}, price {1}, color {2} bars Ago {3} po.CurrentBar {4}",
                 textID, price, plotObject.CurrentBar - fromBarNo   , plotObject.CurrentBar - toBarNo  , plotObject.CurrentBar);
         }
@@ -1273,11 +1277,15 @@ namespace NinjaTrader.Indicator
         {
             try
             {
-                // GetExchangeRate returns 0 when nothing could be parsed. That 0 is stored and
-                // cached for the hour, which zeroes the point value used for sizing.
-                realTimeExchangeRate = GetExchangeRate (fromCurrency, toCurrency);
+                // GetExchangeRate returns 0 when nothing could be parsed. Then the configured
+                // ExchangeRate is used and nothing is cached, so the next lookup tries again.
+                double rate = GetExchangeRate (fromCurrency, toCurrency);
                 String key = fromCurrency.ToString () + toCurrency.ToString ();
-                exchangeRencyRateTable [key] = realTimeExchangeRate;
+                if (rate > 0)
+                    exchangeRencyRateTable [key] = rate;
+                else
+                    rate = exchangeRate;
+                realTimeExchangeRate = rate;
                 UpdateValues2 ();
             } catch (Exception xxx)
             {
@@ -1884,7 +1892,9 @@ namespace NinjaTrader.Indicator
         /// </summary>
         public void ButtonOp (string op)
         {
-            plotObject.atNewBar (CurrentBar);
+            // Nothing is set up before the first bar passes the licence check.
+            if (plotObject == null) return;
+            plotObject.SetBar (CurrentBar);
             log("Mouse OP {0}", op);
             if ( op == "AldaVikPre" )
             {
@@ -2048,7 +2058,7 @@ namespace NinjaTrader.Indicator
                                         // 1. For example, "U" is at index 8, giving month 9. A
                                         // letter not in the string gives 0 and leaves expiry
                                         // unset.
-                                        int month	= "FGHJKMNQUVX".IndexOf (monthC) + 1;
+                                        int month	= "FGHJKMNQUVXZ".IndexOf (monthC) + 1;
 
                                         if (month >= 1 && month <= 12)
                                             expiry		= new DateTime (decade, month, 1);

@@ -932,12 +932,12 @@ namespace NinjaTrader.Indicator
       {
          // The three values are normalized through this template field before the lookup, in the
          // same way as the other indicators.
-         aHADfrQyr6bLvaMBUP.BarCount = barCount;
-         barCount = aHADfrQyr6bLvaMBUP.BarCount;
-         aHADfrQyr6bLvaMBUP.BarSpacing = barSpacing;
-         barSpacing = aHADfrQyr6bLvaMBUP.BarSpacing;
-         aHADfrQyr6bLvaMBUP.Transparency = transparency;
-         transparency = aHADfrQyr6bLvaMBUP.Transparency;
+         volumeZonesCalc.BarCount = barCount;
+         barCount = volumeZonesCalc.BarCount;
+         volumeZonesCalc.BarSpacing = barSpacing;
+         barSpacing = volumeZonesCalc.BarSpacing;
+         volumeZonesCalc.Transparency = transparency;
+         transparency = volumeZonesCalc.Transparency;
 
          if(volumeZonesCache != null)
             for (int idx = 0; idx < volumeZonesCache.Length; idx++)

@@ -16,12 +16,12 @@ namespace NinjaTrader.Indicator {
         public KAMA KAMA(NinjaTrader.Data.IDataSeries input, int fast, int period, int slow) {
             // Each setting is written into a holder instance and read back so the cache key uses
             // the value as the property setter leaves it, for example after any clamping.
-            ad1fAlpmVby.Fast = fast;
-            fast = ad1fAlpmVby.Fast;
-            ad1fAlpmVby.Period = period;
-            period = ad1fAlpmVby.Period;
-            ad1fAlpmVby.Slow = slow;
-            slow = ad1fAlpmVby.Slow;
+            kamaCalc.Fast = fast;
+            fast = kamaCalc.Fast;
+            kamaCalc.Period = period;
+            period = kamaCalc.Period;
+            kamaCalc.Slow = slow;
+            slow = kamaCalc.Slow;
             // Cached instances are matched on every setting and on input; a hit returns the same
             // object, so callers share state.
             if (kamaCache != null)
@@ -111,10 +111,10 @@ namespace NinjaTrader.Indicator {
             adxrCalc.Period = period;
             period = adxrCalc.Period;
             // This array is the cache for ADXR instances, keyed on interval, period and input.
-            if (apOjM9Eiog != null)
-                for (int idx = 0; idx < apOjM9Eiog.Length; idx++)
-                    if (apOjM9Eiog[idx].Interval == interval && apOjM9Eiog[idx].Period == period && apOjM9Eiog[idx].EqualsInput(input))
-                        return apOjM9Eiog[idx];
+            if (adxrCache != null)
+                for (int idx = 0; idx < adxrCache.Length; idx++)
+                    if (adxrCache[idx].Interval == interval && adxrCache[idx].Period == period && adxrCache[idx].EqualsInput(input))
+                        return adxrCache[idx];
             ADXR indicator = new ADXR();
             indicator.BarsRequired = BarsRequired;
             indicator.CalculateOnBarClose = CalculateOnBarClose;
@@ -122,11 +122,11 @@ namespace NinjaTrader.Indicator {
             indicator.Interval = interval;
             indicator.Period = period;
             indicator.SetUp();
-            ADXR[] tmp = new ADXR[apOjM9Eiog == null ? 1 : apOjM9Eiog.Length + 1];
-            if (apOjM9Eiog != null)
-                apOjM9Eiog.CopyTo(tmp, 0);
+            ADXR[] tmp = new ADXR[adxrCache == null ? 1 : adxrCache.Length + 1];
+            if (adxrCache != null)
+                adxrCache.CopyTo(tmp, 0);
             tmp[tmp.Length - 1] = indicator;
-            apOjM9Eiog = tmp;
+            adxrCache = tmp;
             Indicators.Add(indicator);
             return indicator;
         }
@@ -386,7 +386,7 @@ namespace NinjaTrader.Indicator {
         public bool CheckTsDebug(double id, double value) {
             // Each reference file is read once per id and kept, including an empty series when the
             // file is missing, so a missing file is reported only once.
-            if (!aKMFisglTipFLS9AnLDOcj0.ContainsKey(id)) {
+            if (!LORVEVEX_NASDAQ_Backtest_Data.ContainsKey(id)) {
                 string path = String.Format(this.DataDirectory + "ind_data.DEBUG{0:F2}.txt", id);
                 FileInfo info = new FileInfo(path);
                 Dictionary<DateTime, double> debugseries;
@@ -396,9 +396,9 @@ namespace NinjaTrader.Indicator {
                     log("TradeStation Debug file not found DEBUG{0:F2}", id);
                     debugseries = new Dictionary<DateTime, double>();
                 }
-                aKMFisglTipFLS9AnLDOcj0.Add(id, debugseries);
+                LORVEVEX_NASDAQ_Backtest_Data.Add(id, debugseries);
             }
-            Dictionary<DateTime, double> tsdbgseries = aKMFisglTipFLS9AnLDOcj0[id];
+            Dictionary<DateTime, double> tsdbgseries = LORVEVEX_NASDAQ_Backtest_Data[id];
             // Bars with no matching time in the reference file are skipped without a message.
             if (tsdbgseries.ContainsKey(Time[0])) {
                 // Differences of up to 0.000001 count as equal, which keeps print rounding from

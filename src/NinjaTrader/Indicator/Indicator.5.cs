@@ -661,10 +661,10 @@ namespace NinjaTrader.Indicator
 
 			// This array field is the RSS cache and follows the same null-means-empty and
 			// grow-by-one rules as the other caches.
-			if (mhnsWD9ha32WyybJCCDNiENgyyNky9 != null)
-				for (int idx = 0; idx < mhnsWD9ha32WyybJCCDNiENgyyNky9.Length; idx++)
-					if (mhnsWD9ha32WyybJCCDNiENgyyNky9[idx].EMA1 == eMA1 && mhnsWD9ha32WyybJCCDNiENgyyNky9[idx].EMA2 == eMA2 && mhnsWD9ha32WyybJCCDNiENgyyNky9[idx].Length == length && mhnsWD9ha32WyybJCCDNiENgyyNky9[idx].EqualsInput(input))
-						return mhnsWD9ha32WyybJCCDNiENgyyNky9[idx];
+			if (rssCache != null)
+				for (int idx = 0; idx < rssCache.Length; idx++)
+					if (rssCache[idx].EMA1 == eMA1 && rssCache[idx].EMA2 == eMA2 && rssCache[idx].Length == length && rssCache[idx].EqualsInput(input))
+						return rssCache[idx];
 
 			RSS indicator = new RSS();
 			indicator.BarsRequired = BarsRequired;
@@ -677,11 +677,11 @@ namespace NinjaTrader.Indicator
 
 			indicator.SetUp();
 
-			RSS[] cache = new RSS[mhnsWD9ha32WyybJCCDNiENgyyNky9 == null ? 1 : mhnsWD9ha32WyybJCCDNiENgyyNky9.Length + 1];
-			if (mhnsWD9ha32WyybJCCDNiENgyyNky9 != null)
-				mhnsWD9ha32WyybJCCDNiENgyyNky9.CopyTo(cache, 0);
+			RSS[] cache = new RSS[rssCache == null ? 1 : rssCache.Length + 1];
+			if (rssCache != null)
+				rssCache.CopyTo(cache, 0);
 			cache[cache.Length - 1] = indicator;
-			mhnsWD9ha32WyybJCCDNiENgyyNky9 = cache;
+			rssCache = cache;
 			Indicators.Add(indicator);
 
 			return indicator;

@@ -303,17 +303,17 @@ namespace NinjaTrader.Indicator
 		public VROC GetVroc(NinjaTrader.Data.IDataSeries input, int period, int smooth)
 		{
 			// Both period and smooth are round-tripped through the template before the lookup. The
-			// cache array is the field mAPuwj5TonypdQ.
+			// cache array is the field vrocCache.
 			VrocTemplate.Period = period;
 			period = VrocTemplate.Period;
 
 			VrocTemplate.Smooth = smooth;
 			smooth = VrocTemplate.Smooth;
 
-			if (mAPuwj5TonypdQ != null)
-				for (int a = 0; a < mAPuwj5TonypdQ.Length; a++)
-					if (mAPuwj5TonypdQ[a].Period == period && mAPuwj5TonypdQ[a].Smooth == smooth && mAPuwj5TonypdQ[a].EqualsInput(input))
-						return mAPuwj5TonypdQ[a];
+			if (vrocCache != null)
+				for (int a = 0; a < vrocCache.Length; a++)
+					if (vrocCache[a].Period == period && vrocCache[a].Smooth == smooth && vrocCache[a].EqualsInput(input))
+						return vrocCache[a];
 
 			VROC indicator = new VROC();
 			indicator.BarsRequired = BarsRequired;
@@ -323,11 +323,11 @@ namespace NinjaTrader.Indicator
 			indicator.Smooth = smooth;
 			indicator.SetUp();
 
-			VROC[] tmp = new VROC[mAPuwj5TonypdQ == null ? 1 : mAPuwj5TonypdQ.Length + 1];
-			if (mAPuwj5TonypdQ != null)
-				mAPuwj5TonypdQ.CopyTo(tmp, 0);
+			VROC[] tmp = new VROC[vrocCache == null ? 1 : vrocCache.Length + 1];
+			if (vrocCache != null)
+				vrocCache.CopyTo(tmp, 0);
 			tmp[tmp.Length - 1] = indicator;
-			mAPuwj5TonypdQ = tmp;
+			vrocCache = tmp;
 			Indicators.Add(indicator);
 
 			return indicator;

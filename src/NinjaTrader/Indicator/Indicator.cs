@@ -670,6 +670,7 @@ namespace NinjaTrader.Indicator
 				// LicenseReloadChart is passed as the callback, so the client can trigger a chart
 				// reload when the licence changes.
 				licenseValid = App.Licensing.LicenseClient.Instance.CheckLicense(err, fullLibName, "Indicator", fullLibName, _libName, _libVersion, _ver, out licenseDescriptor, out leftMessage, new EventHandler(LicenseReloadChart));
+				licenseChecked = licenseValid;
 			}
 			return licenseValid;
 		}

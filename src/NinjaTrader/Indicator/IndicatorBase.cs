@@ -84,6 +84,7 @@ namespace NinjaTrader.Indicator
 		public Instrument[] Instruments;
 		public IndicatorCollection Indicators = new IndicatorCollection();
 		protected bool				FirstTickOfBar				= true;	
+		private int					firstTickBar				= -1;
 		private bool autoScale = true;
 		private MarketData marketDataInternal = new MarketData();
 
@@ -1584,11 +1585,11 @@ namespace NinjaTrader.Indicator
 			}
 			else if (input.DataSeries is PriceSeries)
 			{				
-				((PriceSeries)input.DataSeries).CurrentBar = currentBar;
+				((PriceSeries)input.DataSeries).CurrentBarIndex = currentBar;
 			}
 			else if (input.DataSeries is VolumeSeries)			
 			{
-                ((VolumeSeries)input.DataSeries).CurrentBar = currentBar;
+                ((VolumeSeries)input.DataSeries).CurrentBarIndex = currentBar;
 			}
 			else if (input.DataSeries is IndicatorBase)			
 			{
@@ -1609,6 +1610,7 @@ namespace NinjaTrader.Indicator
 		public void UpdateMarketData(MarketDataEventArgs evnt)
 		{
 			marketDataInternal.emitEvent(evnt);
+			OnMarketData(evnt);
 		}
 
 		/// <summary>
@@ -1660,6 +1662,8 @@ namespace NinjaTrader.Indicator
 						try
 						{
 							this.inUpdate = true;
+							FirstTickOfBar = (i != firstTickBar);
+							firstTickBar = i;
 							OnBarUpdate();
 						}
 						catch(Exception exception)
@@ -1886,9 +1890,9 @@ namespace NinjaTrader.Indicator
 				else if (input.DataSeries is DataSeries)							
 					return ((DataSeries)input.DataSeries).Indicator.CurrentBar;
 				else if (input.DataSeries is PriceSeries)
-					return ((PriceSeries)input.DataSeries).CurrentBar;
+					return ((PriceSeries)input.DataSeries).CurrentBarIndex;
 				else if (input.DataSeries is VolumeSeries)
-					return ((VolumeSeries)input.DataSeries).CurrentBar;
+					return ((VolumeSeries)input.DataSeries).CurrentBarIndex;
 				else if (input.DataSeries is IndicatorBase)			
 					return ((IndicatorBase)input.DataSeries).CurrentBar;
 				else throw new Exception("IndicatorBase.get_CurrentBar: Unexpected 'DataSeries' type: " + input.ToString());

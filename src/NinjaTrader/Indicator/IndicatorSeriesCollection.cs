@@ -24,17 +24,17 @@ namespace NinjaTrader.Indicator
 
         public bool Contains(DataSeries value)
         {
-            return base.Contains(value);
+            return List.Contains(value);
         }
 
         public void CopyTo(DataSeries[] array, int index)
         {
-            base.CopyTo(array, index);
+            List.CopyTo(array, index);
         }
 
         public int IndexOf(DataSeries value)
         {
-            return base.IndexOf(value);
+            return List.IndexOf(value);
         }
 
         public void Remove(IndicatorBase indicatorSeries)

@@ -52,12 +52,19 @@ namespace NinjaTrader.Indicator
             {
                 return;
             }
-            else
-            {
+            UpdateBands();
+        }
+
+        /// <summary>
+        /// The work of a licensed bar: the MACD line, its bands and the bar colours.
+        /// </summary>
+        internal void UpdateBands()
+        {
                 if (colorSeries == null)
                 {
                     colorSeries = new PlotRendering.PlotRenderer(this, Values[2], Plots[2]);
-                    colorSeries.renderStyle = RenderStyle.Custom;
+                    colorSeries.renderStyle = PlotType.Custom;
+                    colorSeries.markerHandler = PaintHistogramBar;
 
                     macdSeries = new PlotRendering.PlotRenderer(this, Values[3], Plots[3]);
                 }
@@ -93,12 +100,12 @@ namespace NinjaTrader.Indicator
                     BB_Low.Set(0);
                     BB_High.Set(0);
                 }
-            }
         }
 
         public override void Plot(Graphics graphics, Rectangle bounds, double min, double max)
         {
-            if (Bars == null)
+            // Nothing is built before the first licensed bar, so there is nothing to draw yet.
+            if (Bars == null || colorSeries == null)
                 return;
             // With CalculateOnBarClose the rightmost painted bar has no value yet, so band filling
             // stops one bar earlier.
@@ -107,6 +114,7 @@ namespace NinjaTrader.Indicator
             // The order matters: the coloured histogram is rendered, the lines are hidden so
             // base.Plot does not draw them in the default pen, and then they are restored and MACD
             // is drawn on top.
+            histogramZeroY = bounds.Y + bounds.Height - (int)((0 - min) / ChartControl.MaxMinusMin(max, min) * bounds.Height);
             colorSeries.Render(graphics, bounds, min, max);
             colorSeries.HideLine();
             macdSeries.HideLine();
@@ -119,7 +127,7 @@ namespace NinjaTrader.Indicator
             macdSeries.Render(graphics, bounds, min, max);
 
 
-            if (Bars == null || Plots.Length < 2 || ChartControl == null)
+            if (Bars == null || Plots.Count < 2 || ChartControl == null)
                 return;
 
             int lastX = -1,
@@ -174,6 +182,18 @@ namespace NinjaTrader.Indicator
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
             graphics.FillPath(brush, path);
             graphics.SmoothingMode = oldSmoothingMode;
+        }
+
+        private int histogramZeroY;
+
+        /// <summary>
+        /// Draws one histogram bar for the Custom style: from the zero line to the value, in the
+        /// bar's colour and the plot's width.
+        /// </summary>
+        private void PaintHistogramBar(int fidx, Graphics graphics, int x, int y, bool isBullish, Color barColor, bool empty, int weight)
+        {
+            using (Pen pen = new Pen(barColor, weight))
+                graphics.DrawLine(pen, x, histogramZeroY, x, y);
         }
 
         #endregion

@@ -9,7 +9,7 @@ using NinjaTrader.Data;
 using NinjaTrader.Gui.Chart;
 using NinjaTrader.Gui.Design;
 using MACDPeak=NinjaTrader.Indicator.MACDPeak;
-using Abstractions;
+using IndicatorHosting;
 #endregion
 
 namespace NinjaTrader.Indicator
@@ -18,7 +18,7 @@ namespace NinjaTrader.Indicator
 	/// Modified MACD indicator with a colored histogram and trend signal dots
 	/// </summary>
 	[Description("MACD Color")]
-	public class MACDColorCS : Indicator, IChartOverlay
+	public class MACDColorCS : Indicator, IIndicatorHost
 	{
 		#region Variables
 
@@ -190,7 +190,7 @@ namespace NinjaTrader.Indicator
 			// for that bar.
 			_Series_ADX			= new DataSeries(this);
 			
-			if (License.MachineId != _devMachineId) 
+			if (NinjaTrader.Cbi.License.MachineId != _devMachineId) 
 			{
 				VendorLicense("Telnenix","","www.indicator-vendor.example", "support@indicator-vendor.example");
 				
@@ -210,11 +210,11 @@ namespace NinjaTrader.Indicator
                 longadxPT = new MACDPeak.MacdSignal(this, true, false, 1.0, 20.0, 15.0, 20.0, 20.0, 15.0, 20.0);
                 shortadxPT = new MACDPeak.MacdSignal(this, false, true, 1.0, 20.0, 15.0, 20.0, 20.0, 15.0, 20.0);
                 plotObject = new PlotObjects(this, ChartControl);
-		        plotObject.useSolraria = indicatorComMode;
-		        plotObject.InitPlotObjects();
+		        plotObject.IsTracking = indicatorComMode;
+		        plotObject.ClearObjects();
 		    }
 		    // Runs before the CurrentBar guard so the plot objects see bar 0 as well.
-		    plotObject.UpdateItem(CurrentBar);
+		    plotObject.SetBar(CurrentBar);
 			// Bar 0 has no prior value, and the colour logic and CrossAbove/CrossBelow below read
 			// index [1].
 			if (CurrentBar < 1)
@@ -470,8 +470,8 @@ namespace NinjaTrader.Indicator
 			// the platform Alert is used, with its id keyed by bar number.
 			if (indicatorComMode)
 			{
-				plotObject.AddAlert(new PlotObjects.AlertMessage(alarmMsgFinal, Color.White, theLong ? Color.Blue : Color.Red, sAlertName));
-				plotObject.AddAlert(new PlotObjects.SoundAlert(SoundAlertName));
+				plotObject.RegisterObject(new PlotObjects.AlertObject(alarmMsgFinal, Color.White, theLong ? Color.Blue : Color.Red, sAlertName));
+				plotObject.RegisterObject(new PlotObjects.PlayObject(SoundAlertName));
 			}
 			else
 			{

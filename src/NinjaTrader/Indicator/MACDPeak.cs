@@ -18,7 +18,7 @@ namespace NinjaTrader.Indicator
 	/// Places sell dots at MACD histogram peaks, with validation levels and alarms.
 	/// </summary>
 	[Description("MACDPeak")]
-	public class MACDPeak : TelnenixStopTargetLines, Abstractions.IIndicatorHost
+	public class MACDPeak : TelnenixStopTargetLines, IndicatorHosting.IIndicatorHost
 	{
         #region Variables
         private bool condition1 = true;
@@ -268,11 +268,11 @@ namespace NinjaTrader.Indicator
                 colorDetectPeak = new DotCounter(this, useColor, 5);
                 macdHistogram = new DataSeries(this);
                 po = new PlotObjects(this, ChartControl);
-                po.eye = isComHosted;
-                po.ank();
+                po.IsTracking = isComHosted;
+                po.ClearObjects();
             }
             // Runs before the warm-up return so the plot objects see every bar.
-            po.anh(CurrentBar);
+            po.SetBar(CurrentBar);
             Tick = TickSize;
             // The 20-bar wait also covers the fixed lookbacks used below, such as [16] on the EMA
             // and [2] on the histogram.
@@ -642,8 +642,8 @@ namespace NinjaTrader.Indicator
             // platform's Alert call.
             if (isComHosted)
             {
-                po.aoi(new PlotObjects.AlertMessage(msg, Color.White, Color.Red, subject));
-                po.aoi(new PlotObjects.SoundAlert(soundAlertName));
+                po.RegisterObject(new PlotObjects.AlertObject(msg, Color.White, Color.Red, subject));
+                po.RegisterObject(new PlotObjects.PlayObject(soundAlertName));
             }
             else
             {

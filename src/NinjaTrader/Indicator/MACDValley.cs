@@ -9,7 +9,7 @@ using NinjaTrader.Data;
 using NinjaTrader.Indicator;
 using NinjaTrader.Gui.Chart;
 using NinjaTrader.Gui.Design;
-using Abstractions;
+using IndicatorHosting;
 using IndicatorSupport;
 #endregion
 
@@ -307,12 +307,12 @@ namespace NinjaTrader.Indicator
 
 				macdDelta = new DataSeries(this);
 				po =new PlotObjects(this, base.ChartControl);
-				po.eye = indicatorComEnabled;
+				po.IsTracking = indicatorComEnabled;
 
-				po.ank();
+				po.ClearObjects();
 			}
 			// Runs on every bar, including the first 21, before the early return below.
-			po.anh(CurrentBar);
+			po.SetBar(CurrentBar);
 
 			#endregion
 
@@ -601,7 +601,7 @@ namespace NinjaTrader.Indicator
 					{
 						alertMessage="";
 						alertMessage = Bars.Period.ToString()+" - GRAY "+
-							String.Format("Buy NO Trend. Low: {0} Wick: {1:F0}",FormatPrice(High[0]),wickSizeMeasured);
+							String.Format("Buy NO Trend. High: {0} Wick: {1:F0}",FormatPrice(High[0]),wickSizeMeasured);
 						
 						SendAlert(alertMessage);
 					}
@@ -625,14 +625,12 @@ namespace NinjaTrader.Indicator
 		
 		void SendAlert(string alertMessage)
 		{
-			// The format string uses only {0} and {1}, so the period argument does not appear in
-			// the subject.
 			string subjectString = 
-				String.Format("Alert {0} {1}",Time[0],Bars.Instrument.FullName, Bars.Period.ToString());
+				String.Format("Alert {0} {1} {2}",Time[0],Bars.Instrument.FullName, Bars.Period.ToString());
 
 		if (indicatorComEnabled) {
-	        po.aoi(new  PlotObjects.AlertMessage(alertMessage, Color.White, Color.Blue, subjectString));
-	        po.aoi(new  PlotObjects.SoundAlert(SoundAlertName));
+	        po.RegisterObject(new  PlotObjects.AlertObject(alertMessage, Color.White, Color.Blue, subjectString));
+	        po.RegisterObject(new  PlotObjects.PlayObject(SoundAlertName));
 		}
 		else {
 		base.Alert("MACDValley", Priority.Medium, alertMessage, SoundAlertName, 10, Color.White, Color.Blue);

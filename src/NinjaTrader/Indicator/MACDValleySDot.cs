@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Xml.Serialization;
-using Abstractions;
+using IndicatorHosting;
 using IndicatorSupport;
 using NinjaTrader.Cbi;
 using NinjaTrader.Data;
@@ -16,7 +16,7 @@ namespace NinjaTrader.Indicator
 {
 	[Description("MACDValley SDot")]
 
-	public class MACDValleySDot : TelnenixStopTargetLines, IChartOverlay
+	public class MACDValleySDot : TelnenixStopTargetLines, IIndicatorHost
 	{
 		#region Variables
 		private bool			_confirmEntry = true;
@@ -237,7 +237,7 @@ namespace NinjaTrader.Indicator
 
 			CalculateOnBarClose	= true;
 			Overlay				= true;
-			if(License.MachineId != _devMachineId)
+			if(NinjaTrader.Cbi.License.MachineId != _devMachineId)
 			{
 				base.VendorLicense("Telnenix","","www.vendor.example","support@vendor.example");
 			}
@@ -271,10 +271,10 @@ namespace NinjaTrader.Indicator
 					_sectionCounter = new ActiveBarCounter(this, _rsiSection, 5);
 					_macdDelta =			new DataSeries(this);
 					po = new PlotObjects(this, ChartControl);
-					po.eye = plotObjectsEnabled;
-					po.init();
+					po.IsTracking = plotObjectsEnabled;
+					po.ClearObjects();
 				}
-				po.barsUpdated(CurrentBar);
+				po.SetBar(CurrentBar);
 				_mt4point = TickSize;
 
 				// MACD, RSI and the [5] lookback below need history. The first 20 bars only create
@@ -505,8 +505,8 @@ namespace NinjaTrader.Indicator
 			// pop-up and the sound. Otherwise the platform Alert is used, with a 10-second rearm.
 			if (plotObjectsEnabled)
 			{
-				po.addAlert(new PlotObjects.AlertMessage(message, Color.White, Color.Blue, alertSubject));
-				po.addAlert(new PlotObjects.SoundAlert(_soundAlertName));
+				po.RegisterObject(new PlotObjects.AlertObject(message, Color.White, Color.Blue, alertSubject));
+				po.RegisterObject(new PlotObjects.PlayObject(_soundAlertName));
 			}
 			else
 			{

@@ -21,7 +21,7 @@ namespace NinjaTrader.Indicator
 	/// </summary>
 	[Description("BraraRen")]
 	[Gui.Design.DisplayName("BraraRen")]
-    public class MTP : Indicator, IBarSeries, Abstractions.IIndicatorHost
+    public class MTP : Indicator, IBarSeries, IndicatorHosting.IIndicatorHost
 	{
         public enum LicenseMode { Select, View };
 
@@ -482,15 +482,15 @@ namespace NinjaTrader.Indicator
                 }
                 else
                 {
-                    indPlotObject.clearAll = true; // clear all existing objects from plot objects dictionary
+                    indPlotObject.IsTracking = true; // clear all existing objects from plot objects dictionary
                 }
 
 				indInitialized = true;
 				// Commit runs after the menu changes above, so they take effect in one step.
-				indPlotObject.commit();	// now commit the above add menu operations
+				indPlotObject.ClearObjects();	// now commit the above add menu operations
 			}
             
-            indPlotObject.setCurrentBar(CurrentBar); // check if current bar changed, if so, clear the indicator and the plotobjects
+            indPlotObject.SetBar(CurrentBar); // check if current bar changed, if so, clear the indicator and the plotobjects
 
             this.BarColor = Color.Gray;
 
@@ -518,15 +518,15 @@ namespace NinjaTrader.Indicator
             foreach (SignalInfo info in histSignidDict.Values)
             {
                 int tobarsago = CurrentBar - info.barNo;
-                PlotObjects.TriangleArrow obj = (PlotObjects.TriangleArrow) indPlotObject.addTriangle("HISTORY:" + info.barNo.ToString(), tobarsago, info.top ? Low[tobarsago] : High[tobarsago], Color.Green, null, info.top);
+                PlotObjects.TriangleMarkerObject obj = (PlotObjects.TriangleMarkerObject) indPlotObject.AddTriangle("HISTORY:" + info.barNo.ToString(), tobarsago, info.top ? Low[tobarsago] : High[tobarsago], Color.Green, null, info.top);
                 // DP(c) arrows point the other way from other signals; DrawSignal applies the same
                 // inversion.
                 if (info.name == "DP(c)")
                 {
-                    obj.up = !info.top;
+                    obj.PointsUp = !info.top;
                 }
-                obj.pending = false;
-                obj.numSkip = 4;
+                obj.IsHollow = false;
+                obj.StackOffset = 4;
             }
 		}
 
@@ -585,7 +585,7 @@ namespace NinjaTrader.Indicator
 
 		public void ButtonOp( string op )
 		{
-            indPlotObject.setCurrentBar(CurrentBar); // check if current bar changed, if so, clear the indicator and the plotobjects
+            indPlotObject.SetBar(CurrentBar); // check if current bar changed, if so, clear the indicator and the plotobjects
 
 			if( op == "RR")
 			{
@@ -651,18 +651,20 @@ namespace NinjaTrader.Indicator
             private StringFormat format;
             private int padding;
             private SolidBrush textBrush;
+            private SolidBrush fillBrush;
             internal StringAlignment alignment;
 
             internal TextLabelPlot(string tag, string text, Font font, StringAlignment textAlignment, int toBarsAgo, int fromBarsAgo, double price, Color textColor, Color lineColor, Color fillColor, int width)
-                : base(tag, fromBarsAgo, price, toBarsAgo, price, lineColor, fillColor, width)
+                : base(tag, fromBarsAgo, price, toBarsAgo, price, lineColor, DashStyle.Solid, width)
             {
                 this.text = text;
                 this.font = font;
                 this.textColor = textColor;
+                fillBrush = new SolidBrush(fillColor);
                 format = new StringFormat();
                 format.Alignment = textAlignment;
                 alignment = StringAlignment.Center;
-                relativeHorizontal = true;
+                UseBarIndex = true;
                 padding = 2;
             }
 
@@ -671,20 +673,20 @@ namespace NinjaTrader.Indicator
                 // The text top is moved up by half the font height for Center and by the full
                 // height for Far, so the label sits centred on or above the line's Y.
                 if (alignment == StringAlignment.Center)
-                    return startY - (int)(font.GetHeight() / 2f);
+                    return PixelY - (int)(font.GetHeight() / 2f);
                 if (alignment == StringAlignment.Far)
-                    return startY - (int)font.GetHeight();
-                return startY;
+                    return PixelY - (int)font.GetHeight();
+                return PixelY;
             }
 
             internal RectangleF GetTextBounds(ChartControl chartControl)
             {
                 GraphicsPath path = new GraphicsPath();
-                path.AddString(text, font.FontFamily, (int)font.Style, font.GetHeight(), new Point(startX, GetTextTop()), format);
+                path.AddString(text, font.FontFamily, (int)font.Style, font.GetHeight(), new Point(PixelX, GetTextTop()), format);
                 RectangleF pathBounds = path.GetBounds();
                 // The box is widened vertically by the padding on both sides. Its top is raised by
-                // the padding plus the pen width as well.
-                return new RectangleF(pathBounds.X, pathBounds.Y - padding - pen.Width, pathBounds.Width, pathBounds.Height + 2 * padding);
+                // the padding plus the LinePen width as well.
+                return new RectangleF(pathBounds.X, pathBounds.Y - padding - LinePen.Width, pathBounds.Width, pathBounds.Height + 2 * padding);
             }
 
             internal override void Create()
@@ -695,20 +697,20 @@ namespace NinjaTrader.Indicator
 
             internal override void DoPlot(Graphics graphics)
             {
-                RectangleF box = GetTextBounds(owner.chartControl);
-                // The bounds already include startX and startY through GetTextTop, and are offset
+                RectangleF box = GetTextBounds(Owner.Chart);
+                // The bounds already include PixelX and PixelY through GetTextTop, and are offset
                 // by them again here.
-                box.Offset(startX, startY);
+                box.Offset(PixelX, PixelY);
                 if (fillBrush != null)
                 {
                     graphics.FillRectangle(fillBrush, (int)box.X, (int)box.Y, (int)box.Width, (int)box.Height);
                 }
-                if (pen.Width > 0f && pen.Color != Color.Empty)
+                if (LinePen.Width > 0f && LinePen.Color != Color.Empty)
                 {
-                    graphics.DrawRectangle(pen, (int)box.X, (int)box.Y, (int)box.Width, (int)box.Height);
+                    graphics.DrawRectangle(LinePen, (int)box.X, (int)box.Y, (int)box.Width, (int)box.Height);
                 }
-                graphics.DrawString(text, font, textBrush, startX, GetTextTop(), format);
-                graphics.DrawLine(pen, startX, startY, endX, startY);
+                graphics.DrawString(text, font, textBrush, PixelX, GetTextTop(), format);
+                graphics.DrawLine(LinePen, PixelX, PixelY, EndX, PixelY);
             }
         }
 
@@ -802,7 +804,7 @@ namespace NinjaTrader.Indicator
         public void RemoveText(string strVal)
         {
             string tag = "TEXT:" + strVal;
-            indPlotObject.removeObject(tag);
+            indPlotObject.RemoveByTag(tag);
 
             // A signal that is taken off the chart while still tracked goes to history when it
             // filled. An unfilled long signal from the previous bar counts as filled if this bar
@@ -833,12 +835,12 @@ namespace NinjaTrader.Indicator
 
 		public void RemoveRectangle( string str )
 		{
-            indPlotObject.removeObject("LINE:" + str);
+            indPlotObject.RemoveByTag("LINE:" + str);
         }
 	
 		public void RemoveLine( string str )
 		{
-            indPlotObject.removeObject("LINE:" + str);
+            indPlotObject.RemoveByTag("LINE:" + str);
          }
 	
 		public string GetSymbol()
@@ -863,22 +865,22 @@ namespace NinjaTrader.Indicator
 
         public void RemoveLineText(string textID)
 		{
-            indPlotObject.removeObject("TEXT_LINE:" + textID);
-            indPlotObject.removeObject("LINE_TEXT:" + textID);
+            indPlotObject.RemoveByTag("TEXT_LINE:" + textID);
+            indPlotObject.RemoveByTag("LINE_TEXT:" + textID);
 		}
 
         public void DrawLineText(string textID, int fromBarNo, int toBarNo, double price, string str)
         {
             Font tfont = new Font("Arial", FontSize);
             StringAlignment t = StringAlignment.Far;
-		    PlotObjects.TextObject t2 = indPlotObject.addText("TEXT_LINE:" + textID, str, ConvertBarNo(fromBarNo), price, System.Drawing.Color.Blue, tfont, t, System.Drawing.Color.Empty, System.Drawing.Color.Empty, 1);
-            t2.toBarsAgo = indPlotObject.ToBars(ConvertBarNo(toBarNo));
-            t2.f_verticalAlignment = StringAlignment.Far;
-            t2.relativeHorizontal = true;
+		    PlotObjects.TextObject t2 = indPlotObject.AddText("TEXT_LINE:" + textID, str, ConvertBarNo(fromBarNo), price, System.Drawing.Color.Blue, tfont, t, System.Drawing.Color.Empty, System.Drawing.Color.Empty, 1);
+            t2.EndBar = indPlotObject.ToBars(ConvertBarNo(toBarNo));
+            t2.LabelVerticalAlign = StringAlignment.Far;
+            t2.UseBarIndex = true;
             if (solraRiaMode)
-                t2.relativedHorrizonal = t2.toBarsAgo;
+                t2.StartBar = t2.EndBar;
 
-		    indPlotObject.addLine("LINE_TEXT:" + textID, ConvertBarNo(fromBarNo), price, ConvertBarNo(toBarNo), price, Color.Blue, DashStyle.Solid, 1);
+		    indPlotObject.AddStyledLine("LINE_TEXT:" + textID, ConvertBarNo(fromBarNo), price, ConvertBarNo(toBarNo), price, Color.Blue, DashStyle.Solid, 1);
         }
 
 		public void DrawSignal( int barIndex, double dprice, string name, bool longSignal, string tag, SetupStatus status, bool filled)
@@ -894,14 +896,14 @@ namespace NinjaTrader.Indicator
                 c = longSignal ? Color.Red : Color.Blue;
             }
 
-			PlotObjects.TriangleArrow obj = (PlotObjects.TriangleArrow) indPlotObject.addTriangle( tag, CurrentBar - barIndex, dprice, c, name, arrowUp );
+			PlotObjects.TriangleMarkerObject obj = (PlotObjects.TriangleMarkerObject) indPlotObject.AddTriangle( tag, CurrentBar - barIndex, dprice, c, name, arrowUp );
             if (name == "DP(c)")
             {
-                obj.up = !arrowUp;
+                obj.PointsUp = !arrowUp;
             }
-            obj.tfont = tfont;
-            obj.cBrush = new SolidBrush(c);
-            obj.pending = status == SetupStatus.Potential;
+            obj.LabelFont = tfont;
+            obj.LabelBrush = new SolidBrush(c);
+            obj.IsHollow = status == SetupStatus.Potential;
 
 			if( status == SetupStatus.Valid )
             {
@@ -934,31 +936,31 @@ namespace NinjaTrader.Indicator
                     talign = StringAlignment.Far;
                 }
 
-            PlotObjects.TextObject t = indPlotObject.addText(Btag, strB, ConvertBarNo(barIndex), dprice, clr1, tfont, talign, Color.Empty, Color.Empty, 1);
+            PlotObjects.TextObject t = indPlotObject.AddText(Btag, strB, ConvertBarNo(barIndex), dprice, clr1, tfont, talign, Color.Empty, Color.Empty, 1);
 
             if ((iButtonVal & 32) > 0)
             {
-                t.f_verticalAlignment = StringAlignment.Near;
+                t.LabelVerticalAlign = StringAlignment.Near;
             }
             else if ((iButtonVal & 64) > 0)
             {
-                t.f_verticalAlignment = StringAlignment.Far;
+                t.LabelVerticalAlign = StringAlignment.Far;
             }
 
             // Only a positive barIndex marks the text position as relative.
             if (barIndex > 0)
-                t.relativePosition = true;
+                t.UseBarIndex = true;
 		}
 
         public void DrawLine(int barIndex1, double eprice, int barIndex2, double dprice, int iPS_SOLID, int width, Color clr, string Ctag)
 		{
-            indPlotObject.addLine("LINE:" + Ctag, ConvertBarNo(barIndex1), eprice, ConvertBarNo(barIndex2), dprice, clr, DashStyle.Solid, width);
+            indPlotObject.AddStyledLine("LINE:" + Ctag, ConvertBarNo(barIndex1), eprice, ConvertBarNo(barIndex2), dprice, clr, DashStyle.Solid, width);
         }
 
 		public void DrawRectangle( int x1, double y1, int x2, double y2, Color color, int linethickness, string tag )
 		{
-            var rect = indPlotObject.addRectangle("LINE:" + tag, ConvertBarNo(x1), y1, ConvertBarNo(x2), y2, color, color, 3);
-            rect.relativeHorizontal = true;
+            var rect = indPlotObject.AddRectangle("LINE:" + tag, ConvertBarNo(x1), y1, ConvertBarNo(x2), y2, color, color, 3);
+            rect.UseBarIndex = true;
         }
 
 		public void OnMouseEvent( int x, double y )
@@ -1022,8 +1024,8 @@ namespace NinjaTrader.Indicator
             // they go through the platform Alert with a 2 second rearm.
             if (solraRiaMode)
             {
-                indPlotObject.addIndex(new PlotObjects.AlertMessage(strMsg, clr1, clr2, ""));
-                indPlotObject.addIndex(new PlotObjects.SoundAlert(SignalAlertSound));
+                indPlotObject.RegisterObject(new PlotObjects.AlertObject(strMsg, clr1, clr2, ""));
+                indPlotObject.RegisterObject(new PlotObjects.PlayObject(SignalAlertSound));
             }
             else
             {
@@ -1040,7 +1042,7 @@ namespace NinjaTrader.Indicator
 			{	
                 if (solraRiaMode)
                 {
-                    indPlotObject.addIndex(new PlotObjects.SoundAlert(strFileName));
+                    indPlotObject.RegisterObject(new PlotObjects.PlayObject(strFileName));
                     lastSoundBar = CurrentBar;
                 }
                 else

@@ -361,7 +361,7 @@ namespace NinjaTrader.Indicator
             }
             else
             {
-                if (host.GetClose(0) >= host.GetClose(-1))
+                if (host.GetClose(-1) >= host.GetClose(-2))
                 {
                     host.SetPriceBarColor(System.Drawing.Color.Blue);
                     return 1;
@@ -751,13 +751,13 @@ namespace NinjaTrader.Indicator
 
             if (nDisplayMjrSetup == true)
             {
-                this.showMjrSetup = true;
+                this.showTrendSetups = true;
             }
             else
             {
-                this.showMjrSetup = false;
+                this.showTrendSetups = false;
             }
-            showMjrDPSetup = nDisplayMjrDPSetup;
+            showDoublePivots = nDisplayMjrDPSetup;
 
 
             if (nDisplayTS4 == true)
@@ -848,7 +848,7 @@ namespace NinjaTrader.Indicator
             pointValue = nTickValue;
             commissionPerUnit = commision;
 
-            this.pivotLabel = nSignalAlertSound;
+            this.alertSoundFile = nSignalAlertSound;
             this.trendLabel = nNoPivSound;
             this.runCounter = DefaultResult();
             this.filterStopTrailFlip = filterSTF;
@@ -862,9 +862,6 @@ namespace NinjaTrader.Indicator
         }
         public void OnBarUpdate(int barNo, bool calcPivots)
         {
-            allowCurrentBar = calcPivots;
-            alertsEnabled = false;
-
             // When a log path is set, the first write creates the file with the serialized host.
             // Every later bar appends one line of the previous bar's time-stamped open, high, low
             // and close plus a trailing 0.
@@ -883,11 +880,20 @@ namespace NinjaTrader.Indicator
                 }
             }
 
-            if (NinjaTrader.Cbi.License.MachineId != _devMachineId && !licenseInfo.cak())
+            if (NinjaTrader.Cbi.License.MachineId != _devMachineId && !licenseInfo.EnsureActivated())
             {
                 return;
             }
+            OnLicensedBarUpdate(barNo, calcPivots);
+        }
 
+        /// <summary>
+        /// The bar work that runs once the licence check has passed.
+        /// </summary>
+        private void OnLicensedBarUpdate(int barNo, bool calcPivots)
+        {
+            allowCurrentBar = calcPivots;
+            alertsEnabled = false;
 
             // currentBar is one-based. StoreBarSignal and the bar-count checks rely on this.
             this.currentBar = barNo + 1;
@@ -940,7 +946,7 @@ namespace NinjaTrader.Indicator
 
         private void LogMessage(string message)
         {
-            WriteLog(0, message);
+            LogMessage(message, new object[0]);
         }
 
         private double RoundToTick(double price)
@@ -961,7 +967,7 @@ namespace NinjaTrader.Indicator
         {
             double dValNew = Math.Round(dVal, iPrecision);
             string sValNew = dValNew.ToString("F6", CultureInfo.InvariantCulture);
-            return sValNew.Substring(0, sValNew.LastIndexOf(".") + 1 + iPrecision);
+            return sValNew.Substring(0, sValNew.LastIndexOf(".") + (iPrecision > 0 ? 1 + iPrecision : 0));
         }
 
         /// <summary>

@@ -278,7 +278,7 @@ namespace NinjaTrader.Indicator
                 // Per-unit risk is derived from the formatted total string rather than from
                 // riskDistance, so it carries the same rounding as the displayed total. For
                 // example, a total of "250.00" over 2 units gives 125.00.
-                double riskPerUnit = Convert.ToDouble(totalRisk) / positionSize;
+                double riskPerUnit = Convert.ToDouble(totalRisk, System.Globalization.CultureInfo.InvariantCulture) / positionSize;
                 riskPerUnitLine += Bold(riskPerUnit.ToString("F2"));
                 host.HtmlReportAdd("risk_for_1", riskPerUnitLine);
             }
@@ -299,7 +299,7 @@ namespace NinjaTrader.Indicator
             symbolLine += host.GetInterval();
             // The timestamp comes from the bar barsAgo back and is formatted as month/day/year
             // with 12-hour time.
-            symbolLine = symbolLine + " - " + host.GetTime(-barsAgo).ToString("MM/dd/yyyy hh:mm tt");
+            symbolLine = symbolLine + " - " + host.GetTime(-barsAgo - 1).ToString("MM/dd/yyyy hh:mm tt");
             host.HtmlReportAdd("symbol", symbolLine);
         }
         /// <summary>

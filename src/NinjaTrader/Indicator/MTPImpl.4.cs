@@ -253,9 +253,9 @@ namespace NinjaTrader.Indicator
 				
 				if(!suppressDrawing)
 				{
-				if(mjrSellLineIds[swingIdx] != 0)
+				if(majorSellRemoveIds[swingIdx] != 0)
 			    {
-				    int id = mjrSellLineIds[swingIdx];
+				    int id = majorSellRemoveIds[swingIdx];
 					string sid = id.ToString();
 					string tagB = sid + "B";
 			        string tagA= sid + "A";
@@ -266,13 +266,13 @@ namespace NinjaTrader.Indicator
 					RemoveLine(tagA);
 					RemoveLine(tagAA);
 					
-				    mjrSellLineIds[swingIdx] = 0;
+				    majorSellRemoveIds[swingIdx] = 0;
 					
 				}
 				 if(!hideMjrSwingLines && showCalculations)
 				 {
 					maxVolume++;
-					mjrSellLineIds[swingIdx] = maxVolume;
+					majorSellRemoveIds[swingIdx] = maxVolume;
 
 					string sid = maxVolume.ToString();
 				    string tagB = sid + "B";
@@ -296,9 +296,9 @@ namespace NinjaTrader.Indicator
 				
 				
 				
-				if(mjrSellTextIds[swingIdx] != 0)
+				if(majorSellTextIds[swingIdx] != 0)
 				{
-					int id = mjrSellTextIds[swingIdx];
+					int id = majorSellTextIds[swingIdx];
 					string sid = id.ToString();
 					string tagB = sid + "B";
 			        string tagA= sid + "A";
@@ -307,25 +307,25 @@ namespace NinjaTrader.Indicator
 					ClearSignalText(sid);
 					ClearSignalText(tagB);
 					ClearSignalText(tagA);
-					mjrSellTextIds[swingIdx] = 0;	
+					majorSellTextIds[swingIdx] = 0;	
 				}
 				 
 				 if(!showLabels2 && showCalculations)
 				{
 				// The major buy and sell branches test a different label series than the
 				// intermediate branches do. The same negate-to-hide rule applies.
-				if(mjrSellAlertIds[swingIdx] > 0 && pivotLabelSeries[swingIdx].ToString() != "")
+				if(majorSellAlertIds[swingIdx] > 0 && pivotLabelSeries[swingIdx].ToString() != "")
 				{
-					int id = mjrSellAlertIds[swingIdx];
+					int id = majorSellAlertIds[swingIdx];
 					ClearSignalText(id.ToString());						
-					mjrSellAlertIds[swingIdx] = mjrSellAlertIds[swingIdx] * -1;
+					majorSellAlertIds[swingIdx] = majorSellAlertIds[swingIdx] * -1;
 				}
 
 				// Create retrace letter bars
 			    						
 			    maxVolume++;
 			    
-			    mjrSellTextIds[swingIdx] = maxVolume;
+			    majorSellTextIds[swingIdx] = maxVolume;
 				string sid = maxVolume.ToString();
 				string tagB = sid + "B";
 			    string tagA = sid + "A";
@@ -548,9 +548,9 @@ namespace NinjaTrader.Indicator
 				
 				if(!suppressDrawing)
 				{
-				if(mjrBuyLineIds[swingIdx] != 0)
+				if(majorBuyRemoveIds[swingIdx] != 0)
 			    {
-				    int id = mjrBuyLineIds[swingIdx];
+				    int id = majorBuyRemoveIds[swingIdx];
 					string sid = id.ToString();
 					string tagB = sid + "B";
 			        string tagA= sid + "A";
@@ -561,13 +561,13 @@ namespace NinjaTrader.Indicator
 					RemoveLine(tagA);
 					RemoveLine(tagAA);
 					
-				    mjrBuyLineIds[swingIdx] = 0;
+				    majorBuyRemoveIds[swingIdx] = 0;
 					
 				}
 				 if(!hideMjrSwingLines && showCalculations)
 				 {
 					maxVolume++;
-					mjrBuyLineIds[swingIdx] = maxVolume;
+					majorBuyRemoveIds[swingIdx] = maxVolume;
 
 					string sid = maxVolume.ToString();
 				    string tagB = sid + "B";
@@ -591,9 +591,9 @@ namespace NinjaTrader.Indicator
 				
 				
 				
-				if(mjrBuyTextIds[swingIdx] != 0)
+				if(majorBuyTextIds[swingIdx] != 0)
 				{
-					int id = mjrBuyTextIds[swingIdx];
+					int id = majorBuyTextIds[swingIdx];
 					string sid = id.ToString();
 					string tagB = sid + "B";
 			        string tagA = sid + "A";
@@ -602,7 +602,7 @@ namespace NinjaTrader.Indicator
 					ClearSignalText(sid);
 					ClearSignalText(tagB);
 					ClearSignalText(tagA);
-					mjrBuyTextIds[swingIdx] = 0;	
+					majorBuyTextIds[swingIdx] = 0;	
 				}
 				 
 				 if(!showLabels2 && showCalculations)
@@ -619,7 +619,7 @@ namespace NinjaTrader.Indicator
 			    						
 			    maxVolume++;
 			    
-			    mjrBuyTextIds[swingIdx] = maxVolume;
+			    majorBuyTextIds[swingIdx] = maxVolume;
 				string sid = maxVolume.ToString();
 				string tagB = sid + "B";
 			    string tagA = sid + "A";
@@ -727,9 +727,9 @@ namespace NinjaTrader.Indicator
 			    else if(mtype == "Mjr")
 			    {
 			        if(trend_dir == 1)
-		                mjrSellMarkerIdsB[swingIdx] = volumeLimit; 
+		                majorSellMarkerIdsB[swingIdx] = volumeLimit; 
 		            else
-		                mjrMarkerIdsB[swingIdx] = volumeLimit; 
+		                majorMarkerIdsB[swingIdx] = volumeLimit; 
 			    }
 		    }
 		    
@@ -752,9 +752,9 @@ namespace NinjaTrader.Indicator
 			    else if(mtype == "Mjr")
 			    {
 			        if(trend_dir == 1)
-		                mjrSellMarkerIdsA[swingIdx] = volumeLimit; 
+		                majorSellMarkerIdsA[swingIdx] = volumeLimit; 
 		            else
-		                mjrMarkerIdsA[swingIdx] = volumeLimit; 
+		                majorMarkerIdsA[swingIdx] = volumeLimit; 
 			    }
 		    }
 		    
@@ -869,9 +869,9 @@ namespace NinjaTrader.Indicator
 			    else if(mtype == "Mjr")
 			    {
 			        if(trend_dir == 1)
-		                mjrSellMarkerIdsE[swingIdx] = volumeLimit; 
+		                majorSellMarkerIdsE[swingIdx] = volumeLimit; 
 		            else
-		                mjrMarkerIdsE[swingIdx] = volumeLimit; 
+		                majorMarkerIdsE[swingIdx] = volumeLimit; 
 			    }
 		    }
 			
@@ -895,9 +895,9 @@ namespace NinjaTrader.Indicator
 			    else if(mtype == "Mjr")
 			    {
 			        if(trend_dir == 1)
-		                mjrSellMarkerIdsF[swingIdx] = volumeLimit; 
+		                majorSellMarkerIdsF[swingIdx] = volumeLimit; 
 		            else
-		                mjrMarkerIdsF[swingIdx] = volumeLimit; 
+		                majorMarkerIdsF[swingIdx] = volumeLimit; 
 			    }
 		    }
 			
@@ -921,9 +921,9 @@ namespace NinjaTrader.Indicator
 			    else if(mtype == "Mjr")
 			    {
 			        if(trend_dir == 1)
-		                mjrSellMarkerIdsG[swingIdx] = volumeLimit; 
+		                majorSellMarkerIdsG[swingIdx] = volumeLimit; 
 		            else
-		                mjrMarkerIdsG[swingIdx] = volumeLimit; 
+		                majorMarkerIdsG[swingIdx] = volumeLimit; 
 			    }
 		    }
 		    
@@ -944,7 +944,7 @@ namespace NinjaTrader.Indicator
 						sellMarkerIdsH[swingIdx] = volumeLimit; 
                     }
                     else if(mtype == "Mjr"){
-		                mjrSellMarkerIdsH[swingIdx] = volumeLimit; 
+		                majorSellMarkerIdsH[swingIdx] = volumeLimit; 
 
 			    	}
 
@@ -958,9 +958,9 @@ namespace NinjaTrader.Indicator
 			        else if(mtype == "Mjr")
 			        {
 			            if(trend_dir == 1)
-			                mjrSellMarkerIdsH[swingIdx] = volumeLimit; 
+			                majorSellMarkerIdsH[swingIdx] = volumeLimit; 
 			            else
-		               	    mjrMarkerIdsH[swingIdx] = volumeLimit; 
+		               	    majorMarkerIdsH[swingIdx] = volumeLimit; 
 			        }
 				}
 		    
@@ -980,9 +980,9 @@ namespace NinjaTrader.Indicator
 			    else if(mtype == "Mjr")
 			    {
 			        if(trend_dir == 1)
-		                mjrSellMarkerIdsI[swingIdx] = volumeLimit; 
+		                majorSellMarkerIdsI[swingIdx] = volumeLimit; 
 		            else
-		                mjrMarkerIdsI[swingIdx] = volumeLimit; 
+		                majorMarkerIdsI[swingIdx] = volumeLimit; 
 			    }
 		    }
             

@@ -265,7 +265,7 @@ namespace NinjaTrader.Indicator
 
 		private void DrawMnrMarker(int offset)
 		{
-			if (showMnrMarkers)
+			if (showMnrTrend)
 			{
 				// The marker runs from the low to the high (or high to low) of the latest swing,
 				// ending offset bars back.
@@ -286,7 +286,7 @@ namespace NinjaTrader.Indicator
 
 		private void DrawIntMarker(int offset)
 		{
-			if (showIntMarkers)
+			if (showIntTrend)
 			{
 				if (altDirection == 1 && !double.IsNaN(altLowPrices[0]))
 					DrawLineIfVisible(-(altHighBars[0] - altLowBars[0]) - offset,
@@ -303,7 +303,7 @@ namespace NinjaTrader.Indicator
 
 		private void DrawMjrMarker(int offset)
 		{
-			if (showMjrMarkers)
+			if (showMjrTrend)
 			{
 				if (previousPivotDirection == 1 && !double.IsNaN(lowPrices[0]))
 					DrawLineIfVisible(-(barSeries[0] - lowBars[0]) - offset,
@@ -547,7 +547,7 @@ namespace NinjaTrader.Indicator
 		private SetupStatus ValidateSetup(MTPImpl.TSObject setup)
 		{
 			SetupStatus result = SetupStatus.Valid;
-			if (useTrendFilter)
+			if (filterStopTrailFlip)
 			{
 				double fastAverage = 0, slowAverage = 0, previousSlowAverage = 0, midAverage = 0;
 				fastAverage = host.GetSMA(25, 0);

@@ -573,6 +573,8 @@ namespace NinjaTrader.Indicator
                 highZone7.Shift();
                 highZone8.Shift();
                 highZone9.Shift();
+                highSignalIds.Shift();
+                highLineIds.Shift();
                 highPrices.Push(0d);
                 barSeries.Push(0);
                 barIndexSeries.Push(0);
@@ -615,6 +617,8 @@ namespace NinjaTrader.Indicator
                 lowZone7.Shift();
                 lowZone8.Shift();
                 lowZone9.Shift();
+                lowSignalIds.Shift();
+                lowLineIds.Shift();
                 lowPrices.Push(0d);
                 lowBars.Push(0);
                 lowBarIndexSeries.Push(0);

@@ -35,8 +35,8 @@ namespace NinjaTrader.Indicator
 			this.markerIdsB.Unshift(0);
 			this.markerIdsC.Pop();
 			this.markerIdsC.Unshift(0);
-			this.OregD10n.Pop();
-			this.OregD10n.Unshift(0);
+			this.markerIdsD.Pop();
+			this.markerIdsD.Unshift(0);
 			this.markerIdsE.Pop();
 			this.markerIdsE.Unshift(0);
 			this.markerIdsF.Pop();
@@ -127,7 +127,7 @@ namespace NinjaTrader.Indicator
 		/// displacement. The label grows from "TS" to, for example, "TS2"; only a displacement
 		/// replaces it with "DP". A negative a means a sell at bar |a|.
 		/// </summary>
-		private void CheckSetupAlert(int a)
+		private void CheckIntPatterns(int a)
 		{
 			if (this.isEnabled)
 			{
@@ -201,7 +201,7 @@ namespace NinjaTrader.Indicator
 								this.alertsEnabled = true;
 								this.lastSellAlertBar = this.currentBar - a;
 							}
-							this.host.Alert_playSound(this.pivotLabel);
+							this.host.Alert_playSound(this.alertSoundFile);
 							if (enableDebugLog == 1)
 							{
 								LogMessage("Sound Alert");
@@ -219,7 +219,7 @@ namespace NinjaTrader.Indicator
 								this.alertsEnabled = true;
 								this.lastBuyAlertBar = this.currentBar - a;
 							}
-							this.host.Alert_playSound(this.pivotLabel);
+							this.host.Alert_playSound(this.alertSoundFile);
 							if (this.enableDebugLog == 1)
 							{
                                 this.LogMessage("Sound Alert");
@@ -422,7 +422,7 @@ namespace NinjaTrader.Indicator
 				this.markerIdsA.Shift();
 				this.markerIdsB.Shift();
 				this.markerIdsC.Shift();
-				this.OregD10n.Shift();
+				this.markerIdsD.Shift();
 				this.markerIdsE.Shift();
 				this.markerIdsF.Shift();
 				this.markerIdsG.Shift();
@@ -435,14 +435,14 @@ namespace NinjaTrader.Indicator
 				this.markerIdsA.Push(0);
 				this.markerIdsB.Push(0);
 				this.markerIdsC.Push(0);
-				this.OregD10n.Push(0);
+				this.markerIdsD.Push(0);
 				this.markerIdsE.Push(0);
 				this.markerIdsF.Push(0);
 				this.markerIdsG.Push(0);
 				this.markerIdsH.Push(0);
 				this.markerIdsI.Push(0);
-				// These two arrays get a push with no matching shift here, unlike the arrays
-				// above.
+				this.buyTextIds.Shift();
+				this.buyRemoveIds.Shift();
 				this.buyTextIds.Push(0);
 				this.buyRemoveIds.Push(0);
 				this.altDirection = -1;
@@ -484,6 +484,8 @@ namespace NinjaTrader.Indicator
 				this.sellMarkerIdsG.Push(0);
 				this.sellMarkerIdsH.Push(0);
 				this.sellMarkerIdsI.Push(0);
+				this.sellTextIds.Shift();
+				this.sellRemoveIds.Shift();
 				this.sellTextIds.Push(0);
 				this.sellRemoveIds.Push(0);
 				this.altDirection = 1;
@@ -528,10 +530,10 @@ namespace NinjaTrader.Indicator
 					this.RemoveZone(this.markerIdsC[a]);
 					this.markerIdsC[a] = 0;
 				}
-				if (this.OregD10n[a] != 0)
+				if (this.markerIdsD[a] != 0)
 				{
-					this.RemoveZone(this.OregD10n[a]);
-					this.OregD10n[a] = 0;
+					this.RemoveZone(this.markerIdsD[a]);
+					this.markerIdsD[a] = 0;
 				}
 				if (this.markerIdsE[a] != 0)
 				{

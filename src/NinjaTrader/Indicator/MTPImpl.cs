@@ -5,6 +5,196 @@ namespace NinjaTrader.Indicator
 {
 	public partial class MTPImpl
 	{
+		// The host the engine reads bars from and draws on (MTP or MTPInternal).
+		private IBarSeries host;
+		// Same value as Indicator._devMachineId, which MTPImpl, not being an Indicator, cannot see.
+		private const string _devMachineId = "DEV_MACHINE_ID_PLACEHOLDER";
+		private Activation.ActivationGate licenseInfo;
+
+		// Set by the hosts.
+		public string indicatorNote = "";
+		public bool isReady;
+		public bool isInitialized;
+
+		// Published signal, read by MTPInternal.
+		public SetupStatus externalSignalStatus = SetupStatus.Invalid;
+		public int externalSignalBar;
+		public string externalSignalName = "";
+		public bool lastFilled;
+		private double entryPrice = double.NaN;
+		private double externalStopPrice = double.NaN;
+		private double externalTargetPrice = double.NaN;
+		private PriceBand[] externalLevels;
+
+		// Swing lists, index 0 the newest: Mjr (high/low), Int (alt high/low), Mnr (altHighs/altLows).
+		private JSList<double> highPrices, lowPrices, altHighPrices, altLowPrices, altHighs, altLows;
+		private JSList<int> barSeries, lowBars, altHighBars, altLowBars, altHighBarIndexes, altLowBarIndexes;
+		private JSList<string> labelSeries, pivotLabelSeries, alertLabels, sellAlertLabels;
+
+		// Drawing ids kept in step with the swing lists.
+		private JSList<int> barIndexSeries, lowBarIndexSeries;
+		private JSList<int> highZone1, highZone2, highZone3, highZone4, highZone5, highZone6, highZone7, highZone8, highZone9;
+		private JSList<int> lowZone1, lowZone2, lowZone3, lowZone4, lowZone5, lowZone6, lowZone7, lowZone8, lowZone9;
+		private JSList<int> highSignalIds, highLineIds, lowSignalIds, lowLineIds;
+		private JSList<int> alertIds, sellAlertIds, buyTextIds, buyRemoveIds, sellTextIds, sellRemoveIds;
+		private JSList<int> markerIdsA, markerIdsB, markerIdsC, markerIdsD, markerIdsE, markerIdsF, markerIdsG, markerIdsH, markerIdsI;
+		private JSList<int> sellMarkerIdsA, sellMarkerIdsB, sellMarkerIdsC, sellMarkerIdsD, sellMarkerIdsE, sellMarkerIdsF, sellMarkerIdsG, sellMarkerIdsH, sellMarkerIdsI;
+		private JSList<int> majorMarkerIdsA, majorMarkerIdsB, majorMarkerIdsC, majorMarkerIdsD, majorMarkerIdsE, majorMarkerIdsF, majorMarkerIdsG, majorMarkerIdsH, majorMarkerIdsI;
+		private JSList<int> majorSellMarkerIdsA, majorSellMarkerIdsB, majorSellMarkerIdsC, majorSellMarkerIdsD, majorSellMarkerIdsE, majorSellMarkerIdsF, majorSellMarkerIdsG, majorSellMarkerIdsH, majorSellMarkerIdsI;
+		private JSList<int> majorBuyRemoveIds, majorSellRemoveIds, majorBuyTextIds, majorSellTextIds, majorSellAlertIds;
+
+		// DP(c) pivots, looked up by FindDpcByBar.
+		private System.Collections.Generic.List<DPCObject> dpcObjects;
+
+		// Bar state.
+		private int currentBar;
+		private DateTime lastUpdate;
+		private double bullTrigger, bearTrigger;
+		private int previousPivotDirection, altDirection, altPendingSide;
+		private NinjaTrader.Data.DataSeries primarySeries, secondarySeries;
+		private double highestHigh, lowestLow;
+		private System.Collections.Generic.List<int> recentBars;
+		private PriceBand[] levels;
+		private bool isFirstRun;
+		private bool isRecalculating;
+		private int pivotStage;
+
+		// Current signal.
+		private int lastSignalBar, lastAlertBar, lastAlertBar2, lastDrawnBar, signalOffset;
+		private int lastHighAlertBar, lastLowAlertBar, lastBuyAlertBar, lastSellAlertBar;
+		private string bus = "", lastDrawnName = "", signalText = "";
+		private SetupStatus currentStatus = SetupStatus.Invalid, buy = SetupStatus.Invalid;
+		private bool hasSignal, isLocked, allowCurrentBar, alertsEnabled;
+		private double rangeHigh;
+
+		// Drawing ids; each counter starts in its own range so lines, zones and texts never share a tag.
+		private int largeLimit = 0, buyLineCounter = 1000000, altLineCounter = 2000000, maxVolume = 3000000;
+		private int volumeLimit = 4000000, fullLimit = 5000000, alertCounter = 6000000;
+		private int rectangleCount;
+		private int maxPivotBars = 1;
+		private bool suppressDrawing;
+
+		// Click tools: mode (1 R/R, 2 WPT, 3 DP) and the step of each.
+		private int sessionEnd, targetClickStep, wptClickStep, dpClickStep;
+		private int pivotCountA, pivotCountB;
+		// Risk/Reward points: entry band at zoneWidth, stops at stopBar, target at targetBar.
+		private double upperBand = double.NaN, lowerBand = double.NaN;
+		private int zoneWidth, stopBar, targetBar;
+		private double longStopPrice = double.NaN, shortStopPrice = double.NaN;
+		private double targetRangeHigh = double.NaN, targetRangeLow = double.NaN, targetPrice = double.NaN;
+		private double positionSize;
+		private string line1Id = "RR1", line2Id = "RR2", line3Id = "RR3";
+		private int markerSize = 10;
+		private int markerWidth = 2;
+		private int markerStyle = 1;
+		private Color markerColor = Color.Blue;
+
+		// Settings from init2.
+		private bool showMjrTrend, showIntTrend, showMnrTrend, isEnabled, showTrendSetups, showDoublePivots, useSetup4, alertsEnabled2;
+		private bool showLabels2, showABCTargets, filterStopTrailFlip, filterTwoPlusTwo, requireRiskReward;
+		private int drawTag, barCount, lastBarIndex, pendingCount, priceTargetPrecision, minPivotBars, runCounter, fillWindowBars;
+		private string currencyPrefix, alertSoundFile, trendLabel;
+		private Color accentColor;
+		private double accountSize, percentRisk, entryBuffer, pivotMultiplier, pointValue, commissionPerUnit, minRiskReward;
+
+		// Fixed settings.
+		private int alertDelay = 5, alertRepeat = 3, lineWidth = 1;
+		private int labelSize = 3, labelOffset = 2;
+		private int plotIndex = 1;
+		private Color upColor = Color.Blue, downColor = Color.Red;
+		private int enableDebugLog = 2;
+		private bool SupportSolraRia = true, SupportDpComSys = true;
+		private bool drawingEnabled = true, showCalculations = true, showPatterns = true;
+		private bool hideIntermediateLines, hideIntSwingLines, hideMinorLines, hideMajorLines, hideMjrSwingLines;
+		private bool showHighSide = true, showLowSide = true;
+		private int enableSetup1 = 1, enableSetup2 = 1, enableSetup3 = 1, enableSetup4 = 1, enableDoublePivot = 1;
+		private int setup1Enabled = 1, setup2Enabled = 1, setup3Enabled = 1, setup4Flag = 1, displacementEnabled = 1;
+		// Wave ratio (C-D leg over B-C leg) and bars between swing points, per setup.
+		private double ts1RatioMin = 0.5, ts1RatioMax = 1.0, ts2RatioMin = 0.5, ts2RatioMax = 1.0, ts3RatioMin = 0.5, ts3RatioMax = 1.0;
+		private double minLegRatio = 0.5, maxLegRatio = 1.0;
+		private int ts1BcBarsMin = 1, ts1BcBarsMax = 20, ts1CdBarsMin = 1, ts1CdBarsMax = 20, ts1DeBarsMin = 1, ts1DeBarsMax = 20;
+		private int ts2BcBarsMin = 1, ts2BcBarsMax = 20, ts2CdBarsMin = 1, ts2CdBarsMax = 20, ts2DeBarsMin = 1, ts2DeBarsMax = 20;
+		private int ts3AbBarsMin = 1, ts3AbBarsMax = 20, ts3BcBarsMin = 1, ts3BcBarsMax = 20, ts3BeBarsMin = 1, ts3BeBarsMax = 20;
+		private int ts3CdBarsMin = 1, ts3CdBarsMax = 20, ts3DeBarsMin = 1, ts3DeBarsMax = 20;
+		private int minBarsAB = 1, maxBarsAB = 20, minBarsBC = 1, maxBarsBC = 20, minBarsBE = 1, maxBarsBE = 20;
+		private int btn = 1, maxBarsCD = 20, minBarsDE = 1, maxBarsDE = 20;
+
+		public MTPImpl(IBarSeries host)
+		{
+			this.host = host;
+		}
+
+		/// <summary>
+		/// Creates the swing and id lists (200 slots each) and resets the signal state.
+		/// </summary>
+		public void initialize()
+		{
+			highPrices = new JSList<double>(double.NaN); lowPrices = new JSList<double>(double.NaN);
+			altHighPrices = new JSList<double>(double.NaN); altLowPrices = new JSList<double>(double.NaN);
+			altHighs = new JSList<double>(double.NaN); altLows = new JSList<double>(double.NaN);
+			barSeries = new JSList<int>(0); lowBars = new JSList<int>(0); altHighBars = new JSList<int>(0);
+			altLowBars = new JSList<int>(0); altHighBarIndexes = new JSList<int>(0); altLowBarIndexes = new JSList<int>(0);
+			labelSeries = new JSList<string>(""); pivotLabelSeries = new JSList<string>("");
+			alertLabels = new JSList<string>(""); sellAlertLabels = new JSList<string>("");
+
+			barIndexSeries = new JSList<int>(0); lowBarIndexSeries = new JSList<int>(0);
+			highZone1 = new JSList<int>(0); highZone2 = new JSList<int>(0); highZone3 = new JSList<int>(0);
+			highZone4 = new JSList<int>(0); highZone5 = new JSList<int>(0); highZone6 = new JSList<int>(0);
+			highZone7 = new JSList<int>(0); highZone8 = new JSList<int>(0); highZone9 = new JSList<int>(0);
+			lowZone1 = new JSList<int>(0); lowZone2 = new JSList<int>(0); lowZone3 = new JSList<int>(0);
+			lowZone4 = new JSList<int>(0); lowZone5 = new JSList<int>(0); lowZone6 = new JSList<int>(0);
+			lowZone7 = new JSList<int>(0); lowZone8 = new JSList<int>(0); lowZone9 = new JSList<int>(0);
+			highSignalIds = new JSList<int>(0); highLineIds = new JSList<int>(0);
+			lowSignalIds = new JSList<int>(0); lowLineIds = new JSList<int>(0);
+			alertIds = new JSList<int>(0); sellAlertIds = new JSList<int>(0);
+			buyTextIds = new JSList<int>(0); buyRemoveIds = new JSList<int>(0);
+			sellTextIds = new JSList<int>(0); sellRemoveIds = new JSList<int>(0);
+			markerIdsA = new JSList<int>(0); markerIdsB = new JSList<int>(0); markerIdsC = new JSList<int>(0);
+			markerIdsD = new JSList<int>(0); markerIdsE = new JSList<int>(0); markerIdsF = new JSList<int>(0);
+			markerIdsG = new JSList<int>(0); markerIdsH = new JSList<int>(0); markerIdsI = new JSList<int>(0);
+			sellMarkerIdsA = new JSList<int>(0); sellMarkerIdsB = new JSList<int>(0); sellMarkerIdsC = new JSList<int>(0);
+			sellMarkerIdsD = new JSList<int>(0); sellMarkerIdsE = new JSList<int>(0); sellMarkerIdsF = new JSList<int>(0);
+			sellMarkerIdsG = new JSList<int>(0); sellMarkerIdsH = new JSList<int>(0); sellMarkerIdsI = new JSList<int>(0);
+			majorMarkerIdsA = new JSList<int>(0); majorMarkerIdsB = new JSList<int>(0); majorMarkerIdsC = new JSList<int>(0);
+			majorMarkerIdsD = new JSList<int>(0); majorMarkerIdsE = new JSList<int>(0); majorMarkerIdsF = new JSList<int>(0);
+			majorMarkerIdsG = new JSList<int>(0); majorMarkerIdsH = new JSList<int>(0); majorMarkerIdsI = new JSList<int>(0);
+			majorSellMarkerIdsA = new JSList<int>(0); majorSellMarkerIdsB = new JSList<int>(0); majorSellMarkerIdsC = new JSList<int>(0);
+			majorSellMarkerIdsD = new JSList<int>(0); majorSellMarkerIdsE = new JSList<int>(0); majorSellMarkerIdsF = new JSList<int>(0);
+			majorSellMarkerIdsG = new JSList<int>(0); majorSellMarkerIdsH = new JSList<int>(0); majorSellMarkerIdsI = new JSList<int>(0);
+			majorBuyRemoveIds = new JSList<int>(0); majorSellRemoveIds = new JSList<int>(0);
+			majorBuyTextIds = new JSList<int>(0); majorSellTextIds = new JSList<int>(0); majorSellAlertIds = new JSList<int>(0);
+
+			dpcObjects = new System.Collections.Generic.List<DPCObject>();
+			recentBars = new System.Collections.Generic.List<int>();
+			levels = new PriceBand[5];
+			isFirstRun = true;
+			lastSignalBar = -1;
+			lastDrawnBar = -1;
+			lastHighAlertBar = lastLowAlertBar = lastBuyAlertBar = lastSellAlertBar = -1;
+			licenseInfo = BuildLicense();
+		}
+
+		/// <summary>
+		/// The licence gate of the BraraRen product (one per process).
+		/// </summary>
+		internal static Activation.ActivationGate BuildLicense()
+		{
+			return Activation.ActivationGate.GetOrCreate("MTP", "BraraRen", "BraraRen", "", "", "");
+		}
+
+		/// <summary>
+		/// The stored DP(c) pivot whose last minor pivot sits offset bars from currentBar, or null.
+		/// </summary>
+		private DPCObject FindDpcByBar(int offset)
+		{
+			foreach (DPCObject dpc in dpcObjects)
+			{
+				if (dpc.minorLast != null && dpc.minorLast.bar == currentBar + offset)
+					return dpc;
+			}
+			return null;
+		}
+
 
                 private void ProcessDpTrigger(int idx, double yVal, bool agenda_flag, int dp_dir )
                 {
@@ -82,7 +272,7 @@ namespace NinjaTrader.Indicator
 					// the click.
 					if(!alerted)
 					{
-						if( showLabels )
+						if( showLabels2 )
 						{
 							// With labels shown, a click counts as a hit anywhere inside a window
 							// around the pivot, not only on its exact bar.
@@ -240,7 +430,7 @@ namespace NinjaTrader.Indicator
 					if(!alerted)
 					{
 
-						if( showLabels )
+						if( showLabels2 )
 						{
 							// Low pivots are searched only for direction 1.
 							if (dp_dir == 1)
@@ -378,7 +568,7 @@ namespace NinjaTrader.Indicator
 					// INTERMEDAIATE
 					if(!alerted)
 					{
-						if( showLabels )
+						if( showLabels2 )
 						{
                             WriteLog(3, "wpt: ");
 
@@ -528,7 +718,7 @@ namespace NinjaTrader.Indicator
 					// failed to handle the click.
 					if(!alerted)
 					{
-						if( showLabels )
+						if( showLabels2 )
 						{
 							if (dp_dir == 1)
 							{
@@ -858,17 +1048,17 @@ namespace NinjaTrader.Indicator
                                         {
                                                 // The second working click sets the stop anchor the
                                                 // same way.
-                                                anchorHigh = RoundToTick(host.GetHigh(barIndex) + ((entryBuffer) * pivotMultiplier));
-                                                anchorLow = RoundToTick(host.GetLow(barIndex) - ((entryBuffer) * pivotMultiplier));
-                                                anchorBar = barIndex;
+                                                shortStopPrice = RoundToTick(host.GetHigh(barIndex) + ((entryBuffer) * pivotMultiplier));
+                                                longStopPrice = RoundToTick(host.GetLow(barIndex) - ((entryBuffer) * pivotMultiplier));
+                                                stopBar = barIndex;
                                         }
                                         else
                                         if(targetClickStep == 4)
                                         {
                                                 // The third working click takes the target from the
                                                 // clicked price rather than from the bar.
-                                                targetHigh = host.GetHigh(barIndex);
-                                                targetLow = host.GetLow(barIndex);
+                                                targetRangeHigh = host.GetHigh(barIndex);
+                                                targetRangeLow = host.GetLow(barIndex);
                                                 targetBar = barIndex;
                                                 targetPrice = RoundToTick(yValue);
 
@@ -912,14 +1102,14 @@ namespace NinjaTrader.Indicator
                                                         lowerBand = RoundToTick(host.GetLow(aXBarIdx) - ((entryBuffer) * pivotMultiplier));
                                                         zoneWidth = aXBarIdx;
 
-                                                        anchorHigh = RoundToTick(host.GetHigh(aYBarIdx) + ((entryBuffer) * pivotMultiplier));
-                                                        anchorLow = RoundToTick(host.GetLow(aYBarIdx) - ((entryBuffer) * pivotMultiplier));
+                                                        shortStopPrice = RoundToTick(host.GetHigh(aYBarIdx) + ((entryBuffer) * pivotMultiplier));
+                                                        longStopPrice = RoundToTick(host.GetLow(aYBarIdx) - ((entryBuffer) * pivotMultiplier));
                                                         // The anchor and target both keep the clicked bar as
                                                         // their bar.
-                                                        anchorBar = aXBarIdx;
+                                                        stopBar = aXBarIdx;
 
-                                                        targetHigh = host.GetHigh(barIndex);
-                                                        targetLow = host.GetLow(barIndex);
+                                                        targetRangeHigh = host.GetHigh(barIndex);
+                                                        targetRangeLow = host.GetLow(barIndex);
                                                         targetBar = aXBarIdx;
 
                                                         // Direction 1 from the stored pivot means the upper
@@ -953,15 +1143,15 @@ namespace NinjaTrader.Indicator
                                                         {
                                                                 // Without slot 4, the target sits 10 buffers beyond
                                                                 // the outer band. For example, upperBand 100.25,
-                                                                // anchorHigh 100.50 and entryBuffer 0.25 give
+                                                                // shortStopPrice 100.50 and entryBuffer 0.25 give
                                                                 // 103.00. No tick rounding is applied here.
                                                                 if (shdTrig)
                                                                 {
-                                                                        targetPrice = Math.Max(upperBand, anchorHigh) + (10 * entryBuffer);
+                                                                        targetPrice = Math.Max(upperBand, shortStopPrice) + (10 * entryBuffer);
                                                                 }
                                                                 else
                                                                 {
-                                                                        targetPrice = Math.Min(lowerBand, anchorLow) - (10 * entryBuffer);
+                                                                        targetPrice = Math.Min(lowerBand, longStopPrice) - (10 * entryBuffer);
                                                                 }
 
                                                         }

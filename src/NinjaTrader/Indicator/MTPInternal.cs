@@ -330,9 +330,9 @@ namespace NinjaTrader.Indicator
 		}
 		
 		//Used when this.DrawLine is called with a string ctag (chart tag). this.RemoveLine is called first to remove conflicting tags
-		public void DrawSignal(int barIndex, double dprice, string name, bool shortSignal, string tag, SetupStatus status, bool filled) {
+		public void DrawSignal(int barIndex, double dprice, string name, bool longSignal, string tag, SetupStatus status, bool filled) {
 			RemoveLine(tag);
-			bool inverted = shortSignal;
+			bool inverted = !longSignal;
 			//Convert setup name to signal index
 			int iVal;
 			bool childTradeble;

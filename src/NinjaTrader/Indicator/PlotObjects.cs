@@ -873,6 +873,11 @@ namespace NinjaTrader.Indicator
 			/// not recorded as a change.
 			/// </summary>
 			internal bool IsCommitted = true;
+			/// <summary>
+			/// The bar on which IndicatorsEntry last handed this object to the platform; it is handed
+			/// out again while that bar is updated.
+			/// </summary>
+			internal int PublishBar = -1;
 
 			internal PlotObject(string tag, int startBars, double startY, Color color)
 			{
@@ -1493,7 +1498,7 @@ namespace NinjaTrader.Indicator
 			{
 				get
 				{
-					return SourceIndicator.BarsArray[0].Count - SourceIndicator.LastBarIndexPainted;
+					return SourceIndicator.LastBarIndexPainted;
 				}
 			}
 

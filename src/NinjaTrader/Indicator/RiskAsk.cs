@@ -282,4 +282,14 @@ namespace NinjaTrader.Indicator
 		#endregion
 	}
 
+	/// <summary>
+	/// Entry order type. The values are positions in the order-type menu and combo list: MKT, LMT, STP, STP LMT.
+	/// </summary>
+	public enum EOrderType
+	{
+		MKT,
+		LMT,
+		STP,
+		STPLMT
+	}
 }

@@ -14,7 +14,7 @@ namespace NinjaTrader.Indicator
 	/// Zig zag swings
 	/// </summary>
 	[Description("Swing Chart")]
-	public class SwingChart : Indicator, d.IChartOverlay
+	public class SwingChart : Indicator, IndicatorHosting.IIndicatorHost
 	{
 
 		#region Variables
@@ -69,8 +69,8 @@ namespace NinjaTrader.Indicator
                 // strength, and the other arguments are left at zero.
                 pivotFinder = PivotFinder(0, EWaveType.Intermediate, PivotCalculationMode.OneSideSwing, 0, 0, 0, swingstrength, 0);
                 plotObjects = new PlotObjects(this, ChartControl);
-                plotObjects.solraria = comEnabled;
-                plotObjects.Setup();
+                plotObjects.IsTracking = comEnabled;
+                plotObjects.ClearObjects();
                 // ChartControl can be null, for example when there is no chart. In that case
                 // barOffset stays 0.
                 if (ChartControl != null)
@@ -78,7 +78,7 @@ namespace NinjaTrader.Indicator
 
                 log("Swing chart int {0} {1}", swingstrength, Color.FromArgb(swingstrength));
             }
-            plotObjects.SetCurrentBar(CurrentBar);
+            plotObjects.SetBar(CurrentBar);
             // No pivots are read until bar 3 exists, but the current bar is still passed to
             // plotObjects first.
             if (CurrentBar < 3)
@@ -112,7 +112,7 @@ namespace NinjaTrader.Indicator
             
             // After a high pivot, the first high following a down swing starts a new up swing at
             // CurrentBar. Later highs only move swingVal and retrBarNo if they are higher.
-            if (lastPeak == 1)
+            if (lastPeak == 1 && pivot != null)
             {
                 if (lastSwingDown <= lastSwingUp)
                 {
@@ -126,7 +126,7 @@ namespace NinjaTrader.Indicator
                     retrBarNo = pivot.BarNo;
                 }
             }
-            else if (lastPeak == -1)
+            else if (lastPeak == -1 && pivot != null)
             {
                 // This mirrors the high case. The first low after an up swing starts a down swing,
                 // and later lows only move retrAmt and swingBarNo if they are lower.
@@ -156,26 +156,26 @@ namespace NinjaTrader.Indicator
                         // X positions are given as bars ago. With CurrentBar 100 and retrBarNo 95,
                         // x is 5. Up swings are drawn as a flat line at swingVal, then a vertical
                         // line from retrAmt up to swingVal.
-                        line = plotObjects.newline2((lastSwingUp).ToString() + "flat", CurrentBar - retrBarNo, swingVal, CurrentBar - swingBarNo, swingVal, flatpen.Color, flatpen.DashStyle, flatpen.Width);
-                        line.ticks();
-                        line.xOffset = barOffset;
-                        line.pen = flatpen;
-                        line.penwidth = flatpen.Width;
+                        line = plotObjects.AddStyledLine((lastSwingUp).ToString() + "flat", CurrentBar - retrBarNo, swingVal, CurrentBar - swingBarNo, swingVal, flatpen.Color, flatpen.DashStyle, flatpen.Width);
+                        line.EnsureCreated();
+                        line.XOffset = barOffset;
+                        line.LinePen = flatpen;
+                        line.PenWidth = flatpen.Width;
 
-                        line = plotObjects.newline2((lastSwingUp).ToString() + "up", CurrentBar - swingBarNo, retrAmt, CurrentBar - swingBarNo, swingVal, UpPen.Color, UpPen.DashStyle, UpPen.Width);
-                        line.ticks();
-                        line.xOffset = barOffset;
-                        line.pen = UpPen;
-                        line.penwidth = UpPen.Width;
+                        line = plotObjects.AddStyledLine((lastSwingUp).ToString() + "up", CurrentBar - swingBarNo, retrAmt, CurrentBar - swingBarNo, swingVal, UpPen.Color, UpPen.DashStyle, UpPen.Width);
+                        line.EnsureCreated();
+                        line.XOffset = barOffset;
+                        line.LinePen = UpPen;
+                        line.PenWidth = UpPen.Width;
                     }
                     else
                     {
                         // Zig-zag mode draws one sloped segment from the low at swingBarNo to the
                         // high at retrBarNo, with no half-bar offset.
-                        line = plotObjects.newline2((lastSwingUp).ToString() + "zig1", CurrentBar - swingBarNo, retrAmt, CurrentBar - retrBarNo, swingVal, UpPen.Color, UpPen.DashStyle, UpPen.Width);
-                        line.ticks();
-                        line.pen = UpPen;
-                        line.penwidth = UpPen.Width;
+                        line = plotObjects.AddStyledLine((lastSwingUp).ToString() + "zig1", CurrentBar - swingBarNo, retrAmt, CurrentBar - retrBarNo, swingVal, UpPen.Color, UpPen.DashStyle, UpPen.Width);
+                        line.EnsureCreated();
+                        line.LinePen = UpPen;
+                        line.PenWidth = UpPen.Width;
                     }
                 }
             }
@@ -185,26 +185,26 @@ namespace NinjaTrader.Indicator
                 {
                     // Down swings are drawn as a flat line at retrAmt, then a vertical line at
                     // retrBarNo from swingVal down to retrAmt.
-                    line = plotObjects.newline2((lastSwingDown).ToString() + "flat", CurrentBar - swingBarNo, retrAmt, CurrentBar - retrBarNo, retrAmt, flatpen.Color, flatpen.DashStyle, flatpen.Width);
-                    line.ticks();
-                    line.xOffset = barOffset;
-                    line.pen = flatpen;
-                    line.penwidth = flatpen.Width;
+                    line = plotObjects.AddStyledLine((lastSwingDown).ToString() + "flat", CurrentBar - swingBarNo, retrAmt, CurrentBar - retrBarNo, retrAmt, flatpen.Color, flatpen.DashStyle, flatpen.Width);
+                    line.EnsureCreated();
+                    line.XOffset = barOffset;
+                    line.LinePen = flatpen;
+                    line.PenWidth = flatpen.Width;
 
-                    line = plotObjects.newline2((lastSwingDown).ToString() + "down", CurrentBar - retrBarNo, swingVal, CurrentBar - retrBarNo, retrAmt, DownPen.Color, DownPen.DashStyle, DownPen.Width);
-                    line.ticks();
-                    line.xOffset = barOffset;
-                    line.pen = DownPen;
-                    line.penwidth = DownPen.Width;
+                    line = plotObjects.AddStyledLine((lastSwingDown).ToString() + "down", CurrentBar - retrBarNo, swingVal, CurrentBar - retrBarNo, retrAmt, DownPen.Color, DownPen.DashStyle, DownPen.Width);
+                    line.EnsureCreated();
+                    line.XOffset = barOffset;
+                    line.LinePen = DownPen;
+                    line.PenWidth = DownPen.Width;
                 }
                 else
                 {
                     // This name is keyed by lastSwingUp, not lastSwingDown as in the stepped
                     // branch.
-                    line = plotObjects.newline2((lastSwingUp).ToString() + "zig2", CurrentBar - retrBarNo, swingVal, CurrentBar - swingBarNo, retrAmt, DownPen.Color, DownPen.DashStyle, DownPen.Width);
-                    line.ticks();
-                    line.pen = DownPen;
-                    line.penwidth = DownPen.Width;
+                    line = plotObjects.AddStyledLine((lastSwingUp).ToString() + "zig2", CurrentBar - retrBarNo, swingVal, CurrentBar - swingBarNo, retrAmt, DownPen.Color, DownPen.DashStyle, DownPen.Width);
+                    line.EnsureCreated();
+                    line.LinePen = DownPen;
+                    line.PenWidth = DownPen.Width;
                 }
             }
         }
@@ -327,7 +327,7 @@ namespace NinjaTrader.Indicator
         #endregion
 
         /// <summary>
-        /// Defaults to true and is copied to plotObjects.solraria only once, when plotObjects is
+        /// Defaults to true and is copied to plotObjects.IsTracking only once, when plotObjects is
         /// first created.
         /// </summary>
         internal bool comEnabled = true;
@@ -344,7 +344,7 @@ namespace NinjaTrader.Indicator
         }
 
         /// <summary>
-        /// These members exist only to satisfy d.IChartOverlay and do nothing here.
+        /// These members exist only to satisfy IndicatorHosting.IIndicatorHost and do nothing here.
         /// </summary>
         public void ClearMouseClicks() { }
         public void SetMouseClick(int barNo, double price) { }

@@ -37,7 +37,7 @@ namespace NinjaTrader.Indicator
         private double _realizedProfit;
         private bool _orderOver = true;
         private string _sAct;
-        public bool useTimer = false;
+        public bool useTimer { get; set; }
         private System.Windows.Forms.Timer _timer;
         private bool _updateExecutionEnabled = false;
 
@@ -51,6 +51,7 @@ namespace NinjaTrader.Indicator
         private string orderId;
         private string execId;
         private Final.Logger logger;
+        private TradeExecution.TradeExecution _bracket;
         #endregion
 
 
@@ -251,6 +252,7 @@ namespace NinjaTrader.Indicator
                     // multiplied by it to get a signed position change.
                     _qty = direction;
                     result = _tradeEngine.Command("PLACE", tradeAccount, tradeSymbol, direction == 1 ? "BUY" : "SELL", qnt, "MARKET", 0, 0, tradeOrderType, "",orderId, "", execId);
+                    _orderOver = result != 0;
                     log("Execute Entry, Place order {0} {1} dir:{2} qty:{3} ordId:{4} result:{5}", tradeAccount, tradeSymbol, direction, qnt, orderId, result);
                 }
             }
@@ -284,6 +286,7 @@ namespace NinjaTrader.Indicator
                         // example, _pos = -3 gives a BUY of 3 with sign +1.
                         _qty = (_pos < 0) ? 1 : -1;
                         result = _tradeEngine.Command("PLACE", tradeAccount, tradeSymbol, _pos < 0 ? "BUY" : "SELL", Math.Abs(_pos), "MARKET", 0, 0, tradeOrderType, "", orderId, "", execId);
+                        _orderOver = result != 0;
                         log("Execute Exit , Place order {0} {1} dir:{2} qty:{3} ordId:{4} result:{5}", tradeAccount, tradeSymbol, _pos < 0 ? "BUY" : "SELL", Math.Abs(_pos), orderId, result);
                     }
                 }
@@ -298,7 +301,23 @@ namespace NinjaTrader.Indicator
 
         public  int CancelOrder()
         {
-            throw new Exception("The method or operation is not implemented.");
+            return Bracket().CancelAllOrders();
+        }
+
+        /// <summary>
+        /// The order engine that places limit entries with their stop and targets, over the same
+        /// trade execution engine
+        /// </summary>
+        private TradeExecution.TradeExecution Bracket()
+        {
+            if (_bracket == null)
+            {
+                _bracket = new TradeExecution.TradeExecution(logger, "", useTimer);
+            }
+            _bracket.Account = tradeAccount;
+            _bracket.Symbol = tradeSymbol;
+            _bracket.StopAndTargetOrderType = tradeOrderType;
+            return _bracket;
         }
 
         internal void RefreshOrderStatus()
@@ -346,6 +365,7 @@ namespace NinjaTrader.Indicator
             if (InitConnection() && StillConnected())
             {
                 RefreshOrderStatus();
+                if (_bracket != null) _bracket.UpdatePositionStatus();
             }
         }
 
@@ -372,22 +392,23 @@ namespace NinjaTrader.Indicator
 
         public int EntryLimit(string name, int direction, double price, int qnt)
         {
-            throw new Exception("The method or operation is not implemented.");
+            Bracket().PrepareEntry();
+            return Bracket().EntryLimit(name, direction, price, qnt);
         }
 
         public int SetStopLoss(double price)
         {
-            throw new Exception("The method or operation is not implemented.");
+            return Bracket().SetStopLoss(price);
         }
 
         public int SetProfitTarget(int index, int qnt, double price)
         {
-            throw new Exception("The method or operation is not implemented.");
+            return Bracket().SetProfitTarget(index, qnt, price);
         }
 
         public int ExecuteOrder()
         {
-            throw new Exception("The method or operation is not implemented.");
+            return Bracket().ExecuteOrder();
         }
     }
 }

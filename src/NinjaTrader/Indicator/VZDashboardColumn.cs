@@ -1,4 +1,6 @@
 using System;
+using System.Threading;
+using System.Windows.Forms;
 using NinjaTrader.Cbi;
 using NinjaTrader.Data;
 using NinjaTrader.Gui.Chart;
@@ -37,22 +39,39 @@ namespace NinjaTrader.Indicator
             {
                 return;
             }
-            // Create the monitor class if needed
+            // Create the monitor class if needed. The window lives on a thread of its own with its
+            // own message loop, so it stays live whatever thread the platform calls from; bar
+            // updates only store data and its timer repaints.
             if (_vzdtMonitor == null)
             {
-                _vzdtMonitor = new Helpers.StockViewCtrl();
                 string fileName = NinjaTrader.Cbi.Core.UserDataDir + String.Format("templates\\{0}.xml", "VZDashboard");
-                _vzdtMonitor.DataFile = fileName;
-                _vzdtMonitor.LoadData();
-                _vzdtMonitor.Show();
+                Helpers.StockViewCtrl monitor = null;
+                ManualResetEvent shown = new ManualResetEvent(false);
+                Thread uiThread = new Thread(delegate()
+                {
+                    monitor = new Helpers.StockViewCtrl();
+                    monitor.DataFile = fileName;
+                    monitor.LoadData();
+                    monitor.Load += delegate { shown.Set(); };
+                    Application.Run(monitor);
+                });
+                uiThread.SetApartmentState(ApartmentState.STA);
+                uiThread.IsBackground = true;
+                uiThread.Start();
+                shown.WaitOne();
+                _vzdtMonitor = monitor;
             }
 
             // need to register this bar stream first
             if (!barRegistered)
             {
                 _barKey = Bars.Instrument.FullName + " " + Bars.Period;
-                _vzdtMonitor.Register(_barKey, Bars.Instrument.MasterInstrument.TickSize);
-                _vzdtMonitor.MatchPerfectSize();
+                double tickSize = Bars.Instrument.MasterInstrument.TickSize;
+                _vzdtMonitor.Invoke((MethodInvoker)delegate
+                {
+                    _vzdtMonitor.Register(_barKey, tickSize);
+                    _vzdtMonitor.MatchPerfectSize();
+                });
                 barRegistered = true;
             }
 

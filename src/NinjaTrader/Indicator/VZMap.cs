@@ -12,7 +12,7 @@ using NinjaTrader.Gui.Chart;
 using NinjaTrader.Gui.Design;
 
 using TpoProfile;
-using kbp6rjO1T;
+using MarketProfile;
 using Trading.Volume;
 using System.Drawing.Design;
 
@@ -24,7 +24,7 @@ namespace NinjaTrader.Indicator {
     /// </summary>
     [Description(" VZ Map")]
     [NinjaTrader.Gui.Design.DisplayName(" VZ Map")]
-    public class VZMap : Indicator, Abstractions.IIndicatorHost, f9dVI28SyfmqMa4dt2ni2.IMarketDataHost {
+    public class VZMap : Indicator, IndicatorHosting.IIndicatorHost, IMarketDataHost {
         private const string NAME = " VZ Map";
         private const bool ShowDebugEachBar = false;
         private const bool LogCalcualtion = false;
@@ -109,15 +109,15 @@ namespace NinjaTrader.Indicator {
 
         [Browsable(false)]
         [XmlIgnore()]
-        public DataSeries MicroPOC { get { return Values[_microIndicatorStartShift]; } }
+        public DataSeries MicroPOC { get { return Values.Count > _microIndicatorStartShift ? Values[_microIndicatorStartShift] : null; } }
 
         [Browsable(false)]
         [XmlIgnore()]
-        public DataSeries MicroVAL { get { return Values[_microIndicatorStartShift + 2]; } }
+        public DataSeries MicroVAL { get { return Values.Count > _microIndicatorStartShift + 2 ? Values[_microIndicatorStartShift + 2] : null; } }
 
         [Browsable(false)]
         [XmlIgnore()]
-        public DataSeries MicroVAH { get { return Values[_microIndicatorStartShift + 1]; } }
+        public DataSeries MicroVAH { get { return Values.Count > _microIndicatorStartShift + 1 ? Values[_microIndicatorStartShift + 1] : null; } }
 
         private double valueAreaSize = 68;
         [Description("Value area size (%)"), NinjaTrader.Gui.Design.DisplayName("Value Area Size (%)")]
@@ -202,7 +202,7 @@ namespace NinjaTrader.Indicator {
                 t.UpdateBarsForChart();
                 // Left edge of a session in pixels: the bar slot minus half the painted bar width.
                 // Example: bar 40, BarSpace 8 and a paint width of 6 give 317.
-                t.Left = t.BarIdx * Space - (int)(BarPlotWidth / 2.0);
+                t.Left = t.DataIndex * Space - (int)(BarPlotWidth / 2.0);
             }
             return ChartControl.LastBarPainted * Space + ChartControl.BarMarginRight;
         }
@@ -349,15 +349,15 @@ namespace NinjaTrader.Indicator {
 
         [Browsable(false)]
         [XmlIgnore()]
-        public DataSeries SessionOpen { get { return Values[SessionOpenIndicator]; } }
+        public DataSeries SessionOpen { get { return Values.Count > SessionOpenIndicator ? Values[SessionOpenIndicator] : null; } }
 
         [Browsable(false)]
         [XmlIgnore()]
-        public DataSeries SessionHigh { get { return Values[SessionOpenIndicator + 1]; } }
+        public DataSeries SessionHigh { get { return Values.Count > SessionOpenIndicator + 1 ? Values[SessionOpenIndicator + 1] : null; } }
 
         [Browsable(false)]
         [XmlIgnore()]
-        public DataSeries SessionLow { get { return Values[SessionOpenIndicator + 2]; } }
+        public DataSeries SessionLow { get { return Values.Count > SessionOpenIndicator + 2 ? Values[SessionOpenIndicator + 2] : null; } }
 
         private Pen penHologram = new Pen(Color.FromArgb(128, Color.Blue), 2f);
         [XmlIgnore()]
@@ -458,9 +458,9 @@ namespace NinjaTrader.Indicator {
                     // here, so changing them later has no effect until vp is null again.
                     if (vp == null) {
                         plotObjects = new PlotObjects(this, ChartControl);
-                        plotObjects.DrawDebugObjects = isSolraRia;
+                        plotObjects.IsTracking = isSolraRia;
                     
-                        plotObjects.Init();
+                        plotObjects.ClearObjects();
                         HologramAsRectangleInNinjaTrader = isSolraRia;
 
                         // RTH times are passed when UseRTH is set or isSolraRia is true. Otherwise
@@ -509,7 +509,7 @@ namespace NinjaTrader.Indicator {
                         return;
                     }
 
-                    plotObjects.SetCurrentBar(CurrentBar);
+                    plotObjects.SetBar(CurrentBar);
 
                     //Settine POC line for previous session Values
                     if (CurrentBar > 0 && CurrentBar != calculatedBarProfile) {
@@ -581,14 +581,14 @@ namespace NinjaTrader.Indicator {
                                     // three are finite and non-zero. Otherwise the plots are
                                     // reset, which leaves a gap instead of a line dropping to zero
                                     // or running off to infinity.
-                                    if (!double.IsInfinity(volumeTree.POC) && volumeTree.POC != 0 &&
-                                        !double.IsInfinity(volumeTree.VAHigh) && volumeTree.VAHigh != 0 &&
-                                        !double.IsInfinity(volumeTree.VALow) && volumeTree.VALow != 0 &&
-                                        volumeTree.VAHigh > 0) {
-                                        POC.Set(volumeTree.POC);
+                                    if (!double.IsInfinity(volumeTree.PointOfControl) && volumeTree.PointOfControl != 0 &&
+                                        !double.IsInfinity(volumeTree.ValueAreaHigh) && volumeTree.ValueAreaHigh != 0 &&
+                                        !double.IsInfinity(volumeTree.ValueAreaLow) && volumeTree.ValueAreaLow != 0 &&
+                                        volumeTree.ValueAreaHigh > 0) {
+                                        POC.Set(volumeTree.PointOfControl);
 
-                                        VAL.Set(volumeTree.VALow);
-                                        VAH.Set(volumeTree.VAHigh);
+                                        VAL.Set(volumeTree.ValueAreaLow);
+                                        VAH.Set(volumeTree.ValueAreaHigh);
                                     }
                                     else {
                                         POC.Reset();
@@ -599,19 +599,19 @@ namespace NinjaTrader.Indicator {
 
 
                                 if (ShowCurrentVA) {
-                                    DrawHorizontalLine("POC", volumeTree.POC, Plots[0].Pen, System.Drawing.Color.White, Plots[0].Pen.Color);
-                                    DrawHorizontalLine("VAH", volumeTree.VAHigh, Plots[1].Pen, System.Drawing.Color.White, Plots[1].Pen.Color);
-                                    DrawHorizontalLine("VAL", volumeTree.VALow, Plots[2].Pen, System.Drawing.Color.White, Plots[2].Pen.Color);
+                                    DrawHorizontalLine("POC", volumeTree.PointOfControl, Plots[0].Pen, System.Drawing.Color.White, Plots[0].Pen.Color);
+                                    DrawHorizontalLine("VAH", volumeTree.ValueAreaHigh, Plots[1].Pen, System.Drawing.Color.White, Plots[1].Pen.Color);
+                                    DrawHorizontalLine("VAL", volumeTree.ValueAreaLow, Plots[2].Pen, System.Drawing.Color.White, Plots[2].Pen.Color);
                                 }
 
                                 // Day changes when the last session reports a new Day. The high,
                                 // low and open are then restarted from this bar; on later bars of
                                 // the same day they widen to include it.
-                                if (dayNumber != volumeTree.Day) {
+                                if (dayNumber != volumeTree.SessionDate) {
                                     rangeOpen = Open[0];
                                     rangeHigh = High[0];
                                     rangeLow = Low[0];
-                                    dayNumber = volumeTree.Day;
+                                    dayNumber = volumeTree.SessionDate;
                                 }
                                 else {
                                     rangeHigh = Math.Max(High[0], rangeHigh);
@@ -627,10 +627,10 @@ namespace NinjaTrader.Indicator {
                                         // A NaN, or the MinValue/MaxValue starting values, mean
                                         // the open range has not formed yet, so nothing is written
                                         // until real prices arrive.
-                                        if (!double.IsNaN(volumeTree.OpenRangeLow) && !double.IsNaN(volumeTree.OpenRangeHigh) &&
-                                            volumeTree.OpenRangeHigh != double.MinValue && volumeTree.OpenRangeLow != double.MaxValue) {
-                                            OpenRangeLow.Set(volumeTree.OpenRangeLow);
-                                            OpenRangeHigh.Set(volumeTree.OpenRangeHigh);
+                                        if (!double.IsNaN(volumeTree.WindowLowPrice) && !double.IsNaN(volumeTree.WindowHighPrice) &&
+                                            volumeTree.WindowHighPrice != double.MinValue && volumeTree.WindowLowPrice != double.MaxValue) {
+                                            OpenRangeLow.Set(volumeTree.WindowLowPrice);
+                                            OpenRangeHigh.Set(volumeTree.WindowHighPrice);
                                         }
                                     }
 
@@ -644,10 +644,10 @@ namespace NinjaTrader.Indicator {
                                 if (vp.sessions.Count > 1 && ShowYesterdayValues) {
                                     volumeTree = vp.sessions[vp.sessions.Count - 2] as ProfileSession;
 
-                                    if (volumeTree.VAHigh > 0) {
-                                        YVAL.Set(volumeTree.VALow);
-                                        YVAH.Set(volumeTree.VAHigh);
-                                        YPOC.Set(volumeTree.POC);
+                                    if (volumeTree.ValueAreaHigh > 0) {
+                                        YVAL.Set(volumeTree.ValueAreaLow);
+                                        YVAH.Set(volumeTree.ValueAreaHigh);
+                                        YPOC.Set(volumeTree.PointOfControl);
                                     }
                                 }
                             }
@@ -669,7 +669,7 @@ namespace NinjaTrader.Indicator {
 
         private void DrawVolumesInBarTree(ProfileSession volumeTree) {
             long maxVolInLevel = 0;
-            foreach (VolumeAccumulator volumeDots in volumeTree.barDots.Values) {
+            foreach (VolumeAccumulator volumeDots in volumeTree.PriceLevels.Values) {
                 volumeDots.BarCount = 0;
                 maxVolInLevel = Math.Max(volumeDots.TotalVolume, maxVolInLevel);
             }
@@ -677,11 +677,11 @@ namespace NinjaTrader.Indicator {
             // A maximum of zero means an empty or volume-less profile. Skipping it avoids dividing
             // by zero.
             if (maxVolInLevel > 0)
-                foreach (VolumeAccumulator volumeDots in volumeTree.barDots.Values) {
+                foreach (VolumeAccumulator volumeDots in volumeTree.PriceLevels.Values) {
                     if (!double.IsNaN(volumeDots.Threshold)) {
                         double y = volumeDots.Threshold;
                         Color lineColor = fillBrush.Color;
-                        if (volumeDots.Threshold <= volumeTree.VAHigh && volumeDots.Threshold >= volumeTree.VALow)
+                        if (volumeDots.Threshold <= volumeTree.ValueAreaHigh && volumeDots.Threshold >= volumeTree.ValueAreaLow)
                             lineColor = vaBrush.Color;
 
                         // Scales the line length to HistogramWidth bars, with the largest level at
@@ -693,7 +693,7 @@ namespace NinjaTrader.Indicator {
                         // The key combines the session's start bar and the price, so each level
                         // keeps one line object that is updated in place. The line runs from the
                         // session start toward older bars by the computed length.
-                        plotObjects.Set("line" + volumeTree.BarIdx.ToString() + y.ToString(), CurrentBar - volumeTree.BarIdx, y, CurrentBar - volumeTree.BarIdx - length, y, lineColor, DashStyle.Solid, PriceHistogramLineWidthWidth);
+                        plotObjects.AddStyledLine("line" + volumeTree.DataIndex.ToString() + y.ToString(), CurrentBar - volumeTree.DataIndex, y, CurrentBar - volumeTree.DataIndex - length, y, lineColor, DashStyle.Solid, PriceHistogramLineWidthWidth);
                     }
                 }
         }
@@ -806,7 +806,7 @@ namespace NinjaTrader.Indicator {
                             System.Drawing.Drawing2D.GraphicsPath gp = new System.Drawing.Drawing2D.GraphicsPath();
 
                             int newX = 0;
-                            int left = ChartControl.GetXByBarIdx(BarsArray[0], volumeTree.BarIdx);
+                            int left = ChartControl.GetXByBarIdx(BarsArray[0], volumeTree.DataIndex);
                             int x0 = left;
                             int orientation = 1; // tell us where to end the drawing - Left or Right
                             // The live session is anchored at the right edge of the panel and
@@ -825,20 +825,20 @@ namespace NinjaTrader.Indicator {
                             {
                                 // Pixel width of HistogramWidth bars measured from the session's
                                 // first bar. The largest level is drawn at this length.
-                                int multiStep = ChartControl.GetXByBarIdx(BarsArray[0], volumeTree.BarIdx + HistogramWidth) - left;
+                                int multiStep = ChartControl.GetXByBarIdx(BarsArray[0], volumeTree.DataIndex + HistogramWidth) - left;
                                 long maxVolInLevel = 0;
-                                foreach (VolumeAccumulator volumeDots in volumeTree.barDots.Values) {
+                                foreach (VolumeAccumulator volumeDots in volumeTree.PriceLevels.Values) {
                                     volumeDots.BarCount = 0;
                                     maxVolInLevel = Math.Max(volumeDots.TotalVolume, maxVolInLevel);
                                 }
 
                                 debugTag = 7;
                                 if (maxVolInLevel > 0)
-                                    foreach (VolumeAccumulator volumeDots in volumeTree.barDots.Values) {
+                                    foreach (VolumeAccumulator volumeDots in volumeTree.PriceLevels.Values) {
                                         if (!double.IsNaN(volumeDots.Threshold)) {
                                             int y = (int)(volumeDots.Threshold * MultiStep + Y0) + 1; // Calculate vertical coord in the graphics
                                             SolidBrush brush = fillBrush; // And specify histogram color default
-                                            if (volumeDots.Threshold <= volumeTree.VAHigh && volumeDots.Threshold >= volumeTree.VALow)
+                                            if (volumeDots.Threshold <= volumeTree.ValueAreaHigh && volumeDots.Threshold >= volumeTree.ValueAreaLow)
                                                 brush = vaBrush;
 
                                             debugTag = 8;
@@ -880,7 +880,7 @@ namespace NinjaTrader.Indicator {
                                             }
                                         }
                                         else {
-                                            log("double.IsNaN(tickData2.price) {0} {1}", volumeDots.ChangeCount, volumeTree.SessionDay);
+                                            log("double.IsNaN(tickData2.price) {0} {1}", volumeDots.ChangeCount, volumeTree.SessionDate);
                                         }
                                     }
 
@@ -922,12 +922,10 @@ namespace NinjaTrader.Indicator {
         private void DrawHorizontalLine(string name, double price, Pen pen, Color textColor, Color backColor) {
             // The line starts at most 250 bars back, so early in the chart the start bar never
             // goes before the first bar.
-            PlotObjects.LineObject line = plotObjects.SetLine(name, Math.Min(CurrentBar, 250), price, -2, price, pen.Color);
-            line.ExtendRight();
-            line.Pen = pen;
-            line.Movable = false;
-            PlotObjects.TextObject text = plotObjects.SetText(name + "text", name + " " + FormatPrice(price), -2, price, textColor, labelFont, StringAlignment.Near, Color.Empty, backColor, 10);
-            text.Movable = false;
+            PlotObjects.LineObject line = plotObjects.AddLine(name, Math.Min(CurrentBar, 250), price, -2, price, pen);
+            // Extended to the right edge of the chart (PlotObjects maps int.MaxValue there).
+            line.EndBar = int.MaxValue;
+            PlotObjects.TextObject text = plotObjects.AddText(name + "text", name + " " + FormatPrice(price), -2, price, textColor, labelFont, StringAlignment.Near, Color.Empty, backColor, 10);
         }
 
         private TimeSpan sessionStart = TimeSpan.Zero;

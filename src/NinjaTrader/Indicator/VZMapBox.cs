@@ -1,7 +1,7 @@
 namespace NinjaTrader.Indicator
 {
     using TpoProfile;
-    using kbp6rjO1T;
+    using MarketProfile;
     using NinjaTrader.Cbi;
     using NinjaTrader.Data;
     using NinjaTrader.Gui.Chart;
@@ -9,7 +9,6 @@ namespace NinjaTrader.Indicator
     using System.ComponentModel;
     using System.Drawing;
     using System.Xml.Serialization;
-    using f9dVI28SyfmqMa4dt2ni2;
 
     [Description(" VZ Map Box")]
     public class VZMapBox : Indicator, IMarketDataHost
@@ -116,7 +115,7 @@ namespace NinjaTrader.Indicator
                         {
                             VAL.Set(profile.ValueAreaLow);
                             VAH.Set(profile.ValueAreaHigh);
-                            POC.Set(profile.VolumeProfilePOC);
+                            POC.Set(profile.PointOfControl);
                         }
                     }
                 }

@@ -17,7 +17,7 @@ namespace NinjaTrader.Indicator
     /// as untouched levels until a bar's range reaches them.
     /// </summary>
     [Description(" VZ Map POC")]
-	public class VZMapPOC : Indicator, IChartOverlay, f9dVI28SyfmqMa4dt2ni2.IMarketDataHost
+	public class VZMapPOC : Indicator, IndicatorHosting.IIndicatorHost, IMarketDataHost
     {
 		[XmlIgnore()]
         private PlotObjects _plotObjects;
@@ -88,13 +88,22 @@ namespace NinjaTrader.Indicator
                     {
                         return;
                     }
-                    else
-                    {
+                    UpdateProfile();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The work of a licensed bar: feeds the profile, plots the prior session's POC and
+        /// keeps or removes the virgin POC levels.
+        /// </summary>
+        internal void UpdateProfile()
+        {
                         if (_plotObjects == null)
                         {
                             _plotObjects = new PlotObjects(this, ChartControl);
-                            _plotObjects.PointsVisible = indicatorComReady;
-                            _plotObjects.Initialize();
+                            _plotObjects.IsTracking = indicatorComReady;
+                            _plotObjects.ClearObjects();
 
                             midnightSessionStart = TimeSpan.Zero;
                             midnightSessionEnd = TimeSpan.Zero;
@@ -111,7 +120,7 @@ namespace NinjaTrader.Indicator
                             vRealTime = true;
                             return;
                         }
-                        _plotObjects.SetBarNumber(CurrentBar);
+                        _plotObjects.SetBar(CurrentBar);
 
                         Bars bars = bars2;
                         if (bars2 == null)
@@ -152,26 +161,26 @@ namespace NinjaTrader.Indicator
                                 sessions.ProcessBar(CurrentBar, i, bar.Time, bar.Open, bar.Low, bar.High, bar.Close, vol, false, i == barIndex);
                                 // The last session in the list is the one still building. Count -
                                 // 2 is the prior session, and its POC is plotted only once it has
-                                // an EndIndex.
+                                // a last bar (LastTickIndex).
                                 if (sessions.sessions.Count > 1)
                                 {
                                     // check the real time changes
-                                    kbp6rjO1T.ProfileSession tSession = sessions.sessions[sessions.sessions.Count - 2] as kbp6rjO1T.ProfileSession;
-                                    if (tSession.EndIndex > 0)
+                                    MarketProfile.ProfileSession tSession = sessions.sessions[sessions.sessions.Count - 2] as MarketProfile.ProfileSession;
+                                    if (tSession.LastTickIndex > 0)
                                     {
-                                        POC.Set(tSession.POC);
+                                        POC.Set(tSession.PointOfControl);
                                         // The session before that, at Count - 3, becomes an
-                                        // untouched level. lastPOC holds its BeginDT so each
+                                        // untouched level. lastPOC holds its WindowStart so each
                                         // session is added only once.
                                         if (sessions.sessions.Count > 2)
                                         {
-                                            tSession = sessions.sessions[sessions.sessions.Count - 3] as kbp6rjO1T.ProfileSession;
-                                            if (lastPOC != tSession.BeginDT)
+                                            tSession = sessions.sessions[sessions.sessions.Count - 3] as MarketProfile.ProfileSession;
+                                            if (lastPOC != tSession.WindowStart)
                                             {
-                                                if (tSession.EndIndex > 0)
+                                                if (tSession.LastTickIndex > 0)
                                                 {
-                                                    AddVPOC(tSession.POC);
-                                                    lastPOC = tSession.BeginDT;
+                                                    AddVPOC(tSession.PointOfControl);
+                                                    lastPOC = tSession.WindowStart;
                                                 }
                                             }
                                         }
@@ -204,9 +213,6 @@ namespace NinjaTrader.Indicator
                             log("{0} Remove VPOC: {1}", new object[] { Time[0], vpoc });
                             virginPOCDic.Remove(vpoc);
                         }
-                    }
-                }
-            }
         }
 
         /// <summary>
@@ -215,7 +221,7 @@ namespace NinjaTrader.Indicator
         /// </summary>
         private void DrawVPOC(double value, int barNo, int spackCount)
         {
-            _plotObjects.AddLines(barNo.ToString(), CurrentBar - barNo, value, spackCount, value, VPOCPen.Color, VPOCPen.DashStyle, VPOCPen.Width);
+            _plotObjects.AddStyledLine(barNo.ToString(), CurrentBar - barNo, value, spackCount, value, VPOCPen.Color, VPOCPen.DashStyle, VPOCPen.Width);
         }
 
         private void AddVPOC(double value)
@@ -234,7 +240,8 @@ namespace NinjaTrader.Indicator
         public override void Plot(Graphics graphics, Rectangle bounds, double min, double max)
         {
             base.Plot(graphics, bounds, min, max);
-            _plotObjects.Plot(graphics, bounds, min, max);
+            if (_plotObjects != null)
+                _plotObjects.Plot(graphics, bounds, min, max);
         }
 
         #endregion

@@ -140,7 +140,15 @@ namespace NinjaTrader.Indicator
         {
             return;
         }
+        UpdateRatio();
+    }
 
+    /// <summary>
+    /// The work of a licensed tick: classifies the traded volume against the best bid and ask and
+    /// plots the averaged ratio.
+    /// </summary>
+    internal void UpdateRatio()
+    {
         RegisterMarketData();
 
         long deltaTradedVolume = 0;

@@ -194,12 +194,12 @@ namespace NinjaTrader.Strategy
 				}
 				if (this.input.DataSeries is PriceSeries)
 				{
-					((PriceSeries) this.input.DataSeries).currentBar = idx;
+					((PriceSeries) this.input.DataSeries).CurrentBarIndex = idx;
 					return;
 				}
 				if (this.input.DataSeries is VolumeSeries)
 				{
-					((VolumeSeries) this.input.DataSeries).currentBar = idx;
+					((VolumeSeries) this.input.DataSeries).CurrentBarIndex = idx;
 					return;
 				}
 				if (!(this.input.DataSeries is IndicatorBase))
@@ -1979,10 +1979,10 @@ namespace NinjaTrader.Strategy
 					return ((DataSeries) input.DataSeries).Indicator.CurrentBar;
 
 				if (input.DataSeries is PriceSeries)
-					return ((PriceSeries) input.DataSeries).currentBar;
+					return ((PriceSeries) input.DataSeries).CurrentBarIndex;
 
 				if (input.DataSeries is VolumeSeries)
-					return ((VolumeSeries) input.DataSeries).currentBar;
+					return ((VolumeSeries) input.DataSeries).CurrentBarIndex;
 
 				if (input.DataSeries is IndicatorBase)
 					return ((IndicatorBase) input.DataSeries).CurrentBar;

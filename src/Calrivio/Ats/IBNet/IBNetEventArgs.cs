@@ -279,4 +279,155 @@ namespace Calrivio.Ats.IBNet
             get { return whyHeld; }
         }
     }
+    /// <summary>
+    /// A price tick of a market-data request.
+    /// </summary>
+    [Serializable]
+    public class TickPriceEventArgs : EventArgs
+    {
+        private readonly TickType tickType;
+        private readonly decimal price;
+
+        public TickPriceEventArgs(TickType tickType, decimal price)
+        {
+            this.tickType = tickType;
+            this.price = price;
+        }
+
+        public TickType TickType
+        {
+            get { return tickType; }
+        }
+
+        public decimal Price
+        {
+            get { return price; }
+        }
+    }
+
+    /// <summary>
+    /// A size tick of a market-data request.
+    /// </summary>
+    [Serializable]
+    public class TickSizeEventArgs : EventArgs
+    {
+        private readonly TickType tickType;
+        private readonly int size;
+
+        public TickSizeEventArgs(TickType tickType, int size)
+        {
+            this.tickType = tickType;
+            this.size = size;
+        }
+
+        public TickType TickType
+        {
+            get { return tickType; }
+        }
+
+        public int Size
+        {
+            get { return size; }
+        }
+    }
+
+    /// <summary>
+    /// An error or notice from the gateway.
+    /// </summary>
+    [Serializable]
+    public class ErrorEventArgs : EventArgs
+    {
+        private readonly string errorMsg;
+
+        public ErrorEventArgs(string errorMsg)
+        {
+            this.errorMsg = errorMsg;
+        }
+
+        public string ErrorMsg
+        {
+            get { return errorMsg; }
+        }
+    }
+
+    /// <summary>
+    /// The next order id the gateway accepts.
+    /// </summary>
+    [Serializable]
+    public class NextValidIdEventArgs : EventArgs
+    {
+        private readonly int orderId;
+
+        public NextValidIdEventArgs(int orderId)
+        {
+            this.orderId = orderId;
+        }
+
+        public int OrderId
+        {
+            get { return orderId; }
+        }
+    }
+
+    /// <summary>
+    /// One change of a market-depth row.
+    /// </summary>
+    [Serializable]
+    public class UpdateMarketDepthEventArgs : EventArgs
+    {
+        private readonly int tickerId;
+        private readonly int position;
+        private readonly MarketDepthOperation operation;
+        private readonly MarketDepthSide side;
+        private readonly decimal price;
+        private readonly int size;
+
+        public UpdateMarketDepthEventArgs(int tickerId, int position, MarketDepthOperation operation, MarketDepthSide side, decimal price, int size)
+        {
+            this.tickerId = tickerId;
+            this.position = position;
+            this.operation = operation;
+            this.side = side;
+            this.price = price;
+            this.size = size;
+        }
+
+        public int TickerId
+        {
+            get { return tickerId; }
+        }
+
+        public int Position
+        {
+            get { return position; }
+        }
+
+        public MarketDepthOperation Operation
+        {
+            get { return operation; }
+        }
+
+        public MarketDepthSide Side
+        {
+            get { return side; }
+        }
+
+        public decimal Price
+        {
+            get { return price; }
+        }
+
+        public int Size
+        {
+            get { return size; }
+        }
+    }
+
+    /// <summary>
+    /// Raised when the connection to the gateway ends.
+    /// </summary>
+    [Serializable]
+    public class ConnectionClosedEventArgs : EventArgs
+    {
+    }
 }

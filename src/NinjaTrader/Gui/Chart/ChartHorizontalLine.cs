@@ -5,13 +5,14 @@ namespace NinjaTrader.Gui.Chart
     using System.Xml.Serialization;
 
     /// <summary>
-    /// A horizontal line is stored as an extended line with both ends at the same value.
+    /// A horizontal line is stored as an extended line with both ends at the same value; its kind is
+    /// StartRay, which each paint rebuilds as a flat line across the painted bars.
     /// </summary>
     public class ChartHorizontalLine : ChartExtendedLine
     {
         public ChartHorizontalLine()
         {
-            base.lineKind = ChartLine.LineKind.HorizontalLine;
+            base.lineKind = ChartLine.LineKind.StartRay;
         }
 
         /// <summary>
@@ -19,7 +20,7 @@ namespace NinjaTrader.Gui.Chart
         /// </summary>
         public ChartHorizontalLine(int panel, Pen pen, double value) : base(panel, pen, 0, value, 0, value)
         {
-            base.lineKind = ChartLine.LineKind.HorizontalLine;
+            base.lineKind = ChartLine.LineKind.StartRay;
         }
 
         public override object Clone()

@@ -7,24 +7,24 @@ namespace NinjaTrader.Gui.Chart
     using System.Xml.Serialization;
 
     /// <summary>
-    /// A ray is a chart line whose kind is set to Ray, and each constructor sets that kind after
+    /// A ray is a chart line whose kind is set to EndRay, and each constructor sets that kind after
     /// the base line is built.
     /// </summary>
     public class ChartRay : ChartLine
     {
         public ChartRay()
         {
-            base.lineKind = ChartLine.LineKind.Ray;
+            base.lineKind = ChartLine.LineKind.EndRay;
         }
 
         public ChartRay(int panel, Pen pen, DateTime startTime, double startValue, DateTime endTime, double endValue) : base(panel, pen, startTime, startValue, endTime, endValue)
         {
-            base.lineKind = ChartLine.LineKind.Ray;
+            base.lineKind = ChartLine.LineKind.EndRay;
         }
 
         public ChartRay(int panel, Pen pen, int startBar, double startValue, int endBar, double endValue) : base(panel, pen, startBar, startValue, endBar, endValue)
         {
-            base.lineKind = ChartLine.LineKind.Ray;
+            base.lineKind = ChartLine.LineKind.EndRay;
         }
 
         /// <summary>

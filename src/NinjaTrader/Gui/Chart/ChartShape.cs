@@ -11,6 +11,7 @@ namespace NinjaTrader.Gui.Chart
     using System.Drawing.Drawing2D;
     using System.Runtime.CompilerServices;
     using System.Xml.Serialization;
+    using Globals = NinjaTrader.Cbi.Globals;
 
     /// <summary>
     /// Base for the two-corner shapes; shapeKind picks whether it is drawn as an ellipse or a

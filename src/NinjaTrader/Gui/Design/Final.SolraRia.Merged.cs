@@ -261,13 +261,14 @@ namespace ChartModes
 
     internal enum LicenseStatus
     {
-        Level0,
-        Level1,
-        Level2,
-        Level3,
-        Level4,
-        Level5,
-        Level6
+        Unknown,
+        Valid,
+        InTrial,
+        InTrialExpired,
+        Expired,
+        InvalidLicenseKey,
+        NotYetActivated,
+        Mismatch
     }
 }
 namespace Final
@@ -673,4 +674,50 @@ namespace Calrivio.Ats.IBNet
 		Undefined = 2
 	}
 	
+	[Serializable]
+	public enum SecurityType
+	{
+		[Description("STK")]
+		Stock = 0,
+		[Description("CASH")]
+		Cash = 1,
+		[Description("IND")]
+		Index = 2,
+		[Description("OPT")]
+		Option = 3,
+		[Description("FUT")]
+		Future = 4
+	}
+
+	[Serializable]
+	public enum OrderType
+	{
+		[Description("MKT")]
+		Market = 0,
+		[Description("LMT")]
+		Limit = 1,
+		[Description("STP")]
+		Stop = 2,
+		[Description("STP LMT")]
+		StopLimit = 3,
+		[Description("")]
+		Unknown = 4
+	}
+
+	[Serializable]
+	public enum OrderStatus
+	{
+		[Description("Submitted")]
+		Submitted = 0,
+		[Description("Cancelled")]
+		Cancelled = 1,
+		[Description("Filled")]
+		Filled = 2
+	}
+
+	/// <summary>Kind of a market-data tick (TickPrice/TickSize events); no value is used in this code.</summary>
+	[Serializable]
+	public enum TickType
+	{
+	}
 }

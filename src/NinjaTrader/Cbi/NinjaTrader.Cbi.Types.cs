@@ -1,0 +1,47 @@
+using System;
+
+namespace NinjaTrader.Cbi
+{
+	public delegate void CollectionEventHandler(object sender, CollectionEventArgs e);
+
+	public enum Priority
+	{
+		Lowest,
+		Medium,
+		High
+	}
+
+	public enum LogLevel
+	{
+		Information,
+		Warning,
+		Error
+	}
+
+	public enum InstrumentType
+	{
+		Stock,
+		Future,
+		Index,
+		Option,
+		Currency
+	}
+
+	public enum ErrorCode
+	{
+		NoError
+	}
+
+	public enum Operation
+	{
+		Update
+	}
+
+	/// <summary>
+	/// The platform's licence identity: the machine id that Init sets for the platform.
+	/// </summary>
+	public static class License
+	{
+		public static string MachineId = string.Empty;
+	}
+}

@@ -1,0 +1,120 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Net;
+using System.Reflection;
+using App.Licensing;
+using NinjaTrader.Indicator;
+using SolraRia;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Issue 8: BBExpansionLong/Short, BBReversal, Candlechart, DecisionBarPivots and SwingChart on
+	/// hand-made one-minute bars (tick 0.25), driven through IndicatorsEntry as a platform does and
+	/// read back through its series, property and drawing calls. The licence service is never
+	/// reached: web requests go to a closed port on this machine, so the client refuses at once.
+	/// </summary>
+	public class BbTests
+	{
+		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+		static readonly DateTime Start = new DateTime(2026, 3, 2, 9, 30, 0);
+
+		readonly IndicatorsEntry entry = new IndicatorsEntry();
+		int barNo;
+
+		static BbTests()
+		{
+			WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:9");
+			if (LicenseClient.Instance == null)
+				LicenseClient.Instance = new LicenseClient(Path.Combine(Path.GetTempPath(), "bbtest-" + Guid.NewGuid().ToString("N") + ".xml"), "");
+		}
+
+		public BbTests()
+		{
+			Assert.Equal(0, entry.Init("NinjaTrader"));
+		}
+
+		int Create(string name)
+		{
+			int id = entry.CreateIndicator(name);
+			Assert.True(id > 0);
+			Assert.Equal(0, entry.Setup(id, "ES", 0.25, 50, "Minute", 1));
+			return id;
+		}
+
+		T Instance<T>(int id)
+		{
+			return (T)((IDictionary)typeof(IndicatorsEntry).GetField("IndicatorList", Any).GetValue(null))[id];
+		}
+
+		void Bar(int id, double o, double h, double l, double c, bool live = false)
+		{
+			barNo++;
+			Assert.Equal(0, entry.Bar(id, barNo, Start.AddMinutes(barNo), o, h, l, c, 100, live ? 0 : 1));
+		}
+
+		/// <summary>30 quiet bars closing 100, 100.5, 100, ... (Bollinger width 1.0).</summary>
+		void Quiet(int id, int count = 30)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				double c = 100 + 0.5 * (i % 2);
+				Bar(id, c, c + 0.25, c - 0.25, c);
+			}
+		}
+
+		/// <summary>Every object the indicator hands to the host now, by tag.</summary>
+		Dictionary<string, PlotObjects.PlotObject> Published(int id)
+		{
+			PlotObjects po = Instance<IndicatorHosting.IIndicatorHost>(id).PlotObject;
+			Dictionary<string, PlotObjects.PlotObject> seen = new Dictionary<string, PlotObjects.PlotObject>();
+			long hash;
+			while ((hash = entry.GetDrawObjects(id)) != 0)
+			{
+				PlotObjects.PlotObject o = po.ObjectsById[hash];
+				seen[o.Tag] = o;
+			}
+			return seen;
+		}
+
+		[Fact]
+		public void BBExpansionLong_stop_after_squeeze_then_entry_alert()
+		{
+			int id = Create("BBExpansionLong");
+			Quiet(id);
+			// The band widens to 12.0 (between the quiet 10.0 and the limit 15.0): stop = setup high
+			// 114.5 + ATR(20) 1.425, rounded to the tick.
+			Bar(id, 100.5, 114.5, 100.25, 114);
+			Dictionary<string, PlotObjects.PlotObject> drawn = Published(id);
+			PlotObjects.LineObject line = (PlotObjects.LineObject)drawn["Line31"];
+			Assert.Equal(116.0, line.StartPrice);
+			Assert.Equal(116.0, line.EndPrice);
+			Assert.Equal("116.00", ((PlotObjects.TextObject)drawn["31"]).Text);
+
+			Bar(id, 114, 116.5, 113.5, 116, true);
+			drawn = Published(id);
+			PlotObjects.AlertObject alert = (PlotObjects.AlertObject)drawn["ALERT"];
+			Assert.Equal("BB Expansion New Long Entry at 116.00", alert.AlertId);
+			Assert.Equal("Alert4.wav", ((PlotObjects.PlayObject)drawn["PLAY"]).PlayFile);
+			Assert.Equal(Color.Blue, drawn["Line32"].PlotColor);
+		}
+
+		[Fact]
+		public void BBExpansionShort_first_stop_is_below_the_lowest_low()
+		{
+			int id = Create("BBExpansionShort");
+			Quiet(id);
+			// Lowest low 86 - ATR(20) 1.4375 = 84.5625, rounded to 84.5 (the tracker starting at 0
+			// gave -1.5).
+			Bar(id, 100, 100.25, 86, 86.5);
+			Assert.Equal(84.5, Published(id)["Line31"].StartPrice);
+
+			Bar(id, 86.5, 87, 84, 84.25, true);
+			Assert.Equal("BB Expansion New Short Entry at 84.50", ((PlotObjects.AlertObject)Published(id)["ALERT"]).AlertId);
+		}
+	}
+}

@@ -1,0 +1,153 @@
+using System;
+using System.Collections;
+using System.Reflection;
+using NinjaTrader.Data;
+using NinjaTrader.Indicator;
+using SolraRia;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// MTP family. The engine's bar work (MTPImpl.OnBarUpdate) sits behind the licence check, which
+	/// refuses here, so the engine tests begin behind it: from bar 21, where the hosts start the
+	/// engine, the host calls MTPImpl.OnLicensedBarUpdate, the code that runs once the check passed.
+	/// </summary>
+	public class MtpTests
+	{
+		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+		/// <summary>MTPInternal as the engine's host, running the bar work behind the licence check.</summary>
+		class Host : MTPInternal
+		{
+			protected override void OnBarUpdate()
+			{
+				if (CurrentBar <= 20)
+				{
+					base.OnBarUpdate();
+					return;
+				}
+				Signal.Set(0);
+				SignalStatus.Set(0);
+				CurrentSignal.Set(0);
+				SignalBarColor.Set(0);
+				typeof(MTPImpl).GetMethod("OnLicensedBarUpdate", Any).Invoke(impl, new object[] { CurrentBar, true });
+			}
+		}
+
+		// Bar midpoints after 21 flat bars at 100: Int swings 107, 101, 110, 104, then a higher high
+		// of 111 on bar 35 that the momentum does not confirm, and a fall.
+		static readonly double[] Mids = { 100, 102, 104, 106, 104, 102, 103, 105, 107, 109, 107, 105, 106, 108, 110, 108, 106 };
+
+		readonly Host host = new Host();
+		readonly Bars bars = new Bars(new VIXLib.BarDataImp());
+		int fed;
+
+		public MtpTests()
+		{
+			bars.Instrument.MasterInstrument.PointValue = 50;
+			bars.Instrument.MasterInstrument.TickSize = 0.25;
+			bars.Instrument.FullName = "TEST";
+			bars.Period = new Period(PeriodType.Day, 1, MarketDataType.Last);
+		}
+
+		/// <summary>Feeds bars 0..last: up moves as rising candles, down moves as falling ones, range 2.</summary>
+		void Feed(int last)
+		{
+			if (fed == 0)
+			{
+				host.Input = bars;
+				host.SetUp();
+			}
+			for (int n = fed; n <= last; n++, fed++)
+			{
+				double m = n < 21 ? 100 : Mids[n - 21], prev = n < 22 ? 100 : Mids[n - 22];
+				double body = Math.Sign(m - prev) * 0.5;
+				((VIXLib.BarDataImp)bars.Input).AddBarExternal(n + 1, new DateTime(2024, 1, 1).AddDays(n), m - body, m + 1, m - 1, m + body, 1000);
+				host.Historical = true;
+				host.Update();
+			}
+		}
+
+		static object Get(object o, string name)
+		{
+			for (Type t = o.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(name, Any);
+				if (f != null) return f.GetValue(o);
+			}
+			throw new MissingFieldException(o.GetType().Name, name);
+		}
+
+		static double[] First(object impl, string list, int count)
+		{
+			IList l = (IList)Get(impl, list);
+			double[] r = new double[count];
+			for (int i = 0; i < count; i++) r[i] = Convert.ToDouble(l[i]);
+			return r;
+		}
+
+		[Fact]
+		public void Engine_TracksSwings_DrawsSetup_ValidatesSignal()
+		{
+			host.FilterRR = false;
+			Feed(35);
+			// Int swings, newest first.
+			Assert.Equal(new double[] { 111, 110, 107 }, First(host.impl, "altHighPrices", 3));
+			Assert.Equal(new double[] { 35, 30, 24 }, First(host.impl, "altHighBars", 3));
+			Assert.Equal(new double[] { 104, 101 }, First(host.impl, "altLowPrices", 2));
+			// A DP sell setup on bar 35, pending (MTPInternal stores sells negative).
+			Assert.Equal(-5, host.Signal[0]);
+			Assert.Equal(0, host.SignalStatus[0]);
+
+			// The next bar reverses down: the signal is valid and published.
+			Feed(36);
+			Assert.Equal(-5, host.Signal[1]);
+			Assert.Equal(1, host.SignalStatus[1]);
+			Assert.Equal(SetupStatus.Valid, host.impl.externalSignalStatus);
+			Assert.Equal("DP", host.impl.externalSignalName);
+			Assert.Equal(35, host.impl.externalSignalBar);
+			Assert.Equal(-1, host.SignalBarColor[0]);
+		}
+
+		[Fact]
+		public void Engine_RiskRewardFilter_WithdrawsSignalBelowMinRatio()
+		{
+			// MTPInternal's default: filter on, minimum 2.
+			Feed(36);
+			Assert.Equal(0, host.Signal[1]);
+			Assert.Equal(SetupStatus.Invalid, host.impl.externalSignalStatus);
+		}
+
+		[Fact]
+		public void RiskRewardTool_ThreeClicksDrawLines_ClearRemovesThem()
+		{
+			IndicatorsEntry entry = new IndicatorsEntry();
+			int id = entry.CreateIndicator("MTP");
+			MTP mtp = (MTP)((IDictionary)typeof(IndicatorsEntry).GetField("IndicatorList", Any).GetValue(null))[id];
+			mtp.AccountSize = 10000;
+			mtp.PercentRisk = 1;
+			Assert.Equal(0, entry.Setup(id, "TEST", 0.25, 50, "Day", 1));
+			// 21 rising bars (bar k: high 101 + k, low 99 + k); the engine starts only after them.
+			for (int n = 0; n <= 20; n++)
+				Assert.Equal(0, entry.Bar(id, n + 1, new DateTime(2024, 1, 1).AddDays(n), 100 + n, 101 + n, 99 + n, 100.5 + n, 1000, 1));
+
+			entry.SetMouseClick(id, 5, 0);     // entry: high of bar 15 (116) + 1 tick
+			entry.SetMouseClick(id, 3, 0);     // stop: low of bar 17 (116) - 1 tick
+			entry.SetMouseClick(id, 0, 120);   // target price
+			entry.ButtonOp(id, "RR");
+
+			IDictionary objects = (IDictionary)Get(mtp.PlotObject, "ObjectsByTag");
+			// 100 risked at 2 ticks x 12.5 a lot = 4 lots; reward 3.75 against risk 0.5 = 7.5.
+			Assert.StartsWith("Long 4 Lots at 116.25", (string)Get(objects["TEXT_LINE:RR1"], "Text"));
+			Assert.StartsWith("Stop Trigger 115.75", (string)Get(objects["TEXT_LINE:RR2"], "Text"));
+			Assert.Equal("Risk to Reward 7.50 ($profit=750)", (string)Get(objects["TEXT_LINE:RR3"], "Text"));
+			foreach (string tag in new[] { "LINE_TEXT:RR1", "LINE_TEXT:RR2", "LINE_TEXT:RR3" })
+				Assert.True(objects.Contains(tag), tag);
+
+			entry.ButtonOp(id, "CLEAR");
+			foreach (string tag in new[] { "TEXT_LINE:RR1", "TEXT_LINE:RR2", "TEXT_LINE:RR3", "LINE_TEXT:RR1", "LINE_TEXT:RR2", "LINE_TEXT:RR3" })
+				Assert.False(objects.Contains(tag), tag);
+		}
+	}
+}
