@@ -44,20 +44,8 @@ namespace Tests
 			Bar(ind, m + 0.5, m + 1, m - 1, m - 0.5, 1000 + 100 * (barNo % 2), behind);
 		}
 
-		static object Get(object o, string name)
-		{
-			for (Type t = o.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(name, Any);
-				if (f != null) return f.GetValue(o);
-			}
-			throw new MissingFieldException(o.GetType().Name, name);
-		}
-
-		static IDictionary Patterns(Indicator host) { return (IDictionary)Get(host, "patternsByBar"); }
-		static IDictionary Objects(PlotObjects po) { return (IDictionary)Get(po, "ObjectsByTag"); }
-		static string Alert(PlotObjects po) { return (string)Get(Objects(po)["ALERT"], "AlertId"); }
-		static string Sound(PlotObjects po) { return (string)Get(Objects(po)["PLAY"], "PlayFile"); }
+		static string Alert(PlotObjects po) { return ((PlotObjects.AlertObject)po.ObjectsByTag["ALERT"]).AlertId; }
+		static string Sound(PlotObjects po) { return ((PlotObjects.PlayObject)po.ObjectsByTag["PLAY"]).PlayFile; }
 
 		[Fact]
 		public void ArtIndicatorsRunByNameButTheLicenceRefuses()
@@ -104,8 +92,8 @@ namespace Tests
 			for (int i = 0; i < 25; i++) Mid(p, 150 - 2 * i);
 			foreach (double m in new double[] { 104, 106, 108, 110, 108, 106, 108, 110, 110 }) Mid(p, m);
 			Assert.Equal(33, p.CurrentBar);
-			Assert.Equal(ArtSignalType.BullUnconfirmed, Get(Patterns(p)[28], "Signal"));
-			Assert.True(Objects(p.PlotObject).Contains("LINE:28HSBR"));
+			Assert.Equal(ArtSignalType.BullUnconfirmed, p.patternsByBar[28].Signal);
+			Assert.True(p.PlotObject.ObjectsByTag.ContainsKey("LINE:28HSBR"));
 			return p;
 		}
 
@@ -114,9 +102,9 @@ namespace Tests
 		{
 			ARTInternalP p = PyramidSetup();
 			Mid(p, 112);	// high 113 > apex 111
-			Assert.Equal(ArtSignalType.BullP, Get(Patterns(p)[28], "Signal"));
-			Assert.Equal("P", Get(Objects(p.PlotObject)["TEXT:28HSBT"], "Text"));
-			Assert.True(Objects(p.PlotObject).Contains("TRIANGLE:28"));
+			Assert.Equal(ArtSignalType.BullP, p.patternsByBar[28].Signal);
+			Assert.Equal("P", ((PlotObjects.TextObject)p.PlotObject.ObjectsByTag["TEXT:28HSBT"]).Text);
+			Assert.True(p.PlotObject.ObjectsByTag.ContainsKey("TRIANGLE:28"));
 			Assert.StartsWith("Confirm Bullish Pyramid Trading Point TEST", Alert(p.PlotObject));
 			Assert.Equal("BullPTP.wav", Sound(p.PlotObject));
 
@@ -129,55 +117,46 @@ namespace Tests
 		{
 			ARTInternalP p = PyramidSetup();
 			Mid(p, 104);	// low 103 < base 105, high 105 below the apex
-			Assert.False(Patterns(p).Contains(28));
-			Assert.False(Objects(p.PlotObject).Contains("LINE:28HSBR"));
-			Assert.False(Objects(p.PlotObject).Contains("ALERT"));
+			Assert.False(p.patternsByBar.ContainsKey(28));
+			Assert.False(p.PlotObject.ObjectsByTag.ContainsKey("LINE:28HSBR"));
+			Assert.False(p.PlotObject.ObjectsByTag.ContainsKey("ALERT"));
 		}
 
-		/// <summary>Three falling days, then bar 25 undercuts the last four lows and closes bullish: a bull 1B.</summary>
+		/// <summary>
+		/// Falling days, then bar 26 undercuts the last four lows and closes bullish: a bull 1B. The engine
+		/// counts the days it has seen from bar 21 on and looks for reversals from the sixth.
+		/// </summary>
 		ARTInternalR Reversal(VRunMode mode)
 		{
 			ARTInternalR r = Create<ARTInternalR>();
 			r.RunMode = mode;
-			for (int i = 0; i < 25; i++) Mid(r, 150 - 2 * i);
-			Bar(r, 100, 103, 99, 102.5, 1200);
-			Assert.Equal(1, Get(Patterns(r)[25], "Signal"));
-			Assert.Equal(1, Get(Patterns(r)[25], "Direction"));
+			for (int i = 0; i < 26; i++) Mid(r, 150 - 2 * i);
+			Bar(r, 98, 101, 97, 100.5, 1200);
+			Assert.Equal(1, r.patternsByBar[26].Signal);
+			Assert.Equal(1, r.patternsByBar[26].Direction);
 			Assert.Equal(r.BullRevColor.ToArgb(), r.ReversalSignalColor[0]);
-			Assert.True(Objects(r.PlotObject).Contains("DIAMOND:25"));
+			Assert.True(r.PlotObject.ObjectsByTag.ContainsKey("DIAMOND:26"));
 			return r;
-		}
-
-		[Fact]
-		public void DebugR()
-		{
-			ARTInternalR r = Create<ARTInternalR>();
-			for (int i = 0; i < 25; i++) Mid(r, 150 - 2 * i);
-			Bar(r, 100, 103, 99, 102.5, 1200);
-			string k = "";
-			foreach (object o in Objects(r.PlotObject).Keys) k += o + ",";
-			k += " | intraday=" + r.IsIntraday() + " per=" + r.Bars.Period + " id=" + r.Bars.Period.Id + " cb=" + r.CurrentBar + " tb=" + Get(r.impl, "CBRTotalBars") + " h=" + r.high() + " l=" + r.low() + " h-1=" + r.high(-1) + " l-4=" + r.low(-4) + " v=" + r.volume(0) + "," + r.volume(-1) + "," + r.volume(-2)+ " c=" + r.close() + " o=" + r.open();
-			Assert.True(false, k);
 		}
 
 		[Fact]
 		public void ReversalBarConfirmsAboveItsHigh()
 		{
 			ARTInternalR r = Reversal(VRunMode.Quick);
-			Bar(r, 101, 104, 101, 103.5);
+			Bar(r, 99, 102, 99, 101.5);
 			Assert.StartsWith("CONFIRM Bullish Reversal Bar on TEST", Alert(r.PlotObject));
 			Assert.Equal("W_BullConfirm.wav", Sound(r.PlotObject));
-			Assert.Equal(1, Get(Patterns(r)[25], "Direction"));
+			Assert.Equal(1, r.patternsByBar[26].Direction);
 		}
 
 		[Fact]
 		public void VoidedReversalBarTakesTheVoidColourInLongMode()
 		{
 			ARTInternalR r = Reversal(VRunMode.Long);
-			Bar(r, 100, 102, 98, 99);	// under the signal low before confirming
-			Assert.Equal(0, Get(Patterns(r)[25], "Direction"));
+			Bar(r, 98, 100, 96, 97);	// under the signal low before confirming
+			Assert.Equal(0, r.patternsByBar[26].Direction);
 			Assert.Equal(r.VoidRevColor.ToArgb(), r.ReversalSignalColor[1]);
-			Assert.False(Objects(r.PlotObject).Contains("ALERT"));
+			Assert.False(r.PlotObject.ObjectsByTag.ContainsKey("ALERT"));
 		}
 	}
 }

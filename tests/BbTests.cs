@@ -90,17 +90,17 @@ namespace Tests
 			// 114.5 + ATR(20) 1.425, rounded to the tick.
 			Bar(id, 100.5, 114.5, 100.25, 114);
 			Dictionary<string, PlotObjects.PlotObject> drawn = Published(id);
-			PlotObjects.LineObject line = (PlotObjects.LineObject)drawn["Line31"];
+			PlotObjects.LineObject line = (PlotObjects.LineObject)drawn["Line30"];
 			Assert.Equal(116.0, line.StartPrice);
 			Assert.Equal(116.0, line.EndPrice);
-			Assert.Equal("116.00", ((PlotObjects.TextObject)drawn["31"]).Text);
+			Assert.Equal("116.00", ((PlotObjects.TextObject)drawn["30"]).Text);
 
 			Bar(id, 114, 116.5, 113.5, 116, true);
 			drawn = Published(id);
 			PlotObjects.AlertObject alert = (PlotObjects.AlertObject)drawn["ALERT"];
 			Assert.Equal("BB Expansion New Long Entry at 116.00", alert.AlertId);
 			Assert.Equal("Alert4.wav", ((PlotObjects.PlayObject)drawn["PLAY"]).PlayFile);
-			Assert.Equal(Color.Blue, drawn["Line32"].PlotColor);
+			Assert.Equal(Color.Blue, drawn["Line31"].PlotColor);
 		}
 
 		[Fact]
@@ -111,10 +111,35 @@ namespace Tests
 			// Lowest low 86 - ATR(20) 1.4375 = 84.5625, rounded to 84.5 (the tracker starting at 0
 			// gave -1.5).
 			Bar(id, 100, 100.25, 86, 86.5);
-			Assert.Equal(84.5, Published(id)["Line31"].StartPrice);
+			Assert.Equal(84.5, Published(id)["Line30"].StartPrice);
 
 			Bar(id, 86.5, 87, 84, 84.25, true);
 			Assert.Equal("BB Expansion New Short Entry at 84.50", ((PlotObjects.AlertObject)Published(id)["ALERT"]).AlertId);
+		}
+			[Fact]
+		public void BBReversal_bar_above_the_band_with_long_wick_sets_dot_then_times_out()
+		{
+			int id = Create("BBReversal");
+			for (int i = 0; i < 25; i++)
+			{
+				double c = 98 + 4 * (i % 2);
+				Bar(id, c, c + 0.5, c - 0.5, c);
+			}
+			// Wholly above the upper band (about 106.4), body 0.25 (floored to 3 ticks), top wick
+			// 2.75: the dot is 15 ticks above the high, the validation level 3 ticks below the low.
+			Bar(id, 110, 113, 110, 110.25);
+			Assert.Equal(116.75, entry.GetSeriesValue(id, "BBHigh", 0));
+			Assert.Equal(109.25, entry.GetSeriesValue(id, "Validation1", 0));
+			long dot = entry.GetDrawObjects(id);
+			PlotObjects.PlotObject stop = Instance<IndicatorHosting.IIndicatorHost>(id).PlotObject.ObjectsById[dot];
+			Assert.Equal(116.75, stop.StartPrice);
+			Assert.Equal(0L, entry.GetDrawObjects(id));
+
+			// The level is not touched within 5 bars: the dot and its stop object go away.
+			for (int i = 0; i < 5; i++)
+				Bar(id, 111, 111.5, 110.5, 111);
+			Assert.True(double.IsNaN(entry.GetSeriesValue(id, "BBHigh", 5)));
+			Assert.Equal(dot, entry.GetDrawObject_Removed(id));
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Windows;
 using System.ComponentModel;
 using NinjaTrader.Cbi;
 using NinjaTrader.Gui;

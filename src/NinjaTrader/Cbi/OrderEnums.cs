@@ -44,8 +44,7 @@ namespace NinjaTrader.Cbi
 	public enum MarketPosition
 	{
 		Flat,
-		Long,
-		Short
+		Long
 	}
 
 	public enum PerformanceUnit

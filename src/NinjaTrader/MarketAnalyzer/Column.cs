@@ -25,14 +25,13 @@ namespace NinjaTrader.MarketAnalyzer
 		/// Studies already returned keep the series they were given. Nothing here checks it for
 		/// null before passing it on.
 		/// </summary>
-		public NinjaTrader.Data.DataSeries Input;
+		public NinjaTrader.Data.IDataSeries Input;
 		/// <summary>
-		/// Every method in this class dereferences _indicator without a null check. Assign it
-		/// before the first study is requested, or the call throws NullReferenceException. It is
-		/// public and can be replaced at any time, so later calls go to whichever host is assigned
-		/// at that moment.
+		/// Every method in this class dereferences _indicator without a null check. It is public
+		/// and can be replaced at any time, so later calls go to whichever host is assigned at that
+		/// moment.
 		/// </summary>
-		public NinjaTrader.Indicator.Indicator _indicator;
+		public NinjaTrader.Indicator.Indicator _indicator = new NinjaTrader.Indicator.WrapperHost();
 
 		/// <summary>
 		/// Only the overloads that use Input carry WizardCondition("Indicator"). The overloads that

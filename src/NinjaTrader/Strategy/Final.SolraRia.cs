@@ -26,17 +26,28 @@ namespace NinjaTrader.Strategy
 		/// </summary>
 		private bool				useRealtimeCalcs = false;
 		/// <summary>
-		/// Series handed to every parameterless overload in place of a caller-supplied input.
-		/// Whatever it holds when a wrapper runs is what the indicator is built on, so it must be
-		/// set before the first such call.
+		/// Series handed to every parameterless overload in place of a caller-supplied input: the
+		/// strategy's own Input, assigned wherever the platform sets that input.
 		/// </summary>
-		private	DataSeries			emptyDataSeries;
+		private	IDataSeries			emptyDataSeries;
 		/// <summary>
-		/// Single indicator host that builds every indicator returned from this class. All wrappers
-		/// depend on it being assigned before they are called; none of them check it.
+		/// Single indicator host that builds every indicator returned from this class.
 		/// </summary>
-		private Indicator.Indicator indicator;
+		private Indicator.Indicator indicator = new Indicator.WrapperHost();
 		#endregion
+
+		/// <summary>
+		/// The platform sets the strategy's input here; the default-input wrappers follow it.
+		/// </summary>
+		public override IDataSeries Input
+		{
+			get { return base.Input; }
+			set
+			{
+				base.Input = value;
+				emptyDataSeries = base.Input;
+			}
+		}
 		
 		#region Indicator Wrappers
 

@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.IO;
+using System.Xml.Serialization;
+using NinjaTrader.Data;
+using NinjaTrader.Gui.Design;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// A platform's strategy and market-analyzer column read indicators through the wrappers
+	/// (issue 14), and the property grid's serializable pen and font round-trip.
+	/// </summary>
+	public class StrategyTests
+	{
+		// Closes 10, 12, 11, 15, 17: SMA(3) on the last bar = (11 + 15 + 17) / 3 = 14.333...
+		private static readonly double[] closes = { 10, 12, 11, 15, 17 };
+
+		private static Bars MakeBars()
+		{
+			VIXLib.BarDataImp data = new VIXLib.BarDataImp();
+			Bars bars = new Bars(data);
+			DateTime t = new DateTime(2026, 3, 2, 9, 30, 0);
+			for (int i = 0; i < closes.Length; i++)
+				data.AddBarExternal(i + 1, t.AddMinutes(i), closes[i], closes[i] + 1, closes[i] - 1, closes[i], 100);
+			return bars;
+		}
+
+		private class SmaStrategy : NinjaTrader.Strategy.Strategy
+		{
+			public readonly List<double> Sma = new List<double>();
+			public readonly List<double> Ema = new List<double>();
+
+			protected override void OnBarUpdate()
+			{
+				Sma.Add(SMA(3)[0]);
+				Ema.Add(EMA(3)[0]);
+			}
+		}
+
+		private class SmaColumn : NinjaTrader.MarketAnalyzer.Column
+		{
+		}
+
+		[Fact]
+		public void StrategyReadsSmaAndEmaOnItsOwnInput()
+		{
+			SmaStrategy strategy = new SmaStrategy();
+			Bars bars = MakeBars();
+			strategy.Input = bars;
+			strategy.Run(bars);
+
+			Assert.Equal(closes.Length, strategy.Sma.Count);
+			Assert.Equal((11 + 15 + 17) / 3.0, strategy.Sma[4], 6);
+			// EMA(3), k = 0.5, seeded with the first close: 10, 11, 11, 13, 15.
+			Assert.Equal(15.0, strategy.Ema[4], 6);
+		}
+
+		[Fact]
+		public void ColumnReadsSmaOnItsOwnInput()
+		{
+			SmaColumn column = new SmaColumn();
+			Bars bars = MakeBars();
+			column.Input = bars;
+			bars.CurrentBar = closes.Length - 1;
+
+			Assert.Equal((11 + 15 + 17) / 3.0, column.SMA(3)[0], 6);
+			Assert.Equal((15 + 17) / 2.0, column.SMA(2)[0], 6);
+		}
+
+		[Fact]
+		public void SerializablePenAndFontRoundTripThroughXml()
+		{
+			Pen pen = new Pen(Color.Red, 3);
+			pen.DashStyle = DashStyle.Dash;
+			SerializablePen back = RoundTrip(SerializablePen.FromPen(pen));
+			Pen restored = SerializablePen.ToPen(back);
+			Assert.Equal(Color.Red.ToArgb(), restored.Color.ToArgb());
+			Assert.Equal(3f, restored.Width);
+			Assert.Equal(DashStyle.Dash, restored.DashStyle);
+
+			Font font = new Font(FontFamily.GenericSansSerif, 11f, FontStyle.Bold);
+			Font restoredFont = SerializableFont.ToFont(RoundTrip(SerializableFont.FromFont(font)));
+			Assert.Equal(font.FontFamily.Name, restoredFont.FontFamily.Name);
+			Assert.Equal(11f, restoredFont.Size);
+			Assert.Equal(FontStyle.Bold, restoredFont.Style);
+		}
+
+		private static T RoundTrip<T>(T value)
+		{
+			XmlSerializer serializer = new XmlSerializer(typeof(T));
+			StringWriter writer = new StringWriter();
+			serializer.Serialize(writer, value);
+			return (T)serializer.Deserialize(new StringReader(writer.ToString()));
+		}
+	}
+}
