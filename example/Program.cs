@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.Windows.Forms;
+using NinjaTrader.Data;
+using NinjaTrader.Gui.Chart;
 using SolraRia;
 
 namespace Example
@@ -9,18 +13,20 @@ namespace Example
 	/// <summary>
 	/// Does a charting platform's part: creates the entry, runs one indicator over a bars file
 	/// (time,open,high,low,close,volume) and prints what the platform reads back.
-	/// Usage: Example.exe INDICATOR BARS.csv [NAME=VALUE ...] [SERIES ...]
+	/// Usage: Example.exe INDICATOR BARS.csv [NAME=VALUE ...] [SERIES ...] [--chart]
 	/// NAME=VALUE sets a property (a number with a '.' as double, a whole number as int,
 	/// true/false as bool, anything else as string). SERIES are the series printed for each bar
-	/// ("Value", "Values:1", "Avg", ...); without any, "Values:0".
+	/// ("Value", "Values:1", "Avg", ...); without any, "Values:0". --chart hands the indicator a
+	/// chart and shows it in a window until that is closed.
 	/// </summary>
 	internal static class Program
 	{
+		[STAThread]
 		private static int Main(string[] args)
 		{
 			if (args.Length < 2)
 			{
-				Console.Error.WriteLine("usage: Example.exe INDICATOR BARS.csv [NAME=VALUE ...] [SERIES ...]");
+				Console.Error.WriteLine("usage: Example.exe INDICATOR BARS.csv [NAME=VALUE ...] [SERIES ...] [--chart]");
 				return 2;
 			}
 			string home = AppDomain.CurrentDomain.BaseDirectory;
@@ -40,8 +46,14 @@ namespace Example
 			}
 
 			List<string> series = new List<string>();
+			ChartControl chart = null;
 			for (int i = 2; i < args.Length; i++)
 			{
+				if (args[i] == "--chart")
+				{
+					chart = new ChartControl();
+					continue;
+				}
 				int eq = args[i].IndexOf('=');
 				if (eq < 0)
 				{
@@ -65,6 +77,8 @@ namespace Example
 				series.Add("Values:0");
 
 			entry.Setup(id, "ES", 0.25, 50.0, "Minute", 5);
+			if (chart != null)
+				entry.SetChartControl(id, chart);
 			Console.WriteLine("time,close," + string.Join(",", series.ToArray()));
 			int barNo = 0;
 			foreach (string line in File.ReadAllLines(args[1]))
@@ -87,9 +101,44 @@ namespace Example
 			int color = 0;
 			entry.GetBarColor(id, ref color);
 			Console.WriteLine("bar colour: " + Colour(color));
+			if (chart != null)
+				ShowChart(chart, args[0]);
 			entry.DestroyIndicator(id, 0);
 			entry.DeInit();
 			return 0;
+		}
+
+		/// <summary>
+		/// The platform's chart window: a Form holding the chart's panel. Each Paint lets the price
+		/// panel scale itself and paint the indicator's Plot and its chart objects, then paints
+		/// the bars as candles on the same scale.
+		/// </summary>
+		private static void ShowChart(ChartControl chart, string title)
+		{
+			Form form = new Form();
+			form.Text = title;
+			form.ClientSize = new Size(800, 500);
+			chart.BarWidth = 2;
+			chart.BarSpace = 9;
+			chart.ChartPanel.Dock = DockStyle.Fill;
+			chart.ChartPanel.BackColor = Color.White;
+			chart.ChartPanel.Paint += delegate(object sender, PaintEventArgs e)
+			{
+				Bars bars = chart.Bars[0];
+				chart.SetSize(chart.ChartPanel.ClientSize);
+				chart.LastBarPainted = bars.Count - 1;
+				chart.BarsPainted = Math.Min(bars.Count, (chart.CanvasRight - chart.CanvasLeft) / chart.BarSpace);
+				chart.FirstBarPainted = chart.LastBarPainted - chart.BarsPainted + 1;
+				chart.Panels[0].DoPaint(e.Graphics, new Rectangle(chart.CanvasLeft, 0, chart.CanvasRight - chart.CanvasLeft, chart.CanvasBottom));
+				for (int i = chart.FirstBarPainted; i <= chart.LastBarPainted; i++)
+				{
+					IBar bar = bars.Get(i);
+					int y = chart.GetYByValue(bars, bar.High);
+					chart.ChartStyle.PaintBar(e.Graphics, Color.Empty, bar, chart.GetXByBarIdx(bars, i), y, chart.GetYByValue(bars, bar.Low) - y, chart.BarWidth);
+				}
+			};
+			form.Controls.Add(chart.ChartPanel);
+			Application.Run(form);
 		}
 
 		private static void PrintDrawObjects(IndicatorsEntry entry, int id)

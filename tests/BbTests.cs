@@ -116,7 +116,8 @@ namespace Tests
 			Bar(id, 86.5, 87, 84, 84.25, true);
 			Assert.Equal("BB Expansion New Short Entry at 84.50", ((PlotObjects.AlertObject)Published(id)["ALERT"]).AlertId);
 		}
-			[Fact]
+
+		[Fact]
 		public void BBReversal_bar_above_the_band_with_long_wick_sets_dot_then_times_out()
 		{
 			int id = Create("BBReversal");
@@ -140,6 +141,90 @@ namespace Tests
 				Bar(id, 111, 111.5, 110.5, 111);
 			Assert.True(double.IsNaN(entry.GetSeriesValue(id, "BBHigh", 5)));
 			Assert.Equal(dot, entry.GetDrawObject_Removed(id));
+		}
+
+		[Fact]
+		public void Candlechart_scanner_names_hammer_engulfing_and_doji()
+		{
+			int id = Create("Candlechart");
+			// Outside indicator mode the scanner runs without the licence client (indicator mode
+			// begins behind it).
+			Instance<Candlechart>(id).indicatorMode = false;
+			// A down trend of 0.8-point down bars, one point lower each bar.
+			for (int i = 0; i < 20; i++)
+			{
+				double c = 120 - i;
+				Bar(id, c + 0.8, c + 1, c - 0.2, c);
+			}
+			// Small up body at the top, lower shadow 2.0, closing near the prior close (counter attack).
+			Bar(id, 100.5, 100.85, 98.5, 100.8);
+			Assert.Contains("Hammer", entry.GetPropertyString(id, "BarSignalsText"));
+			PlotObjects.ArrowMarkerObject mark = (PlotObjects.ArrowMarkerObject)Instance<Candlechart>(id).PlotObject.ObjectsByTag["Short20"];
+			Assert.Equal("+H\r\n+CA", mark.Label);
+			Assert.Equal(5, mark.ShapeType);
+			Bar(id, 100.6, 100.8, 99.8, 100);
+			// Opens under the prior close, closes over the prior open.
+			Bar(id, 99.9, 100.9, 99.8, 100.8);
+			Assert.Contains("Bullish Engulfing", entry.GetPropertyString(id, "BarSignalsText"));
+			Bar(id, 100.5, 101.5, 99.5, 100.5);
+			Assert.Contains("Doji", entry.GetPropertyString(id, "BarSignalsText"));
+		}
+
+		[Fact]
+		public void DecisionBarPivots_levels_and_breakout_arrow()
+		{
+			int id = Create("DecisionBarPivots");
+			List<double> closes = new List<double>();
+			for (int i = 0; i < 15; i++)
+				closes.Add(100);
+			closes.AddRange(new double[] { 98, 96, 94, 92, 90, 92, 94, 96, 98, 100, 102, 104 });
+			foreach (double c in closes)
+				Bar(id, c, c + 1, c - 1, c);
+			// The close under the average low set Upper to the highest high (101); the rise over
+			// the average high set Lower to the lowest low since (89).
+			Assert.Equal(101, entry.GetSeriesValue(id, "Values_0", 0));
+			Assert.Equal(89, entry.GetSeriesValue(id, "Values_1", 0));
+			// The last bar lies wholly above Upper: a green "B" arrow under its low, pointing up.
+			PlotObjects.ArrowMarkerObject arrow = (PlotObjects.ArrowMarkerObject)Published(id)["BL26"];
+			Assert.Equal("B", arrow.Label);
+			Assert.True(arrow.IsAbove);
+			Assert.Equal(Color.Green, arrow.PlotColor);
+			Assert.Equal(103, arrow.StartPrice);
+		}
+
+		[Fact]
+		public void SwingChart_swing_lines_from_pivots_behind_the_licence()
+		{
+			int id = Create("SwingChart");
+			SwingChart sc = Instance<SwingChart>(id);
+			double[] closes = { 100, 100, 100, 102, 104, 106, 104, 102, 100, 98, 100, 103, 106 };
+			// The licence is refused, so OnBarUpdate stops at its check and builds nothing; the swing
+			// code after the check (eval_pivot) is called here on each bar.
+			for (int i = 0; i < 3; i++)
+				Bar(id, closes[i], closes[i] + 1, closes[i] - 1, closes[i]);
+			Assert.Null(sc.PlotObject);
+			PlotObjects po = new PlotObjects(sc, null);
+			po.IsTracking = true;
+			typeof(SwingChart).GetField("plotObjects", Any).SetValue(sc, po);
+			PivotFinder pivots = sc.PivotFinder(0, EWaveType.Intermediate, PivotCalculationMode.OneSideSwing, 0, 0, 0, 2, 0);
+			MethodInfo evalPivot = typeof(SwingChart).GetMethod("eval_pivot", Any);
+			for (int i = 3; i < closes.Length; i++)
+			{
+				Bar(id, closes[i], closes[i] + 1, closes[i] - 1, closes[i]);
+				po.SetBar(sc.CurrentBar);
+				evalPivot.Invoke(sc, new object[] { pivots.GetPivot(0) });
+			}
+			// Down swing 107 (bar 5) to 97 (bar 9), then up swing 97 to 107 (bar 12).
+			Dictionary<string, PlotObjects.PlotObject> drawn = Published(id);
+			PlotObjects.LineObject down = (PlotObjects.LineObject)drawn["3down"];
+			Assert.Equal(new double[] { 5, 107, 5, 97 }, new double[] { down.StartBar, down.StartPrice, down.EndBar, down.EndPrice });
+			PlotObjects.LineObject up = (PlotObjects.LineObject)drawn["7up"];
+			Assert.Equal(new double[] { 9, 97, 9, 107 }, new double[] { up.StartBar, up.StartPrice, up.EndBar, up.EndPrice });
+			PlotObjects.LineObject flat = (PlotObjects.LineObject)drawn["7flat"];
+			Assert.Equal(new double[] { 12, 107, 9, 107 }, new double[] { flat.StartBar, flat.StartPrice, flat.EndBar, flat.EndPrice });
+
+			// No pivot (GetPivot returned null) leaves the swing as it is.
+			evalPivot.Invoke(sc, new object[] { null });
 		}
 	}
 }

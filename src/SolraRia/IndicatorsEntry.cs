@@ -194,6 +194,18 @@ namespace SolraRia {
             }
         }
 
+        public int SetChartControl(int id, ChartControl chartControl) {
+            try {
+                Indicator ind = IndicatorList[id];
+                ind.SetChartControl(chartControl);
+                chartControl.indicators.Add(ind);
+                return 0;
+            } catch (Exception ex) {
+                LogException("SetChartControl", ex, id);
+                return -1;
+            }
+        }
+
         public Indicator Clone(int id) {
             Indicator oldInd = IndicatorList[id];
             Indicator newInd = NewIndicator(oldInd.GetType().FullName);

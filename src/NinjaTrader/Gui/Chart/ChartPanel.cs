@@ -72,6 +72,9 @@ namespace NinjaTrader.Gui.Chart
 				if (o.Panel != panel)
 					continue;
 
+				// Fills whichever of bar and time the object was not built with.
+				o.UpdateBarTime(chartControl.Bars[0]);
+
 				// Lines always paint since their extension can cross the view; shapes paint if
 				// either end bar is in view; other objects need their bar in view and their value
 				// inside the scale.

@@ -68,11 +68,16 @@ namespace NinjaTrader.Gui.Chart
             this.ChartStyle.borderPen = new Pen(Color.Black);
             this.ChartStyle.DownColor = Color.Red;
             this.ChartStyle.UpColor = Color.LightGreen;
+            // One price panel; it paints the chart's indicators (every indicator draws on panel 0).
+            this.Panels = new List<ChartPanel>();
+            this.Panels.Add(new ChartPanel());
+            this.Panels[0].chartControl = this;
+            this.Panels[0].indicators = this.indicators;
         }
         public NinjaTrader.Strategy.StrategyBase[] Strategies;
         public bool EquidistantBars;
         public event PaintEventHandler AfterPaint;
-        public void SetSize(Size val) { }
+        public void SetSize(Size val) { this.width = val.Width; this.height = val.Height; }
         /// <summary>
         /// Returns at least 0.00001 so a flat range (max equal to min) can still be used as a
         /// divisor without dividing by zero.
@@ -109,7 +114,7 @@ namespace NinjaTrader.Gui.Chart
             }
         }
         /// <summary>
-        /// Hides Control.Height so geometry reads the plain height field set by the caller.
+        /// Hides Control.Height so geometry reads the plain height field set by SetSize.
         /// </summary>
         public int Height
         {
@@ -147,25 +152,28 @@ namespace NinjaTrader.Gui.Chart
         {
             get
             {
-                return null;
+                // The bars the platform handed to the chart's first indicator; null without one.
+                return this.indicators.Count == 0 ? null : this.indicators[0].BarsArray;
             }
         }
         /// <summary>
-        /// Same mapping as GetXByBarIdx, after finding the bar with GetBar on the first series;
-        /// Bars returns null here, so this throws unless that getter changes.
+        /// Same mapping as GetXByBarIdx, after finding the bar with GetBar on the first series.
         /// </summary>
         public int GetXByTime(DateTime time)
         {
             int bar = this.Bars[0].GetBar(time);
             return ((((this.CanvasRight - this.BarMarginRight) - (this.ChartStyle.GetBarPaintWidth(this.BarWidth) / 2)) - ((this.BarsPainted - 1) * this.BarSpace)) + ((bar - this.LastBarPainted) + (this.BarsPainted - 1)) * this.BarSpace);
         }
+        /// <summary>
+        /// Scales by the min and max of the panel's last DoPaint; the bars sit on the price panel.
+        /// </summary>
         public int GetYByValue(Bars bars, double value)
         {
-            return 0;
+            return this.Panels[0].ValueToY(value);
         }
         public int GetYByValue(IndicatorBase indicator, double value)
         {
-            return 0;
+            return this.Panels.Find(p => p.indicators.Contains(indicator)).ValueToY(value);
         }
         public void Focus() { }
         public void SuspendLayout() { }
