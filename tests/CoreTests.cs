@@ -122,7 +122,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void IndDllCreatesByNameFeedsTradeStationAndESignalBars()
+		public void IndDllCreatesByNameFeedsBarsAndFillsTheOutBuffers()
 		{
 			IndDLL.IInit("NinjaTrader");
 			long handle = DateTime.Now.Ticks;
@@ -136,6 +136,20 @@ namespace Tests
 			Assert.Equal(0, IndDLL.eSignal_Bar(id, 3, seconds, 11.5, 13, 11, 12.5, 100, 1));
 			Assert.Equal(23.5, IndDLL.IGetSeriesValue(id, "Value", 0), 6);
 			Assert.Equal(0, IndDLL.TSDeInit(handle));
+
+			// Drawings come back through the shared out-buffers IGetLong/IGetDouble and IGetString.
+			int draw = IndDLL.ICreateIndicator("DecisionBarPivots");
+			Assert.Equal(0, IndDLL.ISetup(draw, "ES", 0.25, 50, "Minute", 1));
+			for (int i = 0; i < 40; i++)
+			{
+				double c = 100 + 10 * Math.Sin(i / 4.0);
+				Assert.Equal(0, IndDLL.eSignal_Bar(draw, i + 1, seconds + 60 * i, c - 0.5, c + 1, c - 1.5, c, 100, 1));
+			}
+			int tag = IndDLL.IGetDrawObject(draw);
+			Assert.Equal(3, IndDLL.IGetDrawObjectType(draw, tag));
+			Assert.Equal(0, IndDLL.IGetDraw_Marker(draw, tag));
+			Assert.False(string.IsNullOrEmpty(IndDLL.IGetString(draw, IndDLL.IGetLong(draw, 0))));
+			Assert.InRange(IndDLL.IGetDouble(draw, 2), 89.0, 111.0);
 		}
 
 		[Fact]

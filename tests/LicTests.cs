@@ -38,8 +38,8 @@ namespace Tests
 		[Fact]
 		public void Unreachable_service_refuses_and_gated_indicator_stays_empty()
 		{
-			if (LicenseClient.Instance == null)
-				LicenseClient.Instance = new LicenseClient(TempFile(), "");
+			// a client of its own, so no earlier check of the same module is remembered
+			LicenseClient.Instance = new LicenseClient(TempFile(), "");
 			IndicatorsEntry entry = new IndicatorsEntry();
 			Assert.Equal(0, entry.Init("NinjaTrader"));
 			int id = entry.CreateIndicator("VZRatio");
