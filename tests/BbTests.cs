@@ -144,6 +144,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Candlechart_in_indicator_mode_scans_nothing_while_the_licence_is_refused()
+		{
+			int id = Create("Candlechart");
+			for (int i = 0; i < 6; i++)
+				Bar(id, 100.5, 100.85, 98.5, 100.8);
+			Assert.Null(Instance<Candlechart>(id).PlotObject);
+			Assert.Equal(0, entry.GetDrawObjects(id));
+		}
+
+		[Fact]
 		public void Candlechart_scanner_names_hammer_engulfing_and_doji()
 		{
 			int id = Create("Candlechart");

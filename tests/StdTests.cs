@@ -176,11 +176,10 @@ namespace Tests
 			// Trades come in as market data: at the ask they count as bought, at the bid as sold.
 			int bsv = Create("BuySellVolume");
 			Feed(bsv, Closes(100));
-			Indicator ind = Object(bsv);
-			ind.UpdateMarketData(new MarketDataEventArgs(Start, MarketDataType.Ask, 100.25, 1));
-			ind.UpdateMarketData(new MarketDataEventArgs(Start, MarketDataType.Bid, 100, 1));
-			ind.UpdateMarketData(new MarketDataEventArgs(Start, MarketDataType.Last, 100.25, 5));
-			ind.UpdateMarketData(new MarketDataEventArgs(Start, MarketDataType.Last, 100, 3));
+			entry.MarketData(bsv, (int)MarketDataType.Ask, 100.25, 1);
+			entry.MarketData(bsv, (int)MarketDataType.Bid, 100, 1);
+			entry.MarketData(bsv, (int)MarketDataType.Last, 100.25, 5);
+			entry.MarketData(bsv, (int)MarketDataType.Last, 100, 3);
 			Feed(bsv, Closes(100));
 			Assert.Equal(8, V(bsv, "Buys"), 6);
 			Assert.Equal(3, V(bsv, "Sells"), 6);
