@@ -32,7 +32,7 @@ public class IndDLL
     /// </summary>
     static double errorCode = 0d;
     /// <summary>
-    /// Maps the host object handle to the id returned from IInit. Add throws on a duplicate handle,
+    /// Maps the host object handle to the id returned from ICreateIndicator. Add throws on a duplicate handle,
     /// so each handle must be de-initialised before it is registered again.
     /// </summary>
     static Dictionary<long, int> indicatorIds = new Dictionary<long, int>();
@@ -111,7 +111,7 @@ public class IndDLL
         int id;
         if (indicatorIds.TryGetValue(pELObj, out id))
         {
-            // Only positive ids are destroyed; a 0 or -1 from IInit is removed from the map
+            // Only positive ids are destroyed; a -1 from ICreateIndicator is removed from the map
             // without a destroy call.
             if (id > 0)
             {

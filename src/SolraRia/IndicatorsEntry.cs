@@ -651,7 +651,6 @@ namespace SolraRia {
                                 Bars ninjaBars = (Bars)dsh.DataSeries;
                                 IBar bar = ninjaBars.Get(barNoAbs);
                                 DateTime dt = bar.Time;
-                                int year = dt.Date.Year;
                                 barNoReal = (int)(dt.Date - new DateTime(2000, 1, 1)).TotalDays * 10000
                                 + (bar.Time.Hour * 100 + bar.Time.Minute);
                             }

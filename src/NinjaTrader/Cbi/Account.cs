@@ -11,7 +11,7 @@ namespace NinjaTrader.Cbi
             get {return null; }
         }
         /// <summary>
-        /// Creates an order of this account; it goes out with Submit.
+        /// Creates an order of this account.
         /// </summary>
         public Order CreateOrder(Instrument instrument, OrderAction action, OrderType orderType, TimeInForce timeInForce, int quantity,
             double limitPrice, double stopPrice, string oco, string name)

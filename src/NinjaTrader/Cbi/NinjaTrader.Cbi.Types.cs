@@ -6,15 +6,12 @@ namespace NinjaTrader.Cbi
 
 	public enum Priority
 	{
-		Lowest,
 		Medium,
 		High
 	}
 
 	public enum LogLevel
 	{
-		Information,
-		Warning,
 		Error
 	}
 

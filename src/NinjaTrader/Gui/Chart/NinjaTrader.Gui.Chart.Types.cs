@@ -13,7 +13,6 @@ namespace NinjaTrader.Gui.Chart
 
 	public enum ChartStyleType
 	{
-		CandleStick
 	}
 
 	public enum PlotStyle
@@ -46,11 +45,6 @@ namespace NinjaTrader.Gui.Chart
 
 	public enum TextPosition
 	{
-		TopLeft,
-		TopRight,
-		Center,
-		BottomLeft,
-		BottomRight
 	}
 
 	/// <summary>
