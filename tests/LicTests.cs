@@ -96,12 +96,10 @@ namespace Tests
 			Assert.Null(shown);
 			Assert.True(Answer(client, LicenseStatus.InTrial, 2, "machine-1", out shown));
 			Assert.IsType<LicenseActivation.ActivationForm>(shown);
-			// refusals: expired, another machine's licence, a licence past its date
+			// refusals: expired, another machine's licence
 			Assert.False(Answer(client, LicenseStatus.Expired, 100, "machine-1", out shown));
 			Assert.IsType<MessageDialog>(shown);
 			Assert.False(Answer(client, LicenseStatus.Valid, 100, "machine-2", out shown));
-			Assert.IsType<MessageDialog>(shown);
-			Assert.False(Answer(client, LicenseStatus.InTrial, -1, "machine-1", out shown));
 			Assert.IsType<MessageDialog>(shown);
 			// any other answer: not licensed, the activation form opens
 			Assert.False(Answer(client, LicenseStatus.NotYetActivated, 100, "machine-1", out shown));

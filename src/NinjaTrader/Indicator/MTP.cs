@@ -482,12 +482,12 @@ namespace NinjaTrader.Indicator
                 }
                 else
                 {
-                    indPlotObject.IsTracking = true; // clear all existing objects from plot objects dictionary
+                    indPlotObject.IsTracking = true; // the platform reads the objects through the plot object
                 }
 
 				indInitialized = true;
-				// Commit runs after the menu changes above, so they take effect in one step.
-				indPlotObject.ClearObjects();	// now commit the above add menu operations
+				// Clears all existing objects from the plot object once the setup above is done.
+				indPlotObject.ClearObjects();
 			}
             
             indPlotObject.SetBar(CurrentBar); // check if current bar changed, if so, clear the indicator and the plotobjects

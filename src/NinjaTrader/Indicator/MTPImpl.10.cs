@@ -880,7 +880,7 @@ namespace NinjaTrader.Indicator
                 }
             }
 
-            if (NinjaTrader.Cbi.License.MachineId != _devMachineId && !licenseInfo.EnsureActivated())
+            if (!licenseInfo.EnsureActivated())
             {
                 return;
             }

@@ -7,8 +7,6 @@ namespace NinjaTrader.Indicator
 	{
 		// The host the engine reads bars from and draws on (MTP or MTPInternal).
 		private IBarSeries host;
-		// Same value as Indicator._devMachineId, which MTPImpl, not being an Indicator, cannot see.
-		private const string _devMachineId = "DEV_MACHINE_ID_PLACEHOLDER";
 		private Activation.ActivationGate licenseInfo;
 
 		// Set by the hosts.
