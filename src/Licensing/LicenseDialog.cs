@@ -61,7 +61,9 @@ namespace Licensing.Forms
             record.Status = lastStatus;
             this.ExtraInfo = helpText;
 
-            isLicensed = IsLicenseSuccessful();
+            // The licence client is asked for the gate's product, so a licence it grants passes here.
+            string message, saleComments;
+            isLicensed = IsLicenseSuccessful() || LicenseClient.Instance.CheckLicense(productName, productCode, "Indicator", windowTitle, supportEmail, subjectLine, 1.0, out message, out saleComments, null);
         }
 
         internal static bool IsLicenseSuccessful()
