@@ -115,7 +115,7 @@ namespace Tests
 			Assert.Equal("Working", Status("T3", "ORD"));
 
 			TradeExecution.Client.SetLastPrice("NQA", 99);
-			entry.GetPosition(id);
+			Assert.Equal(2, entry.GetPosition(id));
 			Assert.Equal(2, platform.MarketPosition("NQA", "T3"));
 			Assert.Equal("Working", Status("T3", "STOP0"));
 			Assert.Equal("Working", Status("T3", "TRG0"));
@@ -124,6 +124,31 @@ namespace Tests
 			Assert.Equal("Filled", Status("T3", "TRG0"));
 			Assert.Equal("Cancelled", Status("T3", "STOP0"));
 			Assert.Equal(0, platform.MarketPosition("NQA", "T3"));
+			Assert.Equal(0, entry.GetPosition(id));
+			double pnl = 0;
+			Assert.Equal(0, entry.GetProfit(id, ref pnl));
+			Assert.Equal(2 * 4 * 50.0, pnl);
+		}
+
+		[Fact]
+		public void ExitClosesALimitEntryAndCancelsItsStop()
+		{
+			int id = Direct("T5", "NQC");
+			TradeExecution.Client.SetLastPrice("NQC", 100);
+			Assert.Equal(0, entry.EntryLimit(id, "Short", -1, 101, 1));
+			Assert.Equal(0, entry.SetStopLoss(id, 104));
+			Assert.Equal(0, entry.ExecuteOrder(id));
+			TradeExecution.Client.SetLastPrice("NQC", 101);
+			Assert.Equal(-1, entry.GetPosition(id));
+
+			TradeExecution.Client.SetLastPrice("NQC", 98);
+			Assert.Equal(0, entry.Exit(id));
+			Assert.Equal("Cancelled", Status("T5", "STOP0"));
+			Assert.Equal(0, entry.GetPosition(id));
+			Assert.Equal(0, platform.MarketPosition("NQC", "T5"));
+			double pnl = 0;
+			Assert.Equal(0, entry.GetProfit(id, ref pnl));
+			Assert.Equal(3 * 50.0, pnl);
 		}
 
 		[Fact]

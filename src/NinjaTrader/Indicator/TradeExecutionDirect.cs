@@ -52,6 +52,8 @@ namespace NinjaTrader.Indicator
         private string execId;
         private Final.Logger logger;
         private TradeExecution.TradeExecution _bracket;
+        private int _bracketPos;
+        private double _bracketProfit;
         #endregion
 
 
@@ -273,6 +275,14 @@ namespace NinjaTrader.Indicator
             UpdatePositionStatus();
             if (_orderOver)
             {
+                if (_bracketPos != 0)
+                {
+                    // The bracket's open position is closed by the market exit below: its stop and
+                    // targets are cancelled and its entry fill joins the average the exit is priced against.
+                    _avgPrice = (_avgEntryPrice * _pos + _tradeEngine.AvgFillPrice(_bracket.entryOrderInfo.OrderId) * _bracketPos) / (_pos + _bracketPos);
+                    _pos = _realizedQty = _pos + _bracketPos;
+                    _bracket.CancelAllOrders();
+                }
                 if (_pos != 0)
                 {
                     if (InitConnection() && StillConnected())
@@ -313,11 +323,37 @@ namespace NinjaTrader.Indicator
             if (_bracket == null)
             {
                 _bracket = new TradeExecution.TradeExecution(logger, "", useTimer);
+                _bracket.TradeStatusChanged += BracketStatusChanged;
             }
             _bracket.Account = tradeAccount;
             _bracket.Symbol = tradeSymbol;
             _bracket.StopAndTargetOrderType = tradeOrderType;
             return _bracket;
+        }
+
+        /// <summary>
+        /// Keeps the bracket's signed open position, and counts the profit of its stop and target
+        /// fills against its entry fill. A cancelled bracket drops its orders; the profit it made stays counted.
+        /// </summary>
+        private void BracketStatusChanged(TradeExecution.TradeExecution sender, string orderStatus, int direction, int filled, int covered)
+        {
+            _bracketPos = direction * (filled - covered);
+            double profit = 0;
+            foreach (TradeExecution.TradeExecution.OrderInfo[] exits in new[] { sender.stopOrders, sender.targetOrders })
+            {
+                foreach (TradeExecution.TradeExecution.OrderInfo exit in exits)
+                {
+                    if (exit.filledQty > 0)
+                    {
+                        profit += (_tradeEngine.AvgFillPrice(exit.OrderId) - _tradeEngine.AvgFillPrice(sender.entryOrderInfo.OrderId)) * exit.filledQty * direction * Bars.Instrument.MasterInstrument.PointValue;
+                    }
+                }
+            }
+            if (covered > 0)
+            {
+                _realizedProfit += profit - _bracketProfit;
+            }
+            _bracketProfit = profit;
         }
 
         internal void RefreshOrderStatus()
@@ -379,7 +415,7 @@ namespace NinjaTrader.Indicator
         {
             UpdatePositionStatus();
 
-            return _pos;
+            return _pos + _bracketPos;
 
         }
 
