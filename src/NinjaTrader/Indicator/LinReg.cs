@@ -39,19 +39,29 @@ namespace NinjaTrader.Indicator
 			// x runs 0 (oldest) to n-1 (current bar); early bars fit the bars loaded so far.
 			// Inputs 1, 2, 4 fit slope 1.5 and intercept 0.83, so the value is 3.83.
 			int n = Math.Min(CurrentBar + 1, Period);
+			double slope, intercept;
+			Fit(Input, n, out slope, out intercept);
+			Value.Set(intercept + slope * (n - 1));
+		}
+
+		/// <summary>
+		/// The least-squares line through the last n values of input, with x running 0 (oldest) to
+		/// n-1 (current bar). TSF and RegressionChannel fit the same line.
+		/// </summary>
+		internal static void Fit(IDataSeries input, int n, out double slope, out double intercept)
+		{
 			double sumX = 0, sumY = 0, sumXY = 0, sumX2 = 0;
 			for (int idx = 0; idx < n; idx++)
 			{
 				double x = n - 1 - idx;
 				sumX += x;
-				sumY += Input[idx];
-				sumXY += x * Input[idx];
+				sumY += input[idx];
+				sumXY += x * input[idx];
 				sumX2 += x * x;
 			}
 			double divisor = n * sumX2 - sumX * sumX;
-			double slope = divisor == 0 ? 0 : (n * sumXY - sumX * sumY) / divisor;
-			double intercept = (sumY - slope * sumX) / n;
-			Value.Set(intercept + slope * (n - 1));
+			slope = divisor == 0 ? 0 : (n * sumXY - sumX * sumY) / divisor;
+			intercept = (sumY - slope * sumX) / n;
 		}
 
 		#region Properties

@@ -43,11 +43,10 @@ namespace NinjaTrader.Indicator
 		{
 			double macd = EMA(Input, Fast)[0] - EMA(Input, Slow)[0];
 
-			// Avg starts at the first MACD value (0, as both averages start at the input).
-			double k = 2.0 / (1 + Smooth);
-			double avg = CurrentBar == 0 ? macd : k * macd + (1 - k) * Avg[1];
-
 			Value.Set(macd);
+			// Avg is the EMA of MACD, starting at the first MACD value (0, as both averages start
+			// at the input).
+			double avg = EMA(Value, Smooth)[0];
 			Avg.Set(avg);
 			Diff.Set(macd - avg);
 		}

@@ -46,10 +46,9 @@ namespace NinjaTrader.Indicator
 			// A zero slow average gives 0 instead of dividing by zero. Fast 101 over slow 100
 			// gives 1.
 			double ppo = emaSlow == 0 ? 0 : 100 * (emaFast - emaSlow) / emaSlow;
-			double k = 2.0 / (1 + Smooth);
 
 			Value.Set(ppo);
-			Smoothed.Set(CurrentBar == 0 ? ppo : k * ppo + (1 - k) * Smoothed[1]);
+			Smoothed.Set(EMA(Value, Smooth)[0]);
 		}
 
 		#region Properties

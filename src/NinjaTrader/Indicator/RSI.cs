@@ -68,9 +68,8 @@ namespace NinjaTrader.Indicator
 			// No losses give 100, and no movement at all gives 50. Gains 2 and losses 1 give
 			// 100 - 100 / 3 = 66.67.
 			double rsi = avgDown[0] == 0 ? (avgUp[0] == 0 ? 50 : 100) : 100 - 100 / (1 + avgUp[0] / avgDown[0]);
-			double k = 2.0 / (1 + Smooth);
 			Value.Set(rsi);
-			Avg.Set(k * rsi + (1 - k) * Avg[1]);
+			Avg.Set(EMA(Value, Smooth)[0]);
 		}
 
 		#region Properties

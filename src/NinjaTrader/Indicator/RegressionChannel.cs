@@ -42,18 +42,8 @@ namespace NinjaTrader.Indicator
 		{
 			// x runs 0 (oldest) to n-1 (current bar); early bars fit the bars loaded so far.
 			int n = Math.Min(CurrentBar + 1, Period);
-			double sumX = 0, sumY = 0, sumXY = 0, sumX2 = 0;
-			for (int idx = 0; idx < n; idx++)
-			{
-				double x = n - 1 - idx;
-				sumX += x;
-				sumY += Input[idx];
-				sumXY += x * Input[idx];
-				sumX2 += x * x;
-			}
-			double divisor = n * sumX2 - sumX * sumX;
-			double slope = divisor == 0 ? 0 : (n * sumXY - sumX * sumY) / divisor;
-			double intercept = (sumY - slope * sumX) / n;
+			double slope, intercept;
+			NinjaTrader.Indicator.LinReg.Fit(Input, n, out slope, out intercept);
 
 			// The band is the standard deviation of the values around the line, not around
 			// their mean.

@@ -39,18 +39,8 @@ namespace NinjaTrader.Indicator
 		{
 			// x runs 0 (oldest) to n-1 (current bar), so the forecast sits at x = n-1+Forecast.
 			int n = Math.Min(CurrentBar + 1, Period);
-			double sumX = 0, sumY = 0, sumXY = 0, sumX2 = 0;
-			for (int idx = 0; idx < n; idx++)
-			{
-				double x = n - 1 - idx;
-				sumX += x;
-				sumY += Input[idx];
-				sumXY += x * Input[idx];
-				sumX2 += x * x;
-			}
-			double divisor = n * sumX2 - sumX * sumX;
-			double slope = divisor == 0 ? 0 : (n * sumXY - sumX * sumY) / divisor;
-			double intercept = (sumY - slope * sumX) / n;
+			double slope, intercept;
+			NinjaTrader.Indicator.LinReg.Fit(Input, n, out slope, out intercept);
 			Value.Set(intercept + slope * (n - 1 + Forecast));
 		}
 
