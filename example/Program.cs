@@ -153,7 +153,6 @@ namespace Example
 				switch (type)
 				{
 					case 1:
-					case 7:
 						entry.GetDraw_Line(id, tag, ref bar, ref price, ref bar2, ref price2, ref width, ref color, ref style);
 						Console.WriteLine("line: bars ago {0}..{1}, price {2}..{3}, colour {4}", bar, bar2, price, price2, Colour(color));
 						break;

@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Issue 3: the start and the core, driven through IndicatorsEntry and IndDLL as a platform
+	/// The start and the core, driven through IndicatorsEntry and IndDLL as a platform
 	/// calls them (Init, CreateIndicator, SetProperty*, Setup, Bar, GetSeriesValue, drawings).
 	/// Error paths that end in LogException/ReportError show a MessageBox and are not run here.
 	/// </summary>
@@ -82,6 +82,10 @@ namespace Tests
 			Assert.Equal("Alert2.wav", entry.GetPropertyString(id, "SoundAlertName"));
 			Assert.Equal(0, entry.SetPropertyDouble(id, "LowRange", 4.0));
 			Assert.Equal(0, entry.SetPropertyBool(id, "PaintBar", false));
+			NinjaTrader.Indicator.RangeFinder ind = (NinjaTrader.Indicator.RangeFinder)((System.Collections.IDictionary)typeof(IndicatorsEntry)
+				.GetField("IndicatorList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null))[id];
+			Assert.Equal(4.0, ind.LowRange);
+			Assert.False(ind.PaintBar);
 		}
 
 		[Fact]
@@ -180,12 +184,19 @@ namespace Tests
 		}
 
 		[Fact]
-		public void UnknownIndicatorNameGivesAnIdWhoseBarsAreRefused()
+		public void HistoryResentFromBarOneKeepsTheSettings()
 		{
-			// CreateInstance finds no type: the failure is logged, the id holds no indicator.
-			int id = entry.CreateIndicator("NoSuchIndicator");
-			Assert.True(id > 0);
-			Assert.Equal(-1, entry.Bar(id, 1, Start, 1, 1, 1, 1, 1, 1));
+			int id = Create("SUM", "Period", 3);
+			Feed(id, 10, 11, 12, 13);
+			// The re-sent bar 1 clones the indicator; the clone keeps Period 3.
+			Feed(id, 10, 11, 12, 13);
+			Assert.Equal(36, entry.GetSeriesValue(id, "Value", 0), 6);
+		}
+
+		[Fact]
+		public void UnknownIndicatorNameGetsNoId()
+		{
+			Assert.Equal(-1, entry.CreateIndicator("NoSuchIndicator"));
 		}
 
 		// An unknown property name (SetProperty*/GetPropertyString/GetSeriesValue) always ends in

@@ -119,6 +119,9 @@ namespace SolraRia {
         public int CreateIndicator(string indName) {
             try {
                 Indicator ind = NewIndicator(string.Format("NinjaTrader.Indicator.{0}", indName));
+                if (ind == null) {
+                    return -1;
+                }
                 lock (IndicatorList) {
                     IndicatorId++;
                     IndicatorList.Add(IndicatorId, ind);
@@ -236,7 +239,7 @@ namespace SolraRia {
                         try {
                             object[] attrs = pi.GetCustomAttributes(false);
                             foreach (object attr in attrs) {
-                                if (attr is DisplayNameAttribute) {
+                                if (attr is DisplayNameAttribute || (attr is System.ComponentModel.CategoryAttribute && pi.CanWrite)) {
                                     cp = true;
                                 }
                             }

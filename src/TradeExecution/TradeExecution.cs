@@ -146,7 +146,7 @@ namespace TradeExecution
 						int oldf = filledQty;
 						// client is the shared static connection of the owner class.
 						status = client.OrderStatus(OrderId);
-						filledQty = client.Filled(OrderId);
+						filledQty = Math.Max(0, client.Filled(OrderId));
 						if (status != olds || oldf != filledQty)
 						{
 							owner.debug("Order {0} Status:{1} Filled:{2} (old filled: {3})",displayName,status,filledQty,oldf);

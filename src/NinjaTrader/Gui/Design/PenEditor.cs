@@ -31,8 +31,8 @@ namespace NinjaTrader.Gui.Design
                 Pen pen = new Pen(((Pen)e.Value).Color, 2);
                 pen.DashStyle = ((Pen)e.Value).DashStyle;
                 // Draws a horizontal line one pixel below the vertical middle of the preview box.
-                e.Graphics.DrawLine(pen,e.Bounds.X,(e.Bounds.Height / 2) + 1,e.Bounds.Width,
-                                     (e.Bounds.Height / 2) + 1);
+                e.Graphics.DrawLine(pen,e.Bounds.X,e.Bounds.Y + (e.Bounds.Height / 2) + 1,e.Bounds.Right,
+                                     e.Bounds.Y + (e.Bounds.Height / 2) + 1);
 
         }
 
