@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Issue 13: a platform hands an indicator its chart; the price panel scales to the
+	/// A platform hands an indicator its chart; the price panel scales to the
 	/// indicator, maps values to y and bars to x, and paints the indicator's chart objects.
 	/// Painting goes into a Bitmap; no window is shown.
 	/// </summary>

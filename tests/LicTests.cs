@@ -17,7 +17,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Licence client (issue 5). The licence service is never reached: every HTTP request of this
+	/// Licence client. The licence service is never reached: every HTTP request of this
 	/// process goes through a proxy address on this machine whose port is closed, so each call
 	/// fails at once and the client ends in its own refusal. Its windows are non-modal (Show).
 	/// </summary>

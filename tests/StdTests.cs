@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// The standard indicators of issue 4, run by name through IndicatorsEntry as a platform does:
+	/// The standard indicators, run by name through IndicatorsEntry as a platform does:
 	/// CreateIndicator, SetProperty*, Setup, one Bar call per minute bar, GetSeriesValue. The
 	/// expected numbers are worked out by hand in the comments.
 	/// </summary>

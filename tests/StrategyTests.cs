@@ -11,8 +11,8 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// A platform's strategy and market-analyzer column read indicators through the wrappers
-	/// (issue 14), and the property grid's serializable pen and font round-trip.
+	/// A platform's strategy and market-analyzer column read indicators through the wrappers,
+	/// and the property grid's serializable pen and font round-trip and pen preview.
 	/// </summary>
 	public class StrategyTests
 	{
@@ -87,6 +87,21 @@ namespace Tests
 			Assert.Equal(font.FontFamily.Name, restoredFont.FontFamily.Name);
 			Assert.Equal(11f, restoredFont.Size);
 			Assert.Equal(FontStyle.Bold, restoredFont.Style);
+		}
+
+		[Fact]
+		public void PenPreviewIsDrawnInTheMiddleOfItsBox()
+		{
+			using (Bitmap bitmap = new Bitmap(60, 60))
+			using (Graphics graphics = Graphics.FromImage(bitmap))
+			{
+				graphics.Clear(Color.White);
+				// Box at (10, 30), 40 x 16: the line one pixel below its middle, y = 30 + 8 + 1.
+				new PenEditor().PaintValue(new System.Drawing.Design.PaintValueEventArgs(null, new Pen(Color.Red), graphics, new Rectangle(10, 30, 40, 16)));
+				Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(30, 39).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(30, 9).ToArgb());
+				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(55, 39).ToArgb());
+			}
 		}
 
 		private static T RoundTrip<T>(T value)
