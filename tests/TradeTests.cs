@@ -104,6 +104,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void RefusedLimitEntryLeavesNoPositionToExit()
+		{
+			int id = Direct("T6", "ESC");
+			TradeExecution.Client.SetLastPrice("ESC", 100);
+			// A limit price of 0 is refused: the order is never booked, nothing fills, and Exit has nothing to close.
+			Assert.Equal(0, entry.EntryLimit(id, "Long", 1, 0, 1));
+			Assert.Equal(-1, entry.ExecuteOrder(id));
+			Assert.Equal(0, entry.GetPosition(id));
+			entry.Exit(id);
+			Assert.Equal("", platform.Orders("T6"));
+			Assert.Equal(0, platform.MarketPosition("ESC", "T6"));
+		}
+
+		[Fact]
 		public void LimitEntryPlacesStopAndTargetAndTheTargetCancelsTheStop()
 		{
 			int id = Direct("T3", "NQA");
@@ -185,8 +199,8 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// AldaVik for a stock (not in Instruments.csv: point value 1) on a 10000 account at 1 % risk,
-		/// with what its first bar sets up once the licence check has passed.
+		/// AldaVik for a stock (not in Instruments.csv: point value 1) on a 10000 account at 1 % risk.
+		/// Its first bar by name is refused; the same bar then runs behind the licence check.
 		/// </summary>
 		AldaVik AldaVikBehindLicence(out int id)
 		{
@@ -194,9 +208,9 @@ namespace Tests
 			Assert.Equal(0, entry.SetPropertyDouble(id, "AccountSize", 10000));
 			Assert.Equal(0, entry.Setup(id, "XYZ", 0.01, 1, "Day", 1));
 			AldaVik a = (AldaVik)((IDictionary)Get(typeof(IndicatorsEntry), "IndicatorList"))[id];
-			ConstructorInfo ctor = typeof(PlotObjects).GetConstructor(Any, null, new[] { typeof(Indicator), typeof(ChartControl) }, null);
-			a.GetType().GetField("plotObject", Any).SetValue(a, ctor.Invoke(new object[] { a, null }));
-			Call(a, "SymbolConfigure");
+			Assert.Equal(0, entry.Bar(id, 0, new DateTime(2026, 3, 2), 50, 50, 50, 50, 100, 1));
+			Assert.Null(a.PlotObject);
+			a.OnLicensedBarUpdate();
 			return a;
 		}
 
@@ -228,7 +242,6 @@ namespace Tests
 		{
 			int id;
 			AldaVik a = AldaVikBehindLicence(out id);
-			Call(a, "RegisterIB");
 			IBClient gateway = (IBClient)Get(Get(typeof(AldaVik), "ibAccount"), "IbClient");
 			Assert.True(gateway.Connected);
 			Dictionary<int, Calrivio.Ats.IBNet.OrderStatus> orders = new Dictionary<int, Calrivio.Ats.IBNet.OrderStatus>();

@@ -39,7 +39,14 @@ namespace NinjaTrader.Indicator
         {
             if (!CheckLicense("AldaVik", "AldaVik", "support@vendor.example", "www.vendor.example", 1))
                 return;
+            OnLicensedBarUpdate();
+        }
 
+        /// <summary>
+        /// The bar work, run once the licence check has passed.
+        /// </summary>
+        internal void OnLicensedBarUpdate()
+        {
             try
             {
                 currentBarNo = CurrentBar;
