@@ -15,9 +15,9 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Issues 9 and 10: the MACD family run by name through IndicatorsEntry on minute bars, and
-	/// the licensed VZ and MACDBB3 work begun behind the licence check (the check itself stays in
-	/// force and refuses here). The expected numbers are worked out by hand in the comments.
+	/// The MACD family run by name through IndicatorsEntry on minute bars, and the licensed VZ and
+	/// MACDBB3 work begun behind the licence check (the check itself stays in force and refuses
+	/// here). The expected numbers are worked out by hand in the comments.
 	/// </summary>
 	public class MacdVzTests
 	{
@@ -159,7 +159,7 @@ namespace Tests
 				Assert.Equal(0, entry.Bar(id, i, Day1.AddHours(10).AddMinutes(i), closes[i], closes[i], closes[i], closes[i], 100, 1));
 				// Refused: the indicator itself sets nothing.
 				Assert.True(double.IsNaN(entry.GetSeriesValue(id, "BB_High", 0)));
-				ind.UpdateBands();
+				ind.OnLicensedBarUpdate();
 			}
 			// On bar 39: MACD 2.244880, its 10-bar EMA +- its 10-bar deviation: 1.974561 / 0.550848.
 			Assert.Equal(2.244880, ind.MACDLine[0], 5);
@@ -267,6 +267,55 @@ namespace Tests
 			Assert.Equal(Day1.AddDays(1).Add(new TimeSpan(9, 30, 0)), ((ProfileSession)calculator.sessions[1]).WindowStart);
 		}
 
+		/// <summary>
+		/// A day's bars to both series by name, 30 minutes apart from 09:05: one at 100 x100 (the
+		/// profile starts after the first secondary bar), then Prices with Volumes from 09:35, as in
+		/// FeedDay; each primary bar is then worked as a licensed bar.
+		/// </summary>
+		void FeedBothSeries(int id, Action licensed, DateTime day, int firstBar)
+		{
+			for (int i = 0; i <= Prices.Length; i++)
+			{
+				double p = i == 0 ? 100 : Prices[i - 1];
+				int volume = i == 0 ? 100 : (int)Volumes[i - 1];
+				DateTime time = day.Add(new TimeSpan(9, 5, 0)).AddMinutes(30 * i);
+				entry.Bar(id, firstBar + i, time, p, p, p, p, volume, 2);
+				Assert.Equal(0, entry.Bar(id, firstBar + i, time, p, p, p, p, volume, 1));
+				licensed();
+			}
+		}
+
+		[Fact]
+		public void VzMapPlotsTheSessionPocAndValueAreaBehindTheLicence()
+		{
+			int id = Create("VZMap");
+			FeedBothSeries(id, ((VZMap)Object(id)).OnLicensedBarUpdate, Day1, 0);
+
+			// The day's profile (Prices with Volumes, worked out in
+			// ProfileGivesPocAndValueAreaAndStartsANewSessionEachDay): POC 100.25, area 100.00 - 100.50.
+			Assert.Equal(100.25, entry.GetSeriesValue(id, "POC", 0));
+			Assert.Equal(100.00, entry.GetSeriesValue(id, "VAL", 0));
+			Assert.Equal(100.50, entry.GetSeriesValue(id, "VAH", 0));
+		}
+
+		[Fact]
+		public void VzMapBoxPlotsThePreviousSessionBehindTheLicence()
+		{
+			int id = Create("VZMapBox");
+			VZMapBox ind = (VZMapBox)Object(id);
+			ind.SessionValue = 1;
+			FeedBothSeries(id, ind.OnLicensedBarUpdate, Day1, 0);
+			// No finished session yet: no dots.
+			Assert.Empty(Marked(id, "POC", 6));
+
+			// On day 2's first bar (bar 6, only 100 x100 of day 2 so far) the dots show day 1's
+			// profile, as for VZMap: POC 100.25, value area 100.00 - 100.50.
+			FeedBothSeries(id, ind.OnLicensedBarUpdate, Day1.AddDays(1), 6);
+			Assert.Equal(100.25, entry.GetSeriesValue(id, "POC", 11 - 6));
+			Assert.Equal(100.00, entry.GetSeriesValue(id, "VAL", 11 - 6));
+			Assert.Equal(100.50, entry.GetSeriesValue(id, "VAH", 11 - 6));
+		}
+
 		[Fact]
 		public void TpoModeCountsThePeriodsAtEachLevel()
 		{
@@ -317,7 +366,7 @@ namespace Tests
 			((VIXLib.BarDataImp)ind.Bars.Input).AddBarExternal(barNo, time, close, high, low, close, 100);
 			ind.Historical = true;
 			ind.Update();
-			ind.UpdateProfile();
+			ind.OnLicensedBarUpdate();
 		}
 
 		[Fact]
@@ -342,7 +391,43 @@ namespace Tests
 		void Tick(int id, VZRatio ind, DateTime t, double price, int volume)
 		{
 			Assert.Equal(0, entry.Bar(id, 0, t, 100, 100.25, 99.75, price, volume, 0));
-			ind.UpdateRatio();
+			ind.OnLicensedBarUpdate();
+		}
+
+		[Fact]
+		public void VzDashboardColumnShowsItsBarsInTheStockViewBehindTheLicence()
+		{
+			// An empty user folder: the window finds no saved layout.
+			string dir = Path.Combine(Path.GetTempPath(), "MacdVzTests-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+			entry.SetDirectories(dir, dir);
+			int id = Create("VZDashboardColumn");
+			VZDashboardColumn ind = (VZDashboardColumn)Object(id);
+			double[] closes = { 100, 106, 103, 102, 104, 105 };
+			for (int i = 0; i < closes.Length; i++)
+			{
+				double c = closes[i];
+				Assert.Equal(0, entry.Bar(id, i, Day1.AddHours(10).AddMinutes(i), c - 0.5, c + 1, c - 1.5, c, 100, 1));
+				ind.OnLicensedBarUpdate();
+			}
+			FieldInfo monitor = typeof(VZDashboardColumn).GetField("_vzdtMonitor", Any);
+			StockViewCtrl view = (StockViewCtrl)monitor.GetValue(null);
+			try
+			{
+				// One tile for the stream, with the last bar: open 104.5, high 106, low 103.5,
+				// close 105, close - open 0.5; over bars 1-5 the highest high is 107 (bar 1) and
+				// the lowest low 100.5 (bar 3).
+				Assert.Equal(1, view.SymbolsCount);
+				Symbol tile = view.GetSymbol(0);
+				Assert.Equal("ES 1 Min", tile.Name);
+				Assert.Equal(0.25, tile.TickSize);
+				Assert.Equal(new[] { 104.5, 106, 103.5, 105, 0.5, 107, 100.5 },
+					new[] { tile.Open, tile.High, tile.Low, tile.Close, tile.Delta, tile.RangeHigh, tile.RangeLow });
+			}
+			finally
+			{
+				view.Invoke(new Action(view.Close));
+				monitor.SetValue(null, null);
+			}
 		}
 
 		[Fact]

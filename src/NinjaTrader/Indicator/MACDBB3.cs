@@ -52,13 +52,13 @@ namespace NinjaTrader.Indicator
             {
                 return;
             }
-            UpdateBands();
+            OnLicensedBarUpdate();
         }
 
         /// <summary>
         /// The work of a licensed bar: the MACD line, its bands and the bar colours.
         /// </summary>
-        internal void UpdateBands()
+        internal void OnLicensedBarUpdate()
         {
                 if (colorSeries == null)
                 {

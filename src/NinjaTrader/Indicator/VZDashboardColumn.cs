@@ -39,6 +39,14 @@ namespace NinjaTrader.Indicator
             {
                 return;
             }
+            OnLicensedBarUpdate();
+        }
+
+        /// <summary>
+        /// Registers this bar stream in the monitor window and sends it the bar, once the licence check has passed.
+        /// </summary>
+        internal void OnLicensedBarUpdate()
+        {
             // Create the monitor class if needed. The window lives on a thread of its own with its
             // own message loop, so it stays live whatever thread the platform calls from; bar
             // updates only store data and its timer repaints.

@@ -447,6 +447,20 @@ namespace NinjaTrader.Indicator {
                     }
                     #endregion
 
+                    OnLicensedBarUpdate();
+                }
+            }
+            catch (Exception ex) {
+                // Every failure is logged under "bar" and then rethrown to the host.
+                LogException("bar", ex);
+                throw ex;
+            }
+        }
+
+        /// <summary>
+        /// The profile work of a licensed primary bar: POC/VAH/VAL, yesterday's values and the opening range.
+        /// </summary>
+        internal void OnLicensedBarUpdate() {
                     CheckNewDay();
 
                     barsProcessed = CurrentBar;
@@ -658,13 +672,6 @@ namespace NinjaTrader.Indicator {
                     // bar.
                     if (FillValueArea && ShowTodayVA) // Fill Value Area
                         DrawRegion("va", CurrentBar, 0, VAH, VAL, Color.Empty, VaFillColor, Opacity);
-                }
-            }
-            catch (Exception ex) {
-                // Every failure is logged under "bar" and then rethrown to the host.
-                LogException("bar", ex);
-                throw ex;
-            }
         }
 
         private void DrawVolumesInBarTree(ProfileSession volumeTree) {

@@ -56,7 +56,14 @@ namespace NinjaTrader.Indicator
             {
                 return;
             }
+            OnLicensedBarUpdate();
+        }
 
+        /// <summary>
+        /// The previous finished session's POC, VAH and VAL, run once the licence check has passed.
+        /// </summary>
+        internal void OnLicensedBarUpdate()
+        {
             if (!_initialized)
             {
                 _initialized = true;

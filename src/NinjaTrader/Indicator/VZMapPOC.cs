@@ -88,7 +88,7 @@ namespace NinjaTrader.Indicator
                     {
                         return;
                     }
-                    UpdateProfile();
+                    OnLicensedBarUpdate();
                 }
             }
         }
@@ -97,7 +97,7 @@ namespace NinjaTrader.Indicator
         /// The work of a licensed bar: feeds the profile, plots the prior session's POC and
         /// keeps or removes the virgin POC levels.
         /// </summary>
-        internal void UpdateProfile()
+        internal void OnLicensedBarUpdate()
         {
                         if (_plotObjects == null)
                         {

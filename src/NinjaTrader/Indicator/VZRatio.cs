@@ -140,14 +140,14 @@ namespace NinjaTrader.Indicator
         {
             return;
         }
-        UpdateRatio();
+        OnLicensedBarUpdate();
     }
 
     /// <summary>
     /// The work of a licensed tick: classifies the traded volume against the best bid and ask and
     /// plots the averaged ratio.
     /// </summary>
-    internal void UpdateRatio()
+    internal void OnLicensedBarUpdate()
     {
         RegisterMarketData();
 
