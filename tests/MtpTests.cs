@@ -10,36 +10,19 @@ namespace Tests
 {
 	/// <summary>
 	/// MTP family. The engine's bar work (MTPImpl.OnBarUpdate) sits behind the licence check, which
-	/// refuses here, so the engine tests begin behind it: from bar 21, where the hosts start the
-	/// engine, the host calls MTPImpl.OnLicensedBarUpdate, the code that runs once the check passed.
+	/// refuses here, so the engine tests begin behind it: each bar runs the host's own OnBarUpdate,
+	/// and from bar 21, where the hosts start the engine, MTPImpl.OnLicensedBarUpdate, the code that
+	/// runs once the check passed.
 	/// </summary>
 	public class MtpTests
 	{
 		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
-		/// <summary>MTPInternal as the engine's host, running the bar work behind the licence check.</summary>
-		class Host : MTPInternal
-		{
-			protected override void OnBarUpdate()
-			{
-				if (CurrentBar <= 20)
-				{
-					base.OnBarUpdate();
-					return;
-				}
-				Signal.Set(0);
-				SignalStatus.Set(0);
-				CurrentSignal.Set(0);
-				SignalBarColor.Set(0);
-				typeof(MTPImpl).GetMethod("OnLicensedBarUpdate", Any).Invoke(impl, new object[] { CurrentBar, true });
-			}
-		}
-
 		// Bar midpoints after 21 flat bars at 100: Int swings 107, 101, 110, 104, then a higher high
 		// of 111 on bar 35 that the momentum does not confirm, and a fall.
 		static readonly double[] Mids = { 100, 102, 104, 106, 104, 102, 103, 105, 107, 109, 107, 105, 106, 108, 110, 108, 106 };
 
-		readonly Host host = new Host();
+		readonly MTPInternal host = new MTPInternal();
 		readonly Bars bars = new Bars(new VIXLib.BarDataImp());
 		int fed;
 
@@ -66,6 +49,8 @@ namespace Tests
 				((VIXLib.BarDataImp)bars.Input).AddBarExternal(n + 1, new DateTime(2024, 1, 1).AddDays(n), m - body, m + 1, m - 1, m + body, 1000);
 				host.Historical = true;
 				host.Update();
+				if (host.CurrentBar > 20)
+					host.impl.OnLicensedBarUpdate(host.CurrentBar, host.Historical);
 			}
 		}
 
@@ -148,6 +133,43 @@ namespace Tests
 			entry.ButtonOp(id, "CLEAR");
 			foreach (string tag in new[] { "TEXT_LINE:RR1", "TEXT_LINE:RR2", "TEXT_LINE:RR3", "LINE_TEXT:RR1", "LINE_TEXT:RR2", "LINE_TEXT:RR3" })
 				Assert.False(objects.Contains(tag), tag);
+		}
+
+		[Fact]
+		public void Engine_WithoutAbcLabels_HandlesDpOnPivotBar_WptClickReportsIt()
+		{
+			// The zig-zag of the engine tests (side 1) and its mirror about 100 (side -1), on MTP
+			// with "Display ABC" off, so pivots match by exact bar.
+			foreach (int side in new[] { 1, -1 })
+			{
+				IndicatorsEntry entry = new IndicatorsEntry();
+				int id = entry.CreateIndicator("MTP");
+				MTP mtp = (MTP)((IDictionary)typeof(IndicatorsEntry).GetField("IndicatorList", Any).GetValue(null))[id];
+				mtp.ABC = false;
+				Assert.Equal(0, entry.Setup(id, "TEST", 0.25, 50, "Day", 1));
+				for (int n = 0; n <= 37; n++)
+				{
+					double m = n < 21 ? 100 : Mids[n - 21], prev = n < 22 ? 100 : Mids[n - 22];
+					double body = side * Math.Sign(m - prev) * 0.5;
+					m = 100 + side * (m - 100);
+					Assert.Equal(0, entry.Bar(id, n + 1, new DateTime(2024, 1, 1).AddDays(n), m - body, m + 1, m - 1, m + body, 1000, 1));
+					if (mtp.CurrentBar > 20)
+						mtp.impl.OnLicensedBarUpdate(mtp.CurrentBar, mtp.Historical);
+				}
+
+				// WPT click on the DP pivot, bar 35 (2 bars before bar 37), sent to the indicator as
+				// the entry sends it.
+				entry.SetMouseClick(id, 2, 0);
+				mtp.ButtonOp("WPT");
+				IDictionary objects = (IDictionary)Get(mtp.PlotObject, "ObjectsByTag");
+				Assert.True(objects.Contains("LINE:DP1") && objects.Contains("LINE:DP2"));
+				// Side 1 sells 1 tick under bar 35's low 109 = 108.75, stop 1 tick over the pivot
+				// high 111 = 111.25; side -1 buys at 91.25, stop 88.75.
+				var report = (System.Collections.Generic.Dictionary<string, string>)Get(mtp, "HtmlReports");
+				Assert.EndsWith("trigger at <b>" + (100 + side * 8.75).ToString("0.00") + "</b>", report["enter"]);
+				Assert.EndsWith("trigger at <b>" + (100 + side * 11.25).ToString("0.00") + "</b>", report["stop"]);
+				Assert.Empty((IList)Get(mtp, "clickPoints"));
+			}
 		}
 	}
 }

@@ -890,7 +890,7 @@ namespace NinjaTrader.Indicator
         /// <summary>
         /// The bar work that runs once the licence check has passed.
         /// </summary>
-        private void OnLicensedBarUpdate(int barNo, bool calcPivots)
+        internal void OnLicensedBarUpdate(int barNo, bool calcPivots)
         {
             allowCurrentBar = calcPivots;
             alertsEnabled = false;

@@ -358,8 +358,8 @@ namespace NinjaTrader.Indicator
 						}
 						else // simple bar match
 						{
-							// Without labels, only an exact bar match counts, and idx is passed on
-							// unchanged with 0 as the original offset.
+							// Without labels, only an exact bar match counts, so idx is already the
+							// pivot's offset and is passed on unchanged as the original offset too.
 							for(int i=0; i < barSeries.Count-1; i++)
 							{
 
@@ -370,7 +370,7 @@ namespace NinjaTrader.Indicator
 									ProcessHighBar(i);
 									if(SupportSolraRia && labelSeries[i].ToString().IndexOf("1") != -1)
 									{
-									       if(!DrawFibonacciLevels("Mjr",-1, i ,idx,  0))
+									       if(!DrawFibonacciLevels("Mjr",-1, i ,idx,  idx))
 									       {
 											host.Alert_playSound (alertSoundFile);
 									       }
@@ -379,7 +379,7 @@ namespace NinjaTrader.Indicator
 									} 
 									else if(SupportSolraRia && labelSeries[i].ToString().IndexOf("2") != -1)
 									{
-									       if(!DrawHarmonicPattern("Mjr",-1, i ,idx,  0))
+									       if(!DrawHarmonicPattern("Mjr",-1, i ,idx,  idx))
 									       {
 											host.Alert_playSound (alertSoundFile);
 									       }
@@ -388,7 +388,7 @@ namespace NinjaTrader.Indicator
 									}
                                                                         else if(SupportSolraRia && labelSeries[i].ToString().IndexOf("3") != -1)
                                                                         {
-                                                                               if(!DrawFibonacciPattern("Mjr",-1, i ,idx,  0))
+                                                                               if(!DrawFibonacciPattern("Mjr",-1, i ,idx,  idx))
                                                                                {
                                                                                        host.Alert_playSound (alertSoundFile);
                                                                                }
@@ -397,7 +397,7 @@ namespace NinjaTrader.Indicator
                                                                         }
                                                                         else if(SupportSolraRia && useSetup4 && labelSeries[i].ToString().IndexOf("4") != -1)
                                                                         {
-                                                                               if(!DrawSwingLevels("Mjr",-1, i ,idx,  0))
+                                                                               if(!DrawSwingLevels("Mjr",-1, i ,idx,  idx))
                                                                                {
                                                                                        host.Alert_playSound (alertSoundFile);
                                                                                }
@@ -407,7 +407,7 @@ namespace NinjaTrader.Indicator
 
 									else if(SupportDpComSys && labelSeries[i] == "DP")
 									{
-									       if(!TryBuildSignal("Mjr",-1,i,idx,  0))
+									       if(!TryBuildSignal("Mjr",-1,i,idx,  idx))
 									       {
 											host.Alert_playSound (alertSoundFile);
 									       }
@@ -508,7 +508,7 @@ namespace NinjaTrader.Indicator
 									ProcessLowBar(i);
 									if(pivotLabelSeries[i].ToString().IndexOf("1") != -1)
 									{
-									       if(!DrawFibonacciLevels("Mjr",1,i,idx,  0))
+									       if(!DrawFibonacciLevels("Mjr",1,i,idx,  idx))
 									       {
 											host.Alert_playSound (alertSoundFile);
 									       }	
@@ -517,7 +517,7 @@ namespace NinjaTrader.Indicator
 									} 
 									else if(pivotLabelSeries[i].ToString().IndexOf("2") != -1)
 									{
-									       if(!DrawHarmonicPattern("Mjr",1,i,idx,  0))
+									       if(!DrawHarmonicPattern("Mjr",1,i,idx,  idx))
 									       {
 											host.Alert_playSound (alertSoundFile);
 									       }	
@@ -526,7 +526,7 @@ namespace NinjaTrader.Indicator
 									}
                                                                         else if(pivotLabelSeries[i].ToString().IndexOf("3") != -1)
                                                                         {
-                                                                               if(!DrawFibonacciPattern("Mjr",1,i,idx,  0))
+                                                                               if(!DrawFibonacciPattern("Mjr",1,i,idx,  idx))
                                                                                {
                                                                                        host.Alert_playSound (alertSoundFile);
                                                                                }       
@@ -535,7 +535,7 @@ namespace NinjaTrader.Indicator
                                                                         }
                                                                         else if(useSetup4 && pivotLabelSeries[i].ToString().IndexOf("4") != -1)
                                                                         {
-                                                                               if(!DrawSwingLevels("Mjr",1,i,idx,  0))
+                                                                               if(!DrawSwingLevels("Mjr",1,i,idx,  idx))
                                                                                {
                                                                                        host.Alert_playSound (alertSoundFile);
                                                                                }       
@@ -545,7 +545,7 @@ namespace NinjaTrader.Indicator
 
 									else if(pivotLabelSeries[i] == "DP")
 									{
-									       if(!TryBuildSignal("Mjr",1,i,idx,  0))
+									       if(!TryBuildSignal("Mjr",1,i,idx,  idx))
 									       {
 											host.Alert_playSound (alertSoundFile);
 									       }
@@ -660,7 +660,7 @@ namespace NinjaTrader.Indicator
 									ClearBuyMarkersAt(i);
 									if(alertLabels[i].IndexOf("1") != -1)
 									{
-									       if(!DrawFibonacciLevels("Int",-1,i,idx,  0))
+									       if(!DrawFibonacciLevels("Int",-1,i,idx,  idx))
 									       {
 											host.Alert_playSound (alertSoundFile);
 									       }
@@ -669,7 +669,7 @@ namespace NinjaTrader.Indicator
 									} 
 									else if(alertLabels[i].IndexOf("2") != -1)
 									{
-									       if(!DrawHarmonicPattern("Int",-1,i,idx,  0))
+									       if(!DrawHarmonicPattern("Int",-1,i,idx,  idx))
 									       {
 											host.Alert_playSound (alertSoundFile);
 									       }
@@ -678,7 +678,7 @@ namespace NinjaTrader.Indicator
 									}
                                                                         else if(alertLabels[i].IndexOf("3") != -1)
                                                                         {
-                                                                               if(!DrawFibonacciPattern("Int",-1,i,idx,  0))
+                                                                               if(!DrawFibonacciPattern("Int",-1,i,idx,  idx))
                                                                                {
                                                                                        host.Alert_playSound (alertSoundFile);
                                                                                }
@@ -687,7 +687,7 @@ namespace NinjaTrader.Indicator
                                                                         }
                                                                         else if(useSetup4 && alertLabels[i].IndexOf("4") != -1)
                                                                         {
-                                                                               if(!DrawSwingLevels("Int",-1,i,idx,  0))
+                                                                               if(!DrawSwingLevels("Int",-1,i,idx,  idx))
                                                                                {
                                                                                        host.Alert_playSound (alertSoundFile);
                                                                                }
@@ -697,7 +697,7 @@ namespace NinjaTrader.Indicator
 
                                                                         else if(alertLabels[i] == "DP")
 									{
-									       if(!TryBuildSignal("Int",-1,i,idx,  0))
+									       if(!TryBuildSignal("Int",-1,i,idx,  idx))
 									       {
 											host.Alert_playSound (alertSoundFile);
 									       }
@@ -794,7 +794,7 @@ namespace NinjaTrader.Indicator
 									ClearSellMarkersAt(i);
 									if(sellAlertLabels[i].ToString().IndexOf("1") != -1)
 									{
-									       if(!DrawFibonacciLevels("Int",1,i,idx,  0))
+									       if(!DrawFibonacciLevels("Int",1,i,idx,  idx))
 									       {
 											host.Alert_playSound (alertSoundFile);
 									       }											
@@ -803,7 +803,7 @@ namespace NinjaTrader.Indicator
 									} 
 									else if(sellAlertLabels[i].ToString().IndexOf("2") != -1)
 									{
-									       if(!DrawHarmonicPattern("Int",1,i,idx,  0))
+									       if(!DrawHarmonicPattern("Int",1,i,idx,  idx))
 									       {
 											host.Alert_playSound (alertSoundFile);
 									       }											
@@ -812,7 +812,7 @@ namespace NinjaTrader.Indicator
 									}
                                                                         else if(sellAlertLabels[i].ToString().IndexOf("3") != -1)
                                                                         {
-                                                                               if(!DrawFibonacciPattern("Int",1,i,idx,  0))
+                                                                               if(!DrawFibonacciPattern("Int",1,i,idx,  idx))
                                                                                {
                                                                                        host.Alert_playSound (alertSoundFile);
                                                                                }                                                                               
@@ -822,7 +822,7 @@ namespace NinjaTrader.Indicator
 
                                                                         else if(useSetup4 && sellAlertLabels[i].ToString().IndexOf("4") != -1)
                                                                         {
-                                                                               if(!DrawSwingLevels("Int",1,i,idx,  0))
+                                                                               if(!DrawSwingLevels("Int",1,i,idx,  idx))
                                                                                {
                                                                                        host.Alert_playSound (alertSoundFile);
                                                                                }                                                                    
@@ -832,7 +832,7 @@ namespace NinjaTrader.Indicator
 
                                                                         else if(sellAlertLabels[i] == "DP")
 									{
-									       if(!TryBuildSignal("Int",1,i,idx, 0))
+									       if(!TryBuildSignal("Int",1,i,idx, idx))
 									       {
 											host.Alert_playSound (alertSoundFile);
 									       }
