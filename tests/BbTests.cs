@@ -13,10 +13,11 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Issue 8: BBExpansionLong/Short, BBReversal, Candlechart, DecisionBarPivots and SwingChart on
+	/// BBExpansionLong/Short, BBReversal, Candlechart, DecisionBarPivots, RangeFinder and SwingChart on
 	/// hand-made one-minute bars (tick 0.25), driven through IndicatorsEntry as a platform does and
 	/// read back through its series, property and drawing calls. The licence service is never
-	/// reached: web requests go to a closed port on this machine, so the client refuses at once.
+	/// reached: web requests go to a closed port on this machine, so the client refuses at once,
+	/// and the gated work is run through OnLicensedBarUpdate, the code behind the check.
 	/// </summary>
 	public class BbTests
 	{
@@ -55,6 +56,13 @@ namespace Tests
 		{
 			barNo++;
 			Assert.Equal(0, entry.Bar(id, barNo, Start.AddMinutes(barNo), o, h, l, c, 100, live ? 0 : 1));
+		}
+
+		/// <summary>Feeds one bar by name (refused by the licence), then runs the code behind the check.</summary>
+		void Behind(int id, Action licensed, double o, double h, double l, double c, bool live = false)
+		{
+			Bar(id, o, h, l, c, live);
+			licensed();
 		}
 
 		/// <summary>30 quiet bars closing 100, 100.5, 100, ... (Bollinger width 1.0).</summary>
@@ -108,8 +116,7 @@ namespace Tests
 		{
 			int id = Create("BBExpansionShort");
 			Quiet(id);
-			// Lowest low 86 - ATR(20) 1.4375 = 84.5625, rounded to 84.5 (the tracker starting at 0
-			// gave -1.5).
+			// Lowest low 86 - ATR(20) 1.4375 = 84.5625, rounded to 84.5.
 			Bar(id, 100, 100.25, 86, 86.5);
 			Assert.Equal(84.5, Published(id)["Line30"].StartPrice);
 
@@ -144,13 +151,23 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Candlechart_in_indicator_mode_scans_nothing_while_the_licence_is_refused()
+		public void Candlechart_in_indicator_mode_refuses_then_publishes_text_and_alert_behind_the_licence()
 		{
 			int id = Create("Candlechart");
-			for (int i = 0; i < 6; i++)
-				Bar(id, 100.5, 100.85, 98.5, 100.8);
-			Assert.Null(Instance<Candlechart>(id).PlotObject);
+			Candlechart cc = Instance<Candlechart>(id);
+			// Indicator mode asks the licence client, which refuses: the bar builds and publishes nothing.
+			Bar(id, 120.8, 121, 119.8, 120);
+			Assert.Null(cc.PlotObject);
 			Assert.Equal(0, entry.GetDrawObjects(id));
+			// Behind the check, the scanner test's down trend and hammer/counter-attack bar.
+			cc.OnLicensedBarUpdate();
+			for (int i = 1; i < 20; i++)
+				Behind(id, cc.OnLicensedBarUpdate, 120.8 - i, 121 - i, 119.8 - i, 120 - i);
+			Behind(id, cc.OnLicensedBarUpdate, 100.5, 100.85, 98.5, 100.8);
+			// Indicator mode hands the host a text under the bar and an alert object.
+			Dictionary<string, PlotObjects.PlotObject> drawn = Published(id);
+			Assert.Equal("+H,+CA", ((PlotObjects.TextObject)drawn["Short20"]).Text);
+			Assert.Equal("[1 Min] +H, +CA", ((PlotObjects.AlertObject)drawn["ALERT"]).AlertId);
 		}
 
 		[Fact]
@@ -207,23 +224,15 @@ namespace Tests
 		{
 			int id = Create("SwingChart");
 			SwingChart sc = Instance<SwingChart>(id);
+			Assert.Equal(0, entry.SetPropertyInt(id, "SwingStrength", 2));
 			double[] closes = { 100, 100, 100, 102, 104, 106, 104, 102, 100, 98, 100, 103, 106 };
-			// The licence is refused, so OnBarUpdate stops at its check and builds nothing; the swing
-			// code after the check (eval_pivot) is called here on each bar.
-			for (int i = 0; i < 3; i++)
-				Bar(id, closes[i], closes[i] + 1, closes[i] - 1, closes[i]);
+			// The licence is refused, so OnBarUpdate stops at its check and builds nothing.
+			Bar(id, closes[0], closes[0] + 1, closes[0] - 1, closes[0]);
 			Assert.Null(sc.PlotObject);
-			PlotObjects po = new PlotObjects(sc, null);
-			po.IsTracking = true;
-			typeof(SwingChart).GetField("plotObjects", Any).SetValue(sc, po);
-			PivotFinder pivots = sc.PivotFinder(0, EWaveType.Intermediate, PivotCalculationMode.OneSideSwing, 0, 0, 0, 2, 0);
-			MethodInfo evalPivot = typeof(SwingChart).GetMethod("eval_pivot", Any);
-			for (int i = 3; i < closes.Length; i++)
-			{
-				Bar(id, closes[i], closes[i] + 1, closes[i] - 1, closes[i]);
-				po.SetBar(sc.CurrentBar);
-				evalPivot.Invoke(sc, new object[] { pivots.GetPivot(0) });
-			}
+			// Behind the check, the first bar builds the pivot finder and the plot objects.
+			sc.OnLicensedBarUpdate();
+			for (int i = 1; i < closes.Length; i++)
+				Behind(id, sc.OnLicensedBarUpdate, closes[i], closes[i] + 1, closes[i] - 1, closes[i]);
 			// Down swing 107 (bar 5) to 97 (bar 9), then up swing 97 to 107 (bar 12).
 			Dictionary<string, PlotObjects.PlotObject> drawn = Published(id);
 			PlotObjects.LineObject down = (PlotObjects.LineObject)drawn["3down"];
@@ -232,9 +241,28 @@ namespace Tests
 			Assert.Equal(new double[] { 9, 97, 9, 107 }, new double[] { up.StartBar, up.StartPrice, up.EndBar, up.EndPrice });
 			PlotObjects.LineObject flat = (PlotObjects.LineObject)drawn["7flat"];
 			Assert.Equal(new double[] { 12, 107, 9, 107 }, new double[] { flat.StartBar, flat.StartPrice, flat.EndBar, flat.EndPrice });
+		}
 
-			// No pivot (GetPivot returned null) leaves the swing as it is.
-			evalPivot.Invoke(sc, new object[] { null });
+		[Fact]
+		public void RangeFinder_paints_and_alerts_a_narrow_bar_behind_the_licence()
+		{
+			int id = Create("RangeFinder");
+			RangeFinder rf = Instance<RangeFinder>(id);
+			Assert.Equal(0, entry.SetPropertyBool(id, "EnableAlerts", true));
+			// The licence is refused: the narrow bar by name sets no series value.
+			Bar(id, 100, 101, 99, 100.5);
+			Assert.True(double.IsNaN(entry.GetSeriesValue(id, "RangeSeries", 0)));
+			// Behind the check, live: range 2.0 is within 10 ticks x 0.25 = 2.5, so the bar is marked 1
+			// and painted blue, and the alert marks bar 1 as alerted (Alert itself records nothing).
+			Behind(id, rf.OnLicensedBarUpdate, 100, 101, 99, 100.5, true);
+			Assert.Equal(1, entry.GetSeriesValue(id, "RangeSeries", 0));
+			Assert.Equal(Color.Blue, typeof(IndicatorBase).GetProperty("BarColor", Any).GetValue(rf));
+			FieldInfo alerted = typeof(RangeFinder).GetField("lastBar", Any);
+			Assert.Equal(1, alerted.GetValue(rf));
+			// Range 3.0 is over 2.5: marked 0 and not alerted.
+			Behind(id, rf.OnLicensedBarUpdate, 100, 101.5, 98.5, 100, true);
+			Assert.Equal(0, entry.GetSeriesValue(id, "RangeSeries", 0));
+			Assert.Equal(1, alerted.GetValue(rf));
 		}
 	}
 }

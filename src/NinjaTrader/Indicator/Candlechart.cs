@@ -803,6 +803,14 @@ namespace NinjaTrader.Indicator
             // the plot object.
             if (indicatorMode && !CheckLicense("LannoBex", productId, "ncspermission@lannobex.com", "www.lannobex.com", 1.0))
                 return;
+            OnLicensedBarUpdate();
+        }
+
+        /// <summary>
+        /// The pattern scan and its labels, run once the licence check has passed.
+        /// </summary>
+        internal void OnLicensedBarUpdate()
+        {
             // The plot object and the mouse hook are created lazily on the first licensed bar and
             // only once. OnTermination unhooks the handler only when the plot object exists, which
             // matches this pairing.

@@ -53,6 +53,14 @@ namespace NinjaTrader.Indicator
 			{
 				return;
 			}
+			OnLicensedBarUpdate();
+		}
+
+		/// <summary>
+		/// The narrow-range colour, series and alert, run once the licence check has passed.
+		/// </summary>
+		internal void OnLicensedBarUpdate()
+		{
 			// The series is reset to 0 each bar, so 1 marks only painted narrow bars.
 			rangeSeries.Set(0);
 			// LowRange is in ticks, e.g. 10 × 0.25 tick size allows a range of at most 2.5.

@@ -61,7 +61,14 @@ namespace NinjaTrader.Indicator
             {
                 return;
             }
+            OnLicensedBarUpdate();
+        }
 
+        /// <summary>
+        /// The swing work, run once the licence check has passed.
+        /// </summary>
+        internal void OnLicensedBarUpdate()
+        {
             if (plotObjects == null)
             {
                 // The finder is built on the first update rather than in Initialize, so it gets
