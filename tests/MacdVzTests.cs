@@ -399,6 +399,7 @@ namespace Tests
 		{
 			// An empty user folder: the window finds no saved layout.
 			string dir = Path.Combine(Path.GetTempPath(), "MacdVzTests-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+			Directory.CreateDirectory(Path.Combine(dir, "log"));
 			entry.SetDirectories(dir, dir);
 			int id = Create("VZDashboardColumn");
 			VZDashboardColumn ind = (VZDashboardColumn)Object(id);
