@@ -145,7 +145,7 @@ namespace Tests
 				IndicatorsEntry entry = new IndicatorsEntry();
 				int id = entry.CreateIndicator("MTP");
 				MTP mtp = (MTP)((IDictionary)typeof(IndicatorsEntry).GetField("IndicatorList", Any).GetValue(null))[id];
-				mtp.ABC = false;
+				Assert.Equal(0, entry.SetPropertyBool(id, "ABC", false));
 				Assert.Equal(0, entry.Setup(id, "TEST", 0.25, 50, "Day", 1));
 				for (int n = 0; n <= 37; n++)
 				{
