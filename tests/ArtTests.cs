@@ -71,6 +71,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ScannerCreatesBothChildrenBehindTheLicence()
+		{
+			ARTInternal scanner = Create<ARTInternal>();
+			Mid(scanner, 150, false);
+			Assert.Null(typeof(ARTInternal).GetField("InternalP", Any).GetValue(scanner));
+			Mid(scanner, 148);
+			Assert.IsType<ARTInternalP>(typeof(ARTInternal).GetField("InternalP", Any).GetValue(scanner));
+			Assert.IsType<ARTInternalR>(typeof(ARTInternal).GetField("InternalR", Any).GetValue(scanner));
+		}
+
+		[Fact]
 		public void ColorBarComparesCloseWithTheMidpoint()
 		{
 			ARTColorBar bar = Create<ARTColorBar>();

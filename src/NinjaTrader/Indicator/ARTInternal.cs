@@ -96,6 +96,14 @@ namespace NinjaTrader.Indicator
 			
 			// Nothing is hooked, created or updated until the license check passes.
 			if (!NinjaTrader.Indicator.ARTColorBar.IsLicensed()) return;
+			OnLicensedBarUpdate();
+		}
+
+		/// <summary>
+		/// Creates both scanners on the first bar and updates them, once the licence check has passed.
+		/// </summary>
+		internal void OnLicensedBarUpdate()
+		{
 			CurrentBarIndex=CurrentBar;
 			try
 			{	
