@@ -423,10 +423,22 @@ namespace Tests
 				Assert.Equal(0.25, tile.TickSize);
 				Assert.Equal(new[] { 104.5, 106, 103.5, 105, 0.5, 107, 100.5 },
 					new[] { tile.Open, tile.High, tile.Low, tile.Close, tile.Delta, tile.RangeHigh, tile.RangeLow });
+
+				// Once the user closes the window, a new stream's first bar opens it again, with
+				// the new stream's tile.
+				view.Invoke(new Action(view.Close));
+				id = entry.CreateIndicator("VZDashboardColumn");
+				Assert.Equal(0, entry.Setup(id, "NQ", 0.25, 20, "Minute", 1));
+				Assert.Equal(0, entry.Bar(id, 0, Day1.AddHours(10), 200, 201, 199, 200.5, 100, 1));
+				((VZDashboardColumn)Object(id)).OnLicensedBarUpdate();
+				view = (StockViewCtrl)monitor.GetValue(null);
+				Assert.False(view.IsDisposed);
+				Assert.Equal(200.5, Enumerable.Range(0, view.SymbolsCount).Select(view.GetSymbol).Single(s => s.Name == "NQ 1 Min").Close);
 			}
 			finally
 			{
-				view.Invoke(new Action(view.Close));
+				if (!view.IsDisposed)
+					view.Invoke(new Action(view.Close));
 				monitor.SetValue(null, null);
 			}
 		}

@@ -49,8 +49,9 @@ namespace NinjaTrader.Indicator
         {
             // Create the monitor class if needed. The window lives on a thread of its own with its
             // own message loop, so it stays live whatever thread the platform calls from; bar
-            // updates only store data and its timer repaints.
-            if (_vzdtMonitor == null)
+            // updates only store data and its timer repaints. A window the user has closed is
+            // disposed, so the next bar creates it again.
+            if (_vzdtMonitor == null || _vzdtMonitor.IsDisposed)
             {
                 string fileName = NinjaTrader.Cbi.Core.UserDataDir + String.Format("templates\\{0}.xml", "VZDashboard");
                 Helpers.StockViewCtrl monitor = null;
