@@ -741,10 +741,10 @@ namespace Helpers
                     // Height-only change: rows follow the new height and columns follow from the
                     // count.
                     int nItemsInRow = m_arrSymbols.Count / nRows;
-                    if (nItemsInRow * nRows > m_arrSymbols.Count)
+                    if (nItemsInRow * nRows < m_arrSymbols.Count)
                     {
                         nItemsInRow++;
-                        nRows--;
+                        nRows = (m_arrSymbols.Count + nItemsInRow - 1) / nItemsInRow;
                     }
 
                     int nBorder = Size.Width - ClientSize.Width + 1;
