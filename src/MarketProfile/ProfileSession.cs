@@ -125,17 +125,17 @@ namespace MarketProfile
         /// </summary>
         internal static int ComputeSessionIndex(ProfileCalculator settings, DateTime time, ref DateTime start, ref DateTime open, ref DateTime end)
         {
-            // Only the time of day of the incoming start is kept, and it must be read before start
-            // is overwritten.
+            // The incoming start and its time of day must be read before start is overwritten.
             TimeSpan startOfDay = start.TimeOfDay;
+            DateTime sessionStart = start;
             start = time;
             open = time;
             int index = 0;
             if (settings.sessionKind == SessionType.Minutes)
             {
-                index = (int)Math.Floor(time.Subtract(start).TotalMinutes / settings.minuteInterval);
+                index = (int)Math.Floor(time.Subtract(sessionStart).TotalMinutes / settings.minuteInterval);
                 int minutes = index * settings.minuteInterval;
-                start = start.AddMinutes((double)minutes);
+                start = sessionStart.AddMinutes((double)minutes);
                 open = start;
                 // The end can only be shortened to one interval past open. It never moves past the
                 // caller's end.
