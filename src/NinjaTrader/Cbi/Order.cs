@@ -225,7 +225,7 @@ namespace NinjaTrader.Cbi
 			get{return orderId;}
 			set
 			{
-				if (orderId.Length == 0)
+				if (value != null && value.Length == 0)
 					throw new ArgumentException("Order id musn't be blank string");
 
 				orderId = value;
