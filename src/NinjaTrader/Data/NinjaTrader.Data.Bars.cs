@@ -114,8 +114,8 @@ namespace NinjaTrader.Data
                     return this.lastFoundBar;
                 }
             }
-            this.lastFoundBar = this.Count - 1;
-            return this.lastFoundBar;
+            this.lastFoundBar = Math.Max(this.Count - 1, 0);
+            return this.Count - 1;
         }
 
         internal double GetValue(int index, BarData field)
