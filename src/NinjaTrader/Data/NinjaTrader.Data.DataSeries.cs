@@ -92,7 +92,7 @@ namespace NinjaTrader.Data
 
         public bool ContainsValue(int barsAgo)
         {
-            return this.HasValueAt(this.indicator.CurrentBar - barsAgo);
+            return this.HasValueAt((this.indicator.Displacement + this.indicator.CurrentBar) - barsAgo);
         }
 
         public bool IsValidPlot(int index)
@@ -102,6 +102,8 @@ namespace NinjaTrader.Data
 
         public void Reset()
         {
+            this.EnsureCapacity();
+            this.hasValue[this.indicator.CurrentBar] = false;
             this.barHasValue = false;
         }
 
