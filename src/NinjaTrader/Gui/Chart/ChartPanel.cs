@@ -76,13 +76,13 @@ namespace NinjaTrader.Gui.Chart
 				o.UpdateBarTime(chartControl.Bars[0]);
 
 				// Lines always paint since their extension can cross the view; shapes paint if
-				// either end bar is in view; other objects need their bar in view and their value
+				// their bar range overlaps the view; other objects need their bar in view and their value
 				// inside the scale.
 				if ((o is ChartLine)
 				    || (o is ChartShape
-				       && ((chartControl.FirstBarPainted <= o.Bar && o.Bar <= chartControl.LastBarPainted)
-				           || (chartControl.FirstBarPainted <= ((ChartShape) o).EndBar
-				               && ((ChartShape) o).EndBar <= chartControl.LastBarPainted)))
+				       && ((o.Bar <= chartControl.LastBarPainted || ((ChartShape) o).EndBar <= chartControl.LastBarPainted)
+				           && (chartControl.FirstBarPainted <= o.Bar
+				               || chartControl.FirstBarPainted <= ((ChartShape) o).EndBar)))
 
 				    || (chartControl.FirstBarPainted <= o.Bar && o.Bar <= chartControl.LastBarPainted
 				        && min <= o.Value && o.Value <= max))
