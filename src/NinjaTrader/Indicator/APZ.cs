@@ -33,8 +33,8 @@ namespace NinjaTrader.Indicator
             Add(new Plot(Color.OrangeRed, PlotStyle.Line, "Upper"));
             // Set through the properties so that period2 is computed; the field alone leaves
             // period2 at zero.
-            BandPct = 2;
-            Period = 20;
+            BandPct = bandPct;
+            Period = period;
             Overlay = true;
 		}
         #endregion
