@@ -565,7 +565,7 @@ namespace NinjaTrader.Indicator
         public int FontSize
         {
             get { return fontSize; }
-            set { fontSize = Math.Min(8, value); }
+            set { fontSize = Math.Max(1, value); }
         }
 
         bool dbg = false;

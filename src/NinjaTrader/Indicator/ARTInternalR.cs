@@ -559,7 +559,7 @@ namespace NinjaTrader.Indicator
             }
             set
             {
-                m_iFontSize = Math.Min(8, value);
+                m_iFontSize = Math.Max(1, value);
             }
         }
 
