@@ -358,10 +358,10 @@ namespace NinjaTrader.Indicator
 			// PlotObuject
             m_PlotObject.RemoveByTag( "TEXT:" + strText);
             int iVal;
-            if (barsByTag.TryGetValue(strText,out iVal)) 
+            if (barsByTag.TryGetValue("TEXT:" + strText,out iVal)) 
             {
                 patternsByBar.Remove(iVal);
-                barsByTag.Remove(strText);
+                barsByTag.Remove("TEXT:" + strText);
             }
         }
         
