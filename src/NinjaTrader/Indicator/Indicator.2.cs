@@ -252,6 +252,8 @@ namespace NinjaTrader.Indicator
          debugLogging = mtpInternalTemplate.DebugLogging;
          mtpInternalTemplate.DisplayIntSetup = displayIntSetup;
          displayIntSetup = mtpInternalTemplate.DisplayIntSetup;
+         mtpInternalTemplate.DisplayMjrDPSetup = displayMjrDPSetup;
+         displayMjrDPSetup = mtpInternalTemplate.DisplayMjrDPSetup;
          mtpInternalTemplate.DisplayMjrSetup = displayMjrSetup;
          displayMjrSetup = mtpInternalTemplate.DisplayMjrSetup;
          mtpInternalTemplate.DisplayTS4 = displayTS4;
@@ -273,7 +275,7 @@ namespace NinjaTrader.Indicator
 
          if(mtpInternalCache != null)
             for (int idx = 0; idx < mtpInternalCache.Length; idx++)
-               if (mtpInternalCache[idx].BarConditions == barConditions && mtpInternalCache[idx].BarLimit == barLimit && Math.Abs(mtpInternalCache[idx].Commision - commision) <= double.Epsilon && mtpInternalCache[idx].DebugLogging == debugLogging && mtpInternalCache[idx].DisplayIntSetup == displayIntSetup && mtpInternalCache[idx].DisplayMjrSetup == displayMjrSetup && mtpInternalCache[idx].DisplayTS4 == displayTS4 && mtpInternalCache[idx].FilterRR == filterRR && mtpInternalCache[idx].FilterSTF == filterSTF && mtpInternalCache[idx].FilterTwoPlusTwo == filterTwoPlusTwo && Math.Abs(mtpInternalCache[idx].MinRRRatio - minRRRatio) <= double.Epsilon && mtpInternalCache[idx].RetraceLimit == retraceLimit && mtpInternalCache[idx].SignalAlert == signalAlert && mtpInternalCache[idx].SignalAlertSound == signalAlertSound && mtpInternalCache[idx].EqualsInput(input))
+               if (mtpInternalCache[idx].BarConditions == barConditions && mtpInternalCache[idx].BarLimit == barLimit && Math.Abs(mtpInternalCache[idx].Commision - commision) <= double.Epsilon && mtpInternalCache[idx].DebugLogging == debugLogging && mtpInternalCache[idx].DisplayIntSetup == displayIntSetup && mtpInternalCache[idx].DisplayMjrDPSetup == displayMjrDPSetup && mtpInternalCache[idx].DisplayMjrSetup == displayMjrSetup && mtpInternalCache[idx].DisplayTS4 == displayTS4 && mtpInternalCache[idx].FilterRR == filterRR && mtpInternalCache[idx].FilterSTF == filterSTF && mtpInternalCache[idx].FilterTwoPlusTwo == filterTwoPlusTwo && Math.Abs(mtpInternalCache[idx].MinRRRatio - minRRRatio) <= double.Epsilon && mtpInternalCache[idx].RetraceLimit == retraceLimit && mtpInternalCache[idx].SignalAlert == signalAlert && mtpInternalCache[idx].SignalAlertSound == signalAlertSound && mtpInternalCache[idx].EqualsInput(input))
                   return mtpInternalCache[idx];
 
          // The new instance takes the same normalized values that were just used for the cache
@@ -287,6 +289,7 @@ namespace NinjaTrader.Indicator
          indicator.Commision = commision;
          indicator.DebugLogging = debugLogging;
          indicator.DisplayIntSetup = displayIntSetup;
+         indicator.DisplayMjrDPSetup = displayMjrDPSetup;
          indicator.DisplayMjrSetup = displayMjrSetup;
          indicator.DisplayTS4 = displayTS4;
          indicator.FilterRR = filterRR;

@@ -412,6 +412,14 @@ namespace NinjaTrader.Indicator
             get { return displayMjrSetup; }
             set { displayMjrSetup = value; }
         }
+        [Description("Mjr DP Setup")]
+        [GridCategory("Parameters")]
+        [Gui.Design.DisplayName("Display Mjr DP Setup")]
+        public bool DisplayMjrDPSetup
+        {
+            get { return enableATM; }
+            set { enableATM = value; }
+        }
         [Description("TS4")]
         [GridCategory("Parameters")]
         [Gui.Design.DisplayName("Display TS4")]
