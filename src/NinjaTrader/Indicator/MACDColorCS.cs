@@ -368,6 +368,7 @@ namespace NinjaTrader.Indicator
 					LogException(string.Format("plot2colorHistogram:{0}",idx), exception);
 				}
 			}
+			pen_.Dispose( );
 
 		}
 
@@ -445,6 +446,8 @@ namespace NinjaTrader.Indicator
 					// the first visible dot the pen is Color.Empty, so a brush is always made
 					// before FillEllipse.
 					if( cc != pen_.Color ) {
+						if( brush != null ) brush.Dispose( );
+						pen_.Dispose( );
 						brush = new SolidBrush( cc );
 						pen_ = new Pen( brush, pen.Width );
 					}
@@ -458,6 +461,9 @@ namespace NinjaTrader.Indicator
 					LogException(string.Format("Plot Dot idx:{0} debugVal {1} count:{2} last{3}",idx, debugval, series.Count, 0), exception);
 				}
 			}
+			if( brush != null ) brush.Dispose( );
+			pen_.Dispose( );
+			pen.Dispose( );
 		}
 
 		private void Alert_Custom( string alarmMsgFinal, bool theLong )

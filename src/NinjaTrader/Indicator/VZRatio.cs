@@ -425,6 +425,7 @@ namespace NinjaTrader.Indicator
                     LogException(string.Format("plot2colorHistogram:{0}", i), ex);
                 }
             }	// for...
+            colorPen.Dispose();
         }
 
         #endregion
