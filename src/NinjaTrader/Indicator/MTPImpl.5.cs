@@ -621,8 +621,9 @@ namespace NinjaTrader.Indicator
             zoneEnd = zoneStart + zoneWidth;
             maxPivotBars = -1;
             zoneColor = GetSignalColor();
-            // Each outer level has its own lettered marker slot (E to I). Every slot receives the
-            // same current volumeLimit.
+            DrawZone(5, zoneStart, zoneTop, zoneEnd, zoneBottom, zoneColor, plotIndex, bar);
+            // Each outer level has its own lettered marker slot (E to I), which receives the id
+            // of the zone just drawn.
             if (levelType == "Int")
             {
                 if (direction == 1)
@@ -649,6 +650,7 @@ namespace NinjaTrader.Indicator
             zoneTop = mid100 + (mid100 * (range / 20d));
             zoneBottom = mid100 - (mid100 * (range / 20d));
             zoneColor = GetSignalColor();
+            DrawZone(6, zoneStart, zoneTop, zoneEnd, zoneBottom, zoneColor, plotIndex, bar);
             if (levelType == "Int")
             {
                 if (direction == 1)
@@ -675,6 +677,7 @@ namespace NinjaTrader.Indicator
             zoneTop = mid1618 + (mid1618 * (range / 20d));
             zoneBottom = mid1618 - (mid1618 * (range / 20d));
             zoneColor = GetSignalColor();
+            DrawZone(7, zoneStart, zoneTop, zoneEnd, zoneBottom, zoneColor, plotIndex, bar);
             if (levelType == "Int")
             {
                 if (direction == 1)
@@ -701,6 +704,7 @@ namespace NinjaTrader.Indicator
             zoneTop = mid2618 + (mid2618 * (range / 20d));
             zoneBottom = mid2618 - (mid2618 * (range / 20d));
             zoneColor = GetSignalColor();
+            DrawZone(8, zoneStart, zoneTop, zoneEnd, zoneBottom, zoneColor, plotIndex, bar);
             if (levelType == "Int")
             {
                 sellMarkerIdsH[index] = volumeLimit;
@@ -737,6 +741,7 @@ namespace NinjaTrader.Indicator
             zoneTop = mid4236 + (mid4236 * (range / 20d));
             zoneBottom = mid4236 - (mid4236 * (range / 20d));
             zoneColor = GetSignalColor();
+            DrawZone(9, zoneStart, zoneTop, zoneEnd, zoneBottom, zoneColor, plotIndex, bar);
             if (levelType == "Int")
             {
                 if (direction == 1)
