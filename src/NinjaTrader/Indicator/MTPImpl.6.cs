@@ -418,7 +418,7 @@ namespace NinjaTrader.Indicator
 			}
 			else if (side == -1)
 			{
-				if (level == "Int" && previousPivotDirection == 1 && barSeries[0] > altHighBars[0])
+				if (level == "Int" && previousPivotDirection == -1 && barSeries[0] > altHighBars[0])
 				{
 					CloseOrder(level, 1);
 					DispatchSignal(level, 1);
