@@ -36,10 +36,10 @@ namespace NinjaTrader.Indicator
 
 			macdSeries		= new DataSeries(this);
 
-			Fast				= 12;
+			Fast				= fast;
 			PriceTypeSupported	= true;
-			Slow				= 26;
-			Smooth				= 9;
+			Slow				= slow;
+			Smooth				= smooth;
 		}
 
 		/// <summary>
