@@ -71,9 +71,10 @@ namespace NinjaTrader.Indicator
 		{
 			// USD changed, so change % amount
 			RiskUSD.Value = (decimal)GetUSDRisk();
-			// For example, 500 of 25000 gives 2%. With a zero balance the division gives infinity
-			// or NaN and the decimal cast throws.
-			riskPCT.Value = (decimal)(100 * GetUSDRisk()/GetAccountSize());
+			// For example, 500 of 25000 gives 2%. A zero balance is skipped, since the division
+			// would give infinity or NaN; the result is capped at the control's maximum.
+			if (GetAccountSize() > 0)
+				riskPCT.Value = Math.Min(riskPCT.Maximum, (decimal)(100 * GetUSDRisk()/GetAccountSize()));
 
 		}
 
