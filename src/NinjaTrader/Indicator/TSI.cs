@@ -36,8 +36,6 @@ namespace NinjaTrader.Indicator
             m3 = new DataSeries(this);
             fsmam = new DataSeries(this);
             fsma = new DataSeries(this);
-            Fast = 3;
-            Slow = 14;
 		}
         #endregion
 
