@@ -362,13 +362,11 @@ namespace NinjaTrader.Indicator
             {
                 if (orderId != null)
                 {
-                    // Order matters here: the previous fill is read before qtyFilled is refreshed,
-                    // so only the new fill is added to the realized position.
-                    int tmpPos = qtyFilled;
+                    // The whole fill of this order so far is added to the realized position.
                     _sAct = _tradeEngine.OrderStatus(orderId);
                     qtyFilled = _qty * _tradeEngine.Filled(orderId);
                     double newAvgEntryPrice = _tradeEngine.AvgFillPrice(orderId);
-                    _pos = _realizedQty + qtyFilled - tmpPos;
+                    _pos = _realizedQty + qtyFilled;
 
                     // Only these three statuses end the order. Any other status keeps _orderOver
                     // false and blocks new entries and exits.
