@@ -38,7 +38,7 @@ namespace NinjaTrader.Indicator
 		/// </summary>
 		protected override void OnBarUpdate()
 		{
-			int toCount = Math.Min(CurrentBar, period);
+			int toCount = Math.Min(CurrentBar + 1, period);
 
 			double totalSum = 0;
 			double totalVol = 0;
