@@ -19,8 +19,8 @@ namespace NinjaTrader.Indicator
 	public class VolumeOscillator : Indicator
 	{
 		#region Variables
-		private int fastPeriod	= 14;
-		private int slowPeriod	= 28;
+		private int fastPeriod	= 12;
+		private int slowPeriod	= 26;
 		#endregion
 
 		/// <summary>
@@ -29,10 +29,6 @@ namespace NinjaTrader.Indicator
 		protected override void Initialize()
 		{
 			Add(new Plot(new Pen(Color.Blue, 2), PlotStyle.Bar, "VolumeOscillator"));
-			// These values replace the 14 and 28 field values, so 12 and 26 are the defaults the
-			// settings start from.
-			Fast=12;
-			Slow=26;
 			Overlay=false;
 			PriceTypeSupported=false;
 		}
