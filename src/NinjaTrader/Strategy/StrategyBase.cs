@@ -153,9 +153,10 @@ namespace NinjaTrader.Strategy
 		
 		public void Run(Bars bars)
 		{
-			// This sets only the wrapped series. It does not go through the Input setter, so the
-			// price helpers and the Volume and Time series are not repointed here.
-			Bars = bars;
+			// This goes through the Input setter, so the price helpers and the Volume and Time
+			// series are repointed here. Initialize() is left to the call below.
+			this.managesOwnUpdate = true;
+			Input = bars;
 			// Initialize() runs before any bar, and InInitialize turns false only after it
 			// returns. Code that checks InInitialize can tell setup apart from bar processing.
 			Initialize();
@@ -1976,7 +1977,7 @@ namespace NinjaTrader.Strategy
 					return ((Bars) input.DataSeries).CurrentBar;
 
 				if (input.DataSeries is DataSeries)
-					return ((DataSeries) input.DataSeries).Indicator.CurrentBar;
+					return ((DataSeries) input.DataSeries).Indicator != null ? ((DataSeries) input.DataSeries).Indicator.CurrentBar : -1;
 
 				if (input.DataSeries is PriceSeries)
 					return ((PriceSeries) input.DataSeries).CurrentBarIndex;
