@@ -84,18 +84,21 @@ namespace SessionStorage
 		}
 
 		/// <summary>
-		/// Returns empty strings when the key is missing. The read does not take the lock.
+		/// Returns empty strings when the key is missing. The read takes the lock.
 		/// </summary>
 		internal bool TryGetPair(string key, out string sessionKey, out string sessionArgs)
 		{
 			sessionKey = "";
 			sessionArgs = "";
 			Final.KeyStorePair pair;
-			if (pairs.TryGetValue(key, out pair))
+			lock (this)
 			{
-				sessionKey = pair.sessionKey;
-				sessionArgs = pair.sessionArgs;
-				return true;
+				if (pairs.TryGetValue(key, out pair))
+				{
+					sessionKey = pair.sessionKey;
+					sessionArgs = pair.sessionArgs;
+					return true;
+				}
 			}
 			return false;
 		}
