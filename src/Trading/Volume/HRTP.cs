@@ -39,7 +39,7 @@ namespace Trading.Volume
 			this.Entries[bar] = bar;
 		}
 
-		private int lastBarIndex;
+		private int lastBarIndex = -1;
 		private long lastVolume;
 		internal int BarCount;
 		internal double Threshold;
