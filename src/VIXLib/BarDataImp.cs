@@ -238,7 +238,7 @@ namespace VIXLib
                 this.currentBar.Values[1] = open; // open
                 this.currentBar.Values[3] = low; // low
                 this.currentBar.Values[2] = high; // high
-                this.currentBar.Values[7] = volume; // volume
+                this.currentBar.Values[7] = 0; // volume
             }
             else if (this.currentBar.Time.AddMinutes(this.timeFrame) <= time)
             {
@@ -269,11 +269,11 @@ namespace VIXLib
                 this.currentBar.Values[1] = open; // open
                 this.currentBar.Values[3] = low; // low
                 this.currentBar.Values[2] = high; // high
-                this.currentBar.Values[7] = volume; // volume
+                this.currentBar.Values[7] = 0; // volume
             }
 
-            // Runs for every call, including the first. Because Values[7] was already set to
-            // volume when the bar opened, the opening bar's volume is counted twice.
+            // Runs for every call, including the first. Values[7] starts at zero when the bar
+            // opens, so each call's volume is counted once.
             this.currentBar.Values[0] = close; // close
             this.currentBar.Values[3] = Math.Min(low, this.currentBar.Values[3]); // low
             this.currentBar.Values[2] = Math.Max(high, this.currentBar.Values[2]); // high
