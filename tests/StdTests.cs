@@ -82,7 +82,8 @@ namespace Tests
 			int linReg = Create("LinReg", "Period", 3);
 			int min = Create("MIN", "Period", 3);
 			int min0 = Create("MIN", "Period", 0);
-			foreach (int id in new[] { sma, ema, linReg, min, min0 })
+			int vwma = Create("VWMA", "Period", 3);
+			foreach (int id in new[] { sma, ema, linReg, min, min0, vwma })
 				Feed(id, bars);
 
 			// SMA(3): 1, 1.5 (two bars loaded), 7/3, 3.
@@ -98,6 +99,9 @@ namespace Tests
 			Assert.Equal(2, V(min, "Value"), 6);
 			Assert.Equal(1, ((MIN)Object(min0)).Period);
 			Assert.Equal(3, V(min0, "Value"), 6);
+			// VWMA(3) with equal volumes is the SMA, from the first bar on.
+			Assert.Equal(1, V(vwma, "Value", 3), 6);
+			Assert.Equal(1.5, V(vwma, "Value", 2), 6);
 		}
 
 		[Fact]
@@ -130,6 +134,15 @@ namespace Tests
 			// True ranges 2, 2, 4, 5; ATR 2, 2, 8/3, then Wilder 8/3 + (5 - 8/3) / 3.
 			Assert.Equal(8.0 / 3, V(atr, "Value", 1), 6);
 			Assert.Equal(8.0 / 3 + (5 - 8.0 / 3) / 3, V(atr, "Value"), 6);
+
+			// Periods set before Setup are kept. TSI(1, 1) is 100 times the sign of the last change;
+			// PriceOscillator(1, 2, 1) over closes 1, 4 is 4 - EMA(2) = 4 - 3.
+			int tsi = Create("TSI", "Fast", 1, "Slow", 1);
+			int priceOscillator = Create("PriceOscillator", "Fast", 1, "Slow", 2, "Smooth", 1);
+			Feed(tsi, Closes(1, 2, 1));
+			Feed(priceOscillator, Closes(1, 4));
+			Assert.Equal(-100, V(tsi, "Value"), 6);
+			Assert.Equal(1, V(priceOscillator, "Value"), 6);
 		}
 
 		[Fact]
@@ -152,6 +165,13 @@ namespace Tests
 			Assert.Equal(5, V(donchian, "Upper"), 6);
 			Assert.Equal(1, V(donchian, "Lower"), 6);
 			Assert.Equal(3, V(donchian, "Mean"), 6);
+
+			// APZ with the Period and BandPct set: Period 1 makes the midline the close (10) and
+			// the half-width BandPct times the bar's range (4).
+			int apz = Create("APZ", "BandPct", 1.0, "Period", 1);
+			Feed(apz, new[] { new double[] { 10, 11, 9, 10 }, new double[] { 10, 12, 8, 10 } });
+			Assert.Equal(6, V(apz, "Lower"), 6);
+			Assert.Equal(14, V(apz, "Upper"), 6);
 		}
 
 		[Fact]
@@ -172,6 +192,10 @@ namespace Tests
 			// ADL: bar 1 closes at its high (+200), bar 2 at its low (-300), bar 3 at 3/4 of its
 			// range (+400 * (3 - 1) / 4 = +200).
 			Assert.Equal(100, V(adl, "Value"), 6);
+			// VolumeOscillator with the periods set: SMA(1) 400 less SMA(2) 350.
+			int volumeOscillator = Create("VolumeOscillator", "Fast", 1, "Slow", 2);
+			Feed(volumeOscillator, bars);
+			Assert.Equal(50, V(volumeOscillator, "Value"), 6);
 
 			// Trades come in as market data: at the ask they count as bought, at the bid as sold.
 			int bsv = Create("BuySellVolume");
