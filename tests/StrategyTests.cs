@@ -33,11 +33,13 @@ namespace Tests
 		{
 			public readonly List<double> Sma = new List<double>();
 			public readonly List<double> Ema = new List<double>();
+			public readonly List<double> Closes = new List<double>();
 
 			protected override void OnBarUpdate()
 			{
 				Sma.Add(SMA(3)[0]);
 				Ema.Add(EMA(3)[0]);
+				Closes.Add(Close[0]);
 			}
 		}
 
@@ -57,6 +59,11 @@ namespace Tests
 			Assert.Equal((11 + 15 + 17) / 3.0, strategy.Sma[4], 6);
 			// EMA(3), k = 0.5, seeded with the first close: 10, 11, 11, 13, 15.
 			Assert.Equal(15.0, strategy.Ema[4], 6);
+
+			// Run alone also points the price series at the bars.
+			SmaStrategy runOnly = new SmaStrategy();
+			runOnly.Run(MakeBars());
+			Assert.Equal(closes, runOnly.Closes);
 		}
 
 		[Fact]
