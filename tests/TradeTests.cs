@@ -190,6 +190,10 @@ namespace Tests
 				money.Value = 500;
 				Call(form, "RiskUSD_Validated", form, EventArgs.Empty);
 				Assert.Equal(2.5m, pct.Value);
+				// A risk above the balance shows as the percentage's maximum of 100.
+				money.Value = 30000;
+				Call(form, "RiskUSD_Validated", form, EventArgs.Empty);
+				Assert.Equal(100m, pct.Value);
 
 				pct.Value = 1;
 				Call(form, "riskPCT_Validated", form, EventArgs.Empty);
