@@ -358,10 +358,10 @@ namespace NinjaTrader.Indicator
 			// PlotObuject
             m_PlotObject.RemoveByTag( "TEXT:" + strText);
             int iVal;
-            if (barsByTag.TryGetValue(strText,out iVal)) 
+            if (barsByTag.TryGetValue("TEXT:" + strText,out iVal)) 
             {
                 patternsByBar.Remove(iVal);
-                barsByTag.Remove(strText);
+                barsByTag.Remove("TEXT:" + strText);
             }
         }
         
@@ -559,7 +559,7 @@ namespace NinjaTrader.Indicator
             }
             set
             {
-                m_iFontSize = Math.Min(8, value);
+                m_iFontSize = Math.Max(1, value);
             }
         }
 
