@@ -218,9 +218,9 @@ namespace NinjaTrader.Indicator
 #region ObnenoTrend4
 
         /// <summary>
-        /// Host price accessors take the offset as given, while primarySeries is indexed with its
-        /// sign flipped. With offset -1 this reads host bars -1 and -2 and primarySeries[1] and
-        /// [2].
+        /// Host price accessors take the offset as given, while primarySeries is indexed in bars
+        /// ago, so the same bar is primarySeries[-offset - 1]. With offset -1 this reads host bars
+        /// -1 and -2 (the current and previous bars) and primarySeries[0] and [1].
         /// </summary>
         private int GetCandleSignal(int offset)
         {
@@ -234,8 +234,8 @@ namespace NinjaTrader.Indicator
             double prevOpen = host.GetOpen(offset - 1);
             double open = host.GetOpen(offset);
 
-            double stoch = primarySeries[-offset];
-            double prevStoch = primarySeries[-offset - 1];
+            double prevStoch = primarySeries[-offset];
+            double stoch = primarySeries[-offset - 1];
 
             int reversalSignal = 0;
 
@@ -273,14 +273,14 @@ namespace NinjaTrader.Indicator
 
             int stochSignal = 0;
 
-            // The stochastic turning down while still below 20 counts as bullish. Turning up above
+            // The stochastic turning up from below 20 counts as bullish. Turning down from above
             // 80 counts as bearish.
-            if (prevStoch > stoch && stoch < 20)
+            if (stoch > prevStoch && prevStoch < 20)
             {
                 stochSignal = 1;
             }
             else
-                if (prevStoch < stoch && stoch > 80)
+                if (stoch < prevStoch && prevStoch > 80)
             {
                 stochSignal = -1;
             }
