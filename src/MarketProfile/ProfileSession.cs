@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using NinjaTrader.Indicator;
-using k9v5PlKtr;
 using TpoProfile;
 using Trading.Volume;
 

@@ -14,7 +14,7 @@ namespace Trading.Volume
 			this.Threshold = threshold;
 		}
 
-		internal void Accumulate(int barIndex, long volume, k9v5PlKtr.PriceBar bar)
+		internal void Accumulate(int barIndex, long volume, MarketProfile.PriceBar bar)
 		{
 			// Negative volume throws instead of shrinking the total.
 			if (volume < 0L)
@@ -46,11 +46,11 @@ namespace Trading.Volume
 		internal int ChangeCount;
 		internal int Offset;
 		internal long TotalVolume;
-		internal Dictionary<k9v5PlKtr.PriceBar, k9v5PlKtr.PriceBar> Entries = new Dictionary<k9v5PlKtr.PriceBar, k9v5PlKtr.PriceBar>();
+		internal Dictionary<MarketProfile.PriceBar, MarketProfile.PriceBar> Entries = new Dictionary<MarketProfile.PriceBar, MarketProfile.PriceBar>();
 	}
 }
 
-namespace k9v5PlKtr
+namespace MarketProfile
 {
 
 	internal class PriceBar
