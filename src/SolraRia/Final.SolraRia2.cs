@@ -37,11 +37,11 @@ public class IndDLL
     /// </summary>
     static Dictionary<long, int> indicatorIds = new Dictionary<long, int>();
     //----------------------------------------------------------------------
-    static int ReportException(string a, Exception b, int e)
+    static int ReportException(string function, Exception exception, int id)
     {
         // The stack trace goes into the text after the message, and inner exceptions are reported
         // in their own dialogs through the recursive call below.
-        string y="Invalid operation in Final.SOLRARIA.DLL\r\n\r\nException {0}\r\n" +
+        string format="Invalid operation in Final.SOLRARIA.DLL\r\n\r\nException {0}\r\n" +
             "Exception Error Message: {1}\r\n" +
             "Function: {2}\n" +
             "ID: {3}\n" +
@@ -50,45 +50,45 @@ public class IndDLL
             "Please send the above information to support@indicator-vendor.example\n" + 
             "{5}\n" + 
             "{6}";
-        string x = string.Format(y, 
-            b.Message, 0, a, e, errorCode, 
-            b.GetType().Name, b.StackTrace.ToString());
+        string message = string.Format(format, 
+            exception.Message, 0, function, id, errorCode, 
+            exception.GetType().Name, exception.StackTrace.ToString());
         // Blocks the calling thread until the user closes the dialog.
-        System.Windows.Forms.MessageBox.Show(x, "Final DLL",
+        System.Windows.Forms.MessageBox.Show(message, "Final DLL",
             System.Windows.Forms.MessageBoxButtons.OK);
-        if (b.InnerException != null)
+        if (exception.InnerException != null)
         {
-            ReportException(a, b.InnerException, e);
+            ReportException(function, exception.InnerException, id);
         }
         // -1 is the failure value every exported int function passes back to the host.
         return -1;
 
     }
     //----------------------------------------------------------------------
-    static int ReportError(string a, int b)
+    static int ReportError(string function, int id)
     {
-        string e = string.Format("Invalid operation in Final.SOLRARIA.DLL\r\n" +
+        string message = string.Format("Invalid operation in Final.SOLRARIA.DLL\r\n" +
             "Function: {0}\n" +
             "ID: {1}\n" +
             "Error code: {2}\n" +
             "DLL Version: 21.1\n"+
             "Please send the above information to support@indicator-vendor.example",
-             a, b, errorCode);
+             function, id, errorCode);
         // The exception detail is not included here; only the function name, id and errorCode are
         // shown.
-        System.Windows.Forms.MessageBox.Show(e, "Final DLL",
+        System.Windows.Forms.MessageBox.Show(message, "Final DLL",
             System.Windows.Forms.MessageBoxButtons.OK);
         return -1;
     }
     //----------------------------------------------------------------------
-    static int CreateEntry(string a)
+    static int CreateEntry(string platform)
     {
 
         // Any previous entry is replaced, so only the last Init result applies.
         InInd = new IndicatorsEntry();
-        int b;
-        b = InInd.Init(a);
-        return b;
+        int result;
+        result = InInd.Init(platform);
+        return result;
 
     }
     //----------------------------------------------------------------------
@@ -136,9 +136,9 @@ public static int IInit(string platform)
         }
         return 0;
     }
-    catch (Exception f)
+    catch (Exception e)
     {
-        return ReportException("IInit", f, 0);
+        return ReportException("IInit", e, 0);
     }
 
 }
@@ -156,9 +156,9 @@ public static int Ilog(string msg)
         }
         return Out1;
     }
-    catch (Exception f)
+    catch (Exception e)
     {
-        return ReportException("Ilog", f, 0);
+        return ReportException("Ilog", e, 0);
     }
 
 }
@@ -571,7 +571,7 @@ public static int IGetDraw_Line(int id, int tag)
         IndDLL.errorCode = 18.2;
         return Out1;
     }
-    catch (Exception f)
+    catch (Exception e)
     {
         return ReportError("IGetDraw_Line", id);
     }
