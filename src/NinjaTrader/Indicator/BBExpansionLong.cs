@@ -621,9 +621,9 @@ namespace NinjaTrader.Indicator {
 			return Color.Blue;
 		}
 		internal class DeviationCalculator : IndicatorSupport.IndicatorAccessor {
-			internal DeviationCalculator(Indicator a,IDataSeries b,int c) : base(a) {
-				series = b;
-				period = c;
+			internal DeviationCalculator(Indicator indicator,IDataSeries series,int period) : base(indicator) {
+				this.series = series;
+				this.period = period;
 			}
 			private IDataSeries series;
 			private int period;
