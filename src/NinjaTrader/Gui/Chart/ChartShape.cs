@@ -99,34 +99,34 @@ namespace NinjaTrader.Gui.Chart
         internal Point GetCenterPoint(ChartControl chartControl)
         {
             ChartPanel panel = chartControl.Panels[base.Panel];
-            int xByBarIdx = chartControl.GetXByBarIdx(base.bars, base.Bar);
-            int num2 = chartControl.GetXByBarIdx(base.bars, this.EndBar);
-            int yByValue = panel.ValueToY(base.Value);
-            int num4 = panel.ValueToY(this.EndValue);
+            int startX = chartControl.GetXByBarIdx(base.bars, base.Bar);
+            int endX = chartControl.GetXByBarIdx(base.bars, this.EndBar);
+            int startY = panel.ValueToY(base.Value);
+            int endY = panel.ValueToY(this.EndValue);
             // The midpoint of the two corners; corners at x 10 and 30 give x 20.
-            return new Point((xByBarIdx + num2) / 2, (yByValue + num4) / 2);
+            return new Point((startX + endX) / 2, (startY + endY) / 2);
         }
 
         protected internal override bool IsOutlineVisible(ChartControl chartControl, int x, int y)
         {
             GraphicsPath path = new GraphicsPath();
             ChartPanel panel = chartControl.Panels[base.Panel];
-            int xByBarIdx = chartControl.GetXByBarIdx(base.bars, base.Bar);
-            int num2 = chartControl.GetXByBarIdx(base.bars, this.EndBar);
-            int yByValue = panel.ValueToY(base.Value);
-            int num4 = panel.ValueToY(this.EndValue);
+            int startX = chartControl.GetXByBarIdx(base.bars, base.Bar);
+            int endX = chartControl.GetXByBarIdx(base.bars, this.EndBar);
+            int startY = panel.ValueToY(base.Value);
+            int endY = panel.ValueToY(this.EndValue);
             if (this.shapeKind == MarkType.Rectangle)
             {
                 // Min and Abs make the box valid whichever corner was dragged first.
-                path.AddRectangle(new RectangleF((float) Math.Min(xByBarIdx, num2), (float) Math.Min(yByValue, num4), (float) Math.Abs((int) (xByBarIdx - num2)), (float) Math.Abs((int) (yByValue - num4))));
+                path.AddRectangle(new RectangleF((float) Math.Min(startX, endX), (float) Math.Min(startY, endY), (float) Math.Abs(startX - endX), (float) Math.Abs(startY - endY)));
             }
             else
             {
-                path.AddEllipse(Math.Min(xByBarIdx, num2), Math.Min(yByValue, num4), Math.Abs((int) (xByBarIdx - num2)), Math.Abs((int) (yByValue - num4)));
+                path.AddEllipse(Math.Min(startX, endX), Math.Min(startY, endY), Math.Abs(startX - endX), Math.Abs(startY - endY));
             }
             // A 6 pixel box at the center is added so that a click on the center handle counts as
             // a hit.
-            path.AddRectangle(new RectangleF((float) ((Math.Min(xByBarIdx, num2) + (Math.Abs((int) (xByBarIdx - num2)) / 2)) - 3), (float) ((Math.Min(yByValue, num4) + (Math.Abs((int) (yByValue - num4)) / 2)) - 3), (float) 6f, (float) 6f));
+            path.AddRectangle(new RectangleF((float) ((Math.Min(startX, endX) + (Math.Abs(startX - endX) / 2)) - 3), (float) ((Math.Min(startY, endY) + (Math.Abs(startY - endY) / 2)) - 3), 6f, 6f));
             // The pen is at least 6 pixels wide, so thin outlines still leave a tolerance of about
             // 3 pixels for the cursor.
             return path.IsOutlineVisible(x, y, new Pen(Color.Black, Math.Max(this.Pen.Width, 6f)));
@@ -135,23 +135,23 @@ namespace NinjaTrader.Gui.Chart
         protected internal override void Plot(ChartControl chartControl, Graphics graphics, bool outline)
         {
             ChartPanel panel = chartControl.Panels[base.Panel];
-            int x = chartControl.GetXByBarIdx(base.bars, base.Bar);
-            int num2 = chartControl.GetXByBarIdx(base.bars, this.EndBar);
-            int num3 = Math.Min(x, num2);
-            int yByValue = panel.ValueToY(base.Value);
-            int num5 = panel.ValueToY(this.EndValue);
-            int val = Math.Min(yByValue, num5);
-            int num7 = Math.Abs((int) (yByValue - num5));
-            int num8 = Math.Abs((int) (x - num2));
+            int startX = chartControl.GetXByBarIdx(base.bars, base.Bar);
+            int endX = chartControl.GetXByBarIdx(base.bars, this.EndBar);
+            int left = Math.Min(startX, endX);
+            int startY = panel.ValueToY(base.Value);
+            int endY = panel.ValueToY(this.EndValue);
+            int top = Math.Min(startY, endY);
+            int height = Math.Abs(startY - endY);
+            int width = Math.Abs(startX - endX);
             if (this.shapeKind == MarkType.Rectangle)
             {
                 // The fill is skipped when it is fully transparent, which is the case for the
                 // default Color.Empty back color.
                 if (this.drawingBackBrush.Color.A > 0)
                 {
-                    graphics.FillRectangle(this.drawingBackBrush, num3, val, num8, num7);
+                    graphics.FillRectangle(this.drawingBackBrush, left, top, width, height);
                 }
-                graphics.DrawRectangle(this.Pen, num3, val, num8, num7);
+                graphics.DrawRectangle(this.Pen, left, top, width, height);
             }
             else
             {
@@ -161,20 +161,20 @@ namespace NinjaTrader.Gui.Chart
                 graphics.SmoothingMode = SmoothingMode.AntiAlias;
                 if (this.drawingBackBrush.Color.A > 0)
                 {
-                    graphics.FillEllipse(this.drawingBackBrush, num3, val, num8, num7);
+                    graphics.FillEllipse(this.drawingBackBrush, left, top, width, height);
                 }
-                graphics.DrawEllipse(this.Pen, num3, val, num8, num7);
+                graphics.DrawEllipse(this.Pen, left, top, width, height);
                 graphics.SmoothingMode = smoothingMode;
             }
             // Draws the 6 by 6 pixel handles at the left, top, bottom, right and center of the
             // shape.
             if (outline)
             {
-                graphics.FillRectangle(chartControl.axisBrush, (int) (num3 - 3), (int) ((val + (num7 / 2)) - 3), 6, 6);
-                graphics.FillRectangle(chartControl.axisBrush, (int) ((num3 + (num8 / 2)) - 3), (int) (val - 3), 6, 6);
-                graphics.FillRectangle(chartControl.axisBrush, (int) ((num3 + (num8 / 2)) - 3), (int) ((val + num7) - 3), 6, 6);
-                graphics.FillRectangle(chartControl.axisBrush, (int) ((num3 + num8) - 3), (int) ((val + (num7 / 2)) - 3), 6, 6);
-                graphics.FillRectangle(chartControl.axisBrush, (int) ((num3 + (num8 / 2)) - 3), (int) ((val + (num7 / 2)) - 3), 6, 6);
+                graphics.FillRectangle(chartControl.axisBrush, left - 3, (top + (height / 2)) - 3, 6, 6);
+                graphics.FillRectangle(chartControl.axisBrush, (left + (width / 2)) - 3, top - 3, 6, 6);
+                graphics.FillRectangle(chartControl.axisBrush, (left + (width / 2)) - 3, (top + height) - 3, 6, 6);
+                graphics.FillRectangle(chartControl.axisBrush, (left + width) - 3, (top + (height / 2)) - 3, 6, 6);
+                graphics.FillRectangle(chartControl.axisBrush, (left + (width / 2)) - 3, (top + (height / 2)) - 3, 6, 6);
             }
         }
 
