@@ -28,8 +28,8 @@ namespace NinjaTrader.Cbi
         /// </summary>
         public string FormatPrice(double price, IFormatProvider formatProvider)
         {
-            string str = (price < 0.0) ? "-" : "";
-            double num = Math.Abs(this.Round2TickSize(price));
+            string sign = (price < 0.0) ? "-" : "";
+            double magnitude = Math.Abs(this.Round2TickSize(price));
             if (price == 0.0)
             {
                 return price.ToString(formatProvider);
@@ -39,73 +39,73 @@ namespace NinjaTrader.Cbi
                 // Fractional ticks print whole units plus a count of parts. Example: tick 0.125,
                 // price 101.375 gives "101 3/8". A value under 1 prints only the fraction, such as
                 // "3/8".
-                if (this.TickSize == 0.125)
+                if (this.TickSize == EighthTick)
                 {
-                    double num3 = Math.Floor(num);
-                    double num6 = (num - num3) / 0.125;
-                    if (num3 == 0.0)
+                    double whole = Math.Floor(magnitude);
+                    double parts = (magnitude - whole) / EighthTick;
+                    if (whole == 0.0)
                     {
-                        return (str + num6.ToString(formatProvider) + "/8");
+                        return (sign + parts.ToString(formatProvider) + "/8");
                     }
-                    return (str + num3.ToString(formatProvider) + ((num6 == 0.0) ? "" : (" " + num6.ToString(formatProvider) + "/8")));
+                    return (sign + whole.ToString(formatProvider) + ((parts == 0.0) ? "" : (" " + parts.ToString(formatProvider) + "/8")));
                 }
-                if (this.TickSize == 0.03125)
+                if (this.TickSize == ThirtySecondTick)
                 {
-                    double num4 = Math.Floor(num);
-                    double num7 = (num - num4) / 0.03125;
-                    if (num4 == 0.0)
+                    double whole = Math.Floor(magnitude);
+                    double parts = (magnitude - whole) / ThirtySecondTick;
+                    if (whole == 0.0)
                     {
-                        return (str + num7.ToString(formatProvider) + "/32");
+                        return (sign + parts.ToString(formatProvider) + "/32");
                     }
                     // A count under 10 gets an extra space so 32nds line up in columns, such as
                     // "101  5/32".
-                    return (str + num4.ToString(formatProvider) + ((num7 == 0.0) ? "" : (" " + ((num7 < 10.0) ? " " : "") + num7.ToString(formatProvider) + "/32")));
+                    return (sign + whole.ToString(formatProvider) + ((parts == 0.0) ? "" : (" " + ((parts < 10.0) ? " " : "") + parts.ToString(formatProvider) + "/32")));
                 }
-                if (this.TickSize == 0.015625)
+                if (this.TickSize == SixtyFourthTick)
                 {
-                    double num5 = Math.Floor(num);
-                    double num8 = (num - num5) / 0.015625;
-                    if (num5 == 0.0)
+                    double whole = Math.Floor(magnitude);
+                    double parts = (magnitude - whole) / SixtyFourthTick;
+                    if (whole == 0.0)
                     {
-                        return (str + num8.ToString(formatProvider) + "/64");
+                        return (sign + parts.ToString(formatProvider) + "/64");
                     }
-                    return (str + num5.ToString(formatProvider) + ((num8 == 0.0) ? "" : (" " + ((num8 < 10.0) ? " " : "") + num8.ToString(formatProvider) + "/64")));
+                    return (sign + whole.ToString(formatProvider) + ((parts == 0.0) ? "" : (" " + ((parts < 10.0) ? " " : "") + parts.ToString(formatProvider) + "/64")));
                 }
-                if (this.TickSize == 0.0078125)
+                if (this.TickSize == OneTwentyEighthTick)
                 {
-                    double num8 = Math.Floor(num);
-                    double num9 = (num - num8) / 0.0078125;
-                    if (num8 == 0.0)
+                    double whole = Math.Floor(magnitude);
+                    double parts = (magnitude - whole) / OneTwentyEighthTick;
+                    if (whole == 0.0)
                     {
-                        return (str + num9.ToString(formatProvider) + "/128");
+                        return (sign + parts.ToString(formatProvider) + "/128");
                     }
                     // 128ths are padded to three places with one space under 100 and another under
                     // 10.
-                    return (str + num8.ToString(formatProvider) + ((num9 == 0.0) ? "" : (" " + (((num9 < 100.0) ? " " : "") + ((num9 < 10.0) ? " " : "")) + num9.ToString(formatProvider) + "/128")));
+                    return (sign + whole.ToString(formatProvider) + ((parts == 0.0) ? "" : (" " + (((parts < 100.0) ? " " : "") + ((parts < 10.0) ? " " : "")) + parts.ToString(formatProvider) + "/128")));
                 }
                 if (this.TickSize == 0.005)
                 {
-                    return (str + num.ToString("0.000", formatProvider));
+                    return (sign + magnitude.ToString("0.000", formatProvider));
                 }
                 if (this.TickSize == 0.025)
                 {
-                    return (str + num.ToString("0.000", formatProvider));
+                    return (sign + magnitude.ToString("0.000", formatProvider));
                 }
                 if (this.TickSize == 0.001)
                 {
-                    return (str + num.ToString("0.000", formatProvider));
+                    return (sign + magnitude.ToString("0.000", formatProvider));
                 }
                 if (this.TickSize == 0.01)
                 {
-                    return (str + num.ToString("0.00", formatProvider));
+                    return (sign + magnitude.ToString("0.00", formatProvider));
                 }
                 if (this.TickSize == 0.25)
                 {
-                    return (str + num.ToString("0.00", formatProvider));
+                    return (sign + magnitude.ToString("0.00", formatProvider));
                 }
                 if (this.TickSize == 0.5)
                 {
-                    return (str + num.ToString("0.0", formatProvider));
+                    return (sign + magnitude.ToString("0.0", formatProvider));
                 }
                 // These checks run in rising order, so each one catches tick sizes between the
                 // previous bound and its own, with one decimal fewer each step. Example: tick
@@ -113,34 +113,34 @@ namespace NinjaTrader.Cbi
                 // through to the default format.
                 if (this.TickSize < 1E-06)
                 {
-                    return (str + num.ToString("0.0000000", formatProvider));
+                    return (sign + magnitude.ToString("0.0000000", formatProvider));
                 }
                 if (this.TickSize < 1E-05)
                 {
-                    return (str + num.ToString("0.000000", formatProvider));
+                    return (sign + magnitude.ToString("0.000000", formatProvider));
                 }
                 if (this.TickSize < 0.0001)
                 {
-                    return (str + num.ToString("0.00000", formatProvider));
+                    return (sign + magnitude.ToString("0.00000", formatProvider));
                 }
                 if (this.TickSize < 0.001)
                 {
-                    return (str + num.ToString("0.0000", formatProvider));
+                    return (sign + magnitude.ToString("0.0000", formatProvider));
                 }
                 if (this.TickSize < 0.01)
                 {
-                    return (str + num.ToString("0.000", formatProvider));
+                    return (sign + magnitude.ToString("0.000", formatProvider));
                 }
                 if (this.TickSize < 0.1)
                 {
-                    return (str + num.ToString("0.00", formatProvider));
+                    return (sign + magnitude.ToString("0.00", formatProvider));
                 }
                 if (this.TickSize < 1.0)
                 {
-                    return (str + num.ToString("0.0", formatProvider));
+                    return (sign + magnitude.ToString("0.0", formatProvider));
                 }
             }
-            return (str + num.ToString(formatProvider));
+            return (sign + magnitude.ToString(formatProvider));
         }
 
         public double Round2TickSize(double price)
