@@ -132,22 +132,21 @@ namespace TpoProfile
         {
             TimeSpan tspan = TimeSpan.Zero;
             oBracketSpans = new SortedList<TimeSpan, int>();
-            string[] array = market.Split(new char[]
+            string[] lengths = market.Split(new char[]
             {
                     ','
             });
-            int num = 0;
+            int bracketIndex = 0;
             TimeSpan increment = TimeSpan.Zero;
-            string[] array2 = array;
-            for (int i = 0; i < array2.Length; i++)
+            for (int i = 0; i < lengths.Length; i++)
             {
-                string s = array2[i];
+                string s = lengths[i];
                 increment = new TimeSpan(0, Convert.ToInt32(s), 0);
                 tspan = tspan.Add(increment);
                 // SortedList.Add throws on a duplicate key, which happens if an entry after the
                 // first is 0.
-                oBracketSpans.Add(tspan, num);
-                num++;
+                oBracketSpans.Add(tspan, bracketIndex);
+                bracketIndex++;
                 if (tspan >= SESSION_END_TIME)
                 {
                     break;
@@ -156,8 +155,8 @@ namespace TpoProfile
             while (tspan < SESSION_END_TIME)
             {
                 tspan = tspan.Add(increment);
-                oBracketSpans.Add(tspan, num);
-                num++;
+                oBracketSpans.Add(tspan, bracketIndex);
+                bracketIndex++;
             }
             return sessionBeginTime;
         }
@@ -174,8 +173,8 @@ namespace TpoProfile
         internal void ProcessBar(int RefBar, int barIndex, DateTime Time, double Open, double Low, double High, double Close, long Volume, bool isClosed, bool updateGUI)
         {
             ProfileSession _currentProfile = this.lastSession;
-            bool flag3 = Time == new DateTime(2010, 5, 8, 0, 12, 0);
-            if (flag3)
+            bool isTraceTime = Time == new DateTime(2010, 5, 8, 0, 12, 0);
+            if (isTraceTime)
             {
                 this.LogMessage("Time = {0}", new object[]
                 {
@@ -227,12 +226,12 @@ namespace TpoProfile
             }
             else
             {
-                bool flag2 = false;
+                bool inKnownSession = false;
                 // Membership uses (start, close], so a bar stamped exactly at a session start
                 // belongs to the previous session.
                 if (_currentProfile != null && Time > _currentProfile.WindowStart && Time <= _currentProfile.WindowEnd)
                 {
-                    flag2 = true;
+                    inKnownSession = true;
                 }
                 else
                 {
@@ -248,39 +247,38 @@ namespace TpoProfile
                                 current
                             });
                             _currentProfile = current;
-                            flag2 = true;
+                            inKnownSession = true;
                             break;
                         }
                     }
                 }
-                if (!flag2)
+                if (!inKnownSession)
                 {
-                    DateTime dateTime;
-                    DateTime dateTime2;
-                    DateTime dateTime3;
+                    DateTime today;
+                    DateTime beginTime;
+                    DateTime endTime;
                     if (this.useCalendarDay)
                     {
-                        dateTime = Time.Date;
-                        dateTime2 = dateTime.Add(this.sessionStart);
-                        DateTime date2 = Time.Date;
-                        dateTime3 = date2.Add(this.sessionEnd);
+                        today = Time.Date;
+                        beginTime = today.Add(this.sessionStart);
+                        endTime = today.Add(this.sessionEnd);
                         // A session that crosses midnight gets its end moved to the next day.
-                        if (dateTime3 < dateTime2)
+                        if (endTime < beginTime)
                         {
-                            dateTime3 = dateTime3.AddDays(1.0);
+                            endTime = endTime.AddDays(1.0);
                         }
                         // Bars before today's start belong to the session that began yesterday.
-                        if (Time < dateTime2)
+                        if (Time < beginTime)
                         {
-                            dateTime2 = dateTime2.AddDays(-1.0);
-                            dateTime3 = dateTime3.AddDays(-1.0);
+                            beginTime = beginTime.AddDays(-1.0);
+                            endTime = endTime.AddDays(-1.0);
                         }
                     }
                     else
                     {
-                        this.sourceBars.Session.GetNextBeginEnd(Time, out dateTime2, out dateTime3);
+                        this.sourceBars.Session.GetNextBeginEnd(Time, out beginTime, out endTime);
                     }
-                    DateTime profileTime2 = this.GetSessionKey(Time, dateTime2, dateTime3);
+                    DateTime profileTime2 = this.GetSessionKey(Time, beginTime, endTime);
                     DateTime barCloseTime;
                     if (_currentProfile == null || _currentProfile.SessionDate != profileTime2)
                     {
@@ -290,19 +288,19 @@ namespace TpoProfile
                         }
                         // The 1 ms shift stops a slot that ends exactly at this begin time from
                         // matching, because Contains includes both ends.
-                        TradingSession Session = FindSession(dateTime2.AddMilliseconds(1.0));
+                        TradingSession Session = FindSession(beginTime.AddMilliseconds(1.0));
                         if (Session == null)
                         {
-                            barCloseTime = dateTime2;
-                            DateTime barStartTime = dateTime2;
-                            DateTime sessionEndTime = dateTime3;
+                            barCloseTime = beginTime;
+                            DateTime barStartTime = beginTime;
+                            DateTime sessionEndTime = endTime;
                             ProfileSession.ComputeSessionIndex(this, Time, ref barCloseTime, ref barStartTime, ref sessionEndTime);
                             Session = new TradingSession(barCloseTime, sessionEndTime, this.indicator, this.bracketPeriods);
                             this.sessionSlots.Add(Session);
                             this.LogMessage("Add session: {0}", new object[]
                             {
                                 Session,
-                                dateTime2
+                                beginTime
                             });
                         }
                         _currentProfile = new ProfileSession(this, RefBar, profileTime2, Session.start, Session.end, Time);
@@ -324,7 +322,7 @@ namespace TpoProfile
         /// </summary>
         internal int PriceToTicks(double price)
         {
-            return Convert.ToInt32((double)(price / this.priceStep));
+            return Convert.ToInt32(price / this.priceStep);
         }
 
         /// <summary>
@@ -342,8 +340,8 @@ namespace TpoProfile
             }
             else
             {
-                int num = (price < 0.0) ? -1 : 1;
-                result = (double)num * Math.Round(Math.Round((double)(Math.Abs(price) / tickSize)) * tickSize, 7);
+                int sign = (price < 0.0) ? -1 : 1;
+                result = (double)sign * Math.Round(Math.Round(Math.Abs(price) / tickSize) * tickSize, 7);
             }
             return result;
         }
@@ -356,41 +354,41 @@ namespace TpoProfile
         /// </summary>
         internal DateTime GetSessionAnchor(DateTime time)
         {
-            DateTime dateTime;
+            DateTime anchor;
             if (time.TimeOfDay > this.sessionStart)
             {
-                dateTime = time.Date;
+                anchor = time.Date;
             }
             else
             {
                 DateTime date = time.Date;
-                dateTime = date.AddDays(-1.0);
+                anchor = date.AddDays(-1.0);
             }
-            int num = 0;
+            int bucket = 0;
             if (this.sessionKind == SessionType.Session)
             {
-                TimeSpan timeSpan = time.Subtract(dateTime.Add(this.sessionStart));
-                num = (int)Math.Floor(timeSpan.TotalMinutes / this.minuteInterval);
-                if (num > 0 && num * this.minuteInterval == timeSpan.TotalMinutes)
+                TimeSpan timeSpan = time.Subtract(anchor.Add(this.sessionStart));
+                bucket = (int)Math.Floor(timeSpan.TotalMinutes / this.minuteInterval);
+                if (bucket > 0 && bucket * this.minuteInterval == timeSpan.TotalMinutes)
                 {
-                    num--;
+                    bucket--;
                 }
             }
-            dateTime = dateTime.AddMinutes((double)(num * this.minuteInterval)).Add(this.sessionStart);
+            anchor = anchor.AddMinutes((double)(bucket * this.minuteInterval)).Add(this.sessionStart);
             if (this.sessionKind == SessionType.Week)
             {
                 // Week anchors step back to Sunday and keep the time of day.
-                while (dateTime.DayOfWeek != DayOfWeek.Sunday)
+                while (anchor.DayOfWeek != DayOfWeek.Sunday)
                 {
-                    dateTime = dateTime.AddDays(-1.0);
+                    anchor = anchor.AddDays(-1.0);
                 }
             }
             if (this.sessionKind == SessionType.Month)
             {
                 // Month anchors move to day 1 and keep the session start time.
-                dateTime = new DateTime(dateTime.Year, dateTime.Month, 1, dateTime.Hour, dateTime.Minute, dateTime.Second);
+                anchor = new DateTime(anchor.Year, anchor.Month, 1, anchor.Hour, anchor.Minute, anchor.Second);
             }
-            return dateTime;
+            return anchor;
         }
 
         /// <summary>
@@ -400,17 +398,17 @@ namespace TpoProfile
         internal DateTime GetSessionKey(DateTime time, DateTime sessionbegin, DateTime sessionEnd)
         {
             DateTime res = sessionbegin;
-            int num = 0;
+            int bucket = 0;
             if (this.sessionKind == SessionType.Session)
             {
                 TimeSpan timeSpan = time.Subtract(res);
-                num = (int)Math.Floor(timeSpan.TotalMinutes / this.minuteInterval);
-                if (num > 0 && num * this.minuteInterval == timeSpan.TotalMinutes)
+                bucket = (int)Math.Floor(timeSpan.TotalMinutes / this.minuteInterval);
+                if (bucket > 0 && bucket * this.minuteInterval == timeSpan.TotalMinutes)
                 {
-                    num--;
+                    bucket--;
                 }
             }
-            res = res.AddMinutes((double)(num * this.minuteInterval));
+            res = res.AddMinutes((double)(bucket * this.minuteInterval));
             if (this.sessionKind == SessionType.Week)
             {
                 // Its result is discarded.
@@ -431,12 +429,12 @@ namespace TpoProfile
         /// </summary>
         public static DateTime GetWeekStart(DateTime time, DayOfWeek firstDay)
         {
-            int num = time.DayOfWeek - firstDay;
-            if (num < 0)
+            int daysBack = time.DayOfWeek - firstDay;
+            if (daysBack < 0)
             {
-                num += 7;
+                daysBack += 7;
             }
-            return time.AddDays((double)(-1 * num)).Date;
+            return time.AddDays((double)(-1 * daysBack)).Date;
         }
 
         /// <summary>
@@ -464,7 +462,7 @@ namespace TpoProfile
             {
                 useLastWeek = true;
             }
-            int noOfFullWeeks = (int)Math.Ceiling((double)((day - weekOfJanuaryFirst) / 7.0));
+            int noOfFullWeeks = (int)Math.Ceiling((day - weekOfJanuaryFirst) / 7.0);
             int weekOfYear = noOfFullWeeks;
             if (weekOfJanuaryFirst >= 4)
             {
