@@ -36,16 +36,16 @@ namespace NinjaTrader.Indicator
 		private double _filterMaxPrice = 200;
 		private double _filterBracketSize = 10;
 		private int _bracketLength = 20;
-		private bool _agoraBullish = true;
-		private bool _agoraBearish = true;
-		private bool _agoraUnconfirmed = true;
-		private bool _agoraP = true;
-		private bool _agoraMP = true;
-		private bool _agora1B = true;
-		private bool _agora2B = true;
-		private int _agoraConsecutiveP = 6;
-		private bool _agoraBracket = true;
-		private bool _agoraBreakout = true;
+		private bool _scanBullish = true;
+		private bool _scanBearish = true;
+		private bool _scanUnconfirmed = true;
+		private bool _scanP = true;
+		private bool _scanMP = true;
+		private bool _scan1B = true;
+		private bool _scan2B = true;
+		private int _scanConsecutiveP = 6;
+		private bool _scanBracketed = true;
+		private bool _scanBreakout = true;
 		private int _minScore = 5;
 
 		PlotObjects po;
@@ -303,24 +303,24 @@ namespace NinjaTrader.Indicator
 		[GridCategory("Scan")]
 		public bool scanBullish
 		{
-			get { return _agoraBullish; }
-			set { _agoraBullish = value; }
+			get { return _scanBullish; }
+			set { _scanBullish = value; }
 		}
 		[GridCategory("Scan")]
 		[Gui.Design.DisplayName("\t\t\t\t\t\t\t\tBearish")]
 		[Description("Bearish")]
 		public bool scanBearish
 		{
-			get { return _agoraBearish; }
-			set { _agoraBearish = value; }
+			get { return _scanBearish; }
+			set { _scanBearish = value; }
 		}
 		[GridCategory("Scan")]
 		[Gui.Design.DisplayName("\t\t\t\t\t\t\tUnconfirmed")]
 		[Description("Setting of �True� will show all yellow colored unconfirmed Pyramids and/or Reversals that have not yet been confirmed. And Selecting �False� will show only ART Signals (both Pyramids and Reversals) that have formed")]
 		public bool scanUnconfirmed
 		{
-			get { return _agoraUnconfirmed; }
-			set { _agoraUnconfirmed = value; }
+			get { return _scanUnconfirmed; }
+			set { _scanUnconfirmed = value; }
 		}
 
 
@@ -329,8 +329,8 @@ namespace NinjaTrader.Indicator
 		[Description("P")]
 		public bool scanP
 		{
-			get { return _agoraP; }
-			set { _agoraP = value; }
+			get { return _scanP; }
+			set { _scanP = value; }
 		}
 
 		[Gui.Design.DisplayName("\t\t\t\t\tMP")]
@@ -338,16 +338,16 @@ namespace NinjaTrader.Indicator
 		[GridCategory("Scan")]
 		public bool scanMP
 		{
-			get { return _agoraMP; }
-			set { _agoraMP = value; }
+			get { return _scanMP; }
+			set { _scanMP = value; }
 		}
 		[Description("1B")]
 		[Gui.Design.DisplayName("\t\t\t\t1B")]
 		[GridCategory("Scan")]
 		public bool scan1B
 		{
-			get { return _agora1B; }
-			set { _agora1B = value; }
+			get { return _scan1B; }
+			set { _scan1B = value; }
 		}
 
 
@@ -357,8 +357,8 @@ namespace NinjaTrader.Indicator
 		[Gui.Design.DisplayName("\t\t\t2B")]
 		public bool scan2B
 		{
-			get { return _agora2B; }
-			set { _agora2B = value; }
+			get { return _scan2B; }
+			set { _scan2B = value; }
 		}
 
 
@@ -367,8 +367,8 @@ namespace NinjaTrader.Indicator
 		[Gui.Design.DisplayName("\t\tConsecutive P")]
 		public int scanConsecutiveP
 		{
-			get { return _agoraConsecutiveP; }
-			set { _agoraConsecutiveP = value; }
+			get { return _scanConsecutiveP; }
+			set { _scanConsecutiveP = value; }
 		}
 		
 		[GridCategory("Scan")]
@@ -376,16 +376,16 @@ namespace NinjaTrader.Indicator
 		[Gui.Design.DisplayName("\tBracketed")]
 		public bool scanBracketed
 		{
-			get { return _agoraBracket; }
-			set { _agoraBracket = value; }
+			get { return _scanBracketed; }
+			set { _scanBracketed = value; }
 		}
 		[Description("Breakout")]
 		[GridCategory("Scan")]
 		[Gui.Design.DisplayName("Breakout")]
 		public bool scanBreakout
 		{
-			get { return _agoraBreakout; }
-			set { _agoraBreakout = value; }
+			get { return _scanBreakout; }
+			set { _scanBreakout = value; }
 		}
 
 		/// <summary>
