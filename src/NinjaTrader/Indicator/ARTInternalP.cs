@@ -186,14 +186,7 @@ namespace NinjaTrader.Indicator
 
         public void Alert_playSound(string strFileName)
         {
-            string str3 = "Alert_playSound {0} {1} {2} {3} {4}";
-            object[] oArr3 = new object[5];
-            oArr3[0] = strFileName;
-            oArr3[1] = Historical;
-            oArr3[2] = CurrentBar;
-            oArr3[3] = iLastBar;
-            oArr3[4] = useIndicatorAlerts;
-            log(str3, oArr3);
+            log("Alert_playSound {0} {1} {2} {3} {4}", strFileName, Historical, CurrentBar, iLastBar, useIndicatorAlerts);
 
             // At most one sound is queued per bar. iLastBar starts at 0, so a sound requested
             // while CurrentBar is 0 is dropped.
@@ -228,11 +221,7 @@ namespace NinjaTrader.Indicator
                 Alert(this.GetType().Name + Instrument.FullName, NinjaTrader.Cbi.Priority.High, msg, "", 2, backColor, fontColor); // alert
             }
 
-            string str3 = "{0} Alert: {1}";
-            object[] oArr3 = new object[2];
-            oArr3[0] = Time[0];
-            oArr3[1] = msg;
-            log(str3, oArr3);
+            log("{0} Alert: {1}", Time[0], msg);
         }
 
 
@@ -633,18 +622,18 @@ namespace NinjaTrader.Indicator
                 // Sounds are read from a "sounds" folder beside the folder that holds this
                 // assembly. The returned path ends in a backslash, so a file name can be appended
                 // directly.
-                string str1 = this.GetType().Assembly.Location;
-                System.IO.FileInfo info1 = new System.IO.FileInfo(str1);
-                System.IO.DirectoryInfo info2 = info1.Directory.Parent;
-                string str2 = info2.FullName + @"\sounds\";
+                string assemblyPath = this.GetType().Assembly.Location;
+                System.IO.FileInfo assemblyFile = new System.IO.FileInfo(assemblyPath);
+                System.IO.DirectoryInfo parentDir = assemblyFile.Directory.Parent;
+                string soundDir = parentDir.FullName + @"\sounds\";
                 string str3 = "Sound file path: [{0}] [{1}] [{2}]";
                 object[] oArr3 = new object[3];
                 oArr3[0] = this.GetType().Name;
                 oArr3[1] = this.GetType().Assembly.Location;
-                oArr3[2] = str2;
+                oArr3[2] = soundDir;
                 log(str3, oArr3);
 
-                return str2;
+                return soundDir;
             }
         }
 
