@@ -357,7 +357,7 @@ namespace NinjaTrader.Indicator
 					// downward. The bar is drawn from the value to the zero line, so it points up
 					// for positive values and down for negative ones.
 					int y = (int)(bounds.Y + bounds.Height - (((double)valueY-(double)min) / ChartControl.MaxMinusMin(max, min) * bounds.Height)); // Convert Price to Y coordinates
-					int Y0 = (int)(bounds.Y + bounds.Height - (((double)0-(double)min) / ChartControl.MaxMinusMin(max, min) * bounds.Height)); // Y coordinate of zero line
+					int Y0 = (int)(bounds.Y + bounds.Height - ((0.0-min) / ChartControl.MaxMinusMin(max, min) * bounds.Height)); // Y coordinate of zero line
 
 					Color cc = Color.FromArgb((int)colorSeries.Get(barIndex));
 					pen_.Color = cc; // Update pen color
