@@ -30,7 +30,7 @@ namespace NinjaTrader.Indicator
         private bool filterSTF = true;                  //Only appropriate MTPSTFs
         private bool filterTwoPlusTwo = true;			/*Whether the 2+2 rule needs to be satisfied before emitting an setup signal. Encourages trading in directions indicated by market. Swing Projection setups can alternatively use the opposite condition when this option is on.*/
 
-        private bool enableATM;
+        private bool displayMjrDPSetup;
 		
 		//Trade filtering
         private bool filterRR = true;					//Filter setups by evaluating the Risk Reward ratio
@@ -109,7 +109,7 @@ namespace NinjaTrader.Indicator
 					false,
 					DisplayIntSetup,
 					DisplayMjrSetup,
-					enableATM,
+					displayMjrDPSetup,
 					DisplayTS4,
 					SignalAlert,
 					SignalAlertSound,
@@ -417,8 +417,8 @@ namespace NinjaTrader.Indicator
         [Gui.Design.DisplayName("Display Mjr DP Setup")]
         public bool DisplayMjrDPSetup
         {
-            get { return enableATM; }
-            set { enableATM = value; }
+            get { return displayMjrDPSetup; }
+            set { displayMjrDPSetup = value; }
         }
         [Description("TS4")]
         [GridCategory("Parameters")]
