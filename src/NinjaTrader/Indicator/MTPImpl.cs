@@ -73,7 +73,7 @@ namespace NinjaTrader.Indicator
 		private bool suppressDrawing;
 
 		// Click tools: mode (1 R/R, 2 WPT, 3 DP) and the step of each.
-		private int sessionEnd, targetClickStep, wptClickStep, dpClickStep;
+		private int clickMode, targetClickStep, wptClickStep, dpClickStep;
 		private int pivotCountA, pivotCountB;
 		// Risk/Reward points: entry band at zoneWidth, stops at stopBar, target at targetBar.
 		private double upperBand = double.NaN, lowerBand = double.NaN;
@@ -1020,14 +1020,14 @@ namespace NinjaTrader.Indicator
                         public void onLButtonDown(int barIndex, double yValue)
                         {
 
-                                // sessionEnd selects the click mode: 1 places entry, stop and
+                                // clickMode selects the click mode: 1 places entry, stop and
                                 // target; 2 triggers on a pivot; 3 draws a zone. Any other value
                                 // ignores clicks.
                                 WriteLog(0,"onLButtonDown: " + barIndex.ToString() + " " + yValue.ToString() );
 
                                 // The step only advances on button release, so the first press in
                                 // a mode does nothing and the next presses do the work.
-                                if (sessionEnd == 1)
+                                if (clickMode == 1)
                                 {
                                         // The first working click sets the entry band one scaled
                                         // buffer outside the bar's high and low. For example, with
@@ -1076,7 +1076,7 @@ namespace NinjaTrader.Indicator
                                         }
                                 }
                                 else
-                                if (sessionEnd == 2)
+                                if (clickMode == 2)
                                 {
                                         // Defaults to the upper-side case.
                                         bool shdTrig = true;
@@ -1170,7 +1170,7 @@ namespace NinjaTrader.Indicator
                                         }
 
                                 }
-                                else if (sessionEnd == 3)
+                                else if (clickMode == 3)
                                 {
                                         if (dpClickStep == 2)
                                         {
@@ -1195,7 +1195,7 @@ namespace NinjaTrader.Indicator
 
                 // Releases only move each mode from its armed step to the next. Steps 2, 3 and 4
                 // stay in place until a press or a toggle changes them.
-                if (sessionEnd == 1)
+                if (clickMode == 1)
                 {
                         if(targetClickStep == 1)
                         {
@@ -1213,7 +1213,7 @@ namespace NinjaTrader.Indicator
                         }
                 }
                 else
-                if (sessionEnd == 2)
+                if (clickMode == 2)
                 {
                         // The trigger mode has one working step. It stays at 2 until a handled
                         // click toggles it off.
@@ -1223,7 +1223,7 @@ namespace NinjaTrader.Indicator
                         }
                 }
                 else
-                if (sessionEnd == 3)
+                if (clickMode == 3)
                 {
                         if(dpClickStep == 1)
                         {
@@ -1254,17 +1254,17 @@ namespace NinjaTrader.Indicator
         // ///////////////////////////////////////////////
         private void ToggleMainMode()
         {
-            // Each toggle alternates between armed and off. sessionEnd is shared, so arming one
+            // Each toggle alternates between armed and off. clickMode is shared, so arming one
             // mode replaces the others without resetting their steps.
             if(targetClickStep <= 0)
             {
                     targetClickStep = 1;
-                    sessionEnd = 1;
+                    clickMode = 1;
             }
             else
             {
                     targetClickStep = 0;
-                    sessionEnd = 0;
+                    clickMode = 0;
             }
         }
         // ///////////////////////////////////////////////
@@ -1278,7 +1278,7 @@ namespace NinjaTrader.Indicator
             if(nButtonPressed == 100)
             {
                         // clear all
-                        sessionEnd = 0;
+                        clickMode = 0;
                         // Clears the mode but keeps targetClickStep, so the next toggle turns the
                         // mode off rather than on if it was armed.
                         RemoveLines();
@@ -1309,12 +1309,12 @@ namespace NinjaTrader.Indicator
             if(wptClickStep <= 0)
             {
                     wptClickStep = 1;
-                    sessionEnd = 2;
+                    clickMode = 2;
             }
             else
             {
                     wptClickStep = 0;
-                    sessionEnd = 0;
+                    clickMode = 0;
             }
         }
         // ///////////////////////////////////////////////
@@ -1328,7 +1328,7 @@ namespace NinjaTrader.Indicator
             if(nButtonPressed == 100)
             {
                         // clear all
-                        sessionEnd = 0;
+                        clickMode = 0;
                         // Like the other clear buttons, this leaves wptClickStep unchanged.
                         ResetIndicators();
             }
@@ -1354,12 +1354,12 @@ namespace NinjaTrader.Indicator
             if(dpClickStep <= 0)
             {
                     dpClickStep = 1;
-                    sessionEnd = 3;
+                    clickMode = 3;
             }
             else
             {
                     dpClickStep = 0;
-                    sessionEnd = 0;
+                    clickMode = 0;
             }
         }
         // ///////////////////////////////////////////////
@@ -1373,12 +1373,12 @@ namespace NinjaTrader.Indicator
             if(nButtonPressed == 100)
             {
                         // clear all
-                        sessionEnd = 0;
+                        clickMode = 0;
                         // Unlike the other clear buttons, this one also resets its step, so the
                         // next toggle arms the mode again.
                         RemoveRectangles();
                         dpClickStep = 0;
-                        sessionEnd = 0;
+                        clickMode = 0;
             }
         }
 
