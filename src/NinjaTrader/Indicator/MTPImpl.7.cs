@@ -16,36 +16,36 @@ namespace NinjaTrader.Indicator
 							if (barCount == 1) {
 								// Ratio of the C-to-D leg to the B-to-C leg. For example, B=100,
 								// C=110 and D=104 give 6/10 = 0.6. If B equals C, the divisor is
-								// zero and t1 becomes infinity or NaN; NaN fails both comparisons
+								// zero and legRatio becomes infinity or NaN; NaN fails both comparisons
 								// and is not rejected here.
-								double t1 = Math.Abs(ts.PointD - ts.PointC) / Math.Abs(ts.PointB - ts.PointC);
-								if (t1 > this.maxLegRatio || t1 < this.minLegRatio) {
+								double legRatio = Math.Abs(ts.PointD - ts.PointC) / Math.Abs(ts.PointB - ts.PointC);
+								if (legRatio > this.maxLegRatio || legRatio < this.minLegRatio) {
 									return SetupStatus.Invalid;
 								}
 							}
 							if (lastBarIndex == 1) {
 								// Counts the bars strictly between the two swing bars, so adjacent
 								// bars give 0. For example, Abar=50 and Bbar=42 give 7.
-								int t1 = Math.Abs(ts.Abar - ts.Bbar) - 1;
-								if (t1 < this.minBarsAB || t1 > this.maxBarsAB) {
+								int barsAB = Math.Abs(ts.Abar - ts.Bbar) - 1;
+								if (barsAB < this.minBarsAB || barsAB > this.maxBarsAB) {
 									return SetupStatus.Invalid;
 								}
-								int t2 = Math.Abs(ts.Bbar - ts.Cbar) - 1;
-								if (t2 < this.minBarsBC || t2 > this.maxBarsBC) {
+								int barsBC = Math.Abs(ts.Bbar - ts.Cbar) - 1;
+								if (barsBC < this.minBarsBC || barsBC > this.maxBarsBC) {
 									return SetupStatus.Invalid;
 								}
-								int t3 = Math.Abs(ts.Bbar - ts.Ebar) - 1;
-								if (t3 < this.minBarsBE || t3 > this.maxBarsBE) {
+								int barsBE = Math.Abs(ts.Bbar - ts.Ebar) - 1;
+								if (barsBE < this.minBarsBE || barsBE > this.maxBarsBE) {
 									return SetupStatus.Invalid;
 								}
-								int t4 = Math.Abs(ts.Cbar - ts.Dbar) - 1;
-								// Unlike the other four spacing checks, the lower bound for the
-								// C-D gap comes from btn.
-								if (t4 < this.btn || t4 > this.maxBarsCD) {
+								int barsCD = Math.Abs(ts.Cbar - ts.Dbar) - 1;
+								// Like the other four spacing checks, the C-D gap is bounded by
+								// minBarsCD and maxBarsCD.
+								if (barsCD < this.minBarsCD || barsCD > this.maxBarsCD) {
 									return SetupStatus.Invalid;
 								}
-								int t5 = Math.Abs(ts.Dbar - ts.Ebar) - 1;
-								if (t5 < this.minBarsDE || t5 > this.maxBarsDE) {
+								int barsDE = Math.Abs(ts.Dbar - ts.Ebar) - 1;
+								if (barsDE < this.minBarsDE || barsDE > this.maxBarsDE) {
 									return SetupStatus.Invalid;
 								}
 							}

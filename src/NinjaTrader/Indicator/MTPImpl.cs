@@ -115,7 +115,7 @@ namespace NinjaTrader.Indicator
 		private int ts3AbBarsMin = 1, ts3AbBarsMax = 20, ts3BcBarsMin = 1, ts3BcBarsMax = 20, ts3BeBarsMin = 1, ts3BeBarsMax = 20;
 		private int ts3CdBarsMin = 1, ts3CdBarsMax = 20, ts3DeBarsMin = 1, ts3DeBarsMax = 20;
 		private int minBarsAB = 1, maxBarsAB = 20, minBarsBC = 1, maxBarsBC = 20, minBarsBE = 1, maxBarsBE = 20;
-		private int btn = 1, maxBarsCD = 20, minBarsDE = 1, maxBarsDE = 20;
+		private int minBarsCD = 1, maxBarsCD = 20, minBarsDE = 1, maxBarsDE = 20;
 
 		public MTPImpl(IBarSeries host)
 		{
