@@ -149,7 +149,7 @@ namespace NinjaTrader.Indicator
 
 		/// <summary>
 		/// Re-evaluates the latest signal for up to 10 bars after it fired and publishes entry,
-		/// stop and target through the external fields. bus equal to "DP(c)" takes a separate path.
+		/// stop and target through the external fields. signalName equal to "DP(c)" takes a separate path.
 		/// </summary>
 		private void EvaluateSignal()
 		{
@@ -164,7 +164,7 @@ namespace NinjaTrader.Indicator
 				externalSignalBar = 0;
 
 
-			bool bDP = bus == "DP(c)";
+			bool bDP = signalName == "DP(c)";
 
 			lastFilled = false;
 			if (lastSignalBar >= 0 && BarCount < (lastSignalBar + 10))
@@ -176,9 +176,9 @@ namespace NinjaTrader.Indicator
 					else
 						currentStatus = SetupStatus.Potential;
 
-					bool CheckReversal = HasSignalAt(hasSignal, lastSignalBar, 0);
-					bool CheckReversalUpper2 = HasSignalAt(hasSignal, lastSignalBar, 1);
-					bool CheckReversalUpper3 = HasSignalAt(hasSignal, lastSignalBar, 2);
+					bool CheckReversal = HasSignalAt(isBuySignal, lastSignalBar, 0);
+					bool CheckReversalUpper2 = HasSignalAt(isBuySignal, lastSignalBar, 1);
+					bool CheckReversalUpper3 = HasSignalAt(isBuySignal, lastSignalBar, 2);
 
 					// These values are offsets relative to the current bar, so they are negative
 					// for past bars. Example: signal at bar 95 and BarCount 100 gives -5.
@@ -226,13 +226,13 @@ namespace NinjaTrader.Indicator
 						}
 						// A later candidate replaces an earlier one only when the earlier bar is
 						// not already exceeded by it.
-						if (CheckReversalUpper2 && !IsBarExtreme(hasSignal, reversalVar, CheckReversalVarI, CheckReversalUpper2VarI))
+						if (CheckReversalUpper2 && !IsBarExtreme(isBuySignal, reversalVar, CheckReversalVarI, CheckReversalUpper2VarI))
 						{
 							reversalVar = lastSignalBar - BarCount + 1;
 						}
-						if (CheckReversalUpper3 && !IsBarExtreme(hasSignal, reversalVar, CheckReversalVarI, CheckReversalUpper2VarI) &&
-							!IsBarExtreme(hasSignal, reversalVar, CheckReversalVarI, CheckReversalUpper3VarI) &&
-							!IsBarExtreme(hasSignal, reversalVar, CheckReversalUpper2VarI, CheckReversalUpper3VarI))
+						if (CheckReversalUpper3 && !IsBarExtreme(isBuySignal, reversalVar, CheckReversalVarI, CheckReversalUpper2VarI) &&
+							!IsBarExtreme(isBuySignal, reversalVar, CheckReversalVarI, CheckReversalUpper3VarI) &&
+							!IsBarExtreme(isBuySignal, reversalVar, CheckReversalUpper2VarI, CheckReversalUpper3VarI))
 						{
 							reversalVar = lastSignalBar - BarCount + 2;
 						}
@@ -252,8 +252,8 @@ namespace NinjaTrader.Indicator
 						{
 							if (reversalVar + i > -1)
 								break;
-							if ((hasSignal && host.GetHigh(reversalVar) < host.GetHigh(reversalVar + i)) ||
-								(!hasSignal && host.GetLow(reversalVar) > host.GetLow(reversalVar + i)))
+							if ((isBuySignal && host.GetHigh(reversalVar) < host.GetHigh(reversalVar + i)) ||
+								(!isBuySignal && host.GetLow(reversalVar) > host.GetLow(reversalVar + i)))
 							{
 								currentStatus = SetupStatus.Valid;
 								lastFilled = true;
@@ -288,7 +288,7 @@ namespace NinjaTrader.Indicator
 								SetupStatus val2WPTStatus;
 
 								//Buy signal
-								if (hasSignal)
+								if (isBuySignal)
 								{
 									dpWPTStatus = EvaluateLongLevel(levels[1], ReversalDist, iFilled, CheckReversalUpper2VarI, bIncludePart3ial, DoublePosition);
 									val1WPTStatus = EvaluateLongLevel(levels[2], ReversalDist, iFilled, CheckReversalUpper2VarI, bIncludePart3ial, DoublePosition);
@@ -345,7 +345,7 @@ namespace NinjaTrader.Indicator
 								// Entry and stop are pushed one buffer beyond the reversal extreme
 								// and the signal bar's opposite extreme. Example: high 100.00,
 								// entryBuffer 2, pivotMultiplier 0.25 gives an entry of 100.50.
-								if (hasSignal)
+								if (isBuySignal)
 								{
 									breakoutPrice = host.GetHigh(reversalVar);
 									lossPrice = host.GetLow(lastSignalBar - BarCount);
@@ -367,7 +367,7 @@ namespace NinjaTrader.Indicator
 									if (currentStatus == SetupStatus.Valid)
 									{
 										double targetPrice;
-										if (hasSignal)
+										if (isBuySignal)
 											targetPrice = RoundToTick(levels[4].lower);
 										else
 											targetPrice = RoundToTick(levels[4].upper);
@@ -396,7 +396,7 @@ namespace NinjaTrader.Indicator
 											externalStopPrice = lossPriceWP;
 											externalTargetPrice = targetPrice;
 											externalSignalBar = lastSignalBar;
-											externalSignalName = bus;
+											externalSignalName = signalName;
 											externalSignalStatus = SetupStatus.Valid;
 											// Array.Clone is shallow, so the published array
 											// shares the PriceBand objects with levels.
@@ -412,7 +412,7 @@ namespace NinjaTrader.Indicator
 										externalStopPrice = lossPriceWP;
 										externalTargetPrice = double.NaN;
 										externalSignalBar = lastSignalBar;
-										externalSignalName = bus;
+										externalSignalName = signalName;
 										externalSignalStatus = SetupStatus.Valid;
 										externalLevels = (PriceBand[])levels.Clone();
 									}
@@ -515,9 +515,9 @@ namespace NinjaTrader.Indicator
 				if (currentStatus != SetupStatus.Invalid)
 				{
 					if (lastDrawnBar != lastSignalBar ||
-						buy != currentStatus ||
-						isLocked != lastFilled ||
-						lastDrawnName != bus ||
+						lastDrawnStatus != currentStatus ||
+						lastDrawnFilled != lastFilled ||
+						lastDrawnName != signalName ||
 						lastDrawnBar > BarCount - 20)
 					{
 						if (BarCount >= 2243)
@@ -530,24 +530,24 @@ namespace NinjaTrader.Indicator
 						host.DrawSignal(
 							lastSignalBar,
 							rangeHigh,
-							bus,
-							hasSignal,
+							signalName,
+							isBuySignal,
 							signalText,
 							currentStatus,
 							lastFilled
 						);
 
 						lastDrawnBar = lastSignalBar;
-						buy = currentStatus;
-						isLocked = lastFilled;
+						lastDrawnStatus = currentStatus;
+						lastDrawnFilled = lastFilled;
 
-						lastDrawnName = bus;
+						lastDrawnName = signalName;
 
 						// lastAlertBar2 limits alerts to one per bar, even when the signal is
 						// redrawn several times on that bar.
 						if (lastAlertBar2 != BarCount && alertsEnabled)
 						{
-							SendAlert(bus + (hasSignal ? " buy" : " sell") + " ", hasSignal ? 1 : -1);
+							SendAlert(signalName + (isBuySignal ? " buy" : " sell") + " ", isBuySignal ? 1 : -1);
 							lastAlertBar2 = BarCount;
 						}
 					}
@@ -604,8 +604,8 @@ namespace NinjaTrader.Indicator
 			lastSignalBar = barsAhead + endIndex;
 			lastAlertBar = endIndex + alertBarsAhead;
 			rangeHigh = price;
-			bus = text;
-			hasSignal = color == System.Drawing.Color.Blue;
+			signalName = text;
+			isBuySignal = color == System.Drawing.Color.Blue;
 			signalText = tag;
 			currentStatus = status;
 		}

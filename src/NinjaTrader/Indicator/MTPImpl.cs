@@ -60,9 +60,9 @@ namespace NinjaTrader.Indicator
 		// Current signal.
 		private int lastSignalBar, lastAlertBar, lastAlertBar2, lastDrawnBar, signalOffset;
 		private int lastHighAlertBar, lastLowAlertBar, lastBuyAlertBar, lastSellAlertBar;
-		private string bus = "", lastDrawnName = "", signalText = "";
-		private SetupStatus currentStatus = SetupStatus.Invalid, buy = SetupStatus.Invalid;
-		private bool hasSignal, isLocked, allowCurrentBar, alertsEnabled;
+		private string signalName = "", lastDrawnName = "", signalText = "";
+		private SetupStatus currentStatus = SetupStatus.Invalid, lastDrawnStatus = SetupStatus.Invalid;
+		private bool isBuySignal, lastDrawnFilled, allowCurrentBar, alertsEnabled;
 		private double rangeHigh;
 
 		// Drawing ids; each counter starts in its own range so lines, zones and texts never share a tag.
