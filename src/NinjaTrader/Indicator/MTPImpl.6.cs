@@ -273,13 +273,13 @@ namespace NinjaTrader.Indicator
 					DrawLineIfVisible(-(altHighBarIndexes[0] - altLowBarIndexes[0]) - offset,
 						altLows[0], -offset, altHighs[0], 100, 1, System.Drawing.Color
 						.Red
-						, altLineCounter.ToString())
+						, mnrLineCounter.ToString())
 						;
 				else if (altPendingSide == -1 && !double.IsNaN(altHighs[0]))
 					DrawLineIfVisible(-(altLowBarIndexes[0] - altHighBarIndexes[0]) - offset,
 						altHighs[0], -offset, altLows[0], 100, 1, System.Drawing.Color
 						.Red
-						, altLineCounter.ToString())
+						, mnrLineCounter.ToString())
 						;
 			}
 		}
@@ -291,12 +291,12 @@ namespace NinjaTrader.Indicator
 				if (altDirection == 1 && !double.IsNaN(altLowPrices[0]))
 					DrawLineIfVisible(-(altHighBars[0] - altLowBars[0]) - offset,
 						altLowPrices[0], -offset, altHighPrices[0], 100, 1, Color.Blue
-						, buyLineCounter.ToString())
+						, intLineCounter.ToString())
 						;
 				else if (altDirection == -1 && !double.IsNaN(altHighPrices[0]))
 					DrawLineIfVisible(-(altLowBars[0] - altHighBars[0]) - offset,
 						altHighPrices[0], -offset, altLowPrices[0], 100, 1, Color.Blue
-						, buyLineCounter.ToString())
+						, intLineCounter.ToString())
 						;
 			}
 		}
@@ -309,13 +309,13 @@ namespace NinjaTrader.Indicator
 					DrawLineIfVisible(-(barSeries[0] - lowBars[0]) - offset,
 						lowPrices[0], -offset, highPrices[0], 100, 2
 						, Color.Black
-						, largeLimit.ToString())
+						, mjrLineCounter.ToString())
 						;
 				else if (previousPivotDirection == -1 && !double.IsNaN(highPrices[0]))
 					DrawLineIfVisible(-(lowBars[0] - barSeries[0]) - offset,
 						highPrices[0], -offset, lowPrices[0], 100, 2
 						, Color.Black
-						, largeLimit.ToString())
+						, mjrLineCounter.ToString())
 						;
 			}
 		}

@@ -204,11 +204,11 @@ namespace NinjaTrader.Indicator
         {
             // Record the side before flushing, so FlushPendingLabels acts on the high series.
             previousPivotDirection = 1;
-            // largeLimit counts pivots only once the other side holds a real low. RollBarArrays
-            // undoes this count and removes the line whose tag is largeLimit.
+            // mjrLineCounter counts pivots only once the other side holds a real low. RollBarArrays
+            // undoes this count and removes the line whose tag is mjrLineCounter.
             if (!double.IsNaN(lowPrices[0]))
             {
-                largeLimit++;
+                mjrLineCounter++;
             }
             // Drop the oldest slot and open a fresh one at index 0. Every per-pivot series is
             // shifted together so that index i refers to the same pivot in all of them.
@@ -260,7 +260,7 @@ namespace NinjaTrader.Indicator
             previousPivotDirection = -1;
             if (!double.IsNaN(highPrices[0]))
             {
-                largeLimit++;
+                mjrLineCounter++;
             }
             lowPrices.Pop();
             lowPrices.Unshift(host.GetLow(-a));
@@ -595,10 +595,10 @@ namespace NinjaTrader.Indicator
                 previousPivotDirection = -1;
                 if (!double.IsNaN(lowPrices[0]))
                 {
-                    // This undoes the largeLimit increment from ShiftHighSide and removes the line
+                    // This undoes the mjrLineCounter increment from ShiftHighSide and removes the line
                     // tagged with that count.
-                    RemoveLine(largeLimit.ToString());
-                    largeLimit--;
+                    RemoveLine(mjrLineCounter.ToString());
+                    mjrLineCounter--;
                     return;
                 }
             }
@@ -637,8 +637,8 @@ namespace NinjaTrader.Indicator
                 previousPivotDirection = 1;
                 if (!double.IsNaN(highPrices[0]))
                 {
-                    RemoveLine(largeLimit.ToString());
-                    largeLimit--;
+                    RemoveLine(mjrLineCounter.ToString());
+                    mjrLineCounter--;
                 }
             }
         }

@@ -19,7 +19,7 @@ namespace NinjaTrader.Indicator
 			// connecting line needs both ends; RollBars decrements it under the same NaN test.
 			if (!double.IsNaN(this.altLowPrices[0]))
 			{
-				this.buyLineCounter++;
+				this.intLineCounter++;
 			}
 			this.altHighPrices.Pop();
 			this.altHighPrices.Unshift(this.host.GetHigh(-a));
@@ -78,7 +78,7 @@ namespace NinjaTrader.Indicator
 			this.altDirection = -1;
 			if (!double.IsNaN(this.altHighPrices[0]))
 			{
-				this.buyLineCounter++;
+				this.intLineCounter++;
 			}
 			this.altLowPrices.Pop();
 			this.altLowPrices.Unshift(this.host.GetLow(-a));
@@ -451,8 +451,8 @@ namespace NinjaTrader.Indicator
 				// ids stay in line.
 				if (!double.IsNaN(this.altLowPrices[0]))
 				{
-					this.RemoveLine(this.buyLineCounter.ToString());
-					this.buyLineCounter--;
+					this.RemoveLine(this.intLineCounter.ToString());
+					this.intLineCounter--;
 					return;
 				}
 			}
@@ -491,8 +491,8 @@ namespace NinjaTrader.Indicator
 				this.altDirection = 1;
 				if (!double.IsNaN(this.altHighPrices[0]))
 				{
-					this.RemoveLine(this.buyLineCounter.ToString());
-					this.buyLineCounter--;
+					this.RemoveLine(this.intLineCounter.ToString());
+					this.intLineCounter--;
 				}
 			}
 		}
@@ -701,7 +701,7 @@ namespace NinjaTrader.Indicator
 			this.altPendingSide = 1;
 			if (!double.IsNaN(this.altLows[0]))
 			{
-				this.altLineCounter++;
+				this.mnrLineCounter++;
 			}
 			this.altHighs.Pop();
 			this.altHighs.Unshift(this.host.GetHigh(-a));
@@ -722,7 +722,7 @@ namespace NinjaTrader.Indicator
 			this.altPendingSide = -1;
 			if (!double.IsNaN(this.altHighs[0]))
 			{
-				this.altLineCounter++;
+				this.mnrLineCounter++;
 			}
 			this.altLows.Pop();
 			this.altLows.Unshift(this.host.GetLow(-a));
@@ -754,8 +754,8 @@ namespace NinjaTrader.Indicator
 				this.altPendingSide = -1;
 				if (!double.IsNaN(this.altLows[0]))
 				{
-					this.RemoveLine(this.altLineCounter.ToString());
-					this.altLineCounter--;
+					this.RemoveLine(this.mnrLineCounter.ToString());
+					this.mnrLineCounter--;
 					return;
 				}
 			}
@@ -769,8 +769,8 @@ namespace NinjaTrader.Indicator
 				this.altPendingSide = 1;
 				if (!double.IsNaN(this.altHighs[0]))
 				{
-					this.RemoveLine(this.altLineCounter.ToString());
-					this.altLineCounter--;
+					this.RemoveLine(this.mnrLineCounter.ToString());
+					this.mnrLineCounter--;
 				}
 			}
 		}
