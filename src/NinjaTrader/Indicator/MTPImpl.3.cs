@@ -109,11 +109,11 @@ namespace NinjaTrader.Indicator
                         }
                         if (!hideIntermediateLines && drawingEnabled)
                         {
-                            // maxVolume is bumped before use, so a stored id is never 0. Zero in
+                            // patternTagCounter is bumped before use, so a stored id is never 0. Zero in
                             // the id lists means nothing is drawn for that slot.
-                            maxVolume++;
-                            sellRemoveIds[pivotIndex] = maxVolume;
-                            intSellTag = maxVolume.ToString();
+                            patternTagCounter++;
+                            sellRemoveIds[pivotIndex] = patternTagCounter;
+                            intSellTag = patternTagCounter.ToString();
                             intSellTagB = intSellTag + "B";
                             intSellTagA = intSellTag + "A";
                             intSellTagAA = intSellTag + "AA";
@@ -148,9 +148,9 @@ namespace NinjaTrader.Indicator
                                 storedId = pivotIndex;
                                 idList[storedId] = idList[storedId] * -1;
                             }
-                            maxVolume++;
-                            sellTextIds[pivotIndex] = maxVolume;
-                            intSellTag = maxVolume.ToString();
+                            patternTagCounter++;
+                            sellTextIds[pivotIndex] = patternTagCounter;
+                            intSellTag = patternTagCounter.ToString();
                             intSellTagB = intSellTag + "B";
                             intSellTagA = intSellTag + "A";
                             string textmode = "c[TS1]";
@@ -228,9 +228,9 @@ namespace NinjaTrader.Indicator
                         }
                         if (!hideMajorLines && drawingEnabled)
                         {
-                            maxVolume++;
-                            majorSellRemoveIds[pivotIndex] = maxVolume;
-                            mjrSellTag = maxVolume.ToString();
+                            patternTagCounter++;
+                            majorSellRemoveIds[pivotIndex] = patternTagCounter;
+                            mjrSellTag = patternTagCounter.ToString();
                             mjrSellTagB = mjrSellTag + "B";
                             mjrSellTagA = mjrSellTag + "A";
                             mjrSellTagAA = mjrSellTag + "AA";
@@ -263,9 +263,9 @@ namespace NinjaTrader.Indicator
                                 storedId = pivotIndex;
                                 idList[storedId] = idList[storedId] * -1;
                             }
-                            maxVolume++;
-                            majorSellTextIds[pivotIndex] = maxVolume;
-                            mjrSellTag = maxVolume.ToString();
+                            patternTagCounter++;
+                            majorSellTextIds[pivotIndex] = patternTagCounter;
+                            mjrSellTag = patternTagCounter.ToString();
                             mjrSellTagB = mjrSellTag + "B";
                             mjrSellTagA = mjrSellTag + "A";
 
@@ -352,9 +352,9 @@ namespace NinjaTrader.Indicator
                         }
                         if (!hideIntermediateLines && drawingEnabled)
                         {
-                            maxVolume++;
-                            buyRemoveIds[pivotIndex] = maxVolume;
-                            intBuyTag = maxVolume.ToString();
+                            patternTagCounter++;
+                            buyRemoveIds[pivotIndex] = patternTagCounter;
+                            intBuyTag = patternTagCounter.ToString();
                             intBuyTagB = intBuyTag + "B";
                             intBuyTagA = intBuyTag + "A";
                             intBuyTagAA = intBuyTag + "AA";
@@ -386,9 +386,9 @@ namespace NinjaTrader.Indicator
                                 storedId = pivotIndex;
                                 idList[storedId] = idList[storedId] * -1;
                             }
-                            maxVolume++;
-                            buyTextIds[pivotIndex] = maxVolume;
-                            intBuyTag = maxVolume.ToString();
+                            patternTagCounter++;
+                            buyTextIds[pivotIndex] = patternTagCounter;
+                            intBuyTag = patternTagCounter.ToString();
                             intBuyTagB = intBuyTag + "B";
                             intBuyTagA = intBuyTag + "A";
                             string textmode = "c[TS1]";
@@ -458,9 +458,9 @@ namespace NinjaTrader.Indicator
                         }
                         if (!hideMajorLines && drawingEnabled)
                         {
-                            maxVolume++;
-                            majorBuyRemoveIds[pivotIndex] = maxVolume;
-                            mjrBuyTag = maxVolume.ToString();
+                            patternTagCounter++;
+                            majorBuyRemoveIds[pivotIndex] = patternTagCounter;
+                            mjrBuyTag = patternTagCounter.ToString();
                             mjrBuyTagB = mjrBuyTag + "B";
                             mjrBuyTagA = mjrBuyTag + "A";
                             mjrBuyTagAA = mjrBuyTag + "AA";
@@ -491,9 +491,9 @@ namespace NinjaTrader.Indicator
                                 storedId = pivotIndex;
                                 idList[storedId] = idList[storedId] * -1;
                             }
-                            maxVolume++;
-                            majorBuyTextIds[pivotIndex] = maxVolume;
-                            mjrBuyTag = maxVolume.ToString();
+                            patternTagCounter++;
+                            majorBuyTextIds[pivotIndex] = patternTagCounter;
+                            mjrBuyTag = patternTagCounter.ToString();
                             mjrBuyTagB = mjrBuyTag + "B";
                             mjrBuyTagA = mjrBuyTag + "A";
                             string textmode = "";

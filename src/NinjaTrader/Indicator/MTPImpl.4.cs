@@ -125,14 +125,14 @@ namespace NinjaTrader.Indicator
 				}
 				 if(!hideIntSwingLines && showCalculations)
 				 {
-					// maxVolume works as a running counter for tags. Each drawing set takes a
+					// patternTagCounter works as a running counter for tags. Each drawing set takes a
 					// fresh number, and the "B", "A" and "AA" suffixes make the tags of one set
 					// distinct. Numbers are never reused here, so an old set can only be cleared
 					// through the id stored in its slot.
-					maxVolume++;
-					sellRemoveIds[swingIdx] = maxVolume;
+					patternTagCounter++;
+					sellRemoveIds[swingIdx] = patternTagCounter;
 
-					string sid = maxVolume.ToString();
+					string sid = patternTagCounter.ToString();
 				    string tagB = sid + "B";
 			        string tagA= sid + "A";
 					string tagAA= sid + "AA";
@@ -185,10 +185,10 @@ namespace NinjaTrader.Indicator
 			    				
 			    // Create retrace letter bars
 			    						
-			    maxVolume++;
+			    patternTagCounter++;
 			    
-			    sellTextIds[swingIdx] = maxVolume;
-				string sid = maxVolume.ToString();
+			    sellTextIds[swingIdx] = patternTagCounter;
+				string sid = patternTagCounter.ToString();
 				string tagB = sid + "B";
 			    string tagA= sid + "A";
 						    
@@ -271,10 +271,10 @@ namespace NinjaTrader.Indicator
 				}
 				 if(!hideMjrSwingLines && showCalculations)
 				 {
-					maxVolume++;
-					majorSellRemoveIds[swingIdx] = maxVolume;
+					patternTagCounter++;
+					majorSellRemoveIds[swingIdx] = patternTagCounter;
 
-					string sid = maxVolume.ToString();
+					string sid = patternTagCounter.ToString();
 				    string tagB = sid + "B";
 			        string tagA= sid + "A";
 					string tagAA= sid + "AA";
@@ -323,10 +323,10 @@ namespace NinjaTrader.Indicator
 
 				// Create retrace letter bars
 			    						
-			    maxVolume++;
+			    patternTagCounter++;
 			    
-			    majorSellTextIds[swingIdx] = maxVolume;
-				string sid = maxVolume.ToString();
+			    majorSellTextIds[swingIdx] = patternTagCounter;
+				string sid = patternTagCounter.ToString();
 				string tagB = sid + "B";
 			    string tagA = sid + "A";
 				
@@ -435,10 +435,10 @@ namespace NinjaTrader.Indicator
 				}
 				 if(!hideIntSwingLines && showCalculations)
 				 {
-					maxVolume++;
-					buyRemoveIds[swingIdx] = maxVolume;
+					patternTagCounter++;
+					buyRemoveIds[swingIdx] = patternTagCounter;
 
-					string sid = maxVolume.ToString();
+					string sid = patternTagCounter.ToString();
 				    string tagB = sid + "B";
 			        string tagA= sid + "A";
 					string tagAA= sid + "AA";
@@ -484,10 +484,10 @@ namespace NinjaTrader.Indicator
 
 				// Create retrace letter bars
 			    						
-			    maxVolume++;
+			    patternTagCounter++;
 			    
-			    buyTextIds[swingIdx] = maxVolume;
-				string sid = maxVolume.ToString();
+			    buyTextIds[swingIdx] = patternTagCounter;
+				string sid = patternTagCounter.ToString();
 				string tagB = sid + "B";
 			    string tagA = sid + "A";
 				
@@ -566,10 +566,10 @@ namespace NinjaTrader.Indicator
 				}
 				 if(!hideMjrSwingLines && showCalculations)
 				 {
-					maxVolume++;
-					majorBuyRemoveIds[swingIdx] = maxVolume;
+					patternTagCounter++;
+					majorBuyRemoveIds[swingIdx] = patternTagCounter;
 
-					string sid = maxVolume.ToString();
+					string sid = patternTagCounter.ToString();
 				    string tagB = sid + "B";
 			        string tagA= sid + "A";
 					string tagAA= sid + "AA";
@@ -617,10 +617,10 @@ namespace NinjaTrader.Indicator
 				
 			    // Create retrace letter bars
 			    						
-			    maxVolume++;
+			    patternTagCounter++;
 			    
-			    majorBuyTextIds[swingIdx] = maxVolume;
-				string sid = maxVolume.ToString();
+			    majorBuyTextIds[swingIdx] = patternTagCounter;
+				string sid = patternTagCounter.ToString();
 				string tagB = sid + "B";
 			    string tagA = sid + "A";
 				

@@ -397,10 +397,10 @@ namespace NinjaTrader.Indicator
         }
         private void DrawHighMarker(string a, int b, SetupStatus e)
         {
-            // fullLimit is a counter that only goes up. It gives each marker a unique id, which is
+            // markerCounter is a counter that only goes up. It gives each marker a unique id, which is
             // also used as its drawing tag, so later clears can find "id", "idB" and "idA".
-            fullLimit++;
-            barIndexSeries[0] = fullLimit;
+            markerCounter++;
+            barIndexSeries[0] = markerCounter;
             labelSeries[0] = a;
             int num;
             // b is measured back from the current high pivot. If the latest alt low is not older
@@ -451,8 +451,8 @@ namespace NinjaTrader.Indicator
 
         private void DrawLowMarker(string a, int b, SetupStatus e)
         {
-            fullLimit++;
-            lowBarIndexSeries[0] = fullLimit;
+            markerCounter++;
+            lowBarIndexSeries[0] = markerCounter;
             pivotLabelSeries[0] = a;
             int num;
             // This mirrors DrawHighMarker: it takes the alt high at or after this low pivot, and

@@ -66,8 +66,8 @@ namespace NinjaTrader.Indicator
 		private double rangeHigh;
 
 		// Drawing ids; each counter starts in its own range so lines, zones and texts never share a tag.
-		private int mjrLineCounter = 0, intLineCounter = 1000000, mnrLineCounter = 2000000, maxVolume = 3000000;
-		private int volumeLimit = 4000000, fullLimit = 5000000, alertCounter = 6000000;
+		private int mjrLineCounter = 0, intLineCounter = 1000000, mnrLineCounter = 2000000, patternTagCounter = 3000000;
+		private int volumeLimit = 4000000, markerCounter = 5000000, alertCounter = 6000000;
 		private int rectangleCount;
 		private int maxPivotBars = 1;
 		private bool suppressDrawing;

@@ -118,12 +118,12 @@ namespace NinjaTrader.Indicator {
                     sellRemoveIds[index] = 0;
                 }
                 if(!hideIntermediateLines && showPatterns) {
-                    // maxVolume serves as a running tag counter, and each drawing group takes a
+                    // patternTagCounter serves as a running tag counter, and each drawing group takes a
                     // fresh number. The suffixes "B", "A" and "AA" make the four leg tags unique
                     // within the group.
-                    maxVolume++;
-                    sellRemoveIds[index] = maxVolume;
-                    tag1 = maxVolume.ToString();
+                    patternTagCounter++;
+                    sellRemoveIds[index] = patternTagCounter;
+                    tag1 = patternTagCounter.ToString();
                     tag1B = tag1 + "B";
                     tag1A = tag1 + "A";
                     tag1AA = tag1 + "AA";
@@ -157,9 +157,9 @@ namespace NinjaTrader.Indicator {
                         existingId = index;
                         sellAlertIds[index] = idList[existingId] * -1;
                     }
-                    maxVolume++;
-                    sellTextIds[index] = maxVolume;
-                    tag1 = maxVolume.ToString();
+                    patternTagCounter++;
+                    sellTextIds[index] = patternTagCounter;
+                    tag1 = patternTagCounter.ToString();
                     tag1B = tag1 + "B";
                     tag1A = tag1 + "A";
                     DrawText(barIndex, altPriceD, "c[TS2]", System.Drawing.Color.Blue, null, 49, "Arial", drawTag, tag1);
@@ -225,9 +225,9 @@ namespace NinjaTrader.Indicator {
                     majorSellRemoveIds[index] = 0;
                 }
                 if(!hideMajorLines && showPatterns) {
-                    maxVolume++;
-                    majorSellRemoveIds[index] = maxVolume;
-                    tag2 = maxVolume.ToString();
+                    patternTagCounter++;
+                    majorSellRemoveIds[index] = patternTagCounter;
+                    tag2 = patternTagCounter.ToString();
                     tag2B = tag2 + "B";
                     tag2A = tag2 + "A";
                     tag2AA = tag2 + "AA";
@@ -256,9 +256,9 @@ namespace NinjaTrader.Indicator {
                         existingId = index;
                         majorSellAlertIds[index] = idList[existingId] * -1;
                     }
-                    maxVolume++;
-                    majorSellTextIds[index] = maxVolume;
-                    tag2 = maxVolume.ToString();
+                    patternTagCounter++;
+                    majorSellTextIds[index] = patternTagCounter;
+                    tag2 = patternTagCounter.ToString();
                     tag2B = tag2 + "B";
                     tag2A = tag2 + "A";
                     DrawText(barIndex, altPriceD, "c[TS2]", System.Drawing.Color.Blue, null, 49, "Arial Black", drawTag, tag2);
@@ -334,9 +334,9 @@ namespace NinjaTrader.Indicator {
                     buyRemoveIds[index] = 0;
                 }
                 if(!hideIntermediateLines && showPatterns) {
-                    maxVolume++;
-                    buyRemoveIds[index] = maxVolume;
-                    tag3 = maxVolume.ToString();
+                    patternTagCounter++;
+                    buyRemoveIds[index] = patternTagCounter;
+                    tag3 = patternTagCounter.ToString();
                     tag3B = tag3 + "B";
                     tag3A = tag3 + "A";
                     tag3AA = tag3 + "AA";
@@ -363,9 +363,9 @@ namespace NinjaTrader.Indicator {
                         existingId = index;
                         alertIds[index] = idList[existingId] * -1;
                     }
-                    maxVolume++;
-                    buyTextIds[index] = maxVolume;
-                    tag3 = maxVolume.ToString();
+                    patternTagCounter++;
+                    buyTextIds[index] = patternTagCounter;
+                    tag3 = patternTagCounter.ToString();
                     tag3B = tag3 + "B";
                     tag3A = tag3 + "A";
                     DrawText(barIndex, altPriceD, "c[TS2]", System.Drawing.Color.Red, null, 81, "Arial", drawTag, tag3);
@@ -428,9 +428,9 @@ namespace NinjaTrader.Indicator {
                     majorBuyRemoveIds[index] = 0;
                 }
                 if(!hideMajorLines && showPatterns) {
-                    maxVolume++;
-                    majorBuyRemoveIds[index] = maxVolume;
-                    tag4 = maxVolume.ToString();
+                    patternTagCounter++;
+                    majorBuyRemoveIds[index] = patternTagCounter;
+                    tag4 = patternTagCounter.ToString();
                     tag4B = tag4 + "B";
                     tag4A = tag4 + "A";
                     tag4AA = tag4 + "AA";
@@ -459,9 +459,9 @@ namespace NinjaTrader.Indicator {
                         existingId = index;
                         barIndexSeries[index] = idList[existingId] * -1;
                     }
-                    maxVolume++;
-                    majorBuyTextIds[index] = maxVolume;
-                    tag4 = maxVolume.ToString();
+                    patternTagCounter++;
+                    majorBuyTextIds[index] = patternTagCounter;
+                    tag4 = patternTagCounter.ToString();
                     tag4B = tag4 + "B";
                     tag4A = tag4 + "A";
                     DrawText(barIndex, altPriceD, "c[TS2]", System.Drawing.Color.Red, null, 81, "Arial Black", drawTag, tag4);
