@@ -50,7 +50,7 @@ namespace NinjaTrader.Indicator
 
                     // The bar distance is taken before rolling, because rolling shifts element 0
                     // away.
-                    mjrBars = currentBar - barSeries[0];
+                    mjrBars = currentBar - highBars[0];
                     // A higher high rolls twice and a lower high rolls once. The two outcomes
                     // reach the same call pair with opposite meaning in the down branch, so keep
                     // each roll count paired with its call.
@@ -61,7 +61,7 @@ namespace NinjaTrader.Indicator
                 else if (highPrices[0] < highPrices[1] && bullTrigger <= lowPrices[0] && currentBar - lowBars[0] - 2 < alertDelay)
                 {
 
-                    mjrBars = currentBar - barSeries[0];
+                    mjrBars = currentBar - highBars[0];
                     RollBarArrays();
                     ExitPartial("Mjr", mjrBars);
                 }
@@ -70,8 +70,8 @@ namespace NinjaTrader.Indicator
             {
 
                 // Mirror of the up case: the prior bar's high (bearTrigger) must not exceed the
-                // last swing high, and the age is measured from barSeries[0].
-                if (lowPrices[0] <= lowPrices[1] && bearTrigger >= highPrices[0] && currentBar - barSeries[0] - 2 < alertDelay)
+                // last swing high, and the age is measured from highBars[0].
+                if (lowPrices[0] <= lowPrices[1] && bearTrigger >= highPrices[0] && currentBar - highBars[0] - 2 < alertDelay)
                 {
 
                     mjrBars = currentBar - lowBars[0];
@@ -79,7 +79,7 @@ namespace NinjaTrader.Indicator
                     RollBarArrays();
                     ExitPartial("Mjr", mjrBars);
                 }
-                else if (lowPrices[0] > lowPrices[1] && bearTrigger >= highPrices[0] && currentBar - barSeries[0] - 2 < alertDelay)
+                else if (lowPrices[0] > lowPrices[1] && bearTrigger >= highPrices[0] && currentBar - highBars[0] - 2 < alertDelay)
                 {
 
                     mjrBars = currentBar - lowBars[0];
@@ -188,7 +188,7 @@ namespace NinjaTrader.Indicator
 
             // These checks run after all rolls, so they see swing element 0 as it stands once this
             // bar's swings are counted.
-            mjrEntry = EvaluateEntry("Mjr", previousPivotDirection, alertDelay, barSeries[0], highPrices[0], lowBars[0], lowPrices[0]);
+            mjrEntry = EvaluateEntry("Mjr", previousPivotDirection, alertDelay, highBars[0], highPrices[0], lowBars[0], lowPrices[0]);
 
             intEntry = EvaluateEntry("Int", altDirection, alertRepeat, altHighBars[0], altHighPrices[0], altLowBars[0], altLowPrices[0]);
 

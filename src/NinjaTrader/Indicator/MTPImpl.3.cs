@@ -172,11 +172,11 @@ namespace NinjaTrader.Indicator
                     pivotPrice = lowPrices[pivotIndex];
                     pivotBar = lowBars[pivotIndex];
                     swingPrice = highPrices[pivotIndex + offset];
-                    mid1618 = barSeries[pivotIndex + offset];
+                    mid1618 = highBars[pivotIndex + offset];
                     priorPivotPrice = lowPrices[pivotIndex + 1];
                     priorPivotBar = lowBars[pivotIndex + 1];
                     priorSwingPrice = highPrices[pivotIndex + offset + 1];
-                    mid1618 = barSeries[pivotIndex + offset + 1];
+                    mid1618 = highBars[pivotIndex + offset + 1];
                     ext100 = lowPrices[pivotIndex + 2];
                     ext100 = lowBars[pivotIndex + 2];
                     if (double.IsNaN(pivotPrice) || double.IsNaN(swingPrice) || double.IsNaN(priorPivotPrice) || double.IsNaN(priorSwingPrice))
@@ -404,15 +404,15 @@ namespace NinjaTrader.Indicator
                     offset = 0;
                     if (previousPivotDirection == -1) { offset = 1; }
                     pivotPrice = highPrices[pivotIndex];
-                    pivotBar = barSeries[pivotIndex];
+                    pivotBar = highBars[pivotIndex];
                     swingPrice = lowPrices[pivotIndex + offset];
                     mid1618 = lowBars[pivotIndex + offset];
                     priorPivotPrice = highPrices[pivotIndex + 1];
-                    priorPivotBar = barSeries[pivotIndex + 1];
+                    priorPivotBar = highBars[pivotIndex + 1];
                     priorSwingPrice = lowPrices[pivotIndex + offset + 1];
                     mid1618 = lowBars[pivotIndex + offset + 1];
                     ext100 = highPrices[pivotIndex + 2];
-                    ext100 = barSeries[pivotIndex + 2];
+                    ext100 = highBars[pivotIndex + 2];
                     if (double.IsNaN(pivotPrice) || double.IsNaN(swingPrice) || double.IsNaN(priorPivotPrice) || double.IsNaN(priorSwingPrice))
                     {   //invalid data..gtfo
                         return false;

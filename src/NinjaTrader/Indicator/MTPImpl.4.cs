@@ -235,15 +235,15 @@ namespace NinjaTrader.Indicator
 				swingIdx0 = lowBars[swingIdx];
 				
 				swingPrice1 = highPrices[swingIdx + idx1offsetm];
-				// For major pivots, the bar indices of the highs come from barSeries, while the
+				// For major pivots, the bar indices of the highs come from highBars, while the
 				// bar indices of the lows come from lowBars.
-				swingIdx1 = barSeries[swingIdx + idx1offsetm];
+				swingIdx1 = highBars[swingIdx + idx1offsetm];
 				
 				swingPrice1_b = lowPrices[swingIdx + 1];
 				swingIdx1_b = lowBars[swingIdx + 1];
 				
 				swingPrice2 = highPrices[swingIdx + idx1offsetm + 1];
-				swingIdx2 = barSeries[swingIdx + idx1offsetm + 1 ];
+				swingIdx2 = highBars[swingIdx + idx1offsetm + 1 ];
 				
 				swingPrice0_b = lowPrices[swingIdx + 2];
 				swingIdx0_b = lowBars[swingIdx + 2];
@@ -527,13 +527,13 @@ namespace NinjaTrader.Indicator
 					    idx1offset = 1;
 					}
 				swingPrice0 = highPrices[swingIdx];
-				swingIdx0 = barSeries[swingIdx];
+				swingIdx0 = highBars[swingIdx];
 				
 				swingPrice1 = lowPrices[swingIdx + idx1offset];
 				swingIdx1 = lowBars[swingIdx + idx1offset];
 				
 				swingPrice1_b = highPrices[swingIdx + 1];
-				swingIdx1_b = barSeries[swingIdx + 1];
+				swingIdx1_b = highBars[swingIdx + 1];
 
 				
 				swingPrice2 = lowPrices[swingIdx + idx1offset + 1];
@@ -541,7 +541,7 @@ namespace NinjaTrader.Indicator
 				
 				
 				swingPrice0_b = highPrices[swingIdx + 2];
-				swingIdx0_b = barSeries[swingIdx + 2];
+				swingIdx0_b = highBars[swingIdx + 2];
 			
 				if(double.IsNaN(swingPrice0) || double.IsNaN(swingPrice1) || double.IsNaN(swingPrice1_b) || double.IsNaN(swingPrice2))
 				    return false;

@@ -159,13 +159,13 @@ namespace NinjaTrader.Indicator
                         pointA = lowPrices[index];
                         barA = lowBars[index];
                         pointB = highPrices[index + trenMajorBuffer];
-                        // Major highs take their bar numbers from barSeries, while major lows use
+                        // Major highs take their bar numbers from highBars, while major lows use
                         // lowBars.
-                        barB = barSeries[index + trenMajorBuffer];
+                        barB = highBars[index + trenMajorBuffer];
                         pointC = lowPrices[index + 1];
                         barC = lowBars[index + 1];
                         pointD = highPrices[index + trenMajorBuffer + 1];
-                        barD = barSeries[index + trenMajorBuffer + 1];
+                        barD = highBars[index + trenMajorBuffer + 1];
                         pointE = lowPrices[index + 2];
                         barE = lowBars[index + 2];
                         if (double.IsNaN(pointA) || double.IsNaN(pointB) || double.IsNaN(pointC) || double.IsNaN(pointD))
@@ -355,15 +355,15 @@ namespace NinjaTrader.Indicator
                             trenMajorBuffer = 1;
                         }
                         pointA = highPrices[index];
-                        barA = barSeries[index];
+                        barA = highBars[index];
                         pointB = lowPrices[index + trenMajorBuffer];
                         barB = lowBars[index + trenMajorBuffer];
                         pointC = highPrices[index + 1];
-                        barC = barSeries[index + 1];
+                        barC = highBars[index + 1];
                         pointD = lowPrices[index + trenMajorBuffer + 1];
                         barD = lowBars[index + trenMajorBuffer + 1];
                         pointE = highPrices[index + 2];
-                        barE = barSeries[index + 2];
+                        barE = highBars[index + 2];
                         if (double.IsNaN(pointA) || double.IsNaN(pointB) || double.IsNaN(pointC) || double.IsNaN(pointD))
                         {
                             return false;
@@ -814,20 +814,20 @@ namespace NinjaTrader.Indicator
 
         /// <summary>
         /// Returns the first stored swing bar, scanning from index 0, that is less than currentBar
-        /// + bar. Direction 1 reads barSeries and any other direction reads lowBars. Returns -1
+        /// + bar. Direction 1 reads highBars and any other direction reads lowBars. Returns -1
         /// when no entry qualifies.
         /// </summary>
         private int FindPriorSwingBar(int direction, int bar)
         {
-            // The loop is bounded by barSeries.Count even when reading lowBars, so the two arrays
+            // The loop is bounded by highBars.Count even when reading lowBars, so the two arrays
             // must be at least as long as each other for this scan.
-            for (int i = 0; i < barSeries.Count; i++)
+            for (int i = 0; i < highBars.Count; i++)
             {
                 if (direction == 1)
                 {
-                    if (currentBar + bar > barSeries[i])
+                    if (currentBar + bar > highBars[i])
                     {
-                        return barSeries[i];
+                        return highBars[i];
                     }
                 }
                 else

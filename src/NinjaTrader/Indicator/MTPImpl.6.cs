@@ -39,7 +39,7 @@ namespace NinjaTrader.Indicator
 					pivotPrice = lowPrices[index];
 					pivotBar = lowBars[index];
 					opposingPrice = highPrices[index + shift];
-					opposingBar = barSeries[index + shift];
+					opposingBar = highBars[index + shift];
 					nextPivotPrice = lowPrices[index + 1];
 					nextPivotBar = lowBars[index + 1];
 					nextOpposingPrice = highPrices[index + shift + 1];
@@ -67,11 +67,11 @@ namespace NinjaTrader.Indicator
 					if (previousPivotDirection == -1)
 						shift = 1;
 					pivotPrice = highPrices[index];
-					pivotBar = barSeries[index];
+					pivotBar = highBars[index];
 					opposingPrice = lowPrices[index + shift];
 					opposingBar = lowBars[index + shift];
 					nextPivotPrice = highPrices[index + 1];
-					nextPivotBar = barSeries[index + 1];
+					nextPivotBar = highBars[index + 1];
 					nextOpposingPrice = lowPrices[index + shift + 1];
 					if (double.IsNaN(pivotPrice) || double.IsNaN(opposingPrice) || double.IsNaN(nextPivotPrice) || double.IsNaN(nextOpposingPrice))
 						return false;
@@ -306,13 +306,13 @@ namespace NinjaTrader.Indicator
 			if (showMjrTrend)
 			{
 				if (previousPivotDirection == 1 && !double.IsNaN(lowPrices[0]))
-					DrawLineIfVisible(-(barSeries[0] - lowBars[0]) - offset,
+					DrawLineIfVisible(-(highBars[0] - lowBars[0]) - offset,
 						lowPrices[0], -offset, highPrices[0], 100, 2
 						, Color.Black
 						, mjrLineCounter.ToString())
 						;
 				else if (previousPivotDirection == -1 && !double.IsNaN(highPrices[0]))
-					DrawLineIfVisible(-(lowBars[0] - barSeries[0]) - offset,
+					DrawLineIfVisible(-(lowBars[0] - highBars[0]) - offset,
 						highPrices[0], -offset, lowPrices[0], 100, 2
 						, Color.Black
 						, mjrLineCounter.ToString())
@@ -418,7 +418,7 @@ namespace NinjaTrader.Indicator
 			}
 			else if (side == -1)
 			{
-				if (level == "Int" && previousPivotDirection == -1 && barSeries[0] > altHighBars[0])
+				if (level == "Int" && previousPivotDirection == -1 && highBars[0] > altHighBars[0])
 				{
 					CloseOrder(level, 1);
 					DispatchSignal(level, 1);

@@ -146,11 +146,11 @@ namespace NinjaTrader.Indicator
 								ts.PointD = lowPrices[0];
 								ts.PointE = highPrices[0];
 								ts.BeforeAbar = lowBars[2];
-								ts.Abar = barSeries[2];
+								ts.Abar = highBars[2];
 								ts.Bbar = lowBars[1];
-								ts.Cbar = barSeries[1];
+								ts.Cbar = highBars[1];
 								ts.Dbar = lowBars[0];
-								ts.Ebar = barSeries[0];
+								ts.Ebar = highBars[0];
 								// Cleared so ValidateSetup2 skips the larger-swing alignment check
 								// at the main level.
 								ts.isActive = false;
@@ -165,11 +165,11 @@ namespace NinjaTrader.Indicator
 								ts.PointC = lowPrices[1];
 								ts.PointD = highPrices[0];
 								ts.PointE = lowPrices[0];
-								ts.BeforeAbar = barSeries[2];
+								ts.BeforeAbar = highBars[2];
 								ts.Abar = lowBars[2];
-								ts.Bbar = barSeries[1];
+								ts.Bbar = highBars[1];
 								ts.Cbar = lowBars[1];
-								ts.Dbar = barSeries[0];
+								ts.Dbar = highBars[0];
 								ts.Ebar = lowBars[0];
 								ts.isActive = false;
 								return ValidateSetup2(ts);
@@ -189,11 +189,11 @@ namespace NinjaTrader.Indicator
 								ts.PointD = lowPrices[0];
 								ts.PointE = highPrices[0];
 								ts.BeforeAbar = lowBars[2];
-								ts.Abar = barSeries[2];
+								ts.Abar = highBars[2];
 								ts.Bbar = lowBars[1];
-								ts.Cbar = barSeries[1];
+								ts.Cbar = highBars[1];
 								ts.Dbar = lowBars[0];
-								ts.Ebar = barSeries[0];
+								ts.Ebar = highBars[0];
 								// This path never sets isActive, so ValidatePatternThree receives
 								// the field's default value.
 								return ValidatePatternThree(ts);
@@ -207,11 +207,11 @@ namespace NinjaTrader.Indicator
 								ts.PointC = lowPrices[1];
 								ts.PointD = highPrices[0];
 								ts.PointE = lowPrices[0];
-								ts.BeforeAbar = barSeries[2];
+								ts.BeforeAbar = highBars[2];
 								ts.Abar = lowBars[2];
-								ts.Bbar = barSeries[1];
+								ts.Bbar = highBars[1];
 								ts.Cbar = lowBars[1];
-								ts.Dbar = barSeries[0];
+								ts.Dbar = highBars[0];
 								ts.Ebar = lowBars[0];
 								return ValidatePatternThree(ts);
 							}
@@ -230,11 +230,11 @@ namespace NinjaTrader.Indicator
 								ts.PointD = lowPrices[0];
 								ts.PointE = highPrices[0];
 								ts.BeforeAbar = lowBars[2];
-								ts.Abar = barSeries[2];
+								ts.Abar = highBars[2];
 								ts.Bbar = lowBars[1];
-								ts.Cbar = barSeries[1];
+								ts.Cbar = highBars[1];
 								ts.Dbar = lowBars[0];
-								ts.Ebar = barSeries[0];
+								ts.Ebar = highBars[0];
 								ts.isActive = false;
 								return ValidateMomentum(ts);
 							} else if (previousPivotDirection == -1) {
@@ -247,11 +247,11 @@ namespace NinjaTrader.Indicator
 								ts.PointC = lowPrices[1];
 								ts.PointD = highPrices[0];
 								ts.PointE = lowPrices[0];
-								ts.BeforeAbar = barSeries[2];
+								ts.BeforeAbar = highBars[2];
 								ts.Abar = lowBars[2];
-								ts.Bbar = barSeries[1];
+								ts.Bbar = highBars[1];
 								ts.Cbar = lowBars[1];
-								ts.Dbar = barSeries[0];
+								ts.Dbar = highBars[0];
 								ts.Ebar = lowBars[0];
 								ts.isActive = false;
 								return ValidateMomentum(ts);
@@ -284,9 +284,9 @@ namespace NinjaTrader.Indicator
 								// The main swing's newest high acts as major C, its newest low as
 								// major B, and the previous high as major A. ValidateSetup2 then
 								// needs major C on the alt E bar and major B on the alt B bar.
-								ts.mjrC = new BPoint(barSeries[0], highPrices[0]);
+								ts.mjrC = new BPoint(highBars[0], highPrices[0]);
 								ts.mjrB = new BPoint(lowBars[0], lowPrices[0]);
-								ts.mjrA = new BPoint(barSeries[1], highPrices[1]);
+								ts.mjrA = new BPoint(highBars[1], highPrices[1]);
 								return ValidateSetup2(ts);
 							} else if (altDirection == -1) {
 								if (double.IsNaN(altLowPrices[2])) { return SetupStatus.Invalid; }
@@ -308,7 +308,7 @@ namespace NinjaTrader.Indicator
 								// Mirror mapping for a setup ending on a low: major C and A are
 								// main-level lows, and major B is the newest main high.
 								ts.mjrC = new BPoint(lowBars[0], lowPrices[0]);
-								ts.mjrB = new BPoint(barSeries[0], highPrices[0]);
+								ts.mjrB = new BPoint(highBars[0], highPrices[0]);
 								ts.mjrA = new BPoint(lowBars[1], lowPrices[1]);
 								return ValidateSetup2(ts);
 							}
@@ -412,19 +412,19 @@ namespace NinjaTrader.Indicator
 								ts.PointD = lowPrices[0];
 								ts.PointE = highPrices[0];
 								ts.BeforeAbar = lowBars[2];
-								ts.Abar = barSeries[2];
+								ts.Abar = highBars[2];
 								ts.Bbar = lowBars[1];
-								ts.Cbar = barSeries[1];
+								ts.Cbar = highBars[1];
 								ts.Dbar = lowBars[0];
-								ts.Ebar = barSeries[0];
+								ts.Ebar = highBars[0];
 								bool alreadyExist = false;
 								int j=0;
 								// Searches up to 10 alt highs for the main E bar, stopping once
 								// the alt bars fall older than it. Reading 2 + j needs the alt
 								// arrays to hold at least 12 entries.
 								for (j = 0; j < 10; j++) {
-									if (altHighBars[j] < barSeries[0]) { break; }
-									if (altHighBars[j] == barSeries[0]) { alreadyExist = true;  break;}
+									if (altHighBars[j] < highBars[0]) { break; }
+									if (altHighBars[j] == highBars[0]) { alreadyExist = true;  break;}
 								}
 								if (!alreadyExist) { return SetupStatus.Invalid; }
 								if (altDirection == 1) {
@@ -472,11 +472,11 @@ namespace NinjaTrader.Indicator
 								ts.PointC = lowPrices[1];
 								ts.PointD = highPrices[0];
 								ts.PointE = lowPrices[0];
-								ts.BeforeAbar = barSeries[2];
+								ts.BeforeAbar = highBars[2];
 								ts.Abar = lowBars[2];
-								ts.Bbar = barSeries[1];
+								ts.Bbar = highBars[1];
 								ts.Cbar = lowBars[1];
-								ts.Dbar = barSeries[0];
+								ts.Dbar = highBars[0];
 								ts.Ebar = lowBars[0];
 								bool alreadyExist = false;
 								int j=0;
@@ -487,7 +487,7 @@ namespace NinjaTrader.Indicator
 								}
 								if (!alreadyExist) { return SetupStatus.Invalid; }
 								if (altDirection == -1) {
-									if (barSeries[0] != altHighBars[1 + j]) { return SetupStatus.Invalid; }
+									if (highBars[0] != altHighBars[1 + j]) { return SetupStatus.Invalid; }
 									ts.lower_e = altLowPrices[0 + j];
 									ts.lower_c = altLowPrices[1 + j];
 									ts.lower_a = altLowPrices[2 + j];
@@ -499,7 +499,7 @@ namespace NinjaTrader.Indicator
 									ts.lower_dbar = altHighBars[0 + j];
 									ts.lower_bbar = altHighBars[1 + j];
 								} else if (altDirection == 1) {
-									if (barSeries[0] != altHighBars[2 + j]) { return SetupStatus.Invalid; }
+									if (highBars[0] != altHighBars[2 + j]) { return SetupStatus.Invalid; }
 									ts.lower_e = altLowPrices[0 + j];
 									ts.lower_c = altLowPrices[1 + j];
 									ts.lower_a = altLowPrices[2 + j];

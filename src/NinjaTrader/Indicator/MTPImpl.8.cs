@@ -214,8 +214,8 @@ namespace NinjaTrader.Indicator
             // shifted together so that index i refers to the same pivot in all of them.
             highPrices.Pop();
             highPrices.Unshift(host.GetHigh(-a));
-            barSeries.Pop();
-            barSeries.Unshift(currentBar - a);
+            highBars.Pop();
+            highBars.Unshift(currentBar - a);
             barIndexSeries.Pop();
             barIndexSeries.Unshift(0);
             labelSeries.Pop();
@@ -251,7 +251,7 @@ namespace NinjaTrader.Indicator
         private void SetHighBar(int a)
         {
             highPrices[0] = host.GetHigh(-a);
-            barSeries[0] = currentBar - a;
+            highBars[0] = currentBar - a;
             FlushPendingLabels();
         }
         private void ShiftLowSide(int a)
@@ -405,14 +405,14 @@ namespace NinjaTrader.Indicator
             int num;
             // b is measured back from the current high pivot. If the latest alt low is not older
             // than that pivot, the previous alt low is used for point b. For example, with b = 1,
-            // barSeries[0] = 100 and altLowBars[1] = 95, b is placed at offset 6.
-            if (barSeries[0] <= altLowBars[0])
+            // highBars[0] = 100 and altLowBars[1] = 95, b is placed at offset 6.
+            if (highBars[0] <= altLowBars[0])
             {
-                num = b + (barSeries[0] - altLowBars[1]);
+                num = b + (highBars[0] - altLowBars[1]);
             }
             else
             {
-                num = b + (barSeries[0] - altLowBars[0]);
+                num = b + (highBars[0] - altLowBars[0]);
             }
             if (showLabels2 && a != "DP")
             {
@@ -425,8 +425,8 @@ namespace NinjaTrader.Indicator
                 if (a.IndexOf("3") != -1 || a.IndexOf("4") != -1)
                 {
                     var num3 = b;
-                    var num4 = b + (barSeries[0] - lowBars[0]);
-                    var num5 = b + (barSeries[0] - barSeries[1]);
+                    var num4 = b + (highBars[0] - lowBars[0]);
+                    var num5 = b + (highBars[0] - highBars[1]);
                     SetSignal(-1, -num3, -num4, host.GetHigh(-num3), "C[" + a + "]", Color.Red,
                         null, 81, "Arial Black", drawTag, text, e);
                     DrawText(-num4, host.GetLow(-num4), "B", Color.Red, null, 49, "Arial Black",
@@ -436,7 +436,7 @@ namespace NinjaTrader.Indicator
                     return;
                 }
                 var num6 = b;
-                var num7 = b + (barSeries[0] - altHighBars[1]);
+                var num7 = b + (highBars[0] - altHighBars[1]);
                 SetSignal(-1, -num6, -num, host.GetHigh(-num6), "c[" + a + "]", Color.Red,
                     null, 81, "Arial Black", drawTag, text, e);
                 DrawText(-num, host.GetLow(-num), "b", Color.Red, null, 49, "Arial Black", drawTag,
@@ -474,7 +474,7 @@ namespace NinjaTrader.Indicator
                 if (a.IndexOf("3") != -1 || a.IndexOf("4") != -1)
                 {
                     var num3 = b;
-                    var num4 = b + (lowBars[0] - barSeries[0]);
+                    var num4 = b + (lowBars[0] - highBars[0]);
                     var num5 = b + (lowBars[0] - lowBars[1]);
                     SetSignal(1, -num3, -num4, host.GetLow(-num3), "C[" + a + "]", Color.Blue,
                         null, 49, "Arial Black", drawTag, text, e);
@@ -561,7 +561,7 @@ namespace NinjaTrader.Indicator
             if (previousPivotDirection == 1)
             {
                 highPrices.Shift();
-                barSeries.Shift();
+                highBars.Shift();
                 barIndexSeries.Shift();
                 labelSeries.Shift();
                 highZone1.Shift();
@@ -576,7 +576,7 @@ namespace NinjaTrader.Indicator
                 highSignalIds.Shift();
                 highLineIds.Shift();
                 highPrices.Push(0d);
-                barSeries.Push(0);
+                highBars.Push(0);
                 barIndexSeries.Push(0);
                 labelSeries.Push("");
                 highZone1.Push(0);
@@ -645,7 +645,7 @@ namespace NinjaTrader.Indicator
         private void ProcessHighBars()
         {
             // The last slot is skipped, so index Count - 1 is never cleared.
-            for (int i = 0; i < barSeries.Count - 1; i++)
+            for (int i = 0; i < highBars.Count - 1; i++)
             {
                 ProcessHighBar(i);
             }
@@ -723,7 +723,7 @@ namespace NinjaTrader.Indicator
                     {
                         var text4 = labelSeries[a].ToString();
                         var text5 = -1 * barIndexSeries[a];
-                        DrawText(-(currentBar - barSeries[a]),
+                        DrawText(-(currentBar - highBars[a]),
                             highPrices[a], text4, Color.Red, null, 81, "Arial Black",
                             drawTag, text5.ToString());
                     }

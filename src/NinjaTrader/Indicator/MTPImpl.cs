@@ -26,7 +26,7 @@ namespace NinjaTrader.Indicator
 
 		// Swing lists, index 0 the newest: Mjr (high/low), Int (alt high/low), Mnr (altHighs/altLows).
 		private JSList<double> highPrices, lowPrices, altHighPrices, altLowPrices, altHighs, altLows;
-		private JSList<int> barSeries, lowBars, altHighBars, altLowBars, altHighBarIndexes, altLowBarIndexes;
+		private JSList<int> highBars, lowBars, altHighBars, altLowBars, altHighBarIndexes, altLowBarIndexes;
 		private JSList<string> labelSeries, pivotLabelSeries, alertLabels, sellAlertLabels;
 
 		// Drawing ids kept in step with the swing lists.
@@ -130,7 +130,7 @@ namespace NinjaTrader.Indicator
 			highPrices = new JSList<double>(double.NaN); lowPrices = new JSList<double>(double.NaN);
 			altHighPrices = new JSList<double>(double.NaN); altLowPrices = new JSList<double>(double.NaN);
 			altHighs = new JSList<double>(double.NaN); altLows = new JSList<double>(double.NaN);
-			barSeries = new JSList<int>(0); lowBars = new JSList<int>(0); altHighBars = new JSList<int>(0);
+			highBars = new JSList<int>(0); lowBars = new JSList<int>(0); altHighBars = new JSList<int>(0);
 			altLowBars = new JSList<int>(0); altHighBarIndexes = new JSList<int>(0); altLowBarIndexes = new JSList<int>(0);
 			labelSeries = new JSList<string>(""); pivotLabelSeries = new JSList<string>("");
 			alertLabels = new JSList<string>(""); sellAlertLabels = new JSList<string>("");
@@ -277,12 +277,12 @@ namespace NinjaTrader.Indicator
 							if (dp_dir == -1)
 							{
 								// The last entry of the list is never examined by this loop.
-								for(int i=0; i < barSeries.Count-1; i++)
+								for(int i=0; i < highBars.Count-1; i++)
 								{
 									// The window is open at both ends. A pivot at absolute bar 500
 									// with labelSize 3 and labelOffset 2 matches absolute bars 498
 									// to 501.
-									if(currentBar + idx > barSeries[i] - labelSize && currentBar + idx < barSeries[i] + labelOffset)
+									if(currentBar + idx > highBars[i] - labelSize && currentBar + idx < highBars[i] + labelOffset)
 									{
 										// The matched pivot is processed before its label is read,
 										// whichever setup the label turns out to be.
@@ -291,9 +291,9 @@ namespace NinjaTrader.Indicator
 										// the click and the pivot.
 										int orgidx = idx;
 										// Moves idx onto the pivot bar itself, which equals
-										// barSeries[i] - currentBar. For example, with currentBar
+										// highBars[i] - currentBar. For example, with currentBar
 										// 500, idx 3 and a pivot at 501, idx becomes 1.
-										idx = idx - (currentBar + idx - barSeries[i]);
+										idx = idx - (currentBar + idx - highBars[i]);
 										
 										// Labels are tested for "1", then "2", "3" and "4", then
 										// an exact "DP". A label containing several digits goes to
@@ -360,12 +360,12 @@ namespace NinjaTrader.Indicator
 						{
 							// Without labels, only an exact bar match counts, so idx is already the
 							// pivot's offset and is passed on unchanged as the original offset too.
-							for(int i=0; i < barSeries.Count-1; i++)
+							for(int i=0; i < highBars.Count-1; i++)
 							{
 
 								// Comparison is by absolute bar number, currentBar plus the
 								// relative click offset.
-								if(currentBar + idx == barSeries[i])
+								if(currentBar + idx == highBars[i])
 								{
 									ProcessHighBar(i);
 									if(SupportSolraRia && labelSeries[i].ToString().IndexOf("1") != -1)
@@ -883,9 +883,9 @@ namespace NinjaTrader.Indicator
                         {
                              // idx is an offset from currentBar. The last entry of each list is
                              // never examined.
-                             for(int i=0; i < barSeries.Count-1; i++)
+                             for(int i=0; i < highBars.Count-1; i++)
                              {
-                                 if(currentBar + idx == barSeries[i])
+                                 if(currentBar + idx == highBars[i])
                                  {
                                         int k = 0;
                                          // k pairs the pivot either with the opposite pivot at the
@@ -901,7 +901,7 @@ namespace NinjaTrader.Indicator
 											// passed negated. For example, currentBar 500 and a
 											// pivot at 490 give xofftmp 10, which is passed as
 											// -10.
-											int xofftmp  =   currentBar - barSeries[i];
+											int xofftmp  =   currentBar - highBars[i];
                                             int mxofftmp =   currentBar - lowBars[i-k];
 
                                             double mpricetmp = lowPrices[i-k];
@@ -934,7 +934,7 @@ namespace NinjaTrader.Indicator
                                         {
 
                                             int xofftmp  =   currentBar - lowBars[i];
-                                            int mxofftmp =   currentBar - barSeries[i-k];
+                                            int mxofftmp =   currentBar - highBars[i-k];
                                             
                                             double mpricetmp = lowPrices[i];
                                             double pricetmp  = highPrices[i-k];

@@ -175,11 +175,11 @@ namespace NinjaTrader.Indicator {
             priceD = lowPrices[index];
             barD = lowBars[index];
             priceC = highPrices[index + offset];
-            _ = barSeries[index + offset];
+            _ = highBars[index + offset];
             priceB = lowPrices[index + 1];
             barB = lowBars[index + 1];
             priceA = highPrices[index + offset + 1];
-            _ = barSeries[index + offset + 1];
+            _ = highBars[index + offset + 1];
             priceX = lowPrices[index + 2];
             _ = lowBars[index + 2];
             if(double.IsNaN(priceD) || double.IsNaN(priceC) || double.IsNaN(priceB) || double.IsNaN(priceA)) {
@@ -379,15 +379,15 @@ namespace NinjaTrader.Indicator {
                 offset = 1;
             }
             priceD = highPrices[index];
-            barD = barSeries[index];
+            barD = highBars[index];
             priceC = lowPrices[index + offset];
             _ = lowBars[index + offset];
             priceB = highPrices[index + 1];
-            barB = barSeries[index + 1];
+            barB = highBars[index + 1];
             priceA = lowPrices[index + offset + 1];
             _ = lowBars[index + offset + 1];
             priceX = highPrices[index + 2];
-            _ = barSeries[index + 2];
+            _ = highBars[index + 2];
             if(double.IsNaN(priceD) || double.IsNaN(priceC) || double.IsNaN(priceB) || double.IsNaN(priceA)) {
                 return false;
             }
