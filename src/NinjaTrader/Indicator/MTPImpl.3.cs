@@ -255,7 +255,7 @@ namespace NinjaTrader.Indicator
                         if (!showLabels2 && drawingEnabled)
                         {
                             // Same negate-to-mark rule as the intermediate alert ids.
-                            if ((majorSellAlertIds[pivotIndex] > 0) && (pivotLabelSeries[pivotIndex].ToString() != ""))
+                            if ((majorSellAlertIds[pivotIndex] > 0) && (lowLabels[pivotIndex].ToString() != ""))
                             {//arrow changed style..force fresh draw
                                 storedId = majorSellAlertIds[pivotIndex];
                                 ClearSignalText(storedId.ToString());
@@ -483,11 +483,11 @@ namespace NinjaTrader.Indicator
                         }
                         if (!showLabels2 && drawingEnabled)
                         {
-                            if ((barIndexSeries[pivotIndex] > 0) && (labelSeries[pivotIndex].ToString() != ""))
+                            if ((highMarkerIds[pivotIndex] > 0) && (highLabels[pivotIndex].ToString() != ""))
                             {//arrow changed style..force fresh draw
-                                storedId = barIndexSeries[pivotIndex];
+                                storedId = highMarkerIds[pivotIndex];
                                 ClearSignalText(storedId.ToString());
-                                idList = barIndexSeries;
+                                idList = highMarkerIds;
                                 storedId = pivotIndex;
                                 idList[storedId] = idList[storedId] * -1;
                             }

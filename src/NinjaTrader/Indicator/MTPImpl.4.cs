@@ -314,7 +314,7 @@ namespace NinjaTrader.Indicator
 				{
 				// The major buy and sell branches test a different label series than the
 				// intermediate branches do. The same negate-to-hide rule applies.
-				if(majorSellAlertIds[swingIdx] > 0 && pivotLabelSeries[swingIdx].ToString() != "")
+				if(majorSellAlertIds[swingIdx] > 0 && lowLabels[swingIdx].ToString() != "")
 				{
 					int id = majorSellAlertIds[swingIdx];
 					ClearSignalText(id.ToString());						
@@ -607,11 +607,11 @@ namespace NinjaTrader.Indicator
 				 
 				 if(!showLabels2 && showCalculations)
 				{
-				if(barIndexSeries[swingIdx] > 0 && labelSeries[swingIdx].ToString() != "")
+				if(highMarkerIds[swingIdx] > 0 && highLabels[swingIdx].ToString() != "")
 				{
-					int id = barIndexSeries[swingIdx];
+					int id = highMarkerIds[swingIdx];
 					ClearSignalText(id.ToString());						
-					barIndexSeries[swingIdx] = barIndexSeries[swingIdx] * -1;
+					highMarkerIds[swingIdx] = highMarkerIds[swingIdx] * -1;
 				}
 
 				

@@ -215,7 +215,7 @@ namespace NinjaTrader.Indicator
                             }
                             if (!showLabels2 && drawingEnabled)
                             {
-                                if (majorSellAlertIds[index] > 0 && pivotLabelSeries[index].ToString() != "")
+                                if (majorSellAlertIds[index] > 0 && lowLabels[index].ToString() != "")
                                 {
                                     fibID = majorSellAlertIds[index];
                                     ClearSignalText(fibID.ToString());
@@ -411,11 +411,11 @@ namespace NinjaTrader.Indicator
                             }
                             if (!showLabels2 && drawingEnabled)
                             {
-                                if (barIndexSeries[index] > 0 && labelSeries[index].ToString() != "")
+                                if (highMarkerIds[index] > 0 && highLabels[index].ToString() != "")
                                 {
-                                    fibID = barIndexSeries[index];
+                                    fibID = highMarkerIds[index];
                                     ClearSignalText(fibID.ToString());
-                                    barIndexSeries[index] = barIndexSeries[index] * -1;
+                                    highMarkerIds[index] = highMarkerIds[index] * -1;
                                 }
                                 volumeLimit++;
                                 majorBuyTextIds[index] = volumeLimit;

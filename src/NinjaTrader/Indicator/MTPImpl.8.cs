@@ -216,10 +216,10 @@ namespace NinjaTrader.Indicator
             highPrices.Unshift(host.GetHigh(-a));
             highBars.Pop();
             highBars.Unshift(currentBar - a);
-            barIndexSeries.Pop();
-            barIndexSeries.Unshift(0);
-            labelSeries.Pop();
-            labelSeries.Unshift("");
+            highMarkerIds.Pop();
+            highMarkerIds.Unshift(0);
+            highLabels.Pop();
+            highLabels.Unshift("");
             highZone1.Pop();
             highZone1.Unshift(0);
             highZone2.Pop();
@@ -266,10 +266,10 @@ namespace NinjaTrader.Indicator
             lowPrices.Unshift(host.GetLow(-a));
             lowBars.Pop();
             lowBars.Unshift(currentBar - a);
-            lowBarIndexSeries.Pop();
-            lowBarIndexSeries.Unshift(0);
-            pivotLabelSeries.Pop();
-            pivotLabelSeries.Unshift("");
+            lowMarkerIds.Pop();
+            lowMarkerIds.Unshift(0);
+            lowLabels.Pop();
+            lowLabels.Unshift("");
             lowZone1.Pop();
             lowZone1.Unshift(0);
             lowZone2.Pop();
@@ -400,8 +400,8 @@ namespace NinjaTrader.Indicator
             // markerCounter is a counter that only goes up. It gives each marker a unique id, which is
             // also used as its drawing tag, so later clears can find "id", "idB" and "idA".
             markerCounter++;
-            barIndexSeries[0] = markerCounter;
-            labelSeries[0] = a;
+            highMarkerIds[0] = markerCounter;
+            highLabels[0] = a;
             int num;
             // b is measured back from the current high pivot. If the latest alt low is not older
             // than that pivot, the previous alt low is used for point b. For example, with b = 1,
@@ -416,7 +416,7 @@ namespace NinjaTrader.Indicator
             }
             if (showLabels2 && a != "DP")
             {
-                var num2 = barIndexSeries[0];
+                var num2 = highMarkerIds[0];
                 var text = num2.ToString();
                 var text2 = text + "B";
                 var text3 = text + "A";
@@ -446,14 +446,14 @@ namespace NinjaTrader.Indicator
                 return;
             }
             SetSignal(-1, -b, -num, host.GetHigh(-b), a, Color.Red, null, 81, "Arial Black",
-                drawTag, barIndexSeries[0].ToString(), e);
+                drawTag, highMarkerIds[0].ToString(), e);
         }
 
         private void DrawLowMarker(string a, int b, SetupStatus e)
         {
             markerCounter++;
-            lowBarIndexSeries[0] = markerCounter;
-            pivotLabelSeries[0] = a;
+            lowMarkerIds[0] = markerCounter;
+            lowLabels[0] = a;
             int num;
             // This mirrors DrawHighMarker: it takes the alt high at or after this low pivot, and
             // falls back to the previous alt high.
@@ -467,7 +467,7 @@ namespace NinjaTrader.Indicator
             }
             if (showLabels2 && a != "DP")
             {
-                var num2 = lowBarIndexSeries[0];
+                var num2 = lowMarkerIds[0];
                 var text = num2.ToString();
                 var text2 = text + "B";
                 var text3 = text + "A";
@@ -495,7 +495,7 @@ namespace NinjaTrader.Indicator
                 return;
             }
             SetSignal(1, -b, -num, host.GetLow(-b), a, Color.Blue, null, 49, "Arial Black",
-                drawTag, lowBarIndexSeries[0].ToString(), e);
+                drawTag, lowMarkerIds[0].ToString(), e);
         }
         /// <summary>
         /// This removes the marker text for the current newest pivot on the side last set, then
@@ -508,11 +508,11 @@ namespace NinjaTrader.Indicator
             {
                 // A positive id belongs to a live marker. 0 means none. A negative id, handled in
                 // ProcessHighBar, is a stored label that gets redrawn.
-                if (barIndexSeries[0] > 0)
+                if (highMarkerIds[0] > 0)
                 {
                     if (showLabels2)
                     {
-                        var num = barIndexSeries[0];
+                        var num = highMarkerIds[0];
                         var text = num.ToString();
                         var text2 = text + "B";
                         var text3 = text + "A";
@@ -522,20 +522,20 @@ namespace NinjaTrader.Indicator
                     }
                     else
                     {
-                        ClearSignalText(barIndexSeries[0].ToString());
+                        ClearSignalText(highMarkerIds[0].ToString());
                     }
-                    barIndexSeries[0] = 0;
+                    highMarkerIds[0] = 0;
                 }
-                labelSeries[0] = "";
+                highLabels[0] = "";
                 return;
             }
             if (previousPivotDirection == -1)
             {
-                if (lowBarIndexSeries[0] > 0)
+                if (lowMarkerIds[0] > 0)
                 {
                     if (showLabels2)
                     {
-                        var num = lowBarIndexSeries[0];
+                        var num = lowMarkerIds[0];
                         var text4 = num.ToString();
                         var text5 = text4 + "B";
                         var text6 = text4 + "A";
@@ -545,11 +545,11 @@ namespace NinjaTrader.Indicator
                     }
                     else
                     {
-                        ClearSignalText(lowBarIndexSeries[0].ToString());
+                        ClearSignalText(lowMarkerIds[0].ToString());
                     }
-                    lowBarIndexSeries[0] = 0;
+                    lowMarkerIds[0] = 0;
                 }
-                pivotLabelSeries[0] = "";
+                lowLabels[0] = "";
             }
         }
         /// <summary>
@@ -562,8 +562,8 @@ namespace NinjaTrader.Indicator
             {
                 highPrices.Shift();
                 highBars.Shift();
-                barIndexSeries.Shift();
-                labelSeries.Shift();
+                highMarkerIds.Shift();
+                highLabels.Shift();
                 highZone1.Shift();
                 highZone2.Shift();
                 highZone3.Shift();
@@ -577,8 +577,8 @@ namespace NinjaTrader.Indicator
                 highLineIds.Shift();
                 highPrices.Push(0d);
                 highBars.Push(0);
-                barIndexSeries.Push(0);
-                labelSeries.Push("");
+                highMarkerIds.Push(0);
+                highLabels.Push("");
                 highZone1.Push(0);
                 highZone2.Push(0);
                 highZone3.Push(0);
@@ -606,8 +606,8 @@ namespace NinjaTrader.Indicator
             {
                 lowPrices.Shift();
                 lowBars.Shift();
-                lowBarIndexSeries.Shift();
-                pivotLabelSeries.Shift();
+                lowMarkerIds.Shift();
+                lowLabels.Shift();
                 lowZone1.Shift();
                 lowZone2.Shift();
                 lowZone3.Shift();
@@ -621,8 +621,8 @@ namespace NinjaTrader.Indicator
                 lowLineIds.Shift();
                 lowPrices.Push(0d);
                 lowBars.Push(0);
-                lowBarIndexSeries.Push(0);
-                pivotLabelSeries.Push("");
+                lowMarkerIds.Push(0);
+                lowLabels.Push("");
                 lowZone1.Push(0);
                 lowZone2.Push(0);
                 lowZone3.Push(0);
@@ -719,10 +719,10 @@ namespace NinjaTrader.Indicator
                     highSignalIds[a] = 0;
                     // A negative id with a label redraws that label as plain text at the pivot's
                     // own bar and price. The offset is currentBar minus the pivot bar.
-                    if (barIndexSeries[a] < 0 && labelSeries[a].ToString() != "")
+                    if (highMarkerIds[a] < 0 && highLabels[a].ToString() != "")
                     {
-                        var text4 = labelSeries[a].ToString();
-                        var text5 = -1 * barIndexSeries[a];
+                        var text4 = highLabels[a].ToString();
+                        var text5 = -1 * highMarkerIds[a];
                         DrawText(-(currentBar - highBars[a]),
                             highPrices[a], text4, Color.Red, null, 81, "Arial Black",
                             drawTag, text5.ToString());
@@ -816,10 +816,10 @@ namespace NinjaTrader.Indicator
                     ClearSignalText(text3);
                     lowSignalIds[a] = 0;
                     // This mirrors the high-side redraw, in blue, at the low price.
-                    if (lowBarIndexSeries[a] < 0 && pivotLabelSeries[a].ToString() != "")
+                    if (lowMarkerIds[a] < 0 && lowLabels[a].ToString() != "")
                     {
-                        var text4 = pivotLabelSeries[a].ToString();
-                        var text5 = -1 * lowBarIndexSeries[a];
+                        var text4 = lowLabels[a].ToString();
+                        var text5 = -1 * lowMarkerIds[a];
                         DrawText(-(currentBar - lowBars[a]),
                             lowPrices[a], text4, Color.Blue, null, 49, "Arial Black",
                             drawTag, text5.ToString());

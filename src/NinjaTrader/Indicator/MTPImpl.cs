@@ -27,10 +27,10 @@ namespace NinjaTrader.Indicator
 		// Swing lists, index 0 the newest: Mjr (high/low), Int (alt high/low), Mnr (altHighs/altLows).
 		private JSList<double> highPrices, lowPrices, altHighPrices, altLowPrices, altHighs, altLows;
 		private JSList<int> highBars, lowBars, altHighBars, altLowBars, altHighBarIndexes, altLowBarIndexes;
-		private JSList<string> labelSeries, pivotLabelSeries, alertLabels, sellAlertLabels;
+		private JSList<string> highLabels, lowLabels, alertLabels, sellAlertLabels;
 
 		// Drawing ids kept in step with the swing lists.
-		private JSList<int> barIndexSeries, lowBarIndexSeries;
+		private JSList<int> highMarkerIds, lowMarkerIds;
 		private JSList<int> highZone1, highZone2, highZone3, highZone4, highZone5, highZone6, highZone7, highZone8, highZone9;
 		private JSList<int> lowZone1, lowZone2, lowZone3, lowZone4, lowZone5, lowZone6, lowZone7, lowZone8, lowZone9;
 		private JSList<int> highSignalIds, highLineIds, lowSignalIds, lowLineIds;
@@ -132,10 +132,10 @@ namespace NinjaTrader.Indicator
 			altHighs = new JSList<double>(double.NaN); altLows = new JSList<double>(double.NaN);
 			highBars = new JSList<int>(0); lowBars = new JSList<int>(0); altHighBars = new JSList<int>(0);
 			altLowBars = new JSList<int>(0); altHighBarIndexes = new JSList<int>(0); altLowBarIndexes = new JSList<int>(0);
-			labelSeries = new JSList<string>(""); pivotLabelSeries = new JSList<string>("");
+			highLabels = new JSList<string>(""); lowLabels = new JSList<string>("");
 			alertLabels = new JSList<string>(""); sellAlertLabels = new JSList<string>("");
 
-			barIndexSeries = new JSList<int>(0); lowBarIndexSeries = new JSList<int>(0);
+			highMarkerIds = new JSList<int>(0); lowMarkerIds = new JSList<int>(0);
 			highZone1 = new JSList<int>(0); highZone2 = new JSList<int>(0); highZone3 = new JSList<int>(0);
 			highZone4 = new JSList<int>(0); highZone5 = new JSList<int>(0); highZone6 = new JSList<int>(0);
 			highZone7 = new JSList<int>(0); highZone8 = new JSList<int>(0); highZone9 = new JSList<int>(0);
@@ -298,7 +298,7 @@ namespace NinjaTrader.Indicator
 										// Labels are tested for "1", then "2", "3" and "4", then
 										// an exact "DP". A label containing several digits goes to
 										// the first test that matches.
-										if(SupportSolraRia && labelSeries[i].ToString().IndexOf("1") != -1)
+										if(SupportSolraRia && highLabels[i].ToString().IndexOf("1") != -1)
 										{
 										       // A false result from the draw routine plays the
 										       // alert sound. Either way the click counts as
@@ -310,7 +310,7 @@ namespace NinjaTrader.Indicator
 											alerted = true;
 											break;
 										} 
-										else if(SupportSolraRia && labelSeries[i].ToString().IndexOf("2") != -1)
+										else if(SupportSolraRia && highLabels[i].ToString().IndexOf("2") != -1)
 										{
 										       if(!DrawHarmonicPattern("Mjr",-1, i ,idx, orgidx ))
 										       {
@@ -319,7 +319,7 @@ namespace NinjaTrader.Indicator
 											alerted = true;
 											break;
 										}
-                                                                                else if(SupportSolraRia && labelSeries[i].ToString().IndexOf("3") != -1)
+                                                                                else if(SupportSolraRia && highLabels[i].ToString().IndexOf("3") != -1)
                                                                                 {
                                                                                        if(!DrawFibonacciPattern("Mjr",-1, i ,idx, orgidx ))
                                                                                        {
@@ -328,7 +328,7 @@ namespace NinjaTrader.Indicator
                                                                                         alerted = true;
                                                                                         break;
                                                                                 }
-                                                                                else if(SupportSolraRia && useSetup4 && labelSeries[i].ToString().IndexOf("4") != -1)
+                                                                                else if(SupportSolraRia && useSetup4 && highLabels[i].ToString().IndexOf("4") != -1)
                                                                                 {
                                                                                        if(!DrawSwingLevels("Mjr",-1, i ,idx, orgidx ))
                                                                                        {
@@ -338,7 +338,7 @@ namespace NinjaTrader.Indicator
                                                                                         break;
                                                                                 }
                                                                         
-											else if(SupportDpComSys && labelSeries[i] == "DP")
+											else if(SupportDpComSys && highLabels[i] == "DP")
 											{
 											       if(!TryBuildSignal("Mjr",-1,i,idx, orgidx))
 											       {
@@ -368,7 +368,7 @@ namespace NinjaTrader.Indicator
 								if(currentBar + idx == highBars[i])
 								{
 									ProcessHighBar(i);
-									if(SupportSolraRia && labelSeries[i].ToString().IndexOf("1") != -1)
+									if(SupportSolraRia && highLabels[i].ToString().IndexOf("1") != -1)
 									{
 									       if(!DrawFibonacciLevels("Mjr",-1, i ,idx,  idx))
 									       {
@@ -377,7 +377,7 @@ namespace NinjaTrader.Indicator
 										alerted = true;
 										break;
 									} 
-									else if(SupportSolraRia && labelSeries[i].ToString().IndexOf("2") != -1)
+									else if(SupportSolraRia && highLabels[i].ToString().IndexOf("2") != -1)
 									{
 									       if(!DrawHarmonicPattern("Mjr",-1, i ,idx,  idx))
 									       {
@@ -386,7 +386,7 @@ namespace NinjaTrader.Indicator
 										alerted = true;
 										break;
 									}
-                                                                        else if(SupportSolraRia && labelSeries[i].ToString().IndexOf("3") != -1)
+                                                                        else if(SupportSolraRia && highLabels[i].ToString().IndexOf("3") != -1)
                                                                         {
                                                                                if(!DrawFibonacciPattern("Mjr",-1, i ,idx,  idx))
                                                                                {
@@ -395,7 +395,7 @@ namespace NinjaTrader.Indicator
                                                                                 alerted = true;
                                                                                 break;
                                                                         }
-                                                                        else if(SupportSolraRia && useSetup4 && labelSeries[i].ToString().IndexOf("4") != -1)
+                                                                        else if(SupportSolraRia && useSetup4 && highLabels[i].ToString().IndexOf("4") != -1)
                                                                         {
                                                                                if(!DrawSwingLevels("Mjr",-1, i ,idx,  idx))
                                                                                {
@@ -405,7 +405,7 @@ namespace NinjaTrader.Indicator
                                                                                 break;
                                                                         }
 
-									else if(SupportDpComSys && labelSeries[i] == "DP")
+									else if(SupportDpComSys && highLabels[i] == "DP")
 									{
 									       if(!TryBuildSignal("Mjr",-1,i,idx,  idx))
 									       {
@@ -443,9 +443,9 @@ namespace NinjaTrader.Indicator
 										// lowBars[i] - currentBar.
 										idx = idx - (currentBar + idx - lowBars[i]);
 										
-										// The low-side tests use pivotLabelSeries and do not
+										// The low-side tests use lowLabels and do not
 										// require SupportSolraRia.
-										if(pivotLabelSeries[i].ToString().IndexOf("1") != -1)
+										if(lowLabels[i].ToString().IndexOf("1") != -1)
 										{
 										       if(!DrawFibonacciLevels("Mjr",1,i,idx, orgidx ))
 										       {
@@ -454,7 +454,7 @@ namespace NinjaTrader.Indicator
 											alerted = true;
 											break;
 										} 
-										else if(pivotLabelSeries[i].ToString().IndexOf("2") != -1)
+										else if(lowLabels[i].ToString().IndexOf("2") != -1)
 										{
 										       if(!DrawHarmonicPattern("Mjr",1,i,idx, orgidx ))
 										       {
@@ -463,7 +463,7 @@ namespace NinjaTrader.Indicator
 											alerted = true;
 											break;
 										}
-                                                                                                                                                else if(pivotLabelSeries[i].ToString().IndexOf("3") != -1)
+                                                                                                                                                else if(lowLabels[i].ToString().IndexOf("3") != -1)
                                                                                                                                                 {
                                                                                                                                                        if(!DrawFibonacciPattern("Mjr",1,i,idx, orgidx ))
                                                                                                                                                        {
@@ -473,7 +473,7 @@ namespace NinjaTrader.Indicator
                                                                                                                                                         break;
                                                                                                                                                 }
 
-                                                                                                                else if(useSetup4 && pivotLabelSeries[i].ToString().IndexOf("4") != -1)
+                                                                                                                else if(useSetup4 && lowLabels[i].ToString().IndexOf("4") != -1)
                                                                                                                 {
                                                                                                                        if(!DrawSwingLevels("Mjr",1,i,idx, orgidx ))
                                                                                                                        {
@@ -482,7 +482,7 @@ namespace NinjaTrader.Indicator
                                                                                                                         alerted = true;
                                                                                                                         break;
                                                                                                                 }
-										else if(pivotLabelSeries[i] == "DP")
+										else if(lowLabels[i] == "DP")
 										{
 										       if(!TryBuildSignal("Mjr",1,i,idx, orgidx))
 										       {
@@ -506,7 +506,7 @@ namespace NinjaTrader.Indicator
 								if(currentBar + idx == lowBars[i])
 								{
 									ProcessLowBar(i);
-									if(pivotLabelSeries[i].ToString().IndexOf("1") != -1)
+									if(lowLabels[i].ToString().IndexOf("1") != -1)
 									{
 									       if(!DrawFibonacciLevels("Mjr",1,i,idx,  idx))
 									       {
@@ -515,7 +515,7 @@ namespace NinjaTrader.Indicator
 										alerted = true;
 										break;
 									} 
-									else if(pivotLabelSeries[i].ToString().IndexOf("2") != -1)
+									else if(lowLabels[i].ToString().IndexOf("2") != -1)
 									{
 									       if(!DrawHarmonicPattern("Mjr",1,i,idx,  idx))
 									       {
@@ -524,7 +524,7 @@ namespace NinjaTrader.Indicator
 										alerted = true;
 										break;
 									}
-                                                                        else if(pivotLabelSeries[i].ToString().IndexOf("3") != -1)
+                                                                        else if(lowLabels[i].ToString().IndexOf("3") != -1)
                                                                         {
                                                                                if(!DrawFibonacciPattern("Mjr",1,i,idx,  idx))
                                                                                {
@@ -533,7 +533,7 @@ namespace NinjaTrader.Indicator
                                                                                 alerted = true;
                                                                                 break;
                                                                         }
-                                                                        else if(useSetup4 && pivotLabelSeries[i].ToString().IndexOf("4") != -1)
+                                                                        else if(useSetup4 && lowLabels[i].ToString().IndexOf("4") != -1)
                                                                         {
                                                                                if(!DrawSwingLevels("Mjr",1,i,idx,  idx))
                                                                                {
@@ -543,7 +543,7 @@ namespace NinjaTrader.Indicator
                                                                                 break;
                                                                         }
 
-									else if(pivotLabelSeries[i] == "DP")
+									else if(lowLabels[i] == "DP")
 									{
 									       if(!TryBuildSignal("Mjr",1,i,idx,  idx))
 									       {

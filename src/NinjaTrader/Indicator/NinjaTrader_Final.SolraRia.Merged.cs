@@ -249,7 +249,7 @@ namespace NinjaTrader.Indicator {
                 if(!showLabels2 && showPatterns) {
                     // This uses the same negate-instead-of-zero rule for the alert ids of major
                     // patterns.
-                    if(majorSellAlertIds[index] > 0 && pivotLabelSeries[index].ToString() != "") {
+                    if(majorSellAlertIds[index] > 0 && lowLabels[index].ToString() != "") {
                         existingId = majorSellAlertIds[index];
                         ClearSignalText(existingId.ToString());
                         idList = majorSellAlertIds;
@@ -450,14 +450,14 @@ namespace NinjaTrader.Indicator {
                     majorBuyTextIds[index] = 0;
                 }
                 if(!showLabels2 && showPatterns) {
-                    // For major buys, barIndexSeries and labelSeries play the role of the alert id
+                    // For major buys, highMarkerIds and highLabels play the role of the alert id
                     // and label lists and follow the same negate rule.
-                    if(barIndexSeries[index] > 0 && labelSeries[index].ToString() != "") {
-                        existingId = barIndexSeries[index];
+                    if(highMarkerIds[index] > 0 && highLabels[index].ToString() != "") {
+                        existingId = highMarkerIds[index];
                         ClearSignalText(existingId.ToString());
-                        idList = barIndexSeries;
+                        idList = highMarkerIds;
                         existingId = index;
-                        barIndexSeries[index] = idList[existingId] * -1;
+                        highMarkerIds[index] = idList[existingId] * -1;
                     }
                     patternTagCounter++;
                     majorBuyTextIds[index] = patternTagCounter;
