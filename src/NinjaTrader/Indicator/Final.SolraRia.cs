@@ -193,12 +193,12 @@ namespace NinjaTrader.Indicator
 					// A candidate bar counts only when it is closed (offset below -1), or when it
 					// is the bar just before the current one and allowCurrentBar is set.
 					bool bIncludePartial = (CheckReversalVarI < -1 || (CheckReversalVarI == -1 && allowCurrentBar));
-					bool bIncludePart3ial = (CheckReversalUpper2VarI < -1 || (CheckReversalUpper2VarI == -1 && allowCurrentBar));
+					bool bIncludePartial2 = (CheckReversalUpper2VarI < -1 || (CheckReversalUpper2VarI == -1 && allowCurrentBar));
 					bool bIncludePartial3 = (CheckReversalUpper3VarI < -1 || (CheckReversalUpper3VarI == -1 && allowCurrentBar));
 
 					CheckReversal = CheckReversal && bIncludePartial;
 
-					CheckReversalUpper2 = CheckReversalUpper2 && bIncludePart3ial;
+					CheckReversalUpper2 = CheckReversalUpper2 && bIncludePartial2;
 
 					CheckReversalUpper3 = CheckReversalUpper3 && bIncludePartial3;
 
@@ -290,15 +290,15 @@ namespace NinjaTrader.Indicator
 								//Buy signal
 								if (isBuySignal)
 								{
-									dpWPTStatus = EvaluateLongLevel(levels[1], ReversalDist, iFilled, CheckReversalUpper2VarI, bIncludePart3ial, DoublePosition);
-									val1WPTStatus = EvaluateLongLevel(levels[2], ReversalDist, iFilled, CheckReversalUpper2VarI, bIncludePart3ial, DoublePosition);
-									val2WPTStatus = EvaluateLongLevel(levels[3], ReversalDist, iFilled, CheckReversalUpper2VarI, bIncludePart3ial, DoublePosition);
+									dpWPTStatus = EvaluateLongLevel(levels[1], ReversalDist, iFilled, CheckReversalUpper2VarI, bIncludePartial2, DoublePosition);
+									val1WPTStatus = EvaluateLongLevel(levels[2], ReversalDist, iFilled, CheckReversalUpper2VarI, bIncludePartial2, DoublePosition);
+									val2WPTStatus = EvaluateLongLevel(levels[3], ReversalDist, iFilled, CheckReversalUpper2VarI, bIncludePartial2, DoublePosition);
 								}
 								else // Sell signal
 								{
-									dpWPTStatus = EvaluateShortLevel(levels[1], ReversalDist, iFilled, CheckReversalUpper2VarI, bIncludePart3ial, DoublePosition);
-									val1WPTStatus = EvaluateShortLevel(levels[2], ReversalDist, iFilled, CheckReversalUpper2VarI, bIncludePart3ial, DoublePosition);
-									val2WPTStatus = EvaluateShortLevel(levels[3], ReversalDist, iFilled, CheckReversalUpper2VarI, bIncludePart3ial, DoublePosition);
+									dpWPTStatus = EvaluateShortLevel(levels[1], ReversalDist, iFilled, CheckReversalUpper2VarI, bIncludePartial2, DoublePosition);
+									val1WPTStatus = EvaluateShortLevel(levels[2], ReversalDist, iFilled, CheckReversalUpper2VarI, bIncludePartial2, DoublePosition);
+									val2WPTStatus = EvaluateShortLevel(levels[3], ReversalDist, iFilled, CheckReversalUpper2VarI, bIncludePartial2, DoublePosition);
 								}
 
 								if (levels[1] != null)
