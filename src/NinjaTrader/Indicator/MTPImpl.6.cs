@@ -203,8 +203,8 @@ namespace NinjaTrader.Indicator
 
 			if (showHighSide || showLowSide)
 			{
-				ProcessHighBars();
-				ProcessLowBars();
+				ClearHighMarkers();
+				ClearLowMarkers();
 			}
 		}
 

@@ -507,7 +507,7 @@ namespace NinjaTrader.Indicator
             if (previousPivotDirection == 1)
             {
                 // A positive id belongs to a live marker. 0 means none. A negative id, handled in
-                // ProcessHighBar, is a stored label that gets redrawn.
+                // ClearHighMarkersAt, is a stored label that gets redrawn.
                 if (highMarkerIds[0] > 0)
                 {
                     if (showLabels2)
@@ -642,15 +642,15 @@ namespace NinjaTrader.Indicator
                 }
             }
         }
-        private void ProcessHighBars()
+        private void ClearHighMarkers()
         {
             // The last slot is skipped, so index Count - 1 is never cleared.
             for (int i = 0; i < highBars.Count - 1; i++)
             {
-                ProcessHighBar(i);
+                ClearHighMarkersAt(i);
             }
         }
-        private void ProcessHighBar(int a)
+        private void ClearHighMarkersAt(int a)
         {
             // While drawing is suppressed, nothing is removed and the stored ids are kept for a
             // later pass.
@@ -745,14 +745,14 @@ namespace NinjaTrader.Indicator
                 }
             }
         }
-        private void ProcessLowBars()
+        private void ClearLowMarkers()
         {
             for (int i = 0; i < lowBars.Count - 1; i++)
             {
-                ProcessLowBar(i);
+                ClearLowMarkersAt(i);
             }
         }
-        private void ProcessLowBar(int a)
+        private void ClearLowMarkersAt(int a)
         {
             if (!suppressDrawing)
             {

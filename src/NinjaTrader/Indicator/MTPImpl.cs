@@ -286,7 +286,7 @@ namespace NinjaTrader.Indicator
 									{
 										// The matched pivot is processed before its label is read,
 										// whichever setup the label turns out to be.
-										ProcessHighBar(i);
+										ClearHighMarkersAt(i);
 										// The clicked offset is kept so the drawing can use both
 										// the click and the pivot.
 										int orgidx = idx;
@@ -367,7 +367,7 @@ namespace NinjaTrader.Indicator
 								// relative click offset.
 								if(currentBar + idx == highBars[i])
 								{
-									ProcessHighBar(i);
+									ClearHighMarkersAt(i);
 									if(SupportSolraRia && highLabels[i].ToString().IndexOf("1") != -1)
 									{
 									       if(!DrawFibonacciLevels("Mjr",-1, i ,idx,  idx))
@@ -437,7 +437,7 @@ namespace NinjaTrader.Indicator
 								{
 									if(currentBar + idx > lowBars[i] - labelSize && currentBar + idx < lowBars[i] + labelOffset)
 									{
-										ProcessLowBar(i);
+										ClearLowMarkersAt(i);
 										int orgidx = idx;
 										// Same adjustment as on the high side: idx becomes
 										// lowBars[i] - currentBar.
@@ -505,7 +505,7 @@ namespace NinjaTrader.Indicator
 							{
 								if(currentBar + idx == lowBars[i])
 								{
-									ProcessLowBar(i);
+									ClearLowMarkersAt(i);
 									if(lowLabels[i].ToString().IndexOf("1") != -1)
 									{
 									       if(!DrawFibonacciLevels("Mjr",1,i,idx,  idx))
