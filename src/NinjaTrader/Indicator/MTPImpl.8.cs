@@ -202,7 +202,7 @@ namespace NinjaTrader.Indicator
         }
         private void ShiftHighSide(int a)
         {
-            // Record the side before flushing, so FlushPendingLabels acts on the high series.
+            // Record the side before flushing, so FlushPendingMjrLabels acts on the high series.
             previousPivotDirection = 1;
             // mjrLineCounter counts pivots only once the other side holds a real low. RollBarArrays
             // undoes this count and removes the line whose tag is mjrLineCounter.
@@ -242,7 +242,7 @@ namespace NinjaTrader.Indicator
             highSignalIds.Unshift(0);
             highLineIds.Pop();
             highLineIds.Unshift(0);
-            FlushPendingLabels();
+            FlushPendingMjrLabels();
         }
         /// <summary>
         /// The current high pivot moves to a newer, higher bar without a new slot. Its old markers
@@ -252,7 +252,7 @@ namespace NinjaTrader.Indicator
         {
             highPrices[0] = host.GetHigh(-a);
             highBars[0] = currentBar - a;
-            FlushPendingLabels();
+            FlushPendingMjrLabels();
         }
         private void ShiftLowSide(int a)
         {
@@ -292,13 +292,13 @@ namespace NinjaTrader.Indicator
             lowSignalIds.Unshift(0);
             lowLineIds.Pop();
             lowLineIds.Unshift(0);
-            FlushPendingLabels();
+            FlushPendingMjrLabels();
         }
         private void SetLowBar(int a)
         {
             lowPrices[0] = host.GetLow(-a);
             lowBars[0] = currentBar - a;
-            FlushPendingLabels();
+            FlushPendingMjrLabels();
         }
         private void CheckPatterns(int a)
         {
@@ -307,7 +307,7 @@ namespace NinjaTrader.Indicator
             // label is disabled, and setupStatus then holds the last scan's result.
             if (showTrendSetups || showDoublePivots)
             {
-                FlushPendingLabels();
+                FlushPendingMjrLabels();
                 var name = "TS";
                 var setupStatus = ScanPrimarySetupUnfiltered();
                 // name starts as "TS", so a Length greater than 2 below means a TS suffix was
@@ -502,7 +502,7 @@ namespace NinjaTrader.Indicator
         /// resets its id and label. It must run before a pivot is moved or replaced, because
         /// otherwise the old tags stay on the chart. An id of 0 means nothing was drawn.
         /// </summary>
-        private void FlushPendingLabels()
+        private void FlushPendingMjrLabels()
         {
             if (previousPivotDirection == 1)
             {

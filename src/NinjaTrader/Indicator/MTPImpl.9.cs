@@ -53,7 +53,7 @@ namespace NinjaTrader.Indicator
 			this.buyRemoveIds.Unshift(0);
 			// Called after the shift, so it clears the labels of whatever entry now sits at index
 			// 0.
-			this.FlushPendingLabels2();
+			this.FlushPendingIntLabels();
 		}
 
 		
@@ -66,7 +66,7 @@ namespace NinjaTrader.Indicator
 			// The host takes a negative offset for bars back, so a bars ago is read as -a.
 			this.altHighPrices[0] = this.host.GetHigh(-a);
 			this.altHighBars[0] = this.currentBar - a;
-			this.FlushPendingLabels2();
+			this.FlushPendingIntLabels();
 		}
 
 
@@ -110,7 +110,7 @@ namespace NinjaTrader.Indicator
 			this.sellTextIds.Unshift(0);
 			this.sellRemoveIds.Pop();
 			this.sellRemoveIds.Unshift(0);
-			this.FlushPendingLabels2();
+			this.FlushPendingIntLabels();
 		}
 
 
@@ -118,7 +118,7 @@ namespace NinjaTrader.Indicator
 		{
 			this.altLowPrices[0] = this.host.GetLow(-a);
 			this.altLowBars[0] = this.currentBar - a;
-			this.FlushPendingLabels2();
+			this.FlushPendingIntLabels();
 		}
 
 		
@@ -136,7 +136,7 @@ namespace NinjaTrader.Indicator
                     this.pivotStage = 67;
 				}
 
-				this.FlushPendingLabels2();
+				this.FlushPendingIntLabels();
 
                 string text = "TS";
                 
@@ -232,7 +232,7 @@ namespace NinjaTrader.Indicator
 
 		/// <summary>
 		/// Takes a fresh alert id from the shared counter and stores it with its label at index 0,
-		/// so FlushPendingLabels2 and ClearBuyMarkersAt can find the texts again by id.
+		/// so FlushPendingIntLabels and ClearBuyMarkersAt can find the texts again by id.
 		/// </summary>
 		private void DrawBuyAlert(string a, int b, SetupStatus e)
 		{
@@ -351,7 +351,7 @@ namespace NinjaTrader.Indicator
 		/// to 0, so a later flush does nothing. When altDirection is neither 1 nor -1, nothing is
 		/// cleared.
 		/// </summary>
-		private void FlushPendingLabels2()
+		private void FlushPendingIntLabels()
 		{
 			if (this.altDirection == 1)
 			{
