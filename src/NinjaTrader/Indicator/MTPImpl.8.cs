@@ -9,11 +9,11 @@ namespace NinjaTrader.Indicator
 {
     public partial class MTPImpl
     {
-        private SetupStatus BuildSetup(int a)
+        private SetupStatus BuildSetup(int patternNumber)
         {
             // altDirection picks the leg orientation. 1 builds A, C and E on highs; -1 builds them
             // on lows. Any other value skips both branches and falls through to Invalid. So does
-            // any a other than 1 or 2.
+            // any patternNumber other than 1 or 2.
             if (altDirection == 1)
             {
                 // The third-oldest swing must exist on both series. Otherwise PointA would be NaN
@@ -22,25 +22,25 @@ namespace NinjaTrader.Indicator
                 {
                     return SetupStatus.Invalid;
                 }
-                var value = new TSObject();
-                value.Status = 1;
-                value.BeforeA = altLowPrices[2];
-                value.PointA = altHighPrices[2];
-                value.PointB = altLowPrices[1];
-                value.PointC = altHighPrices[1];
-                value.PointD = altLowPrices[0];
-                value.PointE = altHighPrices[0];
-                value.BeforeAbar = altLowBars[2];
-                value.Abar = altHighBars[2];
-                value.Bbar = altLowBars[1];
-                value.Cbar = altHighBars[1];
-                value.Dbar = altLowBars[0];
-                value.Ebar = altHighBars[0];
-                var flag = false;
+                var ts = new TSObject();
+                ts.Status = 1;
+                ts.BeforeA = altLowPrices[2];
+                ts.PointA = altHighPrices[2];
+                ts.PointB = altLowPrices[1];
+                ts.PointC = altHighPrices[1];
+                ts.PointD = altLowPrices[0];
+                ts.PointE = altHighPrices[0];
+                ts.BeforeAbar = altLowBars[2];
+                ts.Abar = altHighBars[2];
+                ts.Bbar = altLowBars[1];
+                ts.Cbar = altHighBars[1];
+                ts.Dbar = altLowBars[0];
+                ts.Ebar = altHighBars[0];
+                var found = false;
                 var i = 0;
                 // Scan at most the ten newest alt-high slots, which run newest first. Stop early
                 // once a slot is older than the latest alt high (a smaller bar index), since no
-                // later slot can match it. If it is never found, flag stays false and the setup is
+                // later slot can match it. If it is never found, found stays false and the setup is
                 // rejected.
                 while (i < 10)
                 {
@@ -50,12 +50,12 @@ namespace NinjaTrader.Indicator
                     }
                     if (altHighBarIndexes[i] == altHighBars[0])
                     {
-                        flag = true;
+                        found = true;
                         break;
                     }
                     i++;
                 }
-                if (!flag)
+                if (!found)
                 {
                     return SetupStatus.Invalid;
                 }
@@ -73,16 +73,16 @@ namespace NinjaTrader.Indicator
                     // with i = 2, lower_e is altHighs[2], lower_c is altHighs[3] and lower_a is
                     // altHighs[4]. The largest index read is 2 + i, which can reach 11, so the
                     // arrays need at least twelve slots.
-                    value.lower_e = altHighs[i];
-                    value.lower_c = altHighs[1 + i];
-                    value.lower_a = altHighs[2 + i];
-                    value.lower_d = altLows[i];
-                    value.lower_b = altLows[1 + i];
-                    value.lower_ebar = altHighBarIndexes[i];
-                    value.lower_cbar = altHighBarIndexes[1 + i];
-                    value.lower_abar = altHighBarIndexes[2 + i];
-                    value.lower_dbar = altLowBarIndexes[i];
-                    value.lower_bbar = altLowBarIndexes[1 + i];
+                    ts.lower_e = altHighs[i];
+                    ts.lower_c = altHighs[1 + i];
+                    ts.lower_a = altHighs[2 + i];
+                    ts.lower_d = altLows[i];
+                    ts.lower_b = altLows[1 + i];
+                    ts.lower_ebar = altHighBarIndexes[i];
+                    ts.lower_cbar = altHighBarIndexes[1 + i];
+                    ts.lower_abar = altHighBarIndexes[2 + i];
+                    ts.lower_dbar = altLowBarIndexes[i];
+                    ts.lower_bbar = altLowBarIndexes[1 + i];
                 }
                 else if (altPendingSide == -1)
                 {
@@ -90,26 +90,26 @@ namespace NinjaTrader.Indicator
                     {
                         return SetupStatus.Invalid;
                     }
-                    value.lower_e = altHighs[i];
-                    value.lower_c = altHighs[1 + i];
-                    value.lower_a = altHighs[2 + i];
+                    ts.lower_e = altHighs[i];
+                    ts.lower_c = altHighs[1 + i];
+                    ts.lower_a = altHighs[2 + i];
                     // With the opposite pending side, the low points move one slot further back.
                     // This matches the 2 + i check above.
-                    value.lower_d = altLows[1 + i];
-                    value.lower_b = altLows[2 + i];
-                    value.lower_ebar = altHighBarIndexes[i];
-                    value.lower_cbar = altHighBarIndexes[1 + i];
-                    value.lower_abar = altHighBarIndexes[2 + i];
-                    value.lower_dbar = altLowBarIndexes[1 + i];
-                    value.lower_bbar = altLowBarIndexes[2 + i];
+                    ts.lower_d = altLows[1 + i];
+                    ts.lower_b = altLows[2 + i];
+                    ts.lower_ebar = altHighBarIndexes[i];
+                    ts.lower_cbar = altHighBarIndexes[1 + i];
+                    ts.lower_abar = altHighBarIndexes[2 + i];
+                    ts.lower_dbar = altLowBarIndexes[1 + i];
+                    ts.lower_bbar = altLowBarIndexes[2 + i];
                 }
-                if (a == 1)
+                if (patternNumber == 1)
                 {
-                    return ValidatePatternOne(value);
+                    return ValidatePatternOne(ts);
                 }
-                if (a == 2)
+                if (patternNumber == 2)
                 {
-                    return ValidatePatternTwo(value);
+                    return ValidatePatternTwo(ts);
                 }
             }
             else if (altDirection == -1)
@@ -118,38 +118,38 @@ namespace NinjaTrader.Indicator
                 {
                     return SetupStatus.Invalid;
                 }
-                var value2 = new TSObject();
-                value2.Status = -1;
-                value2.BeforeA = altHighPrices[2];
-                value2.PointA = altLowPrices[2];
-                value2.PointB = altHighPrices[1];
-                value2.PointC = altLowPrices[1];
-                value2.PointD = altHighPrices[0];
-                value2.PointE = altLowPrices[0];
-                value2.BeforeAbar = altHighBars[2];
-                value2.Abar = altLowBars[2];
-                value2.Bbar = altHighBars[1];
-                value2.Cbar = altLowBars[1];
-                value2.Dbar = altHighBars[0];
-                value2.Ebar = altLowBars[0];
-                var flag2 = false;
-                var num = 0;
+                var ts = new TSObject();
+                ts.Status = -1;
+                ts.BeforeA = altHighPrices[2];
+                ts.PointA = altLowPrices[2];
+                ts.PointB = altHighPrices[1];
+                ts.PointC = altLowPrices[1];
+                ts.PointD = altHighPrices[0];
+                ts.PointE = altLowPrices[0];
+                ts.BeforeAbar = altHighBars[2];
+                ts.Abar = altLowBars[2];
+                ts.Bbar = altHighBars[1];
+                ts.Cbar = altLowBars[1];
+                ts.Dbar = altHighBars[0];
+                ts.Ebar = altLowBars[0];
+                var found = false;
+                var i = 0;
                 // This mirrors the high-side search, but on the low series for a downward alt
                 // direction.
-                while (num < 10)
+                while (i < 10)
                 {
-                    if (altLowBarIndexes[num] < altLowBars[0])
+                    if (altLowBarIndexes[i] < altLowBars[0])
                     {
                         break;
                     }
-                    if (altLowBarIndexes[num] == altLowBars[0])
+                    if (altLowBarIndexes[i] == altLowBars[0])
                     {
-                        flag2 = true;
+                        found = true;
                         break;
                     }
-                    num++;
+                    i++;
                 }
-                if (!flag2)
+                if (!found)
                 {
                     return SetupStatus.Invalid;
                 }
@@ -157,50 +157,50 @@ namespace NinjaTrader.Indicator
                 // the one-slot offset.
                 if (altPendingSide == -1)
                 {
-                    if (altHighBars[0] != altHighBarIndexes[1 + num])
+                    if (altHighBars[0] != altHighBarIndexes[1 + i])
                     {
                         return SetupStatus.Invalid;
                     }
-                    value2.lower_e = altLows[num];
-                    value2.lower_c = altLows[1 + num];
-                    value2.lower_a = altLows[2 + num];
-                    value2.lower_d = altHighs[num];
-                    value2.lower_b = altHighs[1 + num];
-                    value2.lower_ebar = altLowBarIndexes[num];
-                    value2.lower_cbar = altLowBarIndexes[1 + num];
-                    value2.lower_abar = altLowBarIndexes[2 + num];
-                    value2.lower_dbar = altHighBarIndexes[num];
-                    value2.lower_bbar = altHighBarIndexes[1 + num];
+                    ts.lower_e = altLows[i];
+                    ts.lower_c = altLows[1 + i];
+                    ts.lower_a = altLows[2 + i];
+                    ts.lower_d = altHighs[i];
+                    ts.lower_b = altHighs[1 + i];
+                    ts.lower_ebar = altLowBarIndexes[i];
+                    ts.lower_cbar = altLowBarIndexes[1 + i];
+                    ts.lower_abar = altLowBarIndexes[2 + i];
+                    ts.lower_dbar = altHighBarIndexes[i];
+                    ts.lower_bbar = altHighBarIndexes[1 + i];
                 }
                 else if (altPendingSide == 1)
                 {
-                    if (altHighBars[0] != altHighBarIndexes[2 + num])
+                    if (altHighBars[0] != altHighBarIndexes[2 + i])
                     {
                         return SetupStatus.Invalid;
                     }
-                    value2.lower_e = altLows[num];
-                    value2.lower_c = altLows[1 + num];
-                    value2.lower_a = altLows[2 + num];
-                    value2.lower_d = altHighs[1 + num];
-                    value2.lower_b = altHighs[2 + num];
-                    value2.lower_ebar = altLowBarIndexes[num];
-                    value2.lower_cbar = altLowBarIndexes[1 + num];
-                    value2.lower_abar = altLowBarIndexes[2 + num];
-                    value2.lower_dbar = altHighBarIndexes[1 + num];
-                    value2.lower_bbar = altHighBarIndexes[2 + num];
+                    ts.lower_e = altLows[i];
+                    ts.lower_c = altLows[1 + i];
+                    ts.lower_a = altLows[2 + i];
+                    ts.lower_d = altHighs[1 + i];
+                    ts.lower_b = altHighs[2 + i];
+                    ts.lower_ebar = altLowBarIndexes[i];
+                    ts.lower_cbar = altLowBarIndexes[1 + i];
+                    ts.lower_abar = altLowBarIndexes[2 + i];
+                    ts.lower_dbar = altHighBarIndexes[1 + i];
+                    ts.lower_bbar = altHighBarIndexes[2 + i];
                 }
-                if (a == 1)
+                if (patternNumber == 1)
                 {
-                    return ValidatePatternOne(value2);
+                    return ValidatePatternOne(ts);
                 }
-                if (a == 2)
+                if (patternNumber == 2)
                 {
-                    return ValidatePatternTwo(value2);
+                    return ValidatePatternTwo(ts);
                 }
             }
             return SetupStatus.Invalid;
         }
-        private void ShiftHighSide(int a)
+        private void ShiftHighSide(int barsAgo)
         {
             // Record the side before flushing, so FlushPendingMjrLabels acts on the high series.
             previousPivotDirection = 1;
@@ -213,9 +213,9 @@ namespace NinjaTrader.Indicator
             // Drop the oldest slot and open a fresh one at index 0. Every per-pivot series is
             // shifted together so that index i refers to the same pivot in all of them.
             highPrices.Pop();
-            highPrices.Unshift(host.GetHigh(-a));
+            highPrices.Unshift(host.GetHigh(-barsAgo));
             highBars.Pop();
-            highBars.Unshift(currentBar - a);
+            highBars.Unshift(currentBar - barsAgo);
             highMarkerIds.Pop();
             highMarkerIds.Unshift(0);
             highLabels.Pop();
@@ -248,13 +248,13 @@ namespace NinjaTrader.Indicator
         /// The current high pivot moves to a newer, higher bar without a new slot. Its old markers
         /// are flushed because their positions are no longer valid.
         /// </summary>
-        private void SetHighBar(int a)
+        private void SetHighBar(int barsAgo)
         {
-            highPrices[0] = host.GetHigh(-a);
-            highBars[0] = currentBar - a;
+            highPrices[0] = host.GetHigh(-barsAgo);
+            highBars[0] = currentBar - barsAgo;
             FlushPendingMjrLabels();
         }
-        private void ShiftLowSide(int a)
+        private void ShiftLowSide(int barsAgo)
         {
             // This mirrors ShiftHighSide for a new low pivot.
             previousPivotDirection = -1;
@@ -263,9 +263,9 @@ namespace NinjaTrader.Indicator
                 mjrLineCounter++;
             }
             lowPrices.Pop();
-            lowPrices.Unshift(host.GetLow(-a));
+            lowPrices.Unshift(host.GetLow(-barsAgo));
             lowBars.Pop();
-            lowBars.Unshift(currentBar - a);
+            lowBars.Unshift(currentBar - barsAgo);
             lowMarkerIds.Pop();
             lowMarkerIds.Unshift(0);
             lowLabels.Pop();
@@ -294,13 +294,13 @@ namespace NinjaTrader.Indicator
             lowLineIds.Unshift(0);
             FlushPendingMjrLabels();
         }
-        private void SetLowBar(int a)
+        private void SetLowBar(int barsAgo)
         {
-            lowPrices[0] = host.GetLow(-a);
-            lowBars[0] = currentBar - a;
+            lowPrices[0] = host.GetLow(-barsAgo);
+            lowBars[0] = currentBar - barsAgo;
             FlushPendingMjrLabels();
         }
-        private void CheckPatterns(int a)
+        private void CheckPatterns(int barsAgo)
         {
             // The checks run from highest to lowest priority: 3, then 2, then 1, then 4, then DP.
             // The first one that is enabled and valid wins. A scan can still run even when its
@@ -349,23 +349,23 @@ namespace NinjaTrader.Indicator
                         }
                     }
                 }
-                // A negative a marks a low pivot, and its absolute value is the bar offset. Only
+                // A negative barsAgo marks a low pivot, and its absolute value is the bar offset. Only
                 // an offset of 1, the latest closed bar, can raise an alert.
                 if (name.Length > 2 || name == "DP")
                 {
-                    if (a < 0)
+                    if (barsAgo < 0)
                     {
-                        a *= -1;
-                        DrawLowMarker(name, a, setupStatus);
-                        if (alertsEnabled2 && a == 1)
+                        barsAgo *= -1;
+                        DrawLowMarker(name, barsAgo, setupStatus);
+                        if (alertsEnabled2 && barsAgo == 1)
                         {
                             // The alert is allowed only once per bar. lastLowAlertBar moves
                             // forward only, so a repeat call on the same bar does not set the
                             // alert again.
-                            if (currentBar - a > lastLowAlertBar)
+                            if (currentBar - barsAgo > lastLowAlertBar)
                             {
                                 alertsEnabled = true;
-                                lastLowAlertBar = currentBar - a;
+                                lastLowAlertBar = currentBar - barsAgo;
                             }
                             if (enableDebugLog == 1)
                             {
@@ -378,13 +378,13 @@ namespace NinjaTrader.Indicator
                     }
                     else
                     {
-                        DrawHighMarker(name, a, setupStatus);
-                        if (alertsEnabled2 && a == 1)
+                        DrawHighMarker(name, barsAgo, setupStatus);
+                        if (alertsEnabled2 && barsAgo == 1)
                         {
-                            if (currentBar - a > lastHighAlertBar)
+                            if (currentBar - barsAgo > lastHighAlertBar)
                             {
                                 alertsEnabled = true;
-                                lastHighAlertBar = currentBar - a;
+                                lastHighAlertBar = currentBar - barsAgo;
                             }
                             if (enableDebugLog == 1)
                             {
@@ -395,107 +395,107 @@ namespace NinjaTrader.Indicator
                 }
             }
         }
-        private void DrawHighMarker(string a, int b, SetupStatus e)
+        private void DrawHighMarker(string label, int barsAgo, SetupStatus status)
         {
             // markerCounter is a counter that only goes up. It gives each marker a unique id, which is
             // also used as its drawing tag, so later clears can find "id", "idB" and "idA".
             markerCounter++;
             highMarkerIds[0] = markerCounter;
-            highLabels[0] = a;
-            int num;
-            // b is measured back from the current high pivot. If the latest alt low is not older
-            // than that pivot, the previous alt low is used for point b. For example, with b = 1,
-            // highBars[0] = 100 and altLowBars[1] = 95, b is placed at offset 6.
+            highLabels[0] = label;
+            int altOffsetB;
+            // altOffsetB is measured back from the current high pivot. If the latest alt low is not
+            // older than that pivot, the previous alt low is used for point b. For example, with
+            // barsAgo = 1, highBars[0] = 100 and altLowBars[1] = 95, b is placed at offset 6.
             if (highBars[0] <= altLowBars[0])
             {
-                num = b + (highBars[0] - altLowBars[1]);
+                altOffsetB = barsAgo + (highBars[0] - altLowBars[1]);
             }
             else
             {
-                num = b + (highBars[0] - altLowBars[0]);
+                altOffsetB = barsAgo + (highBars[0] - altLowBars[0]);
             }
-            if (showLabels2 && a != "DP")
+            if (showLabels2 && label != "DP")
             {
-                var num2 = highMarkerIds[0];
-                var text = num2.ToString();
-                var text2 = text + "B";
-                var text3 = text + "A";
+                var markerId = highMarkerIds[0];
+                var tag = markerId.ToString();
+                var tagB = tag + "B";
+                var tagA = tag + "A";
                 // Setups 3 and 4 mark B and A on this timeframe's own swings and use uppercase
                 // letters. The others use the alt-timeframe swings and lowercase letters.
-                if (a.IndexOf("3") != -1 || a.IndexOf("4") != -1)
+                if (label.IndexOf("3") != -1 || label.IndexOf("4") != -1)
                 {
-                    var num3 = b;
-                    var num4 = b + (highBars[0] - lowBars[0]);
-                    var num5 = b + (highBars[0] - highBars[1]);
-                    SetSignal(-1, -num3, -num4, host.GetHigh(-num3), "C[" + a + "]", Color.Red,
-                        null, 81, "Arial Black", drawTag, text, e);
-                    DrawText(-num4, host.GetLow(-num4), "B", Color.Red, null, 49, "Arial Black",
-                        drawTag, text2);
-                    DrawText(-num5, host.GetHigh(-num5), "A", Color.Red, null, 81, "Arial Black",
-                        drawTag, text3);
+                    var offsetC = barsAgo;
+                    var offsetB = barsAgo + (highBars[0] - lowBars[0]);
+                    var offsetA = barsAgo + (highBars[0] - highBars[1]);
+                    SetSignal(-1, -offsetC, -offsetB, host.GetHigh(-offsetC), "C[" + label + "]", Color.Red,
+                        null, 81, "Arial Black", drawTag, tag, status);
+                    DrawText(-offsetB, host.GetLow(-offsetB), "B", Color.Red, null, 49, "Arial Black",
+                        drawTag, tagB);
+                    DrawText(-offsetA, host.GetHigh(-offsetA), "A", Color.Red, null, 81, "Arial Black",
+                        drawTag, tagA);
                     return;
                 }
-                var num6 = b;
-                var num7 = b + (highBars[0] - altHighBars[1]);
-                SetSignal(-1, -num6, -num, host.GetHigh(-num6), "c[" + a + "]", Color.Red,
-                    null, 81, "Arial Black", drawTag, text, e);
-                DrawText(-num, host.GetLow(-num), "b", Color.Red, null, 49, "Arial Black", drawTag,
-                    text2);
-                DrawText(-num7, host.GetHigh(-num7), "a", Color.Red, null, 81, "Arial Black",
-                    drawTag, text3);
+                var altOffsetC = barsAgo;
+                var altOffsetA = barsAgo + (highBars[0] - altHighBars[1]);
+                SetSignal(-1, -altOffsetC, -altOffsetB, host.GetHigh(-altOffsetC), "c[" + label + "]", Color.Red,
+                    null, 81, "Arial Black", drawTag, tag, status);
+                DrawText(-altOffsetB, host.GetLow(-altOffsetB), "b", Color.Red, null, 49, "Arial Black", drawTag,
+                    tagB);
+                DrawText(-altOffsetA, host.GetHigh(-altOffsetA), "a", Color.Red, null, 81, "Arial Black",
+                    drawTag, tagA);
                 return;
             }
-            SetSignal(-1, -b, -num, host.GetHigh(-b), a, Color.Red, null, 81, "Arial Black",
-                drawTag, highMarkerIds[0].ToString(), e);
+            SetSignal(-1, -barsAgo, -altOffsetB, host.GetHigh(-barsAgo), label, Color.Red, null, 81, "Arial Black",
+                drawTag, highMarkerIds[0].ToString(), status);
         }
 
-        private void DrawLowMarker(string a, int b, SetupStatus e)
+        private void DrawLowMarker(string label, int barsAgo, SetupStatus status)
         {
             markerCounter++;
             lowMarkerIds[0] = markerCounter;
-            lowLabels[0] = a;
-            int num;
+            lowLabels[0] = label;
+            int altOffsetB;
             // This mirrors DrawHighMarker: it takes the alt high at or after this low pivot, and
             // falls back to the previous alt high.
             if (lowBars[0] <= altHighBars[0])
             {
-                num = b + (lowBars[0] - altHighBars[1]);
+                altOffsetB = barsAgo + (lowBars[0] - altHighBars[1]);
             }
             else
             {
-                num = b + (lowBars[0] - altHighBars[0]);
+                altOffsetB = barsAgo + (lowBars[0] - altHighBars[0]);
             }
-            if (showLabels2 && a != "DP")
+            if (showLabels2 && label != "DP")
             {
-                var num2 = lowMarkerIds[0];
-                var text = num2.ToString();
-                var text2 = text + "B";
-                var text3 = text + "A";
-                if (a.IndexOf("3") != -1 || a.IndexOf("4") != -1)
+                var markerId = lowMarkerIds[0];
+                var tag = markerId.ToString();
+                var tagB = tag + "B";
+                var tagA = tag + "A";
+                if (label.IndexOf("3") != -1 || label.IndexOf("4") != -1)
                 {
-                    var num3 = b;
-                    var num4 = b + (lowBars[0] - highBars[0]);
-                    var num5 = b + (lowBars[0] - lowBars[1]);
-                    SetSignal(1, -num3, -num4, host.GetLow(-num3), "C[" + a + "]", Color.Blue,
-                        null, 49, "Arial Black", drawTag, text, e);
-                    DrawText(-num4, host.GetHigh(-num4), "B", Color.Blue, null, 81, "Arial Black",
-                        drawTag, text2);
-                    DrawText(-num5, host.GetLow(-num5), "A", Color.Blue, null, 49, "Arial Black",
-                        drawTag, text3);
+                    var offsetC = barsAgo;
+                    var offsetB = barsAgo + (lowBars[0] - highBars[0]);
+                    var offsetA = barsAgo + (lowBars[0] - lowBars[1]);
+                    SetSignal(1, -offsetC, -offsetB, host.GetLow(-offsetC), "C[" + label + "]", Color.Blue,
+                        null, 49, "Arial Black", drawTag, tag, status);
+                    DrawText(-offsetB, host.GetHigh(-offsetB), "B", Color.Blue, null, 81, "Arial Black",
+                        drawTag, tagB);
+                    DrawText(-offsetA, host.GetLow(-offsetA), "A", Color.Blue, null, 49, "Arial Black",
+                        drawTag, tagA);
                     return;
                 }
-                var num6 = b;
-                var num7 = b + (lowBars[0] - altLowBars[1]);
-                SetSignal(1, -num6, -num, host.GetLow(-num6), "c[" + a + "]", Color.Blue, null,
-                    49, "Arial Black", drawTag, text, e);
-                DrawText(-num, host.GetHigh(-num), "b", Color.Blue, null, 81, "Arial Black", drawTag,
-                    text2);
-                DrawText(-num7, host.GetLow(-num7), "a", Color.Blue, null, 49, "Arial Black", drawTag,
-                    text3);
+                var altOffsetC = barsAgo;
+                var altOffsetA = barsAgo + (lowBars[0] - altLowBars[1]);
+                SetSignal(1, -altOffsetC, -altOffsetB, host.GetLow(-altOffsetC), "c[" + label + "]", Color.Blue, null,
+                    49, "Arial Black", drawTag, tag, status);
+                DrawText(-altOffsetB, host.GetHigh(-altOffsetB), "b", Color.Blue, null, 81, "Arial Black", drawTag,
+                    tagB);
+                DrawText(-altOffsetA, host.GetLow(-altOffsetA), "a", Color.Blue, null, 49, "Arial Black", drawTag,
+                    tagA);
                 return;
             }
-            SetSignal(1, -b, -num, host.GetLow(-b), a, Color.Blue, null, 49, "Arial Black",
-                drawTag, lowMarkerIds[0].ToString(), e);
+            SetSignal(1, -barsAgo, -altOffsetB, host.GetLow(-barsAgo), label, Color.Blue, null, 49, "Arial Black",
+                drawTag, lowMarkerIds[0].ToString(), status);
         }
         /// <summary>
         /// This removes the marker text for the current newest pivot on the side last set, then
@@ -512,13 +512,13 @@ namespace NinjaTrader.Indicator
                 {
                     if (showLabels2)
                     {
-                        var num = highMarkerIds[0];
-                        var text = num.ToString();
-                        var text2 = text + "B";
-                        var text3 = text + "A";
-                        ClearSignalText(text);
-                        ClearSignalText(text2);
-                        ClearSignalText(text3);
+                        var markerId = highMarkerIds[0];
+                        var tag = markerId.ToString();
+                        var tagB = tag + "B";
+                        var tagA = tag + "A";
+                        ClearSignalText(tag);
+                        ClearSignalText(tagB);
+                        ClearSignalText(tagA);
                     }
                     else
                     {
@@ -535,13 +535,13 @@ namespace NinjaTrader.Indicator
                 {
                     if (showLabels2)
                     {
-                        var num = lowMarkerIds[0];
-                        var text4 = num.ToString();
-                        var text5 = text4 + "B";
-                        var text6 = text4 + "A";
-                        ClearSignalText(text4);
-                        ClearSignalText(text5);
-                        ClearSignalText(text6);
+                        var markerId = lowMarkerIds[0];
+                        var tag = markerId.ToString();
+                        var tagB = tag + "B";
+                        var tagA = tag + "A";
+                        ClearSignalText(tag);
+                        ClearSignalText(tagB);
+                        ClearSignalText(tagA);
                     }
                     else
                     {
@@ -650,7 +650,7 @@ namespace NinjaTrader.Indicator
                 ClearHighMarkersAt(i);
             }
         }
-        private void ClearHighMarkersAt(int a)
+        private void ClearHighMarkersAt(int slot)
         {
             // While drawing is suppressed, nothing is removed and the stored ids are kept for a
             // later pass.
@@ -658,90 +658,90 @@ namespace NinjaTrader.Indicator
             {
                 // A zone id of 0 means no zone. Each id is reset after removal so a repeat pass
                 // does nothing.
-                if (highZone1[a] != 0)
+                if (highZone1[slot] != 0)
                 {
-                    RemoveZone(highZone1[a]);
-                    highZone1[a] = 0;
+                    RemoveZone(highZone1[slot]);
+                    highZone1[slot] = 0;
                 }
-                if (highZone2[a] != 0)
+                if (highZone2[slot] != 0)
                 {
-                    RemoveZone(highZone2[a]);
-                    highZone2[a] = 0;
+                    RemoveZone(highZone2[slot]);
+                    highZone2[slot] = 0;
                 }
-                if (highZone3[a] != 0)
+                if (highZone3[slot] != 0)
                 {
-                    RemoveZone(highZone3[a]);
-                    highZone3[a] = 0;
+                    RemoveZone(highZone3[slot]);
+                    highZone3[slot] = 0;
                 }
-                if (highZone4[a] != 0)
+                if (highZone4[slot] != 0)
                 {
-                    RemoveZone(highZone4[a]);
-                    highZone4[a] = 0;
+                    RemoveZone(highZone4[slot]);
+                    highZone4[slot] = 0;
                 }
-                if (highZone5[a] != 0)
+                if (highZone5[slot] != 0)
                 {
-                    RemoveZone(highZone5[a]);
-                    highZone5[a] = 0;
+                    RemoveZone(highZone5[slot]);
+                    highZone5[slot] = 0;
                 }
-                if (highZone6[a] != 0)
+                if (highZone6[slot] != 0)
                 {
-                    RemoveZone(highZone6[a]);
-                    highZone6[a] = 0;
+                    RemoveZone(highZone6[slot]);
+                    highZone6[slot] = 0;
                 }
-                if (highZone7[a] != 0)
+                if (highZone7[slot] != 0)
                 {
-                    RemoveZone(highZone7[a]);
-                    highZone7[a] = 0;
+                    RemoveZone(highZone7[slot]);
+                    highZone7[slot] = 0;
                 }
-                if (highZone8[a] != 0)
+                if (highZone8[slot] != 0)
                 {
-                    RemoveZone(highZone8[a]);
-                    highZone8[a] = 0;
+                    RemoveZone(highZone8[slot]);
+                    highZone8[slot] = 0;
                 }
-                if (highZone9[a] != 0)
+                if (highZone9[slot] != 0)
                 {
-                    RemoveZone(highZone9[a]);
-                    highZone9[a] = 0;
+                    RemoveZone(highZone9[slot]);
+                    highZone9[slot] = 0;
                 }
-                int num;
-                string text;
-                string text2;
-                string text3;
-                if (highSignalIds[a] != 0)
+                int signalId;
+                string tag;
+                string tagB;
+                string tagA;
+                if (highSignalIds[slot] != 0)
                 {
-                    num = highSignalIds[a];
-                    text = num.ToString();
-                    text2 = text + "B";
-                    text3 = text + "A";
-                    ClearSignalText(text);
-                    ClearSignalText(text2);
-                    ClearSignalText(text3);
-                    highSignalIds[a] = 0;
+                    signalId = highSignalIds[slot];
+                    tag = signalId.ToString();
+                    tagB = tag + "B";
+                    tagA = tag + "A";
+                    ClearSignalText(tag);
+                    ClearSignalText(tagB);
+                    ClearSignalText(tagA);
+                    highSignalIds[slot] = 0;
                     // A negative id with a label redraws that label as plain text at the pivot's
                     // own bar and price. The offset is currentBar minus the pivot bar.
-                    if (highMarkerIds[a] < 0 && highLabels[a].ToString() != "")
+                    if (highMarkerIds[slot] < 0 && highLabels[slot].ToString() != "")
                     {
-                        var text4 = highLabels[a].ToString();
-                        var text5 = -1 * highMarkerIds[a];
-                        DrawText(-(currentBar - highBars[a]),
-                            highPrices[a], text4, Color.Red, null, 81, "Arial Black",
-                            drawTag, text5.ToString());
+                        var label = highLabels[slot].ToString();
+                        var labelId = -1 * highMarkerIds[slot];
+                        DrawText(-(currentBar - highBars[slot]),
+                            highPrices[slot], label, Color.Red, null, 81, "Arial Black",
+                            drawTag, labelId.ToString());
                     }
                 }
-                if (highLineIds[a] != 0)
+                if (highLineIds[slot] != 0)
                 {
-                    var num2 = highLineIds[a];
-                    text = num2.ToString();
-                    text2 = text + "B";
-                    text3 = text + "A";
+                    var lineId = highLineIds[slot];
+                    tag = lineId.ToString();
+                    tagB = tag + "B";
+                    tagA = tag + "A";
                     // Lines use four tags: the id, then with "B", "A" and "AA" appended. All four
                     // are removed.
-                    var text6 = text + "AA";
-                    RemoveLine(text);
-                    RemoveLine(text2);
-                    RemoveLine(text3);
-                    RemoveLine(text6);
-                    highLineIds[a] = 0;
+                    var tagAA = tag + "AA";
+                    RemoveLine(tag);
+                    RemoveLine(tagB);
+                    RemoveLine(tagA);
+                    RemoveLine(tagAA);
+                    highLineIds[slot] = 0;
                 }
             }
         }
@@ -752,91 +752,91 @@ namespace NinjaTrader.Indicator
                 ClearLowMarkersAt(i);
             }
         }
-        private void ClearLowMarkersAt(int a)
+        private void ClearLowMarkersAt(int slot)
         {
             if (!suppressDrawing)
             {
-                if (lowZone1[a] != 0)
+                if (lowZone1[slot] != 0)
                 {
-                    RemoveZone(lowZone1[a]);
-                    lowZone1[a] = 0;
+                    RemoveZone(lowZone1[slot]);
+                    lowZone1[slot] = 0;
                 }
-                if (lowZone2[a] != 0)
+                if (lowZone2[slot] != 0)
                 {
-                    RemoveZone(lowZone2[a]);
-                    lowZone2[a] = 0;
+                    RemoveZone(lowZone2[slot]);
+                    lowZone2[slot] = 0;
                 }
-                if (lowZone3[a] != 0)
+                if (lowZone3[slot] != 0)
                 {
-                    RemoveZone(lowZone3[a]);
-                    lowZone3[a] = 0;
+                    RemoveZone(lowZone3[slot]);
+                    lowZone3[slot] = 0;
                 }
-                if (lowZone4[a] != 0)
+                if (lowZone4[slot] != 0)
                 {
-                    RemoveZone(lowZone4[a]);
-                    lowZone4[a] = 0;
+                    RemoveZone(lowZone4[slot]);
+                    lowZone4[slot] = 0;
                 }
-                if (lowZone5[a] != 0)
+                if (lowZone5[slot] != 0)
                 {
-                    RemoveZone(lowZone5[a]);
-                    lowZone5[a] = 0;
+                    RemoveZone(lowZone5[slot]);
+                    lowZone5[slot] = 0;
                 }
-                if (lowZone6[a] != 0)
+                if (lowZone6[slot] != 0)
                 {
-                    RemoveZone(lowZone6[a]);
-                    lowZone6[a] = 0;
+                    RemoveZone(lowZone6[slot]);
+                    lowZone6[slot] = 0;
                 }
-                if (lowZone7[a] != 0)
+                if (lowZone7[slot] != 0)
                 {
-                    RemoveZone(lowZone7[a]);
-                    lowZone7[a] = 0;
+                    RemoveZone(lowZone7[slot]);
+                    lowZone7[slot] = 0;
                 }
-                if (lowZone8[a] != 0)
+                if (lowZone8[slot] != 0)
                 {
-                    RemoveZone(lowZone8[a]);
-                    lowZone8[a] = 0;
+                    RemoveZone(lowZone8[slot]);
+                    lowZone8[slot] = 0;
                 }
-                if (lowZone9[a] != 0)
+                if (lowZone9[slot] != 0)
                 {
-                    RemoveZone(lowZone9[a]);
-                    lowZone9[a] = 0;
+                    RemoveZone(lowZone9[slot]);
+                    lowZone9[slot] = 0;
                 }
-                int num;
-                string text;
-                string text2;
-                string text3;
-                if (lowSignalIds[a] != 0)
+                int signalId;
+                string tag;
+                string tagB;
+                string tagA;
+                if (lowSignalIds[slot] != 0)
                 {
-                    num = lowSignalIds[a];
-                    text = num.ToString();
-                    text2 = text + "B";
-                    text3 = text + "A";
-                    ClearSignalText(text);
-                    ClearSignalText(text2);
-                    ClearSignalText(text3);
-                    lowSignalIds[a] = 0;
+                    signalId = lowSignalIds[slot];
+                    tag = signalId.ToString();
+                    tagB = tag + "B";
+                    tagA = tag + "A";
+                    ClearSignalText(tag);
+                    ClearSignalText(tagB);
+                    ClearSignalText(tagA);
+                    lowSignalIds[slot] = 0;
                     // This mirrors the high-side redraw, in blue, at the low price.
-                    if (lowMarkerIds[a] < 0 && lowLabels[a].ToString() != "")
+                    if (lowMarkerIds[slot] < 0 && lowLabels[slot].ToString() != "")
                     {
-                        var text4 = lowLabels[a].ToString();
-                        var text5 = -1 * lowMarkerIds[a];
-                        DrawText(-(currentBar - lowBars[a]),
-                            lowPrices[a], text4, Color.Blue, null, 49, "Arial Black",
-                            drawTag, text5.ToString());
+                        var label = lowLabels[slot].ToString();
+                        var labelId = -1 * lowMarkerIds[slot];
+                        DrawText(-(currentBar - lowBars[slot]),
+                            lowPrices[slot], label, Color.Blue, null, 49, "Arial Black",
+                            drawTag, labelId.ToString());
                     }
                 }
-                if (lowLineIds[a] != 0)
+                if (lowLineIds[slot] != 0)
                 {
-                    var num2 = lowLineIds[a];
-                    text = num2.ToString();
-                    text2 = text + "B";
-                    text3 = text + "A";
-                    var text6 = text + "AA";
-                    RemoveLine(text);
-                    RemoveLine(text2);
-                    RemoveLine(text3);
-                    RemoveLine(text6);
-                    lowLineIds[a] = 0;
+                    var lineId = lowLineIds[slot];
+                    tag = lineId.ToString();
+                    tagB = tag + "B";
+                    tagA = tag + "A";
+                    var tagAA = tag + "AA";
+                    RemoveLine(tag);
+                    RemoveLine(tagB);
+                    RemoveLine(tagA);
+                    RemoveLine(tagAA);
+                    lowLineIds[slot] = 0;
                 }
             }
         }
