@@ -12,7 +12,7 @@ namespace NinjaTrader.Indicator
         /// slot and gains a fresh one in front, so all arrays keep the same length and index i
         /// always refers to the same swing.
         /// </summary>
-        private void PushHighEntry(int a)
+        private void PushHighEntry(int barsAgo)
 		{
 			this.altDirection = 1;
 			// The line counter only advances when an opposite low already exists, because a
@@ -22,9 +22,9 @@ namespace NinjaTrader.Indicator
 				this.intLineCounter++;
 			}
 			this.altHighPrices.Pop();
-			this.altHighPrices.Unshift(this.host.GetHigh(-a));
+			this.altHighPrices.Unshift(this.host.GetHigh(-barsAgo));
 			this.altHighBars.Pop();
-			this.altHighBars.Unshift(this.currentBar - a);
+			this.altHighBars.Unshift(this.currentBar - barsAgo);
 			this.alertIds.Pop();
 			this.alertIds.Unshift(0);
 			this.alertLabels.Pop();
@@ -61,11 +61,11 @@ namespace NinjaTrader.Indicator
 		/// Moves the current swing high to a newer bar without shifting the history; labels drawn
 		/// for the old position are cleared.
 		/// </summary>
-		private void UpdateHighEntry(int a)
+		private void UpdateHighEntry(int barsAgo)
 		{
-			// The host takes a negative offset for bars back, so a bars ago is read as -a.
-			this.altHighPrices[0] = this.host.GetHigh(-a);
-			this.altHighBars[0] = this.currentBar - a;
+			// The host takes a negative offset for bars back, so barsAgo is read as -barsAgo.
+			this.altHighPrices[0] = this.host.GetHigh(-barsAgo);
+			this.altHighBars[0] = this.currentBar - barsAgo;
 			this.FlushPendingIntLabels();
 		}
 
@@ -73,7 +73,7 @@ namespace NinjaTrader.Indicator
 		/// <summary>
 		/// Mirror of PushHighEntry for the sell-side arrays; the same length and order rules hold.
 		/// </summary>
-		private void PushLowEntry(int a)
+		private void PushLowEntry(int barsAgo)
 		{
 			this.altDirection = -1;
 			if (!double.IsNaN(this.altHighPrices[0]))
@@ -81,9 +81,9 @@ namespace NinjaTrader.Indicator
 				this.intLineCounter++;
 			}
 			this.altLowPrices.Pop();
-			this.altLowPrices.Unshift(this.host.GetLow(-a));
+			this.altLowPrices.Unshift(this.host.GetLow(-barsAgo));
 			this.altLowBars.Pop();
-			this.altLowBars.Unshift(this.currentBar - a);
+			this.altLowBars.Unshift(this.currentBar - barsAgo);
 			this.sellAlertIds.Pop();
 			this.sellAlertIds.Unshift(0);
 			this.sellAlertLabels.Pop();
@@ -114,10 +114,10 @@ namespace NinjaTrader.Indicator
 		}
 
 
-		private void UpdateLowEntry(int a)
+		private void UpdateLowEntry(int barsAgo)
 		{
-			this.altLowPrices[0] = this.host.GetLow(-a);
-			this.altLowBars[0] = this.currentBar - a;
+			this.altLowPrices[0] = this.host.GetLow(-barsAgo);
+			this.altLowBars[0] = this.currentBar - barsAgo;
 			this.FlushPendingIntLabels();
 		}
 
@@ -125,9 +125,9 @@ namespace NinjaTrader.Indicator
 		/// <summary>
 		/// Picks the first setup that is both found and enabled, in the order 3, 2, 1, 4,
 		/// displacement. The label grows from "TS" to, for example, "TS2"; only a displacement
-		/// replaces it with "DP". A negative a means a sell at bar |a|.
+		/// replaces it with "DP". A negative barsAgo means a sell at bar |barsAgo|.
 		/// </summary>
-		private void CheckIntPatterns(int a)
+		private void CheckIntPatterns(int barsAgo)
 		{
 			if (this.isEnabled)
 			{
@@ -138,7 +138,7 @@ namespace NinjaTrader.Indicator
 
 				this.FlushPendingIntLabels();
 
-                string text = "TS";
+                string label = "TS";
                 
                 // setupStatus is overwritten by each later scan, so the status passed to the draw
                 // call belongs to the check that finally matched, or to the last scan if none
@@ -146,14 +146,14 @@ namespace NinjaTrader.Indicator
                 SetupStatus setupStatus = this.ScanAltSetupUnfiltered();
 				if (this.setup3Enabled == 1 && setupStatus != SetupStatus.Invalid)
 				{
-					text += "3";
+					label += "3";
 				}
 				else
 				{
 					setupStatus = this.BuildSetup(2);
 					if (this.setup2Enabled == 1 && setupStatus != SetupStatus.Invalid)
 					{
-						text += "2";
+						label += "2";
 					}
 					else
 					{
@@ -161,7 +161,7 @@ namespace NinjaTrader.Indicator
                             this.BuildSetup(1);
 						if (this.setup1Enabled == 1 && setupStatus != SetupStatus.Invalid)
 						{
-							text += "1";
+							label += "1";
 						}
 						else
 						{
@@ -169,7 +169,7 @@ namespace NinjaTrader.Indicator
                                 this.ScanAltSetup();
 							if (this.useSetup4 && this.setup4Flag == 1 && setupStatus != SetupStatus.Invalid)
 							{
-								text += "4";
+								label += "4";
 							}
 							else
 							{
@@ -177,7 +177,7 @@ namespace NinjaTrader.Indicator
                                     this.ScanAltSetupFiltered();
 								if (this.displacementEnabled == 1 && setupStatus != SetupStatus.Invalid)
 								{
-									text = "DP";
+									label = "DP";
 								}
 							}
 						}
@@ -186,20 +186,20 @@ namespace NinjaTrader.Indicator
 
 				// A length above 2 means a setup digit was appended; plain "TS" means nothing
 				// matched and nothing is drawn.
-				if (text.Length > 2 || text == "DP")
+				if (label.Length > 2 || label == "DP")
 				{
-					if (a < 0)
+					if (barsAgo < 0)
 					{
-						a *= -1;
-						this.DrawSellAlert(text,a, setupStatus);
+						barsAgo *= -1;
+						this.DrawSellAlert(label,barsAgo, setupStatus);
 						// Sound only plays for a signal one bar back. The last-alert bar moves
 						// only forward, but the sound still plays when the bar has not advanced.
-						if (this.alertsEnabled2 && a == 1)
+						if (this.alertsEnabled2 && barsAgo == 1)
 						{
-							if (this.currentBar - a > this.lastSellAlertBar)
+							if (this.currentBar - barsAgo > this.lastSellAlertBar)
 							{
 								this.alertsEnabled = true;
-								this.lastSellAlertBar = this.currentBar - a;
+								this.lastSellAlertBar = this.currentBar - barsAgo;
 							}
 							this.host.Alert_playSound(this.alertSoundFile);
 							if (enableDebugLog == 1)
@@ -211,13 +211,13 @@ namespace NinjaTrader.Indicator
 					}
 					else
 					{
-						this.DrawBuyAlert(text, a, setupStatus);
-						if (this.alertsEnabled2 && a == 1)
+						this.DrawBuyAlert(label, barsAgo, setupStatus);
+						if (this.alertsEnabled2 && barsAgo == 1)
 						{
-							if (this.currentBar - a > this.lastBuyAlertBar)
+							if (this.currentBar - barsAgo > this.lastBuyAlertBar)
 							{
 								this.alertsEnabled = true;
-								this.lastBuyAlertBar = this.currentBar - a;
+								this.lastBuyAlertBar = this.currentBar - barsAgo;
 							}
 							this.host.Alert_playSound(this.alertSoundFile);
 							if (this.enableDebugLog == 1)
@@ -234,59 +234,59 @@ namespace NinjaTrader.Indicator
 		/// Takes a fresh alert id from the shared counter and stores it with its label at index 0,
 		/// so FlushPendingIntLabels and ClearBuyMarkersAt can find the texts again by id.
 		/// </summary>
-		private void DrawBuyAlert(string a, int b, SetupStatus e)
+		private void DrawBuyAlert(string label, int barsAgo, SetupStatus status)
 		{
 
             this.alertCounter++;
             this.alertIds[0] = this.alertCounter;
-			this.alertLabels[0] = a;
-			int num;
+			this.alertLabels[0] = label;
+			int altOffsetB;
 			// If the high is not later than the newest low, the previous low (index 1) is used as
-			// the B point. Example: b=1, high at bar 100, lows at 102 and 95 gives num = 1 + (100
+			// the B point. Example: barsAgo=1, high at bar 100, lows at 102 and 95 gives altOffsetB = 1 + (100
 			// - 95) = 6.
 			if (this.altHighBars[0] <= this.altLowBarIndexes[0])
 			{
-				num = b + (this.altHighBars[0] - this.altLowBarIndexes[1]);
+				altOffsetB = barsAgo + (this.altHighBars[0] - this.altLowBarIndexes[1]);
 			}
 			else
 			{
-				num = b + (this.altHighBars[0] - this.altLowBarIndexes[0]);
+				altOffsetB = barsAgo + (this.altHighBars[0] - this.altLowBarIndexes[0]);
 			}
 			// Text tags are the id, id+"B" and id+"A"; the clear routines rebuild these exact
 			// strings, so the suffixes must stay in step with them.
-			if (this.showLabels2 && a != "DP")
+			if (this.showLabels2 && label != "DP")
 			{
-                int x = this.alertIds[0];
-                string y = x.ToString();
-				string text = y + "B";
-				string text2 = y + "A";
+                int alertId = this.alertIds[0];
+                string tag = alertId.ToString();
+				string tagB = tag + "B";
+				string tagA = tag + "A";
                 int offsetB, offsetA, altOffsetA;
 				// Setups 3 and 4 take their A and B points from the buy swing arrays and are drawn
 				// in upper case; the others use the secondary swing arrays and lower case.
-				if (a.IndexOf("3") != -1 || a.IndexOf("4") != -1)
+				if (label.IndexOf("3") != -1 || label.IndexOf("4") != -1)
 				{
-					int num2 = b;
-                    offsetB = b + (this.altHighBars[0] - this.altLowBars[0]);
-                    offsetA = b + (this.altHighBars[0] - this.altHighBars[1]);
-                    this.SetSignal(-1, -num2, -offsetB, 
-                    this.host.GetHigh(-num2), "C[" + a + "]", Color.Red, null, 81, "Arial", this.drawTag, y, e);
-					this.DrawText(-offsetB, this.host.GetLow(-offsetB), "B", Color.Red, null, 49, "Arial", this.drawTag, text);
-					this.DrawText(-offsetA, this.host.GetHigh(-offsetA), "A", Color.Red, null, 81, "Arial", this.drawTag, text2);
+					int offsetC = barsAgo;
+                    offsetB = barsAgo + (this.altHighBars[0] - this.altLowBars[0]);
+                    offsetA = barsAgo + (this.altHighBars[0] - this.altHighBars[1]);
+                    this.SetSignal(-1, -offsetC, -offsetB, 
+                    this.host.GetHigh(-offsetC), "C[" + label + "]", Color.Red, null, 81, "Arial", this.drawTag, tag, status);
+					this.DrawText(-offsetB, this.host.GetLow(-offsetB), "B", Color.Red, null, 49, "Arial", this.drawTag, tagB);
+					this.DrawText(-offsetA, this.host.GetHigh(-offsetA), "A", Color.Red, null, 81, "Arial", this.drawTag, tagA);
 					return;
 				}
-				int num3 = b;
-				altOffsetA = b + (this.altHighBars[0] - this.altHighBarIndexes[1]);
-                this.SetSignal(-1, -num3, -num, this.host.GetHigh(-num3), "c[" + a + "]",
-                Color.Red, null, 81, "Arial", this.drawTag, y, e);
-				this.DrawText(-num, this.host.GetLow(-num), "b", Color.Red, null, 49, "Arial", this.drawTag, text);
-				this.DrawText(-altOffsetA, this.host.GetHigh(-altOffsetA), "a", Color.Red, null, 81, "Arial", this.drawTag, text2);
+				int altOffsetC = barsAgo;
+				altOffsetA = barsAgo + (this.altHighBars[0] - this.altHighBarIndexes[1]);
+                this.SetSignal(-1, -altOffsetC, -altOffsetB, this.host.GetHigh(-altOffsetC), "c[" + label + "]",
+                Color.Red, null, 81, "Arial", this.drawTag, tag, status);
+				this.DrawText(-altOffsetB, this.host.GetLow(-altOffsetB), "b", Color.Red, null, 49, "Arial", this.drawTag, tagB);
+				this.DrawText(-altOffsetA, this.host.GetHigh(-altOffsetA), "a", Color.Red, null, 81, "Arial", this.drawTag, tagA);
 				return;
 			}
     
                 // "DP", or labels turned off: only the signal is drawn, tagged with the bare id.
-                this.SetSignal(-1, -b, -num, this.host.GetHigh(-b), 
-                a, Color.Red, null, 81, "Arial", this.drawTag,
-                    this.alertIds[0].ToString(), e);
+                this.SetSignal(-1, -barsAgo, -altOffsetB, this.host.GetHigh(-barsAgo), 
+                label, Color.Red, null, 81, "Arial", this.drawTag,
+                    this.alertIds[0].ToString(), status);
         }
 
 
@@ -294,55 +294,55 @@ namespace NinjaTrader.Indicator
 		/// Mirror of DrawBuyAlert: sells take their B point from the high arrays, are drawn in
 		/// blue, and use the low price for the signal.
 		/// </summary>
-		private void DrawSellAlert(string a, int b, SetupStatus e)
+		private void DrawSellAlert(string label, int barsAgo, SetupStatus status)
 		{
 
 			this.alertCounter++;
 			this.sellAlertIds[0] = this.alertCounter;
-			this.sellAlertLabels[0] = a;
-			int num;
+			this.sellAlertLabels[0] = label;
+			int altOffsetB;
 			if (this.altLowBars[0] <= this.altHighBarIndexes[0])
 			{
-				num = b + (this.altLowBars[0] - this.altHighBarIndexes[1]);
+				altOffsetB = barsAgo + (this.altLowBars[0] - this.altHighBarIndexes[1]);
 			}
 			else
 			{
-				num = b + (this.altLowBars[0] - this.altHighBarIndexes[0]);
+				altOffsetB = barsAgo + (this.altLowBars[0] - this.altHighBarIndexes[0]);
 			}
-			if (this.showLabels2 && a != "DP")
+			if (this.showLabels2 && label != "DP")
 			{
-                int num4 = this.sellAlertIds[0];
-                string text3 = num4.ToString();
-				string text = text3 + "B";
-				string text2 = text3 + "A";
+                int alertId = this.sellAlertIds[0];
+                string tag = alertId.ToString();
+				string tagB = tag + "B";
+				string tagA = tag + "A";
                 int offsetB, offsetA, altOffsetA;
-				if (a.IndexOf("3") != -1 || a.IndexOf("4") != -1)
+				if (label.IndexOf("3") != -1 || label.IndexOf("4") != -1)
 				{
-					int num2 = b;
-                    offsetB = b + (this.altLowBars[0] - this.altHighBars[0]);
-                    offsetA = b + (this.altLowBars[0] - this.altLowBars[1]);
+					int offsetC = barsAgo;
+                    offsetB = barsAgo + (this.altLowBars[0] - this.altHighBars[0]);
+                    offsetA = barsAgo + (this.altLowBars[0] - this.altLowBars[1]);
 
-                    this.SetSignal(1, -num2, -offsetB, this.host.GetLow(-num2), "C[" + a + "]", 
-                        Color.Blue, null, 49, "Arial", this.drawTag, text3, e);
+                    this.SetSignal(1, -offsetC, -offsetB, this.host.GetLow(-offsetC), "C[" + label + "]", 
+                        Color.Blue, null, 49, "Arial", this.drawTag, tag, status);
 
-					this.DrawText(-offsetB, this.host.GetHigh(-offsetB), "B", Color.Blue, null, 81, "Arial", this.drawTag, text);
-					this.DrawText(-offsetA, this.host.GetLow(-offsetA), "A", Color.Blue, null, 49, "Arial", this.drawTag, text2);
+					this.DrawText(-offsetB, this.host.GetHigh(-offsetB), "B", Color.Blue, null, 81, "Arial", this.drawTag, tagB);
+					this.DrawText(-offsetA, this.host.GetLow(-offsetA), "A", Color.Blue, null, 49, "Arial", this.drawTag, tagA);
 					return;
 				}
-				int num3 = b;
-				altOffsetA = b + (this.altLowBars[0] - this.altLowBarIndexes[1]);
+				int altOffsetC = barsAgo;
+				altOffsetA = barsAgo + (this.altLowBars[0] - this.altLowBarIndexes[1]);
 
-                this.SetSignal(1, -num3, -num, this.host.GetLow(-num3), "c[" + a + "]", 
+                this.SetSignal(1, -altOffsetC, -altOffsetB, this.host.GetLow(-altOffsetC), "c[" + label + "]", 
                     Color.Blue, null, 49, "Arial", 
-                    this.drawTag, text3, e);
+                    this.drawTag, tag, status);
 
-				this.DrawText(-num, this.host.GetHigh(-num), "b", Color.Blue, null, 81, "Arial", this.drawTag, text);
-				this.DrawText(-altOffsetA, this.host.GetLow(-altOffsetA), "a", Color.Blue, null, 49, "Arial", this.drawTag, text2);
+				this.DrawText(-altOffsetB, this.host.GetHigh(-altOffsetB), "b", Color.Blue, null, 81, "Arial", this.drawTag, tagB);
+				this.DrawText(-altOffsetA, this.host.GetLow(-altOffsetA), "a", Color.Blue, null, 49, "Arial", this.drawTag, tagA);
 				return;
 			}
 
-            this.SetSignal(1, -b, -num, this.host.GetLow(-b), a, Color.Blue, null, 49, "Arial", 
-                this.drawTag, this.sellAlertIds[0].ToString(), e);
+            this.SetSignal(1, -barsAgo, -altOffsetB, this.host.GetLow(-barsAgo), label, Color.Blue, null, 49, "Arial", 
+                this.drawTag, this.sellAlertIds[0].ToString(), status);
 		}
 
 
@@ -359,15 +359,15 @@ namespace NinjaTrader.Indicator
 				{
 					if (this.showLabels2)
 					{
-                        int x = this.alertIds[0];
-                        string y = x.ToString();
-						string z = y + "B";
-                        string textA = y + "A";
+                        int alertId = this.alertIds[0];
+                        string tag = alertId.ToString();
+						string tagB = tag + "B";
+                        string tagA = tag + "A";
 						// The A and B texts exist only when labels were shown, so only the bare id
 						// is cleared otherwise.
-						this.ClearSignalText(y);
-						this.ClearSignalText(z);
-                        this.ClearSignalText(textA);
+						this.ClearSignalText(tag);
+						this.ClearSignalText(tagB);
+                        this.ClearSignalText(tagA);
 					}
 					else
 					{
@@ -386,13 +386,13 @@ namespace NinjaTrader.Indicator
 				{
 					if (this.showLabels2)
                     {
-                        int x = this.sellAlertIds[0];
-                        string y = x.ToString();
-						string z = y + "B";
-						string textA = y + "A";
-						this.ClearSignalText(y);
-						this.ClearSignalText(z);
-						this.ClearSignalText(textA);
+                        int alertId = this.sellAlertIds[0];
+                        string tag = alertId.ToString();
+						string tagB = tag + "B";
+						string tagA = tag + "A";
+						this.ClearSignalText(tag);
+						this.ClearSignalText(tagB);
+						this.ClearSignalText(tagA);
 					}
 					else
 					{
@@ -508,91 +508,91 @@ namespace NinjaTrader.Indicator
 		}
 
 		/// <summary>
-		/// Removes every zone and text recorded for buy swing a and zeroes its ids, so a second
+		/// Removes every zone and text recorded for buy swing slot and zeroes its ids, so a second
 		/// call does nothing. Skipped entirely while drawing is suppressed.
 		/// </summary>
-		private void ClearBuyMarkersAt(int a)
+		private void ClearBuyMarkersAt(int slot)
 		{
 			if (!this.suppressDrawing)
 			{
-				if (this.markerIdsA[a] != 0)
+				if (this.markerIdsA[slot] != 0)
 				{
-					this.RemoveZone(this.markerIdsA[a]);
-					this.markerIdsA[a] = 0;
+					this.RemoveZone(this.markerIdsA[slot]);
+					this.markerIdsA[slot] = 0;
 				}
-				if (this.markerIdsB[a] != 0)
+				if (this.markerIdsB[slot] != 0)
 				{
-					this.RemoveZone(this.markerIdsB[a]);
-					this.markerIdsB[a] = 0;
+					this.RemoveZone(this.markerIdsB[slot]);
+					this.markerIdsB[slot] = 0;
 				}
-				if (this.markerIdsC[a] != 0)
+				if (this.markerIdsC[slot] != 0)
 				{
-					this.RemoveZone(this.markerIdsC[a]);
-					this.markerIdsC[a] = 0;
+					this.RemoveZone(this.markerIdsC[slot]);
+					this.markerIdsC[slot] = 0;
 				}
-				if (this.markerIdsD[a] != 0)
+				if (this.markerIdsD[slot] != 0)
 				{
-					this.RemoveZone(this.markerIdsD[a]);
-					this.markerIdsD[a] = 0;
+					this.RemoveZone(this.markerIdsD[slot]);
+					this.markerIdsD[slot] = 0;
 				}
-				if (this.markerIdsE[a] != 0)
+				if (this.markerIdsE[slot] != 0)
 				{
-					this.RemoveZone(this.markerIdsE[a]);
-					this.markerIdsE[a] = 0;
+					this.RemoveZone(this.markerIdsE[slot]);
+					this.markerIdsE[slot] = 0;
 				}
-				if (this.markerIdsF[a] != 0)
+				if (this.markerIdsF[slot] != 0)
 				{
-					this.RemoveZone(this.markerIdsF[a]);
-					this.markerIdsF[a] = 0;
+					this.RemoveZone(this.markerIdsF[slot]);
+					this.markerIdsF[slot] = 0;
 				}
-				if (this.markerIdsG[a] != 0)
+				if (this.markerIdsG[slot] != 0)
 				{
-					this.RemoveZone(this.markerIdsG[a]);
-					this.markerIdsG[a] = 0;
+					this.RemoveZone(this.markerIdsG[slot]);
+					this.markerIdsG[slot] = 0;
 				}
-				if (this.markerIdsH[a] != 0)
+				if (this.markerIdsH[slot] != 0)
 				{
-					this.RemoveZone(this.markerIdsH[a]);
-					this.markerIdsH[a] = 0;
+					this.RemoveZone(this.markerIdsH[slot]);
+					this.markerIdsH[slot] = 0;
 				}
-				if (this.markerIdsI[a] != 0)
+				if (this.markerIdsI[slot] != 0)
 				{
-					this.RemoveZone(this.markerIdsI[a]);
-					this.markerIdsI[a] = 0;
+					this.RemoveZone(this.markerIdsI[slot]);
+					this.markerIdsI[slot] = 0;
 				}
-				if (this.buyTextIds[a] != 0)
+				if (this.buyTextIds[slot] != 0)
 				{
-					int num = this.buyTextIds[a];
-					string text = num.ToString();
-					string text2 = text + "B";
-					string text3 = text + "A";
-					this.ClearSignalText(text);
-					this.ClearSignalText(text2);
-					this.ClearSignalText(text3);
-					this.buyTextIds[a] = 0;
+					int textId = this.buyTextIds[slot];
+					string tag = textId.ToString();
+					string tagB = tag + "B";
+					string tagA = tag + "A";
+					this.ClearSignalText(tag);
+					this.ClearSignalText(tagB);
+					this.ClearSignalText(tagA);
+					this.buyTextIds[slot] = 0;
 					// A negative alert id marks a label that is redrawn with the positive id after
 					// its texts are cleared.
-					if (this.alertIds[a] < 0 && this.alertLabels[a].ToString() != "")
+					if (this.alertIds[slot] < 0 && this.alertLabels[slot].ToString() != "")
 					{
-                        string label = this.alertLabels[a].ToString();
-						int num2 = -1 * this.alertIds[a];
-						this.DrawText(-(this.currentBar - this.altHighBars[a]), this.altHighPrices[a], label, System.Drawing.Color.Red, null, 81, "Arial", this.drawTag, num2.ToString());
+                        string label = this.alertLabels[slot].ToString();
+						int labelId = -1 * this.alertIds[slot];
+						this.DrawText(-(this.currentBar - this.altHighBars[slot]), this.altHighPrices[slot], label, System.Drawing.Color.Red, null, 81, "Arial", this.drawTag, labelId.ToString());
 					}
 				}
 				// Lines use the id plus "B", "A" and "AA"; these must match the tags the lines
 				// were created with.
-				if (this.buyRemoveIds[a] != 0)
+				if (this.buyRemoveIds[slot] != 0)
 				{
-					int num3 = this.buyRemoveIds[a];
-					string text = num3.ToString();
-					string text2 = text + "B";
-					string text3 = text + "A";
-					string text4 = text + "AA";
-					this.RemoveLine(text);
-					this.RemoveLine(text2);
-					this.RemoveLine(text3);
-					this.RemoveLine(text4);
-					this.buyRemoveIds[a] = 0;
+					int lineId = this.buyRemoveIds[slot];
+					string tag = lineId.ToString();
+					string tagB = tag + "B";
+					string tagA = tag + "A";
+					string tagAA = tag + "AA";
+					this.RemoveLine(tag);
+					this.RemoveLine(tagB);
+					this.RemoveLine(tagA);
+					this.RemoveLine(tagAA);
+					this.buyRemoveIds[slot] = 0;
 				}
 			}
 		}
@@ -607,86 +607,86 @@ namespace NinjaTrader.Indicator
 		}
 
 		/// <summary>
-		/// Mirror of ClearBuyMarkersAt for sell swing integer.
+		/// Mirror of ClearBuyMarkersAt for sell swing slot.
 		/// </summary>
-		private void ClearSellMarkersAt(int integer)
+		private void ClearSellMarkersAt(int slot)
 		{
 			if (!this.suppressDrawing)
 			{
-				if (this.sellMarkerIdsA[integer] != 0)
+				if (this.sellMarkerIdsA[slot] != 0)
 				{
-					this.RemoveZone(this.sellMarkerIdsA[integer]);
-					this.sellMarkerIdsA[integer] = 0;
+					this.RemoveZone(this.sellMarkerIdsA[slot]);
+					this.sellMarkerIdsA[slot] = 0;
 				}
-				if (this.sellMarkerIdsB[integer] != 0)
+				if (this.sellMarkerIdsB[slot] != 0)
 				{
-					this.RemoveZone(this.sellMarkerIdsB[integer]);
-					this.sellMarkerIdsB[integer] = 0;
+					this.RemoveZone(this.sellMarkerIdsB[slot]);
+					this.sellMarkerIdsB[slot] = 0;
 				}
-				if (this.sellMarkerIdsC[integer] != 0)
+				if (this.sellMarkerIdsC[slot] != 0)
 				{
-					this.RemoveZone(this.sellMarkerIdsC[integer]);
-					this.sellMarkerIdsC[integer] = 0;
+					this.RemoveZone(this.sellMarkerIdsC[slot]);
+					this.sellMarkerIdsC[slot] = 0;
 				}
-				if (this.sellMarkerIdsD[integer] != 0)
+				if (this.sellMarkerIdsD[slot] != 0)
 				{
-					this.RemoveZone(this.sellMarkerIdsD[integer]);
-					this.sellMarkerIdsD[integer] = 0;
+					this.RemoveZone(this.sellMarkerIdsD[slot]);
+					this.sellMarkerIdsD[slot] = 0;
 				}
-				if (this.sellMarkerIdsE[integer] != 0)
+				if (this.sellMarkerIdsE[slot] != 0)
 				{
-					this.RemoveZone(this.sellMarkerIdsE[integer]);
-					this.sellMarkerIdsE[integer] = 0;
+					this.RemoveZone(this.sellMarkerIdsE[slot]);
+					this.sellMarkerIdsE[slot] = 0;
 				}
-				if (this.sellMarkerIdsF[integer] != 0)
+				if (this.sellMarkerIdsF[slot] != 0)
 				{
-					this.RemoveZone(this.sellMarkerIdsF[integer]);
-					this.sellMarkerIdsF[integer] = 0;
+					this.RemoveZone(this.sellMarkerIdsF[slot]);
+					this.sellMarkerIdsF[slot] = 0;
 				}
-				if (this.sellMarkerIdsG[integer] != 0)
+				if (this.sellMarkerIdsG[slot] != 0)
 				{
-					this.RemoveZone(this.sellMarkerIdsG[integer]);
-					this.sellMarkerIdsG[integer] = 0;
+					this.RemoveZone(this.sellMarkerIdsG[slot]);
+					this.sellMarkerIdsG[slot] = 0;
 				}
-				if (this.sellMarkerIdsH[integer] != 0)
+				if (this.sellMarkerIdsH[slot] != 0)
 				{
-					this.RemoveZone(this.sellMarkerIdsH[integer]);
-					this.sellMarkerIdsH[integer] = 0;
+					this.RemoveZone(this.sellMarkerIdsH[slot]);
+					this.sellMarkerIdsH[slot] = 0;
 				}
-				if (this.sellMarkerIdsI[integer] != 0)
+				if (this.sellMarkerIdsI[slot] != 0)
 				{
-					this.RemoveZone(this.sellMarkerIdsI[integer]);
-					this.sellMarkerIdsI[integer] = 0;
+					this.RemoveZone(this.sellMarkerIdsI[slot]);
+					this.sellMarkerIdsI[slot] = 0;
 				}
-				if (this.sellTextIds[integer] != 0)
+				if (this.sellTextIds[slot] != 0)
 				{
-					int num = this.sellTextIds[integer];
-					string text = num.ToString();
-					string text2 = text + "B";
-					string text3 = text + "A";
-					this.ClearSignalText(text);
-					this.ClearSignalText(text2);
-					this.ClearSignalText(text3);
-					this.sellTextIds[integer] = 0;
-					if (this.sellAlertIds[integer] < 0 && this.sellAlertLabels[integer].ToString() != "")
+					int textId = this.sellTextIds[slot];
+					string tag = textId.ToString();
+					string tagB = tag + "B";
+					string tagA = tag + "A";
+					this.ClearSignalText(tag);
+					this.ClearSignalText(tagB);
+					this.ClearSignalText(tagA);
+					this.sellTextIds[slot] = 0;
+					if (this.sellAlertIds[slot] < 0 && this.sellAlertLabels[slot].ToString() != "")
 					{
-                        string text4 = this.sellAlertLabels[integer].ToString();
-						int num2 = -1 * this.sellAlertIds[integer];
-						this.DrawText(-(this.currentBar - this.altLowBars[integer]), this.altLowPrices[integer], text4, System.Drawing.Color.Blue, null, 49, "Arial", this.drawTag, num2.ToString());
+                        string label = this.sellAlertLabels[slot].ToString();
+						int labelId = -1 * this.sellAlertIds[slot];
+						this.DrawText(-(this.currentBar - this.altLowBars[slot]), this.altLowPrices[slot], label, System.Drawing.Color.Blue, null, 49, "Arial", this.drawTag, labelId.ToString());
 					}
 				}
-				if (this.sellRemoveIds[integer] != 0)
+				if (this.sellRemoveIds[slot] != 0)
 				{
-					int num3 = this.sellRemoveIds[integer];
-                    string text5 = num3.ToString();
-					string text6 = text5 + "B";
-					string text7 = text5 + "A";
-					string text8 = text5 + "AA";
-					this.RemoveLine(text5);
-					this.RemoveLine(text6);
-					this.RemoveLine(text7);
-					this.RemoveLine(text8);
-					this.sellRemoveIds[integer] = 0;
+					int lineId = this.sellRemoveIds[slot];
+                    string tag = lineId.ToString();
+					string tagB = tag + "B";
+					string tagA = tag + "A";
+					string tagAA = tag + "AA";
+					this.RemoveLine(tag);
+					this.RemoveLine(tagB);
+					this.RemoveLine(tagA);
+					this.RemoveLine(tagAA);
+					this.sellRemoveIds[slot] = 0;
 				}
 			}
 		}
@@ -696,7 +696,7 @@ namespace NinjaTrader.Indicator
 		/// Secondary swing track, which only holds price and bar; it supplies the B/A offsets used
 		/// by the draw routines. The counter and side rules are the same as for PushHighEntry.
 		/// </summary>
-		private void PushAltHighEntry(int a)
+		private void PushAltHighEntry(int barsAgo)
 		{
 			this.altPendingSide = 1;
 			if (!double.IsNaN(this.altLows[0]))
@@ -704,20 +704,20 @@ namespace NinjaTrader.Indicator
 				this.mnrLineCounter++;
 			}
 			this.altHighs.Pop();
-			this.altHighs.Unshift(this.host.GetHigh(-a));
+			this.altHighs.Unshift(this.host.GetHigh(-barsAgo));
 			this.altHighBarIndexes.Pop();
-			this.altHighBarIndexes.Unshift(this.currentBar - a);
+			this.altHighBarIndexes.Unshift(this.currentBar - barsAgo);
 		}
 
 		
-		private void UpdateAltHighEntry(int a)
+		private void UpdateAltHighEntry(int barsAgo)
 		{
-			this.altHighs[0] = this.host.GetHigh(-a);
-			this.altHighBarIndexes[0] = this.currentBar - a;
+			this.altHighs[0] = this.host.GetHigh(-barsAgo);
+			this.altHighBarIndexes[0] = this.currentBar - barsAgo;
 		}
 
 		
-		private void PushAltLowEntry(int a)
+		private void PushAltLowEntry(int barsAgo)
 		{
 			this.altPendingSide = -1;
 			if (!double.IsNaN(this.altHighs[0]))
@@ -725,16 +725,16 @@ namespace NinjaTrader.Indicator
 				this.mnrLineCounter++;
 			}
 			this.altLows.Pop();
-			this.altLows.Unshift(this.host.GetLow(-a));
+			this.altLows.Unshift(this.host.GetLow(-barsAgo));
 			this.altLowBarIndexes.Pop();
-			this.altLowBarIndexes.Unshift(this.currentBar - a);
+			this.altLowBarIndexes.Unshift(this.currentBar - barsAgo);
 		}
 
 		
-		private void UpdateAltLowEntry(int a)
+		private void UpdateAltLowEntry(int barsAgo)
 		{
-            this.altLows[0] = this.host.GetLow(-a);
-			this.altLowBarIndexes[0] = this.currentBar - a;
+            this.altLows[0] = this.host.GetLow(-barsAgo);
+			this.altLowBarIndexes[0] = this.currentBar - barsAgo;
 		}
 
 
