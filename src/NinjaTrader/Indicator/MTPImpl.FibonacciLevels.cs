@@ -109,11 +109,11 @@ namespace NinjaTrader.Indicator
                         }
                         if (!hideIntermediateLines && drawingEnabled)
                         {
-                            // maxVolume is bumped before use, so a stored id is never 0. Zero in
+                            // patternTagCounter is bumped before use, so a stored id is never 0. Zero in
                             // the id lists means nothing is drawn for that slot.
-                            maxVolume++;
-                            sellRemoveIds[pivotIndex] = maxVolume;
-                            intSellTag = maxVolume.ToString();
+                            patternTagCounter++;
+                            sellRemoveIds[pivotIndex] = patternTagCounter;
+                            intSellTag = patternTagCounter.ToString();
                             intSellTagB = intSellTag + "B";
                             intSellTagA = intSellTag + "A";
                             intSellTagAA = intSellTag + "AA";
@@ -148,9 +148,9 @@ namespace NinjaTrader.Indicator
                                 storedId = pivotIndex;
                                 idList[storedId] = idList[storedId] * -1;
                             }
-                            maxVolume++;
-                            sellTextIds[pivotIndex] = maxVolume;
-                            intSellTag = maxVolume.ToString();
+                            patternTagCounter++;
+                            sellTextIds[pivotIndex] = patternTagCounter;
+                            intSellTag = patternTagCounter.ToString();
                             intSellTagB = intSellTag + "B";
                             intSellTagA = intSellTag + "A";
                             string textmode = "c[TS1]";
@@ -172,11 +172,11 @@ namespace NinjaTrader.Indicator
                     pivotPrice = lowPrices[pivotIndex];
                     pivotBar = lowBars[pivotIndex];
                     swingPrice = highPrices[pivotIndex + offset];
-                    mid1618 = barSeries[pivotIndex + offset];
+                    mid1618 = highBars[pivotIndex + offset];
                     priorPivotPrice = lowPrices[pivotIndex + 1];
                     priorPivotBar = lowBars[pivotIndex + 1];
                     priorSwingPrice = highPrices[pivotIndex + offset + 1];
-                    mid1618 = barSeries[pivotIndex + offset + 1];
+                    mid1618 = highBars[pivotIndex + offset + 1];
                     ext100 = lowPrices[pivotIndex + 2];
                     ext100 = lowBars[pivotIndex + 2];
                     if (double.IsNaN(pivotPrice) || double.IsNaN(swingPrice) || double.IsNaN(priorPivotPrice) || double.IsNaN(priorSwingPrice))
@@ -228,9 +228,9 @@ namespace NinjaTrader.Indicator
                         }
                         if (!hideMajorLines && drawingEnabled)
                         {
-                            maxVolume++;
-                            majorSellRemoveIds[pivotIndex] = maxVolume;
-                            mjrSellTag = maxVolume.ToString();
+                            patternTagCounter++;
+                            majorSellRemoveIds[pivotIndex] = patternTagCounter;
+                            mjrSellTag = patternTagCounter.ToString();
                             mjrSellTagB = mjrSellTag + "B";
                             mjrSellTagA = mjrSellTag + "A";
                             mjrSellTagAA = mjrSellTag + "AA";
@@ -255,7 +255,7 @@ namespace NinjaTrader.Indicator
                         if (!showLabels2 && drawingEnabled)
                         {
                             // Same negate-to-mark rule as the intermediate alert ids.
-                            if ((majorSellAlertIds[pivotIndex] > 0) && (pivotLabelSeries[pivotIndex].ToString() != ""))
+                            if ((majorSellAlertIds[pivotIndex] > 0) && (lowLabels[pivotIndex].ToString() != ""))
                             {//arrow changed style..force fresh draw
                                 storedId = majorSellAlertIds[pivotIndex];
                                 ClearSignalText(storedId.ToString());
@@ -263,9 +263,9 @@ namespace NinjaTrader.Indicator
                                 storedId = pivotIndex;
                                 idList[storedId] = idList[storedId] * -1;
                             }
-                            maxVolume++;
-                            majorSellTextIds[pivotIndex] = maxVolume;
-                            mjrSellTag = maxVolume.ToString();
+                            patternTagCounter++;
+                            majorSellTextIds[pivotIndex] = patternTagCounter;
+                            mjrSellTag = patternTagCounter.ToString();
                             mjrSellTagB = mjrSellTag + "B";
                             mjrSellTagA = mjrSellTag + "A";
 
@@ -352,9 +352,9 @@ namespace NinjaTrader.Indicator
                         }
                         if (!hideIntermediateLines && drawingEnabled)
                         {
-                            maxVolume++;
-                            buyRemoveIds[pivotIndex] = maxVolume;
-                            intBuyTag = maxVolume.ToString();
+                            patternTagCounter++;
+                            buyRemoveIds[pivotIndex] = patternTagCounter;
+                            intBuyTag = patternTagCounter.ToString();
                             intBuyTagB = intBuyTag + "B";
                             intBuyTagA = intBuyTag + "A";
                             intBuyTagAA = intBuyTag + "AA";
@@ -386,9 +386,9 @@ namespace NinjaTrader.Indicator
                                 storedId = pivotIndex;
                                 idList[storedId] = idList[storedId] * -1;
                             }
-                            maxVolume++;
-                            buyTextIds[pivotIndex] = maxVolume;
-                            intBuyTag = maxVolume.ToString();
+                            patternTagCounter++;
+                            buyTextIds[pivotIndex] = patternTagCounter;
+                            intBuyTag = patternTagCounter.ToString();
                             intBuyTagB = intBuyTag + "B";
                             intBuyTagA = intBuyTag + "A";
                             string textmode = "c[TS1]";
@@ -404,15 +404,15 @@ namespace NinjaTrader.Indicator
                     offset = 0;
                     if (previousPivotDirection == -1) { offset = 1; }
                     pivotPrice = highPrices[pivotIndex];
-                    pivotBar = barSeries[pivotIndex];
+                    pivotBar = highBars[pivotIndex];
                     swingPrice = lowPrices[pivotIndex + offset];
                     mid1618 = lowBars[pivotIndex + offset];
                     priorPivotPrice = highPrices[pivotIndex + 1];
-                    priorPivotBar = barSeries[pivotIndex + 1];
+                    priorPivotBar = highBars[pivotIndex + 1];
                     priorSwingPrice = lowPrices[pivotIndex + offset + 1];
                     mid1618 = lowBars[pivotIndex + offset + 1];
                     ext100 = highPrices[pivotIndex + 2];
-                    ext100 = barSeries[pivotIndex + 2];
+                    ext100 = highBars[pivotIndex + 2];
                     if (double.IsNaN(pivotPrice) || double.IsNaN(swingPrice) || double.IsNaN(priorPivotPrice) || double.IsNaN(priorSwingPrice))
                     {   //invalid data..gtfo
                         return false;
@@ -458,9 +458,9 @@ namespace NinjaTrader.Indicator
                         }
                         if (!hideMajorLines && drawingEnabled)
                         {
-                            maxVolume++;
-                            majorBuyRemoveIds[pivotIndex] = maxVolume;
-                            mjrBuyTag = maxVolume.ToString();
+                            patternTagCounter++;
+                            majorBuyRemoveIds[pivotIndex] = patternTagCounter;
+                            mjrBuyTag = patternTagCounter.ToString();
                             mjrBuyTagB = mjrBuyTag + "B";
                             mjrBuyTagA = mjrBuyTag + "A";
                             mjrBuyTagAA = mjrBuyTag + "AA";
@@ -483,17 +483,17 @@ namespace NinjaTrader.Indicator
                         }
                         if (!showLabels2 && drawingEnabled)
                         {
-                            if ((barIndexSeries[pivotIndex] > 0) && (labelSeries[pivotIndex].ToString() != ""))
+                            if ((highMarkerIds[pivotIndex] > 0) && (highLabels[pivotIndex].ToString() != ""))
                             {//arrow changed style..force fresh draw
-                                storedId = barIndexSeries[pivotIndex];
+                                storedId = highMarkerIds[pivotIndex];
                                 ClearSignalText(storedId.ToString());
-                                idList = barIndexSeries;
+                                idList = highMarkerIds;
                                 storedId = pivotIndex;
                                 idList[storedId] = idList[storedId] * -1;
                             }
-                            maxVolume++;
-                            majorBuyTextIds[pivotIndex] = maxVolume;
-                            mjrBuyTag = maxVolume.ToString();
+                            patternTagCounter++;
+                            majorBuyTextIds[pivotIndex] = patternTagCounter;
+                            mjrBuyTag = patternTagCounter.ToString();
                             mjrBuyTagB = mjrBuyTag + "B";
                             mjrBuyTagA = mjrBuyTag + "A";
                             string textmode = "";

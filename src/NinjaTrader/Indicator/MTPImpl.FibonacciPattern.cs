@@ -125,14 +125,14 @@ namespace NinjaTrader.Indicator
 				}
 				 if(!hideIntSwingLines && showCalculations)
 				 {
-					// maxVolume works as a running counter for tags. Each drawing set takes a
+					// patternTagCounter works as a running counter for tags. Each drawing set takes a
 					// fresh number, and the "B", "A" and "AA" suffixes make the tags of one set
 					// distinct. Numbers are never reused here, so an old set can only be cleared
 					// through the id stored in its slot.
-					maxVolume++;
-					sellRemoveIds[swingIdx] = maxVolume;
+					patternTagCounter++;
+					sellRemoveIds[swingIdx] = patternTagCounter;
 
-					string sid = maxVolume.ToString();
+					string sid = patternTagCounter.ToString();
 				    string tagB = sid + "B";
 			        string tagA= sid + "A";
 					string tagAA= sid + "AA";
@@ -185,10 +185,10 @@ namespace NinjaTrader.Indicator
 			    				
 			    // Create retrace letter bars
 			    						
-			    maxVolume++;
+			    patternTagCounter++;
 			    
-			    sellTextIds[swingIdx] = maxVolume;
-				string sid = maxVolume.ToString();
+			    sellTextIds[swingIdx] = patternTagCounter;
+				string sid = patternTagCounter.ToString();
 				string tagB = sid + "B";
 			    string tagA= sid + "A";
 						    
@@ -235,15 +235,15 @@ namespace NinjaTrader.Indicator
 				swingIdx0 = lowBars[swingIdx];
 				
 				swingPrice1 = highPrices[swingIdx + idx1offsetm];
-				// For major pivots, the bar indices of the highs come from barSeries, while the
+				// For major pivots, the bar indices of the highs come from highBars, while the
 				// bar indices of the lows come from lowBars.
-				swingIdx1 = barSeries[swingIdx + idx1offsetm];
+				swingIdx1 = highBars[swingIdx + idx1offsetm];
 				
 				swingPrice1_b = lowPrices[swingIdx + 1];
 				swingIdx1_b = lowBars[swingIdx + 1];
 				
 				swingPrice2 = highPrices[swingIdx + idx1offsetm + 1];
-				swingIdx2 = barSeries[swingIdx + idx1offsetm + 1 ];
+				swingIdx2 = highBars[swingIdx + idx1offsetm + 1 ];
 				
 				swingPrice0_b = lowPrices[swingIdx + 2];
 				swingIdx0_b = lowBars[swingIdx + 2];
@@ -271,10 +271,10 @@ namespace NinjaTrader.Indicator
 				}
 				 if(!hideMjrSwingLines && showCalculations)
 				 {
-					maxVolume++;
-					majorSellRemoveIds[swingIdx] = maxVolume;
+					patternTagCounter++;
+					majorSellRemoveIds[swingIdx] = patternTagCounter;
 
-					string sid = maxVolume.ToString();
+					string sid = patternTagCounter.ToString();
 				    string tagB = sid + "B";
 			        string tagA= sid + "A";
 					string tagAA= sid + "AA";
@@ -314,7 +314,7 @@ namespace NinjaTrader.Indicator
 				{
 				// The major buy and sell branches test a different label series than the
 				// intermediate branches do. The same negate-to-hide rule applies.
-				if(majorSellAlertIds[swingIdx] > 0 && pivotLabelSeries[swingIdx].ToString() != "")
+				if(majorSellAlertIds[swingIdx] > 0 && lowLabels[swingIdx].ToString() != "")
 				{
 					int id = majorSellAlertIds[swingIdx];
 					ClearSignalText(id.ToString());						
@@ -323,10 +323,10 @@ namespace NinjaTrader.Indicator
 
 				// Create retrace letter bars
 			    						
-			    maxVolume++;
+			    patternTagCounter++;
 			    
-			    majorSellTextIds[swingIdx] = maxVolume;
-				string sid = maxVolume.ToString();
+			    majorSellTextIds[swingIdx] = patternTagCounter;
+				string sid = patternTagCounter.ToString();
 				string tagB = sid + "B";
 			    string tagA = sid + "A";
 				
@@ -435,10 +435,10 @@ namespace NinjaTrader.Indicator
 				}
 				 if(!hideIntSwingLines && showCalculations)
 				 {
-					maxVolume++;
-					buyRemoveIds[swingIdx] = maxVolume;
+					patternTagCounter++;
+					buyRemoveIds[swingIdx] = patternTagCounter;
 
-					string sid = maxVolume.ToString();
+					string sid = patternTagCounter.ToString();
 				    string tagB = sid + "B";
 			        string tagA= sid + "A";
 					string tagAA= sid + "AA";
@@ -484,10 +484,10 @@ namespace NinjaTrader.Indicator
 
 				// Create retrace letter bars
 			    						
-			    maxVolume++;
+			    patternTagCounter++;
 			    
-			    buyTextIds[swingIdx] = maxVolume;
-				string sid = maxVolume.ToString();
+			    buyTextIds[swingIdx] = patternTagCounter;
+				string sid = patternTagCounter.ToString();
 				string tagB = sid + "B";
 			    string tagA = sid + "A";
 				
@@ -527,13 +527,13 @@ namespace NinjaTrader.Indicator
 					    idx1offset = 1;
 					}
 				swingPrice0 = highPrices[swingIdx];
-				swingIdx0 = barSeries[swingIdx];
+				swingIdx0 = highBars[swingIdx];
 				
 				swingPrice1 = lowPrices[swingIdx + idx1offset];
 				swingIdx1 = lowBars[swingIdx + idx1offset];
 				
 				swingPrice1_b = highPrices[swingIdx + 1];
-				swingIdx1_b = barSeries[swingIdx + 1];
+				swingIdx1_b = highBars[swingIdx + 1];
 
 				
 				swingPrice2 = lowPrices[swingIdx + idx1offset + 1];
@@ -541,7 +541,7 @@ namespace NinjaTrader.Indicator
 				
 				
 				swingPrice0_b = highPrices[swingIdx + 2];
-				swingIdx0_b = barSeries[swingIdx + 2];
+				swingIdx0_b = highBars[swingIdx + 2];
 			
 				if(double.IsNaN(swingPrice0) || double.IsNaN(swingPrice1) || double.IsNaN(swingPrice1_b) || double.IsNaN(swingPrice2))
 				    return false;
@@ -566,10 +566,10 @@ namespace NinjaTrader.Indicator
 				}
 				 if(!hideMjrSwingLines && showCalculations)
 				 {
-					maxVolume++;
-					majorBuyRemoveIds[swingIdx] = maxVolume;
+					patternTagCounter++;
+					majorBuyRemoveIds[swingIdx] = patternTagCounter;
 
-					string sid = maxVolume.ToString();
+					string sid = patternTagCounter.ToString();
 				    string tagB = sid + "B";
 			        string tagA= sid + "A";
 					string tagAA= sid + "AA";
@@ -607,20 +607,20 @@ namespace NinjaTrader.Indicator
 				 
 				 if(!showLabels2 && showCalculations)
 				{
-				if(barIndexSeries[swingIdx] > 0 && labelSeries[swingIdx].ToString() != "")
+				if(highMarkerIds[swingIdx] > 0 && highLabels[swingIdx].ToString() != "")
 				{
-					int id = barIndexSeries[swingIdx];
+					int id = highMarkerIds[swingIdx];
 					ClearSignalText(id.ToString());						
-					barIndexSeries[swingIdx] = barIndexSeries[swingIdx] * -1;
+					highMarkerIds[swingIdx] = highMarkerIds[swingIdx] * -1;
 				}
 
 				
 			    // Create retrace letter bars
 			    						
-			    maxVolume++;
+			    patternTagCounter++;
 			    
-			    majorBuyTextIds[swingIdx] = maxVolume;
-				string sid = maxVolume.ToString();
+			    majorBuyTextIds[swingIdx] = patternTagCounter;
+				string sid = patternTagCounter.ToString();
 				string tagB = sid + "B";
 			    string tagA = sid + "A";
 				

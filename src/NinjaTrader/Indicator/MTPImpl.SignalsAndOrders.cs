@@ -39,7 +39,7 @@ namespace NinjaTrader.Indicator
 					pivotPrice = lowPrices[index];
 					pivotBar = lowBars[index];
 					opposingPrice = highPrices[index + shift];
-					opposingBar = barSeries[index + shift];
+					opposingBar = highBars[index + shift];
 					nextPivotPrice = lowPrices[index + 1];
 					nextPivotBar = lowBars[index + 1];
 					nextOpposingPrice = highPrices[index + shift + 1];
@@ -67,11 +67,11 @@ namespace NinjaTrader.Indicator
 					if (previousPivotDirection == -1)
 						shift = 1;
 					pivotPrice = highPrices[index];
-					pivotBar = barSeries[index];
+					pivotBar = highBars[index];
 					opposingPrice = lowPrices[index + shift];
 					opposingBar = lowBars[index + shift];
 					nextPivotPrice = highPrices[index + 1];
-					nextPivotBar = barSeries[index + 1];
+					nextPivotBar = highBars[index + 1];
 					nextOpposingPrice = lowPrices[index + shift + 1];
 					if (double.IsNaN(pivotPrice) || double.IsNaN(opposingPrice) || double.IsNaN(nextPivotPrice) || double.IsNaN(nextOpposingPrice))
 						return false;
@@ -203,8 +203,8 @@ namespace NinjaTrader.Indicator
 
 			if (showHighSide || showLowSide)
 			{
-				ProcessHighBars();
-				ProcessLowBars();
+				ClearHighMarkers();
+				ClearLowMarkers();
 			}
 		}
 
@@ -273,13 +273,13 @@ namespace NinjaTrader.Indicator
 					DrawLineIfVisible(-(altHighBarIndexes[0] - altLowBarIndexes[0]) - offset,
 						altLows[0], -offset, altHighs[0], 100, 1, System.Drawing.Color
 						.Red
-						, altLineCounter.ToString())
+						, mnrLineCounter.ToString())
 						;
 				else if (altPendingSide == -1 && !double.IsNaN(altHighs[0]))
 					DrawLineIfVisible(-(altLowBarIndexes[0] - altHighBarIndexes[0]) - offset,
 						altHighs[0], -offset, altLows[0], 100, 1, System.Drawing.Color
 						.Red
-						, altLineCounter.ToString())
+						, mnrLineCounter.ToString())
 						;
 			}
 		}
@@ -291,12 +291,12 @@ namespace NinjaTrader.Indicator
 				if (altDirection == 1 && !double.IsNaN(altLowPrices[0]))
 					DrawLineIfVisible(-(altHighBars[0] - altLowBars[0]) - offset,
 						altLowPrices[0], -offset, altHighPrices[0], 100, 1, Color.Blue
-						, buyLineCounter.ToString())
+						, intLineCounter.ToString())
 						;
 				else if (altDirection == -1 && !double.IsNaN(altHighPrices[0]))
 					DrawLineIfVisible(-(altLowBars[0] - altHighBars[0]) - offset,
 						altHighPrices[0], -offset, altLowPrices[0], 100, 1, Color.Blue
-						, buyLineCounter.ToString())
+						, intLineCounter.ToString())
 						;
 			}
 		}
@@ -306,16 +306,16 @@ namespace NinjaTrader.Indicator
 			if (showMjrTrend)
 			{
 				if (previousPivotDirection == 1 && !double.IsNaN(lowPrices[0]))
-					DrawLineIfVisible(-(barSeries[0] - lowBars[0]) - offset,
+					DrawLineIfVisible(-(highBars[0] - lowBars[0]) - offset,
 						lowPrices[0], -offset, highPrices[0], 100, 2
 						, Color.Black
-						, largeLimit.ToString())
+						, mjrLineCounter.ToString())
 						;
 				else if (previousPivotDirection == -1 && !double.IsNaN(highPrices[0]))
-					DrawLineIfVisible(-(lowBars[0] - barSeries[0]) - offset,
+					DrawLineIfVisible(-(lowBars[0] - highBars[0]) - offset,
 						highPrices[0], -offset, lowPrices[0], 100, 2
 						, Color.Black
-						, largeLimit.ToString())
+						, mjrLineCounter.ToString())
 						;
 			}
 		}
@@ -418,7 +418,7 @@ namespace NinjaTrader.Indicator
 			}
 			else if (side == -1)
 			{
-				if (level == "Int" && previousPivotDirection == -1 && barSeries[0] > altHighBars[0])
+				if (level == "Int" && previousPivotDirection == -1 && highBars[0] > altHighBars[0])
 				{
 					CloseOrder(level, 1);
 					DispatchSignal(level, 1);

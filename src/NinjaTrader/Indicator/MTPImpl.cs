@@ -26,11 +26,11 @@ namespace NinjaTrader.Indicator
 
 		// Swing lists, index 0 the newest: Mjr (high/low), Int (alt high/low), Mnr (altHighs/altLows).
 		private JSList<double> highPrices, lowPrices, altHighPrices, altLowPrices, altHighs, altLows;
-		private JSList<int> barSeries, lowBars, altHighBars, altLowBars, altHighBarIndexes, altLowBarIndexes;
-		private JSList<string> labelSeries, pivotLabelSeries, alertLabels, sellAlertLabels;
+		private JSList<int> highBars, lowBars, altHighBars, altLowBars, altHighBarIndexes, altLowBarIndexes;
+		private JSList<string> highLabels, lowLabels, alertLabels, sellAlertLabels;
 
 		// Drawing ids kept in step with the swing lists.
-		private JSList<int> barIndexSeries, lowBarIndexSeries;
+		private JSList<int> highMarkerIds, lowMarkerIds;
 		private JSList<int> highZone1, highZone2, highZone3, highZone4, highZone5, highZone6, highZone7, highZone8, highZone9;
 		private JSList<int> lowZone1, lowZone2, lowZone3, lowZone4, lowZone5, lowZone6, lowZone7, lowZone8, lowZone9;
 		private JSList<int> highSignalIds, highLineIds, lowSignalIds, lowLineIds;
@@ -60,20 +60,20 @@ namespace NinjaTrader.Indicator
 		// Current signal.
 		private int lastSignalBar, lastAlertBar, lastAlertBar2, lastDrawnBar, signalOffset;
 		private int lastHighAlertBar, lastLowAlertBar, lastBuyAlertBar, lastSellAlertBar;
-		private string bus = "", lastDrawnName = "", signalText = "";
-		private SetupStatus currentStatus = SetupStatus.Invalid, buy = SetupStatus.Invalid;
-		private bool hasSignal, isLocked, allowCurrentBar, alertsEnabled;
+		private string signalName = "", lastDrawnName = "", signalText = "";
+		private SetupStatus currentStatus = SetupStatus.Invalid, lastDrawnStatus = SetupStatus.Invalid;
+		private bool isBuySignal, lastDrawnFilled, allowCurrentBar, alertsEnabled;
 		private double rangeHigh;
 
 		// Drawing ids; each counter starts in its own range so lines, zones and texts never share a tag.
-		private int largeLimit = 0, buyLineCounter = 1000000, altLineCounter = 2000000, maxVolume = 3000000;
-		private int volumeLimit = 4000000, fullLimit = 5000000, alertCounter = 6000000;
+		private int mjrLineCounter = 0, intLineCounter = 1000000, mnrLineCounter = 2000000, patternTagCounter = 3000000;
+		private int volumeLimit = 4000000, markerCounter = 5000000, alertCounter = 6000000;
 		private int rectangleCount;
 		private int maxPivotBars = 1;
 		private bool suppressDrawing;
 
 		// Click tools: mode (1 R/R, 2 WPT, 3 DP) and the step of each.
-		private int sessionEnd, targetClickStep, wptClickStep, dpClickStep;
+		private int clickMode, targetClickStep, wptClickStep, dpClickStep;
 		private int pivotCountA, pivotCountB;
 		// Risk/Reward points: entry band at zoneWidth, stops at stopBar, target at targetBar.
 		private double upperBand = double.NaN, lowerBand = double.NaN;
@@ -115,7 +115,7 @@ namespace NinjaTrader.Indicator
 		private int ts3AbBarsMin = 1, ts3AbBarsMax = 20, ts3BcBarsMin = 1, ts3BcBarsMax = 20, ts3BeBarsMin = 1, ts3BeBarsMax = 20;
 		private int ts3CdBarsMin = 1, ts3CdBarsMax = 20, ts3DeBarsMin = 1, ts3DeBarsMax = 20;
 		private int minBarsAB = 1, maxBarsAB = 20, minBarsBC = 1, maxBarsBC = 20, minBarsBE = 1, maxBarsBE = 20;
-		private int btn = 1, maxBarsCD = 20, minBarsDE = 1, maxBarsDE = 20;
+		private int minBarsCD = 1, maxBarsCD = 20, minBarsDE = 1, maxBarsDE = 20;
 
 		public MTPImpl(IBarSeries host)
 		{
@@ -130,12 +130,12 @@ namespace NinjaTrader.Indicator
 			highPrices = new JSList<double>(double.NaN); lowPrices = new JSList<double>(double.NaN);
 			altHighPrices = new JSList<double>(double.NaN); altLowPrices = new JSList<double>(double.NaN);
 			altHighs = new JSList<double>(double.NaN); altLows = new JSList<double>(double.NaN);
-			barSeries = new JSList<int>(0); lowBars = new JSList<int>(0); altHighBars = new JSList<int>(0);
+			highBars = new JSList<int>(0); lowBars = new JSList<int>(0); altHighBars = new JSList<int>(0);
 			altLowBars = new JSList<int>(0); altHighBarIndexes = new JSList<int>(0); altLowBarIndexes = new JSList<int>(0);
-			labelSeries = new JSList<string>(""); pivotLabelSeries = new JSList<string>("");
+			highLabels = new JSList<string>(""); lowLabels = new JSList<string>("");
 			alertLabels = new JSList<string>(""); sellAlertLabels = new JSList<string>("");
 
-			barIndexSeries = new JSList<int>(0); lowBarIndexSeries = new JSList<int>(0);
+			highMarkerIds = new JSList<int>(0); lowMarkerIds = new JSList<int>(0);
 			highZone1 = new JSList<int>(0); highZone2 = new JSList<int>(0); highZone3 = new JSList<int>(0);
 			highZone4 = new JSList<int>(0); highZone5 = new JSList<int>(0); highZone6 = new JSList<int>(0);
 			highZone7 = new JSList<int>(0); highZone8 = new JSList<int>(0); highZone9 = new JSList<int>(0);
@@ -277,28 +277,28 @@ namespace NinjaTrader.Indicator
 							if (dp_dir == -1)
 							{
 								// The last entry of the list is never examined by this loop.
-								for(int i=0; i < barSeries.Count-1; i++)
+								for(int i=0; i < highBars.Count-1; i++)
 								{
 									// The window is open at both ends. A pivot at absolute bar 500
 									// with labelSize 3 and labelOffset 2 matches absolute bars 498
 									// to 501.
-									if(currentBar + idx > barSeries[i] - labelSize && currentBar + idx < barSeries[i] + labelOffset)
+									if(currentBar + idx > highBars[i] - labelSize && currentBar + idx < highBars[i] + labelOffset)
 									{
 										// The matched pivot is processed before its label is read,
 										// whichever setup the label turns out to be.
-										ProcessHighBar(i);
+										ClearHighMarkersAt(i);
 										// The clicked offset is kept so the drawing can use both
 										// the click and the pivot.
 										int orgidx = idx;
 										// Moves idx onto the pivot bar itself, which equals
-										// barSeries[i] - currentBar. For example, with currentBar
+										// highBars[i] - currentBar. For example, with currentBar
 										// 500, idx 3 and a pivot at 501, idx becomes 1.
-										idx = idx - (currentBar + idx - barSeries[i]);
+										idx = idx - (currentBar + idx - highBars[i]);
 										
 										// Labels are tested for "1", then "2", "3" and "4", then
 										// an exact "DP". A label containing several digits goes to
 										// the first test that matches.
-										if(SupportSolraRia && labelSeries[i].ToString().IndexOf("1") != -1)
+										if(SupportSolraRia && highLabels[i].ToString().IndexOf("1") != -1)
 										{
 										       // A false result from the draw routine plays the
 										       // alert sound. Either way the click counts as
@@ -310,7 +310,7 @@ namespace NinjaTrader.Indicator
 											alerted = true;
 											break;
 										} 
-										else if(SupportSolraRia && labelSeries[i].ToString().IndexOf("2") != -1)
+										else if(SupportSolraRia && highLabels[i].ToString().IndexOf("2") != -1)
 										{
 										       if(!DrawHarmonicPattern("Mjr",-1, i ,idx, orgidx ))
 										       {
@@ -319,7 +319,7 @@ namespace NinjaTrader.Indicator
 											alerted = true;
 											break;
 										}
-                                                                                else if(SupportSolraRia && labelSeries[i].ToString().IndexOf("3") != -1)
+                                                                                else if(SupportSolraRia && highLabels[i].ToString().IndexOf("3") != -1)
                                                                                 {
                                                                                        if(!DrawFibonacciPattern("Mjr",-1, i ,idx, orgidx ))
                                                                                        {
@@ -328,7 +328,7 @@ namespace NinjaTrader.Indicator
                                                                                         alerted = true;
                                                                                         break;
                                                                                 }
-                                                                                else if(SupportSolraRia && useSetup4 && labelSeries[i].ToString().IndexOf("4") != -1)
+                                                                                else if(SupportSolraRia && useSetup4 && highLabels[i].ToString().IndexOf("4") != -1)
                                                                                 {
                                                                                        if(!DrawSwingLevels("Mjr",-1, i ,idx, orgidx ))
                                                                                        {
@@ -338,7 +338,7 @@ namespace NinjaTrader.Indicator
                                                                                         break;
                                                                                 }
                                                                         
-											else if(SupportDpComSys && labelSeries[i] == "DP")
+											else if(SupportDpComSys && highLabels[i] == "DP")
 											{
 											       if(!TryBuildSignal("Mjr",-1,i,idx, orgidx))
 											       {
@@ -360,15 +360,15 @@ namespace NinjaTrader.Indicator
 						{
 							// Without labels, only an exact bar match counts, so idx is already the
 							// pivot's offset and is passed on unchanged as the original offset too.
-							for(int i=0; i < barSeries.Count-1; i++)
+							for(int i=0; i < highBars.Count-1; i++)
 							{
 
 								// Comparison is by absolute bar number, currentBar plus the
 								// relative click offset.
-								if(currentBar + idx == barSeries[i])
+								if(currentBar + idx == highBars[i])
 								{
-									ProcessHighBar(i);
-									if(SupportSolraRia && labelSeries[i].ToString().IndexOf("1") != -1)
+									ClearHighMarkersAt(i);
+									if(SupportSolraRia && highLabels[i].ToString().IndexOf("1") != -1)
 									{
 									       if(!DrawFibonacciLevels("Mjr",-1, i ,idx,  idx))
 									       {
@@ -377,7 +377,7 @@ namespace NinjaTrader.Indicator
 										alerted = true;
 										break;
 									} 
-									else if(SupportSolraRia && labelSeries[i].ToString().IndexOf("2") != -1)
+									else if(SupportSolraRia && highLabels[i].ToString().IndexOf("2") != -1)
 									{
 									       if(!DrawHarmonicPattern("Mjr",-1, i ,idx,  idx))
 									       {
@@ -386,7 +386,7 @@ namespace NinjaTrader.Indicator
 										alerted = true;
 										break;
 									}
-                                                                        else if(SupportSolraRia && labelSeries[i].ToString().IndexOf("3") != -1)
+                                                                        else if(SupportSolraRia && highLabels[i].ToString().IndexOf("3") != -1)
                                                                         {
                                                                                if(!DrawFibonacciPattern("Mjr",-1, i ,idx,  idx))
                                                                                {
@@ -395,7 +395,7 @@ namespace NinjaTrader.Indicator
                                                                                 alerted = true;
                                                                                 break;
                                                                         }
-                                                                        else if(SupportSolraRia && useSetup4 && labelSeries[i].ToString().IndexOf("4") != -1)
+                                                                        else if(SupportSolraRia && useSetup4 && highLabels[i].ToString().IndexOf("4") != -1)
                                                                         {
                                                                                if(!DrawSwingLevels("Mjr",-1, i ,idx,  idx))
                                                                                {
@@ -405,7 +405,7 @@ namespace NinjaTrader.Indicator
                                                                                 break;
                                                                         }
 
-									else if(SupportDpComSys && labelSeries[i] == "DP")
+									else if(SupportDpComSys && highLabels[i] == "DP")
 									{
 									       if(!TryBuildSignal("Mjr",-1,i,idx,  idx))
 									       {
@@ -437,15 +437,15 @@ namespace NinjaTrader.Indicator
 								{
 									if(currentBar + idx > lowBars[i] - labelSize && currentBar + idx < lowBars[i] + labelOffset)
 									{
-										ProcessLowBar(i);
+										ClearLowMarkersAt(i);
 										int orgidx = idx;
 										// Same adjustment as on the high side: idx becomes
 										// lowBars[i] - currentBar.
 										idx = idx - (currentBar + idx - lowBars[i]);
 										
-										// The low-side tests use pivotLabelSeries and do not
+										// The low-side tests use lowLabels and do not
 										// require SupportSolraRia.
-										if(pivotLabelSeries[i].ToString().IndexOf("1") != -1)
+										if(lowLabels[i].ToString().IndexOf("1") != -1)
 										{
 										       if(!DrawFibonacciLevels("Mjr",1,i,idx, orgidx ))
 										       {
@@ -454,7 +454,7 @@ namespace NinjaTrader.Indicator
 											alerted = true;
 											break;
 										} 
-										else if(pivotLabelSeries[i].ToString().IndexOf("2") != -1)
+										else if(lowLabels[i].ToString().IndexOf("2") != -1)
 										{
 										       if(!DrawHarmonicPattern("Mjr",1,i,idx, orgidx ))
 										       {
@@ -463,7 +463,7 @@ namespace NinjaTrader.Indicator
 											alerted = true;
 											break;
 										}
-                                                                                                                                                else if(pivotLabelSeries[i].ToString().IndexOf("3") != -1)
+                                                                                                                                                else if(lowLabels[i].ToString().IndexOf("3") != -1)
                                                                                                                                                 {
                                                                                                                                                        if(!DrawFibonacciPattern("Mjr",1,i,idx, orgidx ))
                                                                                                                                                        {
@@ -473,7 +473,7 @@ namespace NinjaTrader.Indicator
                                                                                                                                                         break;
                                                                                                                                                 }
 
-                                                                                                                else if(useSetup4 && pivotLabelSeries[i].ToString().IndexOf("4") != -1)
+                                                                                                                else if(useSetup4 && lowLabels[i].ToString().IndexOf("4") != -1)
                                                                                                                 {
                                                                                                                        if(!DrawSwingLevels("Mjr",1,i,idx, orgidx ))
                                                                                                                        {
@@ -482,7 +482,7 @@ namespace NinjaTrader.Indicator
                                                                                                                         alerted = true;
                                                                                                                         break;
                                                                                                                 }
-										else if(pivotLabelSeries[i] == "DP")
+										else if(lowLabels[i] == "DP")
 										{
 										       if(!TryBuildSignal("Mjr",1,i,idx, orgidx))
 										       {
@@ -505,8 +505,8 @@ namespace NinjaTrader.Indicator
 							{
 								if(currentBar + idx == lowBars[i])
 								{
-									ProcessLowBar(i);
-									if(pivotLabelSeries[i].ToString().IndexOf("1") != -1)
+									ClearLowMarkersAt(i);
+									if(lowLabels[i].ToString().IndexOf("1") != -1)
 									{
 									       if(!DrawFibonacciLevels("Mjr",1,i,idx,  idx))
 									       {
@@ -515,7 +515,7 @@ namespace NinjaTrader.Indicator
 										alerted = true;
 										break;
 									} 
-									else if(pivotLabelSeries[i].ToString().IndexOf("2") != -1)
+									else if(lowLabels[i].ToString().IndexOf("2") != -1)
 									{
 									       if(!DrawHarmonicPattern("Mjr",1,i,idx,  idx))
 									       {
@@ -524,7 +524,7 @@ namespace NinjaTrader.Indicator
 										alerted = true;
 										break;
 									}
-                                                                        else if(pivotLabelSeries[i].ToString().IndexOf("3") != -1)
+                                                                        else if(lowLabels[i].ToString().IndexOf("3") != -1)
                                                                         {
                                                                                if(!DrawFibonacciPattern("Mjr",1,i,idx,  idx))
                                                                                {
@@ -533,7 +533,7 @@ namespace NinjaTrader.Indicator
                                                                                 alerted = true;
                                                                                 break;
                                                                         }
-                                                                        else if(useSetup4 && pivotLabelSeries[i].ToString().IndexOf("4") != -1)
+                                                                        else if(useSetup4 && lowLabels[i].ToString().IndexOf("4") != -1)
                                                                         {
                                                                                if(!DrawSwingLevels("Mjr",1,i,idx,  idx))
                                                                                {
@@ -543,7 +543,7 @@ namespace NinjaTrader.Indicator
                                                                                 break;
                                                                         }
 
-									else if(pivotLabelSeries[i] == "DP")
+									else if(lowLabels[i] == "DP")
 									{
 									       if(!TryBuildSignal("Mjr",1,i,idx,  idx))
 									       {
@@ -883,9 +883,9 @@ namespace NinjaTrader.Indicator
                         {
                              // idx is an offset from currentBar. The last entry of each list is
                              // never examined.
-                             for(int i=0; i < barSeries.Count-1; i++)
+                             for(int i=0; i < highBars.Count-1; i++)
                              {
-                                 if(currentBar + idx == barSeries[i])
+                                 if(currentBar + idx == highBars[i])
                                  {
                                         int k = 0;
                                          // k pairs the pivot either with the opposite pivot at the
@@ -901,7 +901,7 @@ namespace NinjaTrader.Indicator
 											// passed negated. For example, currentBar 500 and a
 											// pivot at 490 give xofftmp 10, which is passed as
 											// -10.
-											int xofftmp  =   currentBar - barSeries[i];
+											int xofftmp  =   currentBar - highBars[i];
                                             int mxofftmp =   currentBar - lowBars[i-k];
 
                                             double mpricetmp = lowPrices[i-k];
@@ -934,7 +934,7 @@ namespace NinjaTrader.Indicator
                                         {
 
                                             int xofftmp  =   currentBar - lowBars[i];
-                                            int mxofftmp =   currentBar - barSeries[i-k];
+                                            int mxofftmp =   currentBar - highBars[i-k];
                                             
                                             double mpricetmp = lowPrices[i];
                                             double pricetmp  = highPrices[i-k];
@@ -1020,14 +1020,14 @@ namespace NinjaTrader.Indicator
                         public void onLButtonDown(int barIndex, double yValue)
                         {
 
-                                // sessionEnd selects the click mode: 1 places entry, stop and
+                                // clickMode selects the click mode: 1 places entry, stop and
                                 // target; 2 triggers on a pivot; 3 draws a zone. Any other value
                                 // ignores clicks.
                                 WriteLog(0,"onLButtonDown: " + barIndex.ToString() + " " + yValue.ToString() );
 
                                 // The step only advances on button release, so the first press in
                                 // a mode does nothing and the next presses do the work.
-                                if (sessionEnd == 1)
+                                if (clickMode == 1)
                                 {
                                         // The first working click sets the entry band one scaled
                                         // buffer outside the bar's high and low. For example, with
@@ -1076,7 +1076,7 @@ namespace NinjaTrader.Indicator
                                         }
                                 }
                                 else
-                                if (sessionEnd == 2)
+                                if (clickMode == 2)
                                 {
                                         // Defaults to the upper-side case.
                                         bool shdTrig = true;
@@ -1170,7 +1170,7 @@ namespace NinjaTrader.Indicator
                                         }
 
                                 }
-                                else if (sessionEnd == 3)
+                                else if (clickMode == 3)
                                 {
                                         if (dpClickStep == 2)
                                         {
@@ -1195,7 +1195,7 @@ namespace NinjaTrader.Indicator
 
                 // Releases only move each mode from its armed step to the next. Steps 2, 3 and 4
                 // stay in place until a press or a toggle changes them.
-                if (sessionEnd == 1)
+                if (clickMode == 1)
                 {
                         if(targetClickStep == 1)
                         {
@@ -1213,7 +1213,7 @@ namespace NinjaTrader.Indicator
                         }
                 }
                 else
-                if (sessionEnd == 2)
+                if (clickMode == 2)
                 {
                         // The trigger mode has one working step. It stays at 2 until a handled
                         // click toggles it off.
@@ -1223,7 +1223,7 @@ namespace NinjaTrader.Indicator
                         }
                 }
                 else
-                if (sessionEnd == 3)
+                if (clickMode == 3)
                 {
                         if(dpClickStep == 1)
                         {
@@ -1254,17 +1254,17 @@ namespace NinjaTrader.Indicator
         // ///////////////////////////////////////////////
         private void ToggleMainMode()
         {
-            // Each toggle alternates between armed and off. sessionEnd is shared, so arming one
+            // Each toggle alternates between armed and off. clickMode is shared, so arming one
             // mode replaces the others without resetting their steps.
             if(targetClickStep <= 0)
             {
                     targetClickStep = 1;
-                    sessionEnd = 1;
+                    clickMode = 1;
             }
             else
             {
                     targetClickStep = 0;
-                    sessionEnd = 0;
+                    clickMode = 0;
             }
         }
         // ///////////////////////////////////////////////
@@ -1278,7 +1278,7 @@ namespace NinjaTrader.Indicator
             if(nButtonPressed == 100)
             {
                         // clear all
-                        sessionEnd = 0;
+                        clickMode = 0;
                         // Clears the mode but keeps targetClickStep, so the next toggle turns the
                         // mode off rather than on if it was armed.
                         RemoveLines();
@@ -1309,12 +1309,12 @@ namespace NinjaTrader.Indicator
             if(wptClickStep <= 0)
             {
                     wptClickStep = 1;
-                    sessionEnd = 2;
+                    clickMode = 2;
             }
             else
             {
                     wptClickStep = 0;
-                    sessionEnd = 0;
+                    clickMode = 0;
             }
         }
         // ///////////////////////////////////////////////
@@ -1328,7 +1328,7 @@ namespace NinjaTrader.Indicator
             if(nButtonPressed == 100)
             {
                         // clear all
-                        sessionEnd = 0;
+                        clickMode = 0;
                         // Like the other clear buttons, this leaves wptClickStep unchanged.
                         ResetIndicators();
             }
@@ -1354,12 +1354,12 @@ namespace NinjaTrader.Indicator
             if(dpClickStep <= 0)
             {
                     dpClickStep = 1;
-                    sessionEnd = 3;
+                    clickMode = 3;
             }
             else
             {
                     dpClickStep = 0;
-                    sessionEnd = 0;
+                    clickMode = 0;
             }
         }
         // ///////////////////////////////////////////////
@@ -1373,12 +1373,12 @@ namespace NinjaTrader.Indicator
             if(nButtonPressed == 100)
             {
                         // clear all
-                        sessionEnd = 0;
+                        clickMode = 0;
                         // Unlike the other clear buttons, this one also resets its step, so the
                         // next toggle arms the mode again.
                         RemoveRectangles();
                         dpClickStep = 0;
-                        sessionEnd = 0;
+                        clickMode = 0;
             }
         }
 
