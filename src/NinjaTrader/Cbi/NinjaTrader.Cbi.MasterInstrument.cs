@@ -180,8 +180,8 @@ namespace NinjaTrader.Cbi
             {
                 return price;
             }
-            int num = (price < 0.0) ? -1 : 1;
-            return (num * Math.Round(Math.Round((double)(Math.Abs(price) / increment)) * increment, 7));
+            int sign = (price < 0.0) ? -1 : 1;
+            return (sign * Math.Round(Math.Round(Math.Abs(price) / increment) * increment, 7));
         }
 
         public InstrumentType InstrumentType

@@ -626,12 +626,7 @@ namespace NinjaTrader.Indicator
                 System.IO.FileInfo assemblyFile = new System.IO.FileInfo(assemblyPath);
                 System.IO.DirectoryInfo parentDir = assemblyFile.Directory.Parent;
                 string soundDir = parentDir.FullName + @"\sounds\";
-                string str3 = "Sound file path: [{0}] [{1}] [{2}]";
-                object[] oArr3 = new object[3];
-                oArr3[0] = this.GetType().Name;
-                oArr3[1] = this.GetType().Assembly.Location;
-                oArr3[2] = soundDir;
-                log(str3, oArr3);
+                log("Sound file path: [{0}] [{1}] [{2}]", this.GetType().Name, this.GetType().Assembly.Location, soundDir);
 
                 return soundDir;
             }

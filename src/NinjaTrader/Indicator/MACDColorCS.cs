@@ -356,7 +356,7 @@ namespace NinjaTrader.Indicator
 					// Scales linearly from the min to max range into bounds, with y growing
 					// downward. The bar is drawn from the value to the zero line, so it points up
 					// for positive values and down for negative ones.
-					int y = (int)(bounds.Y + bounds.Height - (((double)valueY-(double)min) / ChartControl.MaxMinusMin(max, min) * bounds.Height)); // Convert Price to Y coordinates
+					int y = (int)(bounds.Y + bounds.Height - ((valueY-min) / ChartControl.MaxMinusMin(max, min) * bounds.Height)); // Convert Price to Y coordinates
 					int Y0 = (int)(bounds.Y + bounds.Height - ((0.0-min) / ChartControl.MaxMinusMin(max, min) * bounds.Height)); // Y coordinate of zero line
 
 					Color cc = Color.FromArgb((int)colorSeries.Get(barIndex));
@@ -435,7 +435,7 @@ namespace NinjaTrader.Indicator
 					// find graphics coordinates for x and y 
 					int x = ChartControl.CanvasRight - ChartControl.BarMarginRight - barPaintWidth / 2 - (ChartControl.BarsPainted - 1) * ChartControl.BarSpace + idx * ChartControl.BarSpace;
 
-					int y = (int)(bounds.Y + bounds.Height - (((double)valueY-(double)min) / ChartControl.MaxMinusMin(max, min) * bounds.Height)); // Convert Price to Y coordinates
+					int y = (int)(bounds.Y + bounds.Height - ((valueY-min) / ChartControl.MaxMinusMin(max, min) * bounds.Height)); // Convert Price to Y coordinates
 
 					var cc = Color.Empty;
 				debugval=5;

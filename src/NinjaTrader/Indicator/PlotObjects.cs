@@ -246,9 +246,9 @@ namespace NinjaTrader.Indicator
 		///</summary>
 		internal TextObject AddText(string tag, string text, int bars, double y, Color textColor, Font font, StringAlignment alignment, Color color, Color fillColor, int fillIntensity)
 		{
-			TextObject text2 = new TextObject(tag, text, font, alignment, ToBars(bars), y, textColor, color, fillColor, fillIntensity);
-			RegisterObject(text2);
-			return text2;
+			TextObject textObject = new TextObject(tag, text, font, alignment, ToBars(bars), y, textColor, color, fillColor, fillIntensity);
+			RegisterObject(textObject);
+			return textObject;
 		}
 
 		///<summary>
