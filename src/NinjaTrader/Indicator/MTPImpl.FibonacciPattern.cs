@@ -936,14 +936,14 @@ namespace NinjaTrader.Indicator
                 marker4 = zone_high;
             xaxis_color = GetSignalColor();
             DrawZone( 6844, offset2, zone_high, mtpendoffset, zone_low, xaxis_color, plotIndex, left_bars);
-			// The H marker slot is written in this block for both kinds before the direction check
-			// below.
+			// The sell-side H marker slot is written here only for the sell direction, and again
+			// by the direction check below.
 			if(!suppressDrawing)
 				{
-		       	    if(mtype == "Int"){
+		       	    if(mtype == "Int" && trend_dir == 1){
 						sellMarkerIdsH[swingIdx] = volumeLimit; 
                     }
-                    else if(mtype == "Mjr"){
+                    else if(mtype == "Mjr" && trend_dir == 1){
 		                majorSellMarkerIdsH[swingIdx] = volumeLimit; 
 
 			    	}

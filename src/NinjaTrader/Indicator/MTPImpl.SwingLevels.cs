@@ -705,12 +705,12 @@ namespace NinjaTrader.Indicator
             zoneBottom = mid2618 - (mid2618 * (range / 20d));
             zoneColor = GetSignalColor();
             DrawZone(8, zoneStart, zoneTop, zoneEnd, zoneBottom, zoneColor, plotIndex, bar);
-            if (levelType == "Int")
+            if (levelType == "Int" && direction == 1)
             {
                 sellMarkerIdsH[index] = volumeLimit;
             }
             else
-                if (levelType == "Mjr")
+                if (levelType == "Mjr" && direction == 1)
                 {
                     majorSellMarkerIdsH[index] = volumeLimit;
                 }
