@@ -166,6 +166,44 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ExitLimitAfterTheFirstTargetPlacesANewOrder()
+		{
+			int id = Direct("T7", "NQD");
+			TradeExecution.Client.SetLastPrice("NQD", 100);
+			Assert.Equal(0, entry.EntryLimit(id, "Long", 1, 99, 2));
+			Assert.Equal(0, entry.SetStopLoss(id, 97));
+			Assert.Equal(0, entry.SetProfitTarget(id, 1, 1, 103));
+			Assert.Equal(0, entry.SetProfitTarget(id, 2, 1, 105));
+			Assert.Equal(0, entry.ExecuteOrder(id));
+			TradeExecution.Client.SetLastPrice("NQD", 99);
+			Assert.Equal(2, entry.GetPosition(id));
+			TradeExecution.Client.SetLastPrice("NQD", 103);
+			Assert.Equal(1, entry.GetPosition(id));
+
+			// The contract left is closed by a new first target at 104.
+			TradeExecution.TradeExecution bracket = (TradeExecution.TradeExecution)Get(((IDictionary)Get(typeof(IndicatorsEntry), "IndicatorList"))[id], "_bracket");
+			Assert.Equal(0, bracket.ExitLimit(104));
+			TradeExecution.Client.SetLastPrice("NQD", 104);
+			Assert.Equal(0, platform.MarketPosition("NQD", "T7"));
+		}
+
+		[Fact]
+		public void LoadingAStopWhoseEntryIsGoneKeepsThePositionAndTheStopsGroup()
+		{
+			// Found at the broker: a long of 2 bought under an id of its own, and the stop of trade 55.
+			TradeExecution.Client.SetLastPrice("NQM26", 100);
+			Assert.Equal(0, platform.Command("PLACE", "T8", "NQM26", "BUY", 2, "MARKET", 0, 0, "Gtc", "", "MANUAL1", "", ""));
+			Assert.Equal(0, platform.Command("PLACE", "T8", "NQM26", "SELL", 2, "STOP", 0, 97, "Gtc", "OCO0_NQM26_55", "_STOP0_NQM26_55_1", "", ""));
+
+			TradeExecution.TradeExecution engine = new TradeExecution.TradeExecution(new Final.Logger("TE", "TE", "TE"), "", false);
+			engine.Account = "T8";
+			engine.Symbol = "NQM26";
+			Assert.Null(engine.LoadExistingOrders());
+			Assert.Equal(2, engine.GetPosition());
+			Assert.Equal("OCO0_NQM26_55", engine.GetOCOId(0));
+		}
+
+		[Fact]
 		public void CancelOrderCancelsTheWorkingEntry()
 		{
 			int id = Direct("T4", "NQB");
@@ -206,11 +244,11 @@ namespace Tests
 		/// AldaVik for a stock (not in Instruments.csv: point value 1) on a 10000 account at 1 % risk.
 		/// Its first bar by name is refused; the same bar then runs behind the licence check.
 		/// </summary>
-		AldaVik AldaVikBehindLicence(out int id)
+		AldaVik AldaVikBehindLicence(out int id, string symbol = "XYZ")
 		{
 			id = entry.CreateIndicator("AldaVik");
 			Assert.Equal(0, entry.SetPropertyDouble(id, "AccountSize", 10000));
-			Assert.Equal(0, entry.Setup(id, "XYZ", 0.01, 1, "Day", 1));
+			Assert.Equal(0, entry.Setup(id, symbol, 0.01, 1, "Day", 1));
 			AldaVik a = (AldaVik)((IDictionary)Get(typeof(IndicatorsEntry), "IndicatorList"))[id];
 			Assert.Equal(0, entry.Bar(id, 0, new DateTime(2026, 3, 2), 50, 50, 50, 50, 100, 1));
 			Assert.Null(a.PlotObject);
@@ -239,6 +277,15 @@ namespace Tests
 			// A stop twice as far halves the size.
 			Clicks(id, 50, 48, 53);
 			Assert.Equal(50, (int)Get(a, "contractsT1"));
+		}
+
+		[Fact]
+		public void AldaVikTradesAFutureNamedByMonthAndYear()
+		{
+			int id;
+			AldaVik a = AldaVikBehindLicence(out id, "ES 09-25");
+			// ES is in Instruments.csv; "09-25" is September 2025.
+			Assert.Equal("202509", ((Contract)Get(a, "contract")).Expiry);
 		}
 
 		[Fact]

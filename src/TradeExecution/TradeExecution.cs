@@ -507,7 +507,8 @@ namespace TradeExecution
 
 		/// <summary>
 		/// Rebuilds the entry id from a stop's common id and direction. It is adopted only when
-		/// Filled does not return -1, which is taken to mean the order exists.
+		/// Filled does not return -1, which is taken to mean the order exists. Returns the
+		/// adopted id, or null when there is none.
 		/// </summary>
 		public string RecoverEntryOrder(string commonID,int direction)
 		{
@@ -528,7 +529,7 @@ namespace TradeExecution
 			{
 				debug("LoadExistingOrders, failed to recover entry order. order = {0}",order);
 			}
-			return order;
+			return entryOrderInfo.OrderId;
 		}
 
 		//recorver from system fail
@@ -617,7 +618,10 @@ namespace TradeExecution
 
 				if (haveOpenOrders)
 				{
-					currentCommonId = entryOrderInfo.CommonId;//just for log
+					// The OCO ids below are built from currentCommonId. Without a recovered entry
+					// it keeps the common id taken from the stop.
+					if (entryOrderInfo.OrderId != null)
+						currentCommonId = entryOrderInfo.CommonId;
 					for (int i=0; i < stopOrders.Length; i ++)
 					{
 						stopOrders[i].OCO = GetOCOId(i);
@@ -881,6 +885,10 @@ namespace TradeExecution
 					if(targetOrders[index].OrderId == null)
 					{
 						targetOrders[index].OrderId = makeOrderStr("TRG",index,Symbol,entryOrderInfo.CommonId,PrevOrderDirection);
+						// An id the broker already knows, from a finished target of this trade, gets
+						// a new number after the common id, so a fresh order is placed.
+						if (client.Filled(targetOrders[index].OrderId) != -1)
+							targetOrders[index].OrderId = makeOrderStr("TRG",index,Symbol,entryOrderInfo.CommonId + "." + client.NewOrderId(),PrevOrderDirection);
 						status = client.Command("PLACE",account, symbol,(PrevOrderDirection!=1 ? "BUY":"SELL"),qnt,"LIMIT",price,0, StopAndTargetOrderType,targetOrders[index].OCO,targetOrders[index].OrderId, "", "");
 					}
 					else 
@@ -919,12 +927,12 @@ namespace TradeExecution
 						status = PlaceStopTargetOrder(0,stopQty);
 						leftPosQty -= stopQty;
 						stopQty = Math.Min(leftPosQty, newProfitTarget2Qty);
-						// Each status overwrites the last, so only the result of stop 2 decides
-						// ordersDirty and whether targets are sent.
-						status = PlaceStopTargetOrder(1,stopQty);
+						// The statuses are joined, so a failure of any stop keeps ordersDirty set
+						// and holds the targets back until the stops are sent again.
+						status |= PlaceStopTargetOrder(1,stopQty);
 						leftPosQty -= stopQty;
 						stopQty = Math.Min(leftPosQty, newProfitTarget3Qty);
-						status = PlaceStopTargetOrder(2,stopQty);
+						status |= PlaceStopTargetOrder(2,stopQty);
 						ordersDirty = status != 0;
 					}
 					if (status == 0)

@@ -1751,7 +1751,7 @@ namespace NinjaTrader.Indicator
                         if (o.OrderType == OrderType.StopLimit || o.OrderType == OrderType.Stop)
                         {
                             if (! double.IsNaN (currentStopValue ))
-                                if (this.PAtrBase == ATRBaseOnType3.IfTouched || (buyOrder && tradeEntryPrice >= o.StopPrice  ||  ! buyOrder && tradeEntryPrice <= o.StopPrice ) )
+                                if (this.PAtrBase == ATRBaseOnType3.IfTouched || (buyOrder && tradeEntryPrice <= o.StopPrice  ||  ! buyOrder && tradeEntryPrice >= o.StopPrice ) )
                                 {
                                     double sv = currentStopValue ; 
                                     // The trailed stop for a long is capped at the entry price,
@@ -2040,16 +2040,18 @@ namespace NinjaTrader.Indicator
                                 e= expiryStr;
 
 
-                            // The expiry token needs a month letter and at least one year digit. A
-                            // leading "#" means there is no month, so expiry stays
-                            // DateTime.MinValue. symbolChange later reads that value as
-                            // untradable.
+                            // The expiry token needs a month letter and at least one year digit, or
+                            // the month number and year of the "09-25" form. A leading "#" means
+                            // there is no month, so expiry stays DateTime.MinValue. symbolChange
+                            // later reads that value as untradable.
                             if (e.Length >= 2)
                             {
                                 try
                                 {
                                     string monthC	= e.Substring (0, 1);
-                                    if (monthC != "#")
+                                    if (Char.IsDigit (monthC [0]) && expiryStr.Contains ("-"))
+                                        expiry		= new DateTime (2000 + Convert.ToInt32 (expiryStr.Substring (expiryStr.IndexOf ('-') + 1)), Convert.ToInt32 (e), 1);
+                                    else if (monthC != "#")
                                     {
                                         int year	= Convert.ToInt32 (e.Substring (1));
 
