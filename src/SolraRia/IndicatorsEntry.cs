@@ -90,8 +90,9 @@ namespace SolraRia {
         }
 
         private string GetRegistry(string keyName, string valueName) {
-            RegistryKey k = Registry.LocalMachine.CreateSubKey(keyName);
-            return (string)k.GetValue(valueName);
+            // Opened for reading only, and closed again; a missing key reads as no value.
+            using (RegistryKey k = Registry.LocalMachine.OpenSubKey(keyName))
+                return k == null ? null : (string)k.GetValue(valueName);
         }
 
         private void LogException(string msg, Exception ex, int id, params object[] para) {

@@ -698,9 +698,7 @@ namespace NinjaTrader.Indicator
             internal override void DoPlot(Graphics graphics)
             {
                 RectangleF box = GetTextBounds(Owner.Chart);
-                // The bounds already include PixelX and PixelY through GetTextTop, and are offset
-                // by them again here.
-                box.Offset(PixelX, PixelY);
+                // The bounds already include PixelX and PixelY through GetTextTop.
                 if (fillBrush != null)
                 {
                     graphics.FillRectangle(fillBrush, (int)box.X, (int)box.Y, (int)box.Width, (int)box.Height);

@@ -340,8 +340,10 @@ namespace NinjaTrader.Indicator
 
 		public void RemoveEntry()
 		{
+			// Removes the entries of both sides on the current bar.
 			string EnterTag = "ENTRY:" + currentBar.ToString();
-			RemoveByTag(EnterTag);
+			RemoveByTag(EnterTag + "L");
+			RemoveByTag(EnterTag + "S");
 		}
 
 		///<summary>
@@ -583,7 +585,7 @@ namespace NinjaTrader.Indicator
 						return Bounds.Top + (int)StartPrice;
 					if (VerticalAlign == StringAlignment.Far)
 						return Bounds.Bottom - (int)StartPrice;
-					return 0;
+					return (Bounds.Top + Bounds.Bottom) / 2 + (int)StartPrice;
 				}
 			}
 
