@@ -171,5 +171,45 @@ namespace Tests
 				Assert.Empty((IList)Get(mtp, "clickPoints"));
 			}
 		}
+
+		[Fact]
+		public void Engine_WptOnIntHighAndLowOfOneSlot_SecondClickOnLowClearsOnlyItsZones()
+		{
+			// After 21 flat bars at 100: a rise to a high of 119 on bar 29, a fall to 103 on bar 36,
+			// then, one point a bar, highs of 111 on bars 42 and 50 around a low of 105 on bar 46,
+			// and a fall to a low of 104 on bar 55. With the trend filter off, the Int high of bar 50
+			// and the Int low of bar 55 are both TS3, each newest on its side (slot 0).
+			double[] mids = { 102, 104, 106, 108, 110, 112, 114, 116, 118, 116, 114, 112, 110, 108, 106, 104,
+				105, 106, 107, 108, 109, 110, 109, 108, 107, 106, 107, 108, 109, 110, 109, 108, 107, 106, 105, 106 };
+			IndicatorsEntry entry = new IndicatorsEntry();
+			int id = entry.CreateIndicator("MTP");
+			MTP mtp = (MTP)((IDictionary)typeof(IndicatorsEntry).GetField("IndicatorList", Any).GetValue(null))[id];
+			Assert.Equal(0, entry.SetPropertyBool(id, "FilterSTF", false));
+			Assert.Equal(0, entry.Setup(id, "TEST", 0.25, 50, "Day", 1));
+			for (int n = 0; n <= 56; n++)
+			{
+				double m = n < 21 ? 100 : mids[n - 21], prev = n < 22 ? 100 : mids[n - 22];
+				double body = Math.Sign(m - prev) * 0.5;
+				Assert.Equal(0, entry.Bar(id, n + 1, new DateTime(2024, 1, 1).AddDays(n), m - body, m + 1, m - 1, m + body, 1000, 1));
+				if (mtp.CurrentBar > 20)
+					mtp.impl.OnLicensedBarUpdate(mtp.CurrentBar, mtp.Historical);
+			}
+			Action<int> wpt = barsAgo => { entry.SetMouseClick(id, barsAgo, 0); mtp.ButtonOp("WPT"); };
+			Func<string, int> slot0 = list => (int)((IList)Get(mtp.impl, list))[0];
+			IDictionary objects = (IDictionary)Get(mtp.PlotObject, "ObjectsByTag");
+
+			// Bar 56 turns up from the low and bar 51 turns down from the high, so WPT there draws
+			// the low's TS3 pattern, then the high's; each keeps its own 2.618 (H) zone.
+			wpt(0);
+			int lowZone = slot0("sellMarkerIdsH");
+			wpt(5);
+			int highZone = slot0("markerIdsH");
+			Assert.True(lowZone != 0 && highZone != 0 && lowZone != highZone);
+
+			// WPT on the low again replaces the low's zones and leaves the high's.
+			wpt(0);
+			Assert.False(objects.Contains("LINE:" + lowZone), "low zone left");
+			Assert.True(objects.Contains("LINE:" + highZone), "high zone removed");
+		}
 	}
 }
