@@ -241,7 +241,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// AldaVik for a stock (not in Instruments.csv: point value 1) on a 10000 account at 1 % risk.
+		/// AldaVik on a 10000 account at 1 % risk, by default for a stock (not in Instruments.csv: point value 1).
 		/// Its first bar by name is refused; the same bar then runs behind the licence check.
 		/// </summary>
 		AldaVik AldaVikBehindLicence(out int id, string symbol = "XYZ")
